@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using GALROVEL.Config;
+using GALROVEL.Data;
+using GALROVEL.Verification;
+using System.ServiceModel;
+using System.Windows.Forms;
+using GALROVEL.FileSystem;
+using GALROVEL.CommonFunction;
+using System.Resources;
+using ApplicationServer.Data.ELBENIA_Database;
+using ApplicationServer.Data.Archive;
+
+namespace ApplicationServer.Controller
+{
+    /// <summary>
+    /// The message is fixed. Id and FileName stay 0 and null unless they are assigned after
+    /// construction.
+    /// </summary>
+    internal class InvalidFileNameException: Exception
+    {
+        public long Id { get;set;}
+        public string FileName { get; set; }
+        public InvalidFileNameException()
+            : base("Invalid File Name")
+        { }
+    }
+
+    /// <summary>
+    /// The message is fixed. Id and Set stay 0 and null unless they are assigned after
+    /// construction.
+    /// </summary>
+    internal class InvalidSetException : Exception
+    {
+        public long Id { get; set; }
+        public string Set { get; set; }
+        public InvalidSetException()
+            : base("Invalid Set")
+        { }
+    }
+}

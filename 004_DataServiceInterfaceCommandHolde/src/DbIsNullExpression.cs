@@ -1,0 +1,24 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.Serialization;
+
+namespace DataServiceInterface.CommandHolders
+{
+    /// <summary>
+    /// True when Argument is null.
+    /// </summary>
+    [DataContract]
+    [SuppressMessage("Ignore", "SA1600: Elements should be documented")]
+    public class DbIsNullExpression : DbExpression
+    {
+        /// <summary>
+        /// Dispatches to the matching visitor overload.
+        /// </summary>
+        public override T Accept<T>(DbExpressionVisitor<T> dbExpressionVisitor)
+        {
+            return dbExpressionVisitor.Visit(this);
+        }
+
+        [DataMember]
+        public DbExpression Argument { get; set; }
+    }
+}

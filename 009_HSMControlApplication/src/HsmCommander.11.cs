@@ -1,0 +1,84 @@
+using BackupSolutionSharedLib;
+using System;
+using System.Data.Entity;
+using System.Windows.Forms;
+using DevExpress.Printing;
+using DevExpress.Printing.Core.Native;
+using DevExpress.Utils;
+using DevExpress.XtraBars;
+using DevExpress.XtraEditors;
+using DevExpress.XtraEditors.Controls;
+using HSMControlApplication.Kernel.MainForm.ChildForms;
+using BrinoDor;
+using DataToBusinessSynthesizer;
+using HSMServiceEntities.Entities;
+using BrinoDor.ExceptionsConfiguration;
+using IconUtility;
+using HSMDatabase.DatabaseManager;
+using System.Threading;
+using HSMControlApplication.View.PublicControls;
+using BrinoDor.EntityConfigurations;
+using BackupForm;
+using HSMControlApplication.Infrastructure.Synchronization;
+using HSMControlApplication.Infrastructure.Synchronization.FormSynchronizationProvider;
+
+namespace HSMControlApplication
+{
+    public partial class HsmCommander : DevExpress.XtraEditors.XtraForm, DataServiceNotificatorInterface
+    {
+        public enum Selections { Agents, AgentPools, Jobs, RunningJobs, FileSystemJobs, Tapes, TapePools, Prompt, Reports }
+    }
+
+    internal class UserIdentityProvider : IUserIdentityProvider
+    {
+        public string GetUserIdentity() { return string.Empty; }
+    }
+
+    internal class SoundProvider : ISoundProvider
+    {
+        public void Play(object obj)
+        {
+            // Only the Prompt selection beeps; any other value, or a non-Selections object, plays
+            // nothing.
+            if (obj is HsmCommander.Selections && (HsmCommander.Selections)obj == HsmCommander.Selections.Prompt)
+                System.Media.SystemSounds.Beep.Play();
+        }
+    }
+
+    internal static class Program
+    {
+        /// <summary>The main entry point for the application.</summary>
+        [STAThread]
+        static void Main()
+        {
+            // Subscribed before the try so failures on other threads are also logged.
+            AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
+
+            try
+            {
+                // Batch mode lets the collector run blocking collections freely, favouring
+                // throughput over UI pause times.
+                System.Runtime.GCSettings.LatencyMode = System.Runtime.GCLatencyMode.Batch;
+                Application.EnableVisualStyles();
+                Application.SetCompatibleTextRenderingDefault(false);
+                var uiCtx = System.Threading.Thread.CurrentThread;
+                var ctx = System.Threading.Thread.CurrentThread;
+                // The replacement DateTimeFormatInfo only sets FullDateTimePattern, so "F"
+                // formatting gives e.g. 2024/03/05 02:07:09 PM, while other patterns take
+                // invariant defaults.
+                var CultureInfoEnUs = new System.Globalization.CultureInfo("en-US") { DateTimeFormat = new System.Globalization.DateTimeFormatInfo { FullDateTimePattern = "yyyy/MM/dd hh:mm:ss tt" } };
+                // uiCtx and ctx are the same thread, so this one assignment sets both the
+                // formatting culture and the UI resource culture to the en-US instance.
+                uiCtx.CurrentUICulture = ctx.CurrentCulture = CultureInfoEnUs;
+                Application.Run(new HsmCommander());
+            }
+            catch (Exception) { }
+        }
+        static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
+        {
+            // The file name is relative, so the log lands in the process working directory and
+            // grows with each crash, since text is appended.
+            System.IO.File.AppendAllText("jj", e.ExceptionObject.ToString());
+        }
+    }
+}

@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using System.Linq;
+using Validator = Microsoft.Practices.EnterpriseLibrary.Validation.Validator;
+
+namespace Galrovel.Common.Validation
+{
+   
+    [System.Serializable]
+    public class ValidationResult
+    {      
+
+        #region Constructor
+        /// <summary>
+        /// Leaves NestedValidationResults, Validator and InternalResult null; only the wrapping
+        /// constructor sets them.
+        /// </summary>
+        public ValidationResult(string message, object target, string key, string tag)
+        {
+            Key = key;
+            Message = message;
+            Tag = tag;
+            Target = target;
+        }
+
+        /// <summary>
+        /// result must not be null; its members are read without a check.
+        /// </summary>
+        public ValidationResult(Microsoft.Practices.EnterpriseLibrary.Validation.ValidationResult result)
+        {
+            Key = result.Key;
+            Message = result.Message;
+
+            // Stays null, not empty, when the source has no nested results, so callers must check
+            // for null. Select is lazy, so each enumeration builds new wrappers.
+            if (result.NestedValidationResults != null &&
+                result.NestedValidationResults.Any())
+                NestedValidationResults =
+                    result.NestedValidationResults.Select(p => new ValidationResult(p));
+
+            Tag = result.Tag;
+            Target = result.Target;
+            Validator = result.Validator;
+
+            InternalResult = result;
+        }
+        #endregion
+
+        #region Properties
+
+        internal Microsoft.Practices.EnterpriseLibrary.Validation.ValidationResult InternalResult
+        {
+            get;
+            private set;
+        }
+        
+        public string Key
+        {
+            get;
+            private set;
+        }
+
+        public string Message
+        {
+            get;
+            private set;
+        }
+
+        public IEnumerable<ValidationResult> NestedValidationResults
+		{
+			get;
+			private set;
+		}
+		
+		public string Tag
+        {
+            get;
+            private set;
+        }
+
+        public object Target
+        {
+            get;
+            private set;
+        }
+        
+        internal Validator Validator
+        {
+            get;
+            private set;
+        }       
+             
+        #endregion
+
+    }
+}
