@@ -84,5 +84,23 @@ namespace GALROVEL.Tests {
                 Assert.Equal(0, pool.ResourceManagementUnitsOrdinals);
             }
         }
+        [Fact]
+        public void AFailingCollectionFailsTheRequestsQueuedOnlyOnIt() {
+            Pool broken = new Pool(new Drive { Name = "broken" }) { Ordinal = () => throw new InvalidOperationException("no ordinal") };
+            Pool good = new Pool(new Drive { Name = "good", Busy = true });
+            List<string> log = new List<string>();
+            Request onlyBroken1 = new Request(1, 0, log, broken), onlyBroken2 = new Request(2, 0, log, broken);
+            Request both = new Request(3, 0, log, broken, good);
+            using (ResourceManager manager = new ResourceManager(new Order<IResourceManagementUnit>[0])) {
+                manager.AddRequest(onlyBroken1);
+                manager.AddRequest(onlyBroken2);
+                manager.AddRequest(both);
+                WaitFor(log, 2);
+                Assert.Equal(new[] { "1:failed", "2:failed" }, log);
+                Assert.Equal("no ordinal", onlyBroken1.Failure.Message);
+                Assert.Null(both.Failure);
+                Assert.Same(both, Assert.Single(good.ResourceManagementUnits));
+            }
+        }
     }
 }

@@ -83,7 +83,7 @@ namespace GALROVEL.ResourceManager {
                             // Units queued only on the failing collection are removed and told of
                             // the failure; units with other collections stay queued elsewhere.
                             foreach (IResourceManagementUnit resourceManagementUnit in e.ResourceCollection
-                                                                                        .ResourceManagementUnits) {
+                                                                                        .ResourceManagementUnits.ToList()) {
                                 if (resourceManagementUnit.ResourceCollection.All(collection => {
                                         return collection == e.ResourceCollection;
                                     })) {
