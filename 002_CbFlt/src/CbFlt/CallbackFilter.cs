@@ -183,11 +183,9 @@ namespace CbFlt
 		public unsafe int GetFilterDefaultCount(string ProductName)
 		{
 			sbyte* productNamePtr = (sbyte*)Marshal.StringToHGlobalAnsi(ProductName).ToPointer();
-			// The native count is compared with 1 and the comparison is returned as 0 or 1. The
-			// raw count is never returned.
-			bool result = 1U == Module1.CbFltGetDefaultRulesCount(productNamePtr);
+			int result = (int)Module1.CbFltGetDefaultRulesCount(productNamePtr);
 			Marshal.FreeHGlobal(new IntPtr((void*)productNamePtr));
-			return (byte)(result ? 1 : 0);
+			return result;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
@@ -231,7 +229,7 @@ namespace CbFlt
 			int num;
 			if (!this.mFilterActive)
 			{
-				num = Module1.CbFltAcceptRuleToCache(this.mListHead, maskPtr, null, (uint) AccessFlag_, 0U, 1);
+				num = Module1.CbFltAcceptRuleToCache(this.mListHead, maskPtr, eaNamePtr, (uint) AccessFlag_, 0U, 1);
 			}
 			else if (eaNamePtr != null)
 			{
@@ -282,7 +280,6 @@ namespace CbFlt
 			int num;
 			if (!this.mFilterActive)
 			{
-				// Unlike the access-rule variant, the cached callback rule keeps the EA name.
 				num = Module1.CbFltAcceptRuleToCache(this.mListHead, maskPtr, eaNamePtr, 0U, (uint)CallbackFlag, 1);
 			}
 			else
@@ -388,8 +385,7 @@ namespace CbFlt
 			int num = 0;
 			if (!this.mFilterActive)
 			{
-				// The cached pass-through access rule is stored without the EA name.
-				num = Module1.CbFltAcceptRuleToCache(this.mListHead, maskPtr, null, (uint)AccessFlag, 0u, 2);
+				num = Module1.CbFltAcceptRuleToCache(this.mListHead, maskPtr, eaNamePtr, (uint)AccessFlag, 0u, 2);
 			}
 			else
 			{
