@@ -1,8 +1,8 @@
 using System;
 using System.Data;
 using System.Data.Common;
-using System.Data.EntityClient;
-using System.Data.Objects;
+using System.Data.Entity.Core.EntityClient;
+using System.Data.Entity.Core.Objects;
 using System.Linq;
 
 namespace DataToBusinessSynthesizer
@@ -40,7 +40,7 @@ namespace DataToBusinessSynthesizer
     /// An ObjectContext that reports adds, changes and deletes in two phases: the "ing" events
     /// during SavingChanges and the "ed" events after a successful SaveChanges.
     /// </summary>
-    public class ObjectContextAware : System.Data.Objects.ObjectContext, DataChangesBrokerInterface
+    public class ObjectContextAware : System.Data.Entity.Core.Objects.ObjectContext, DataChangesBrokerInterface
     {
         private readonly IUserIdentityProvider _userIdentityProvider;
 

@@ -1,8 +1,8 @@
 namespace HSMControlApplication
 {
     using System;
-    using System.Data.Objects;
-    using System.Data.Objects.DataClasses;
+    using System.Data.Entity.Core.Objects;
+    using System.Data.Entity.Core.Objects.DataClasses;
     using System.ComponentModel;
     using System.Xml.Serialization;
 

@@ -6,9 +6,9 @@ namespace HSMControlApplication
     /// No Metadata Documentation available.
     /// </summary>
     [global::System.Serializable()]
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="BackupSolutionModel", Name="AgentPool")]
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="BackupSolutionModel", Name="AgentPool")]
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
-    public partial class AgentPool : global::System.Data.Objects.DataClasses.EntityObject
+    public partial class AgentPool : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         #region Factory Method
         
@@ -34,7 +34,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMember()]
         public long AgentPoolId
         {
@@ -48,7 +48,7 @@ namespace HSMControlApplication
                 {
                     OnAgentPoolIdChanging(value);
                     ReportPropertyChanging("AgentPoolId");
-                    _AgentPoolId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _AgentPoolId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     ReportPropertyChanged("AgentPoolId");
                     OnAgentPoolIdChanged();
                 }
@@ -61,7 +61,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMember()]
         public string AgentPoolName
         {
@@ -73,7 +73,7 @@ namespace HSMControlApplication
             {
                 OnAgentPoolNameChanging(value);
                 ReportPropertyChanging("AgentPoolName");
-                _AgentPoolName = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                _AgentPoolName = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                 ReportPropertyChanged("AgentPoolName");
                 OnAgentPoolNameChanged();
             }
@@ -85,7 +85,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMember()]
         public long UserId
         {
@@ -97,7 +97,7 @@ namespace HSMControlApplication
             {
                 OnUserIdChanging(value);
                 ReportPropertyChanging("UserId");
-                _UserId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _UserId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("UserId");
                 OnUserIdChanged();
             }
@@ -109,7 +109,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMember()]
         public bool OnlyForMe
         {
@@ -121,7 +121,7 @@ namespace HSMControlApplication
             {
                 OnOnlyForMeChanging(value);
                 ReportPropertyChanging("OnlyForMe");
-                _OnlyForMe = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _OnlyForMe = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("OnlyForMe");
                 OnOnlyForMeChanged();
             }
@@ -141,18 +141,18 @@ namespace HSMControlApplication
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_Agent_AgentPool_AgentPool", "Agent_AgentPool")]
-        public global::System.Data.Objects.DataClasses.EntityCollection<HSMControlApplication.Agent_AgentPool> Agent_AgentPool
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_Agent_AgentPool_AgentPool", "Agent_AgentPool")]
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<HSMControlApplication.Agent_AgentPool> Agent_AgentPool
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<HSMControlApplication.Agent_AgentPool>("BackupSolutionModel.FK_Agent_AgentPool_AgentPool", "Agent_AgentPool");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<HSMControlApplication.Agent_AgentPool>("BackupSolutionModel.FK_Agent_AgentPool_AgentPool", "Agent_AgentPool");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<HSMControlApplication.Agent_AgentPool>("BackupSolutionModel.FK_Agent_AgentPool_AgentPool", "Agent_AgentPool", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<HSMControlApplication.Agent_AgentPool>("BackupSolutionModel.FK_Agent_AgentPool_AgentPool", "Agent_AgentPool", value);
                 }
             }
         }
@@ -163,16 +163,16 @@ namespace HSMControlApplication
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_AgentPool_User", "User")]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_AgentPool_User", "User")]
         public HSMControlApplication.User User
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.User>("BackupSolutionModel.FK_AgentPool_User", "User").Value;
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.User>("BackupSolutionModel.FK_AgentPool_User", "User").Value;
             }
             set
             {
-                ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.User>("BackupSolutionModel.FK_AgentPool_User", "User").Value = value;
+                ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.User>("BackupSolutionModel.FK_AgentPool_User", "User").Value = value;
             }
         }
 
@@ -181,17 +181,17 @@ namespace HSMControlApplication
         /// </summary>
         [global::System.ComponentModel.BrowsableAttribute(false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        public global::System.Data.Objects.DataClasses.EntityReference<HSMControlApplication.User> UserReference
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityReference<HSMControlApplication.User> UserReference
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.User>("BackupSolutionModel.FK_AgentPool_User", "User");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.User>("BackupSolutionModel.FK_AgentPool_User", "User");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<HSMControlApplication.User>("BackupSolutionModel.FK_AgentPool_User", "User", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<HSMControlApplication.User>("BackupSolutionModel.FK_AgentPool_User", "User", value);
                 }
             }
         }
@@ -202,18 +202,18 @@ namespace HSMControlApplication
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_FileSystemJob_AgentPool", "FileSystemJob")]
-        public global::System.Data.Objects.DataClasses.EntityCollection<HSMControlApplication.FileSystemJob> FileSystemJob
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_FileSystemJob_AgentPool", "FileSystemJob")]
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<HSMControlApplication.FileSystemJob> FileSystemJob
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<HSMControlApplication.FileSystemJob>("BackupSolutionModel.FK_FileSystemJob_AgentPool", "FileSystemJob");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<HSMControlApplication.FileSystemJob>("BackupSolutionModel.FK_FileSystemJob_AgentPool", "FileSystemJob");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<HSMControlApplication.FileSystemJob>("BackupSolutionModel.FK_FileSystemJob_AgentPool", "FileSystemJob", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<HSMControlApplication.FileSystemJob>("BackupSolutionModel.FK_FileSystemJob_AgentPool", "FileSystemJob", value);
                 }
             }
         }

@@ -6,9 +6,9 @@ namespace HSMControlApplication
     /// No Metadata Documentation available.
     /// </summary>
     [global::System.Serializable()]
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="BackupSolutionModel", Name="AgentResource")]
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="BackupSolutionModel", Name="AgentResource")]
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
-    public partial class AgentResource : global::System.Data.Objects.DataClasses.EntityObject
+    public partial class AgentResource : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         #region Factory Method
         
@@ -40,7 +40,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMember()]
         public long AgentResourceId
         {
@@ -54,7 +54,7 @@ namespace HSMControlApplication
                 {
                     OnAgentResourceIdChanging(value);
                     ReportPropertyChanging("AgentResourceId");
-                    _AgentResourceId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _AgentResourceId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     ReportPropertyChanged("AgentResourceId");
                     OnAgentResourceIdChanged();
                 }
@@ -67,7 +67,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMember()]
         public string AgentResourceAddressInProtocol
         {
@@ -79,7 +79,7 @@ namespace HSMControlApplication
             {
                 OnAgentResourceAddressInProtocolChanging(value);
                 ReportPropertyChanging("AgentResourceAddressInProtocol");
-                _AgentResourceAddressInProtocol = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                _AgentResourceAddressInProtocol = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                 ReportPropertyChanged("AgentResourceAddressInProtocol");
                 OnAgentResourceAddressInProtocolChanged();
             }
@@ -91,7 +91,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMember()]
         public string AgentResourceUsername
         {
@@ -103,7 +103,7 @@ namespace HSMControlApplication
             {
                 OnAgentResourceUsernameChanging(value);
                 ReportPropertyChanging("AgentResourceUsername");
-                _AgentResourceUsername = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                _AgentResourceUsername = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                 ReportPropertyChanged("AgentResourceUsername");
                 OnAgentResourceUsernameChanged();
             }
@@ -115,7 +115,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMember()]
         public string AgentResourcePassword
         {
@@ -127,7 +127,7 @@ namespace HSMControlApplication
             {
                 OnAgentResourcePasswordChanging(value);
                 ReportPropertyChanging("AgentResourcePassword");
-                _AgentResourcePassword = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                _AgentResourcePassword = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                 ReportPropertyChanged("AgentResourcePassword");
                 OnAgentResourcePasswordChanged();
             }
@@ -139,7 +139,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMember()]
         public long AgentId
         {
@@ -151,7 +151,7 @@ namespace HSMControlApplication
             {
                 OnAgentIdChanging(value);
                 ReportPropertyChanging("AgentId");
-                _AgentId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _AgentId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("AgentId");
                 OnAgentIdChanged();
             }
@@ -163,7 +163,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMember()]
         public int ResourceType
         {
@@ -175,7 +175,7 @@ namespace HSMControlApplication
             {
                 OnResourceTypeChanging(value);
                 ReportPropertyChanging("ResourceType");
-                _ResourceType = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _ResourceType = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("ResourceType");
                 OnResourceTypeChanged();
             }
@@ -187,7 +187,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMember()]
         public string AgentResourceName
         {
@@ -199,7 +199,7 @@ namespace HSMControlApplication
             {
                 OnAgentResourceNameChanging(value);
                 ReportPropertyChanging("AgentResourceName");
-                _AgentResourceName = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                _AgentResourceName = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                 ReportPropertyChanged("AgentResourceName");
                 OnAgentResourceNameChanged();
             }
@@ -219,16 +219,16 @@ namespace HSMControlApplication
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_AgentResource_Agent", "Agent")]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_AgentResource_Agent", "Agent")]
         public HSMControlApplication.Agent Agent
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.Agent>("BackupSolutionModel.FK_AgentResource_Agent", "Agent").Value;
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.Agent>("BackupSolutionModel.FK_AgentResource_Agent", "Agent").Value;
             }
             set
             {
-                ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.Agent>("BackupSolutionModel.FK_AgentResource_Agent", "Agent").Value = value;
+                ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.Agent>("BackupSolutionModel.FK_AgentResource_Agent", "Agent").Value = value;
             }
         }
 
@@ -237,17 +237,17 @@ namespace HSMControlApplication
         /// </summary>
         [global::System.ComponentModel.BrowsableAttribute(false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        public global::System.Data.Objects.DataClasses.EntityReference<HSMControlApplication.Agent> AgentReference
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityReference<HSMControlApplication.Agent> AgentReference
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.Agent>("BackupSolutionModel.FK_AgentResource_Agent", "Agent");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.Agent>("BackupSolutionModel.FK_AgentResource_Agent", "Agent");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<HSMControlApplication.Agent>("BackupSolutionModel.FK_AgentResource_Agent", "Agent", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<HSMControlApplication.Agent>("BackupSolutionModel.FK_AgentResource_Agent", "Agent", value);
                 }
             }
         }
@@ -258,18 +258,18 @@ namespace HSMControlApplication
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_AgentResourceMetaData_AgentResource", "AgentResourceMetaData")]
-        public global::System.Data.Objects.DataClasses.EntityCollection<HSMControlApplication.AgentResourceMetaData> AgentResourceMetaData
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_AgentResourceMetaData_AgentResource", "AgentResourceMetaData")]
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<HSMControlApplication.AgentResourceMetaData> AgentResourceMetaData
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<HSMControlApplication.AgentResourceMetaData>("BackupSolutionModel.FK_AgentResourceMetaData_AgentResource", "AgentResourceMetaData");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<HSMControlApplication.AgentResourceMetaData>("BackupSolutionModel.FK_AgentResourceMetaData_AgentResource", "AgentResourceMetaData");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<HSMControlApplication.AgentResourceMetaData>("BackupSolutionModel.FK_AgentResourceMetaData_AgentResource", "AgentResourceMetaData", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<HSMControlApplication.AgentResourceMetaData>("BackupSolutionModel.FK_AgentResourceMetaData_AgentResource", "AgentResourceMetaData", value);
                 }
             }
         }
@@ -280,18 +280,18 @@ namespace HSMControlApplication
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_FileSystemEntry_AgentResource", "FileSystemEntry")]
-        public global::System.Data.Objects.DataClasses.EntityCollection<HSMControlApplication.FileSystemEntry> FileSystemEntry
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_FileSystemEntry_AgentResource", "FileSystemEntry")]
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<HSMControlApplication.FileSystemEntry> FileSystemEntry
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<HSMControlApplication.FileSystemEntry>("BackupSolutionModel.FK_FileSystemEntry_AgentResource", "FileSystemEntry");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<HSMControlApplication.FileSystemEntry>("BackupSolutionModel.FK_FileSystemEntry_AgentResource", "FileSystemEntry");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<HSMControlApplication.FileSystemEntry>("BackupSolutionModel.FK_FileSystemEntry_AgentResource", "FileSystemEntry", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<HSMControlApplication.FileSystemEntry>("BackupSolutionModel.FK_FileSystemEntry_AgentResource", "FileSystemEntry", value);
                 }
             }
         }

@@ -6,9 +6,9 @@ namespace HSMControlApplication
     /// No Metadata Documentation available.
     /// </summary>
     [global::System.Serializable()]
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="BackupSolutionModel", Name="AgentResourceMetaData")]
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="BackupSolutionModel", Name="AgentResourceMetaData")]
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
-    public partial class AgentResourceMetaData : global::System.Data.Objects.DataClasses.EntityObject
+    public partial class AgentResourceMetaData : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         #region Factory Method
         
@@ -32,7 +32,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMember()]
         public int ResourceMetaDataId
         {
@@ -46,7 +46,7 @@ namespace HSMControlApplication
                 {
                     OnResourceMetaDataIdChanging(value);
                     ReportPropertyChanging("ResourceMetaDataId");
-                    _ResourceMetaDataId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _ResourceMetaDataId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     ReportPropertyChanged("ResourceMetaDataId");
                     OnResourceMetaDataIdChanged();
                 }
@@ -59,7 +59,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMember()]
         public string MetadataName
         {
@@ -71,7 +71,7 @@ namespace HSMControlApplication
             {
                 OnMetadataNameChanging(value);
                 ReportPropertyChanging("MetadataName");
-                _MetadataName = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                _MetadataName = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                 ReportPropertyChanged("MetadataName");
                 OnMetadataNameChanged();
             }
@@ -83,7 +83,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMember()]
         public string MetadataValue
         {
@@ -95,7 +95,7 @@ namespace HSMControlApplication
             {
                 OnMetadataValueChanging(value);
                 ReportPropertyChanging("MetadataValue");
-                _MetadataValue = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _MetadataValue = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("MetadataValue");
                 OnMetadataValueChanged();
             }
@@ -107,7 +107,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMember()]
         public long AgentResourceId
         {
@@ -119,7 +119,7 @@ namespace HSMControlApplication
             {
                 OnAgentResourceIdChanging(value);
                 ReportPropertyChanging("AgentResourceId");
-                _AgentResourceId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _AgentResourceId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("AgentResourceId");
                 OnAgentResourceIdChanged();
             }
@@ -139,16 +139,16 @@ namespace HSMControlApplication
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_AgentResourceMetaData_AgentResource", "AgentResource")]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_AgentResourceMetaData_AgentResource", "AgentResource")]
         public HSMControlApplication.AgentResource AgentResource
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.AgentResource>("BackupSolutionModel.FK_AgentResourceMetaData_AgentResource", "AgentResource").Value;
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.AgentResource>("BackupSolutionModel.FK_AgentResourceMetaData_AgentResource", "AgentResource").Value;
             }
             set
             {
-                ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.AgentResource>("BackupSolutionModel.FK_AgentResourceMetaData_AgentResource", "AgentResource").Value = value;
+                ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.AgentResource>("BackupSolutionModel.FK_AgentResourceMetaData_AgentResource", "AgentResource").Value = value;
             }
         }
 
@@ -157,17 +157,17 @@ namespace HSMControlApplication
         /// </summary>
         [global::System.ComponentModel.BrowsableAttribute(false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        public global::System.Data.Objects.DataClasses.EntityReference<HSMControlApplication.AgentResource> AgentResourceReference
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityReference<HSMControlApplication.AgentResource> AgentResourceReference
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.AgentResource>("BackupSolutionModel.FK_AgentResourceMetaData_AgentResource", "AgentResource");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.AgentResource>("BackupSolutionModel.FK_AgentResourceMetaData_AgentResource", "AgentResource");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<HSMControlApplication.AgentResource>("BackupSolutionModel.FK_AgentResourceMetaData_AgentResource", "AgentResource", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<HSMControlApplication.AgentResource>("BackupSolutionModel.FK_AgentResourceMetaData_AgentResource", "AgentResource", value);
                 }
             }
         }

@@ -6,9 +6,9 @@ namespace HSMControlApplication
     /// No Metadata Documentation available.
     /// </summary>
     [global::System.Serializable()]
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="BackupSolutionModel", Name="Agent_AgentPool")]
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="BackupSolutionModel", Name="Agent_AgentPool")]
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
-    public partial class Agent_AgentPool : global::System.Data.Objects.DataClasses.EntityObject
+    public partial class Agent_AgentPool : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         #region Factory Method
         
@@ -32,7 +32,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMember()]
         public long Agent_AgentPoolId
         {
@@ -46,7 +46,7 @@ namespace HSMControlApplication
                 {
                     OnAgent_AgentPoolIdChanging(value);
                     ReportPropertyChanging("Agent_AgentPoolId");
-                    _Agent_AgentPoolId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _Agent_AgentPoolId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     ReportPropertyChanged("Agent_AgentPoolId");
                     OnAgent_AgentPoolIdChanged();
                 }
@@ -59,7 +59,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMember()]
         public long AgentPoolId
         {
@@ -71,7 +71,7 @@ namespace HSMControlApplication
             {
                 OnAgentPoolIdChanging(value);
                 ReportPropertyChanging("AgentPoolId");
-                _AgentPoolId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _AgentPoolId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("AgentPoolId");
                 OnAgentPoolIdChanged();
             }
@@ -83,7 +83,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMember()]
         public long AgentId
         {
@@ -95,7 +95,7 @@ namespace HSMControlApplication
             {
                 OnAgentIdChanging(value);
                 ReportPropertyChanging("AgentId");
-                _AgentId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _AgentId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("AgentId");
                 OnAgentIdChanged();
             }
@@ -115,16 +115,16 @@ namespace HSMControlApplication
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_Agent_AgentPool_Agent", "Agent")]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_Agent_AgentPool_Agent", "Agent")]
         public HSMControlApplication.Agent Agent
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.Agent>("BackupSolutionModel.FK_Agent_AgentPool_Agent", "Agent").Value;
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.Agent>("BackupSolutionModel.FK_Agent_AgentPool_Agent", "Agent").Value;
             }
             set
             {
-                ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.Agent>("BackupSolutionModel.FK_Agent_AgentPool_Agent", "Agent").Value = value;
+                ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.Agent>("BackupSolutionModel.FK_Agent_AgentPool_Agent", "Agent").Value = value;
             }
         }
 
@@ -133,17 +133,17 @@ namespace HSMControlApplication
         /// </summary>
         [global::System.ComponentModel.BrowsableAttribute(false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        public global::System.Data.Objects.DataClasses.EntityReference<HSMControlApplication.Agent> AgentReference
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityReference<HSMControlApplication.Agent> AgentReference
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.Agent>("BackupSolutionModel.FK_Agent_AgentPool_Agent", "Agent");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.Agent>("BackupSolutionModel.FK_Agent_AgentPool_Agent", "Agent");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<HSMControlApplication.Agent>("BackupSolutionModel.FK_Agent_AgentPool_Agent", "Agent", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<HSMControlApplication.Agent>("BackupSolutionModel.FK_Agent_AgentPool_Agent", "Agent", value);
                 }
             }
         }
@@ -154,16 +154,16 @@ namespace HSMControlApplication
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_Agent_AgentPool_AgentPool", "AgentPool")]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_Agent_AgentPool_AgentPool", "AgentPool")]
         public HSMControlApplication.AgentPool AgentPool
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.AgentPool>("BackupSolutionModel.FK_Agent_AgentPool_AgentPool", "AgentPool").Value;
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.AgentPool>("BackupSolutionModel.FK_Agent_AgentPool_AgentPool", "AgentPool").Value;
             }
             set
             {
-                ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.AgentPool>("BackupSolutionModel.FK_Agent_AgentPool_AgentPool", "AgentPool").Value = value;
+                ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.AgentPool>("BackupSolutionModel.FK_Agent_AgentPool_AgentPool", "AgentPool").Value = value;
             }
         }
 
@@ -172,17 +172,17 @@ namespace HSMControlApplication
         /// </summary>
         [global::System.ComponentModel.BrowsableAttribute(false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        public global::System.Data.Objects.DataClasses.EntityReference<HSMControlApplication.AgentPool> AgentPoolReference
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityReference<HSMControlApplication.AgentPool> AgentPoolReference
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.AgentPool>("BackupSolutionModel.FK_Agent_AgentPool_AgentPool", "AgentPool");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<HSMControlApplication.AgentPool>("BackupSolutionModel.FK_Agent_AgentPool_AgentPool", "AgentPool");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<HSMControlApplication.AgentPool>("BackupSolutionModel.FK_Agent_AgentPool_AgentPool", "AgentPool", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<HSMControlApplication.AgentPool>("BackupSolutionModel.FK_Agent_AgentPool_AgentPool", "AgentPool", value);
                 }
             }
         }

@@ -2,9 +2,9 @@
 
 namespace HSMControlApplication
 {
-    using System.Data.EntityClient;
-    using System.Data.Objects;
-    using System.Data.Objects.DataClasses;
+    using System.Data.Entity.Core.EntityClient;
+    using System.Data.Entity.Core.Objects;
+    using System.Data.Entity.Core.Objects.DataClasses;
     using DataToBusinessSynthesizer;
     
     /// <summary>
@@ -15,7 +15,7 @@ namespace HSMControlApplication
         /// <summary>
         /// Initialize a new BackupSolutionEntities object.
         /// </summary>
-        public BackupSolutionEntities(System.Data.EntityClient.EntityConnection connection, IUserIdentityProvider userNameIdentityProvider) 
+        public BackupSolutionEntities(System.Data.Entity.Core.EntityClient.EntityConnection connection, IUserIdentityProvider userNameIdentityProvider) 
             : base(connection, userNameIdentityProvider, "BackupSolutionEntities")
         {
             // Proxy creation is turned off only in this constructor. The other three constructors

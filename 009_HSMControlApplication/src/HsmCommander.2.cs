@@ -13,7 +13,7 @@ using OrderByInfo = GALROVEL.Utility.Collections.DisplayInfo.OrderByInfo;
 using System.Xml.Serialization;
 using GALROVEL.FileSystem;
 using System.Xml;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 
 namespace HSMControlApplication
 {

@@ -15,7 +15,7 @@ using QueryManagerCacheAndNotification.CacheStorage;
 using GALROVEL.Utility.Collections;
 using FileSystem = HSMDatabaseAccessLayer.DatabaseObjectManager.FileSystem;
 using GALROVEL.Utility;
-using System.Data.Objects.DataClasses;
+using System.Data.Entity.Core.Objects.DataClasses;
 using System.Data.SqlClient;
 using System.Xml.Serialization;
 using DevExpress.Utils;

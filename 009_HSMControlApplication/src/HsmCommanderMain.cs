@@ -23,9 +23,9 @@ using DataToBusinessSynthesizer;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGrid.Views.BandedGrid;
 using System.Data;
-using System.Data.Objects.DataClasses;
+using System.Data.Entity.Core.Objects.DataClasses;
 using DevExpress.Utils;
-using System.Data.EntityClient;
+using System.Data.Entity.Core.EntityClient;
 
 
 namespace HSMControlApplication

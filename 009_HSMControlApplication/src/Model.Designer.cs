@@ -6,10 +6,10 @@ namespace HSMControlApplication
     /// <summary>
     /// No Metadoc comments were found for this Entity
     /// </summary>
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="BackupSolutionModel", Name="FileSystemEntry")]
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="BackupSolutionModel", Name="FileSystemEntry")]
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
     [global::System.Serializable()]
-    public partial class FileSystemEntry : global::System.Data.Objects.DataClasses.EntityObject
+    public partial class FileSystemEntry : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         #region Factory Method
     
@@ -41,7 +41,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadoc comments were found for this property
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public long FileSystemEntryId
         {
@@ -55,7 +55,7 @@ namespace HSMControlApplication
                 {
                     OnFileSystemEntryIdChanging(value);
                     ReportPropertyChanging("FileSystemEntryId");
-                    _FileSystemEntryId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _FileSystemEntryId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     ReportPropertyChanged("FileSystemEntryId");
                     OnFileSystemEntryIdChanged();
                 }
@@ -68,7 +68,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadoc comments were found for this property
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<long> TapeId
         {
@@ -80,7 +80,7 @@ namespace HSMControlApplication
             {
                 OnTapeIdChanging(value);
                 ReportPropertyChanging("TapeId");
-                _TapeId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _TapeId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("TapeId");
                 OnTapeIdChanged();
             }
@@ -92,7 +92,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadoc comments were found for this property
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<long> ParentId
         {
@@ -104,7 +104,7 @@ namespace HSMControlApplication
             {
                 OnParentIdChanging(value);
                 ReportPropertyChanging("ParentId");
-                _ParentId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _ParentId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("ParentId");
                 OnParentIdChanged();
             }
@@ -116,7 +116,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadoc comments were found for this property
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.String FileSystemEntryName
         {
@@ -128,7 +128,7 @@ namespace HSMControlApplication
             {
                 OnFileSystemEntryNameChanging(value);
                 ReportPropertyChanging("FileSystemEntryName");
-                _FileSystemEntryName = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                _FileSystemEntryName = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                 ReportPropertyChanged("FileSystemEntryName");
                 OnFileSystemEntryNameChanged();
             }
@@ -140,7 +140,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadoc comments were found for this property
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Boolean IsDirectoryOrFile
         {
@@ -152,7 +152,7 @@ namespace HSMControlApplication
             {
                 OnIsDirectoryOrFileChanging(value);
                 ReportPropertyChanging("IsDirectoryOrFile");
-                _IsDirectoryOrFile = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _IsDirectoryOrFile = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("IsDirectoryOrFile");
                 OnIsDirectoryOrFileChanged();
             }
@@ -164,7 +164,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadoc comments were found for this property
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<long> ResourceId
         {
@@ -176,7 +176,7 @@ namespace HSMControlApplication
             {
                 OnResourceIdChanging(value);
                 ReportPropertyChanging("ResourceId");
-                _ResourceId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _ResourceId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("ResourceId");
                 OnResourceIdChanged();
             }
@@ -188,7 +188,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadoc comments were found for this property
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.String Linage
         {
@@ -200,7 +200,7 @@ namespace HSMControlApplication
             {
                 OnLinageChanging(value);
                 ReportPropertyChanging("Linage");
-                _Linage = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _Linage = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("Linage");
                 OnLinageChanged();
             }
@@ -212,7 +212,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadoc comments were found for this property
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<long> Size
         {
@@ -224,7 +224,7 @@ namespace HSMControlApplication
             {
                 OnSizeChanging(value);
                 ReportPropertyChanging("Size");
-                _Size = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _Size = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("Size");
                 OnSizeChanged();
             }
@@ -236,7 +236,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadoc comments were found for this property
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.String Linage2
         {
@@ -248,7 +248,7 @@ namespace HSMControlApplication
             {
                 OnLinage2Changing(value);
                 ReportPropertyChanging("Linage2");
-                _Linage2 = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _Linage2 = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("Linage2");
                 OnLinage2Changed();
             }
@@ -260,7 +260,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadoc comments were found for this property
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.DateTime BackupTime
         {
@@ -272,7 +272,7 @@ namespace HSMControlApplication
             {
                 OnBackupTimeChanging(value);
                 ReportPropertyChanging("BackupTime");
-                _BackupTime = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _BackupTime = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("BackupTime");
                 OnBackupTimeChanged();
             }
@@ -284,7 +284,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadoc comments were found for this property
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.DateTime AccessTime
         {
@@ -296,7 +296,7 @@ namespace HSMControlApplication
             {
                 OnAccessTimeChanging(value);
                 ReportPropertyChanging("AccessTime");
-                _AccessTime = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _AccessTime = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("AccessTime");
                 OnAccessTimeChanged();
             }
@@ -308,7 +308,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadoc comments were found for this property
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.DateTime ChangeTime
         {
@@ -320,7 +320,7 @@ namespace HSMControlApplication
             {
                 OnChangeTimeChanging(value);
                 ReportPropertyChanging("ChangeTime");
-                _ChangeTime = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _ChangeTime = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("ChangeTime");
                 OnChangeTimeChanged();
             }
@@ -332,7 +332,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadoc comments were found for this property
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.DateTime CreateTime
         {
@@ -344,7 +344,7 @@ namespace HSMControlApplication
             {
                 OnCreateTimeChanging(value);
                 ReportPropertyChanging("CreateTime");
-                _CreateTime = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _CreateTime = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("CreateTime");
                 OnCreateTimeChanged();
             }
@@ -363,32 +363,32 @@ namespace HSMControlApplication
 	    [global::System.Xml.Serialization.XmlIgnoreAttribute()]
 	    [global::System.Xml.Serialization.SoapIgnoreAttribute()]
 	    [global::System.Runtime.Serialization.DataMemberAttribute()]
-	    [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_FileSystemEntry_AgentResource", "AgentResource")]
+	    [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_FileSystemEntry_AgentResource", "AgentResource")]
 	    public AgentResource AgentResource
 	    {
 		    get
 		    {
-			    return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<AgentResource>("BackupSolutionModel.FK_FileSystemEntry_AgentResource", "AgentResource").Value;
+			    return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<AgentResource>("BackupSolutionModel.FK_FileSystemEntry_AgentResource", "AgentResource").Value;
 		    }
 		    set
 		    {
-				((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<AgentResource>("BackupSolutionModel.FK_FileSystemEntry_AgentResource", "AgentResource").Value = value;
+				((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<AgentResource>("BackupSolutionModel.FK_FileSystemEntry_AgentResource", "AgentResource").Value = value;
 		    }
 	    }
     	
 	    [global::System.Runtime.Serialization.DataMemberAttribute()]
 	    [global::System.ComponentModel.Browsable(false)]
-	    public global::System.Data.Objects.DataClasses.EntityReference<AgentResource> AgentResourceReference
+	    public global::System.Data.Entity.Core.Objects.DataClasses.EntityReference<AgentResource> AgentResourceReference
 	    {
 		    get
 		    {
-			    return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<AgentResource>("BackupSolutionModel.FK_FileSystemEntry_AgentResource", "AgentResource");
+			    return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<AgentResource>("BackupSolutionModel.FK_FileSystemEntry_AgentResource", "AgentResource");
 		    }
 		    set
 		    {
 			    if ((value != null))
 			    {
-					((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<AgentResource>("BackupSolutionModel.FK_FileSystemEntry_AgentResource", "AgentResource", value);
+					((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<AgentResource>("BackupSolutionModel.FK_FileSystemEntry_AgentResource", "AgentResource", value);
 			    }
 		    }
         }
@@ -399,18 +399,18 @@ namespace HSMControlApplication
 	    [global::System.Xml.Serialization.XmlIgnoreAttribute()]
 	    [global::System.Xml.Serialization.SoapIgnoreAttribute()]
 	    [global::System.Runtime.Serialization.DataMemberAttribute()]
-	    [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntry", "FileSystemEntry_FileSystemEntryMetaData")]
-	    public global::System.Data.Objects.DataClasses.EntityCollection<FileSystemEntry_FileSystemEntryMetaData> FileSystemEntry_FileSystemEntryMetaData
+	    [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntry", "FileSystemEntry_FileSystemEntryMetaData")]
+	    public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<FileSystemEntry_FileSystemEntryMetaData> FileSystemEntry_FileSystemEntryMetaData
 	    {
 		    get
 		    {
-			    return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<FileSystemEntry_FileSystemEntryMetaData>("BackupSolutionModel.FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntry", "FileSystemEntry_FileSystemEntryMetaData");
+			    return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<FileSystemEntry_FileSystemEntryMetaData>("BackupSolutionModel.FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntry", "FileSystemEntry_FileSystemEntryMetaData");
 		    }
 		    set
 		    {
 			    if ((value != null))
 			    {
-				    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<FileSystemEntry_FileSystemEntryMetaData>("BackupSolutionModel.FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntry", "FileSystemEntry_FileSystemEntryMetaData", value);
+				    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<FileSystemEntry_FileSystemEntryMetaData>("BackupSolutionModel.FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntry", "FileSystemEntry_FileSystemEntryMetaData", value);
 			    }
 		    }
 	    }
@@ -421,32 +421,32 @@ namespace HSMControlApplication
 	    [global::System.Xml.Serialization.XmlIgnoreAttribute()]
 	    [global::System.Xml.Serialization.SoapIgnoreAttribute()]
 	    [global::System.Runtime.Serialization.DataMemberAttribute()]
-	    [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_TapeFileSystemEntry_Tape", "Tape")]
+	    [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_TapeFileSystemEntry_Tape", "Tape")]
 	    public Tape Tape
 	    {
 		    get
 		    {
-			    return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Tape>("BackupSolutionModel.FK_TapeFileSystemEntry_Tape", "Tape").Value;
+			    return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Tape>("BackupSolutionModel.FK_TapeFileSystemEntry_Tape", "Tape").Value;
 		    }
 		    set
 		    {
-				((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Tape>("BackupSolutionModel.FK_TapeFileSystemEntry_Tape", "Tape").Value = value;
+				((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Tape>("BackupSolutionModel.FK_TapeFileSystemEntry_Tape", "Tape").Value = value;
 		    }
 	    }
     	
 	    [global::System.Runtime.Serialization.DataMemberAttribute()]
 	    [global::System.ComponentModel.Browsable(false)]
-	    public global::System.Data.Objects.DataClasses.EntityReference<Tape> TapeReference
+	    public global::System.Data.Entity.Core.Objects.DataClasses.EntityReference<Tape> TapeReference
 	    {
 		    get
 		    {
-			    return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Tape>("BackupSolutionModel.FK_TapeFileSystemEntry_Tape", "Tape");
+			    return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Tape>("BackupSolutionModel.FK_TapeFileSystemEntry_Tape", "Tape");
 		    }
 		    set
 		    {
 			    if ((value != null))
 			    {
-					((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<Tape>("BackupSolutionModel.FK_TapeFileSystemEntry_Tape", "Tape", value);
+					((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<Tape>("BackupSolutionModel.FK_TapeFileSystemEntry_Tape", "Tape", value);
 			    }
 		    }
         }
@@ -457,18 +457,18 @@ namespace HSMControlApplication
 	    [global::System.Xml.Serialization.XmlIgnoreAttribute()]
 	    [global::System.Xml.Serialization.SoapIgnoreAttribute()]
 	    [global::System.Runtime.Serialization.DataMemberAttribute()]
-	    [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_TapeFileSystemEntry_TapeFileSystemEntry", "FileSystemEntry1")]
-	    public global::System.Data.Objects.DataClasses.EntityCollection<FileSystemEntry> FileSystemEntry1
+	    [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_TapeFileSystemEntry_TapeFileSystemEntry", "FileSystemEntry1")]
+	    public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<FileSystemEntry> FileSystemEntry1
 	    {
 		    get
 		    {
-			    return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<FileSystemEntry>("BackupSolutionModel.FK_TapeFileSystemEntry_TapeFileSystemEntry", "FileSystemEntry1");
+			    return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<FileSystemEntry>("BackupSolutionModel.FK_TapeFileSystemEntry_TapeFileSystemEntry", "FileSystemEntry1");
 		    }
 		    set
 		    {
 			    if ((value != null))
 			    {
-				    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<FileSystemEntry>("BackupSolutionModel.FK_TapeFileSystemEntry_TapeFileSystemEntry", "FileSystemEntry1", value);
+				    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<FileSystemEntry>("BackupSolutionModel.FK_TapeFileSystemEntry_TapeFileSystemEntry", "FileSystemEntry1", value);
 			    }
 		    }
 	    }
@@ -479,32 +479,32 @@ namespace HSMControlApplication
 	    [global::System.Xml.Serialization.XmlIgnoreAttribute()]
 	    [global::System.Xml.Serialization.SoapIgnoreAttribute()]
 	    [global::System.Runtime.Serialization.DataMemberAttribute()]
-	    [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_TapeFileSystemEntry_TapeFileSystemEntry", "FileSystemEntry")]
+	    [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_TapeFileSystemEntry_TapeFileSystemEntry", "FileSystemEntry")]
 	    public FileSystemEntry FileSystemEntry2
 	    {
 		    get
 		    {
-			    return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<FileSystemEntry>("BackupSolutionModel.FK_TapeFileSystemEntry_TapeFileSystemEntry", "FileSystemEntry").Value;
+			    return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<FileSystemEntry>("BackupSolutionModel.FK_TapeFileSystemEntry_TapeFileSystemEntry", "FileSystemEntry").Value;
 		    }
 		    set
 		    {
-				((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<FileSystemEntry>("BackupSolutionModel.FK_TapeFileSystemEntry_TapeFileSystemEntry", "FileSystemEntry").Value = value;
+				((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<FileSystemEntry>("BackupSolutionModel.FK_TapeFileSystemEntry_TapeFileSystemEntry", "FileSystemEntry").Value = value;
 		    }
 	    }
     	
 	    [global::System.Runtime.Serialization.DataMemberAttribute()]
 	    [global::System.ComponentModel.Browsable(false)]
-	    public global::System.Data.Objects.DataClasses.EntityReference<FileSystemEntry> FileSystemEntry2Reference
+	    public global::System.Data.Entity.Core.Objects.DataClasses.EntityReference<FileSystemEntry> FileSystemEntry2Reference
 	    {
 		    get
 		    {
-			    return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<FileSystemEntry>("BackupSolutionModel.FK_TapeFileSystemEntry_TapeFileSystemEntry", "FileSystemEntry");
+			    return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<FileSystemEntry>("BackupSolutionModel.FK_TapeFileSystemEntry_TapeFileSystemEntry", "FileSystemEntry");
 		    }
 		    set
 		    {
 			    if ((value != null))
 			    {
-					((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<FileSystemEntry>("BackupSolutionModel.FK_TapeFileSystemEntry_TapeFileSystemEntry", "FileSystemEntry", value);
+					((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<FileSystemEntry>("BackupSolutionModel.FK_TapeFileSystemEntry_TapeFileSystemEntry", "FileSystemEntry", value);
 			    }
 		    }
         }
@@ -556,10 +556,10 @@ namespace HSMControlApplication
     /// <summary>
     /// No Metadoc comments were found for this Entity
     /// </summary>
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="BackupSolutionModel", Name="FileSystemEntry_FileSystemEntryMetaData")]
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="BackupSolutionModel", Name="FileSystemEntry_FileSystemEntryMetaData")]
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
     [global::System.Serializable()]
-    public partial class FileSystemEntry_FileSystemEntryMetaData : global::System.Data.Objects.DataClasses.EntityObject
+    public partial class FileSystemEntry_FileSystemEntryMetaData : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         #region Factory Method
     
@@ -583,7 +583,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadoc comments were found for this property
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public long FileSystemEntry_MetaDataId
         {
@@ -597,7 +597,7 @@ namespace HSMControlApplication
                 {
                     OnFileSystemEntry_MetaDataIdChanging(value);
                     ReportPropertyChanging("FileSystemEntry_MetaDataId");
-                    _FileSystemEntry_MetaDataId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _FileSystemEntry_MetaDataId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     ReportPropertyChanged("FileSystemEntry_MetaDataId");
                     OnFileSystemEntry_MetaDataIdChanged();
                 }
@@ -610,7 +610,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadoc comments were found for this property
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public long FileSystemEntryId
         {
@@ -622,7 +622,7 @@ namespace HSMControlApplication
             {
                 OnFileSystemEntryIdChanging(value);
                 ReportPropertyChanging("FileSystemEntryId");
-                _FileSystemEntryId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _FileSystemEntryId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("FileSystemEntryId");
                 OnFileSystemEntryIdChanged();
             }
@@ -634,7 +634,7 @@ namespace HSMControlApplication
         /// <summary>
         /// No Metadoc comments were found for this property
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public long FileSystemEntryMetaDataId
         {
@@ -646,7 +646,7 @@ namespace HSMControlApplication
             {
                 OnFileSystemEntryMetaDataIdChanging(value);
                 ReportPropertyChanging("FileSystemEntryMetaDataId");
-                _FileSystemEntryMetaDataId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _FileSystemEntryMetaDataId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 ReportPropertyChanged("FileSystemEntryMetaDataId");
                 OnFileSystemEntryMetaDataIdChanged();
             }
@@ -664,32 +664,32 @@ namespace HSMControlApplication
     	    [global::System.Xml.Serialization.XmlIgnoreAttribute()]
     	    [global::System.Xml.Serialization.SoapIgnoreAttribute()]
     	    [global::System.Runtime.Serialization.DataMemberAttribute()]
-    	    [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntry", "FileSystemEntry")]
+    	    [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntry", "FileSystemEntry")]
     	    public FileSystemEntry FileSystemEntry
     	    {
     		    get
     		    {
-    			    return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<FileSystemEntry>("BackupSolutionModel.FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntry", "FileSystemEntry").Value;
+    			    return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<FileSystemEntry>("BackupSolutionModel.FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntry", "FileSystemEntry").Value;
     		    }
     		    set
     		    {
-     				((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<FileSystemEntry>("BackupSolutionModel.FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntry", "FileSystemEntry").Value = value;
+     				((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<FileSystemEntry>("BackupSolutionModel.FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntry", "FileSystemEntry").Value = value;
      		    }
     	    }
         	
     	    [global::System.Runtime.Serialization.DataMemberAttribute()]
     	    [global::System.ComponentModel.Browsable(false)]
-    	    public global::System.Data.Objects.DataClasses.EntityReference<FileSystemEntry> FileSystemEntryReference
+    	    public global::System.Data.Entity.Core.Objects.DataClasses.EntityReference<FileSystemEntry> FileSystemEntryReference
     	    {
     		    get
     		    {
-    			    return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<FileSystemEntry>("BackupSolutionModel.FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntry", "FileSystemEntry");
+    			    return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<FileSystemEntry>("BackupSolutionModel.FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntry", "FileSystemEntry");
     		    }
     		    set
     		    {
     			    if ((value != null))
     			    {
-     					((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<FileSystemEntry>("BackupSolutionModel.FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntry", "FileSystemEntry", value);
+     					((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<FileSystemEntry>("BackupSolutionModel.FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntry", "FileSystemEntry", value);
     			    }
     		    }
             }
@@ -699,32 +699,32 @@ namespace HSMControlApplication
     	    [global::System.Xml.Serialization.XmlIgnoreAttribute()]
     	    [global::System.Xml.Serialization.SoapIgnoreAttribute()]
     	    [global::System.Runtime.Serialization.DataMemberAttribute()]
-    	    [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntryMetaData", "FileSystemEntryMetaData")]
+    	    [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntryMetaData", "FileSystemEntryMetaData")]
     	    public FileSystemEntryMetaData FileSystemEntryMetaData
     	    {
     		    get
     		    {
-    			    return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<FileSystemEntryMetaData>("BackupSolutionModel.FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntryMetaData", "FileSystemEntryMetaData").Value;
+    			    return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<FileSystemEntryMetaData>("BackupSolutionModel.FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntryMetaData", "FileSystemEntryMetaData").Value;
     		    }
     		    set
     		    {
-     				((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<FileSystemEntryMetaData>("BackupSolutionModel.FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntryMetaData", "FileSystemEntryMetaData").Value = value;
+     				((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<FileSystemEntryMetaData>("BackupSolutionModel.FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntryMetaData", "FileSystemEntryMetaData").Value = value;
      		    }
     	    }
         	
     	    [global::System.Runtime.Serialization.DataMemberAttribute()]
     	    [global::System.ComponentModel.Browsable(false)]
-    	    public global::System.Data.Objects.DataClasses.EntityReference<FileSystemEntryMetaData> FileSystemEntryMetaDataReference
+    	    public global::System.Data.Entity.Core.Objects.DataClasses.EntityReference<FileSystemEntryMetaData> FileSystemEntryMetaDataReference
     	    {
     		    get
     		    {
-    			    return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<FileSystemEntryMetaData>("BackupSolutionModel.FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntryMetaData", "FileSystemEntryMetaData");
+    			    return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<FileSystemEntryMetaData>("BackupSolutionModel.FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntryMetaData", "FileSystemEntryMetaData");
     		    }
     		    set
     		    {
     			    if ((value != null))
     			    {
-     					((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<FileSystemEntryMetaData>("BackupSolutionModel.FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntryMetaData", "FileSystemEntryMetaData", value);
+     					((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<FileSystemEntryMetaData>("BackupSolutionModel.FK_FileSystemEntry_FileSystemEntryMetaData_FileSystemEntryMetaData", "FileSystemEntryMetaData", value);
     			    }
     		    }
             }
@@ -734,18 +734,18 @@ namespace HSMControlApplication
     	    [global::System.Xml.Serialization.XmlIgnoreAttribute()]
     	    [global::System.Xml.Serialization.SoapIgnoreAttribute()]
     	    [global::System.Runtime.Serialization.DataMemberAttribute()]
-    	    [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_FileSystemEntryMetadataValue_FileSystemEntry_FileSystemEntryMetaData", "FileSystemEntryMetadataValue")]
-    	    public global::System.Data.Objects.DataClasses.EntityCollection<FileSystemEntryMetadataValue> FileSystemEntryMetadataValue
+    	    [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_FileSystemEntryMetadataValue_FileSystemEntry_FileSystemEntryMetaData", "FileSystemEntryMetadataValue")]
+    	    public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<FileSystemEntryMetadataValue> FileSystemEntryMetadataValue
     	    {
     		    get
     		    {
-    			    return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<FileSystemEntryMetadataValue>("BackupSolutionModel.FK_FileSystemEntryMetadataValue_FileSystemEntry_FileSystemEntryMetaData", "FileSystemEntryMetadataValue");
+    			    return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<FileSystemEntryMetadataValue>("BackupSolutionModel.FK_FileSystemEntryMetadataValue_FileSystemEntry_FileSystemEntryMetaData", "FileSystemEntryMetadataValue");
     		    }
     		    set
     		    {
     			    if ((value != null))
     			    {
-     				    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<FileSystemEntryMetadataValue>("BackupSolutionModel.FK_FileSystemEntryMetadataValue_FileSystemEntry_FileSystemEntryMetaData", "FileSystemEntryMetadataValue", value);
+     				    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<FileSystemEntryMetadataValue>("BackupSolutionModel.FK_FileSystemEntryMetadataValue_FileSystemEntry_FileSystemEntryMetaData", "FileSystemEntryMetadataValue", value);
      			    }
     		    }
             }

@@ -6,8 +6,8 @@ namespace HSMControlApplication
     /// </summary>
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference = true)]
     [global::System.Serializable()]
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="BackupSolutionModel", Name="ScheduleUnitCalendar")]
-    public class ScheduleUnitCalendar : global::System.Data.Objects.DataClasses.EntityObject
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="BackupSolutionModel", Name="ScheduleUnitCalendar")]
+    public class ScheduleUnitCalendar : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         /// <summary>
         /// Fills only the members the model marks non-nullable. A null calendarName throws here,
@@ -22,7 +22,7 @@ namespace HSMControlApplication
         }
         #region Primitive Properties
     
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public int ScheduleUnitCalendarId
         {
@@ -38,14 +38,14 @@ namespace HSMControlApplication
                 if (_ScheduleUnitCalendarId != value)
                 {
                     this.ReportPropertyChanging("ScheduleUnitCalendarId");
-                    _ScheduleUnitCalendarId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _ScheduleUnitCalendarId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("ScheduleUnitCalendarId");
                 }
             }
         }
         private int _ScheduleUnitCalendarId;
     
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string CalendarName
         {
@@ -58,7 +58,7 @@ namespace HSMControlApplication
                 this.ReportPropertyChanging("CalendarName");
                 // Passing false makes a null name throw a ConstraintException instead of being
                 // stored. There is no equality check here, so every write reports a change.
-                _CalendarName = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                _CalendarName = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                 this.ReportPropertyChanged("CalendarName");
             }
         }
@@ -70,14 +70,14 @@ namespace HSMControlApplication
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_ScheduleUnit_ScheduleUnitCalender", "ScheduleUnit")]
-        public global::System.Data.Objects.DataClasses.EntityCollection<ScheduleUnit> ScheduleUnit
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_ScheduleUnit_ScheduleUnitCalender", "ScheduleUnit")]
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<ScheduleUnit> ScheduleUnit
         {
             get
             {
                 // The relationship and role names must match the model exactly, spelling included,
                 // or the lookup fails at run time.
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<ScheduleUnit>("BackupSolutionModel.FK_ScheduleUnit_ScheduleUnitCalender", "ScheduleUnit");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<ScheduleUnit>("BackupSolutionModel.FK_ScheduleUnit_ScheduleUnitCalender", "ScheduleUnit");
             }
             set
             {
@@ -85,7 +85,7 @@ namespace HSMControlApplication
                 // Add or remove schedule units through the collection itself.
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<ScheduleUnit>("BackupSolutionModel.FK_ScheduleUnit_ScheduleUnitCalender", "ScheduleUnit", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<ScheduleUnit>("BackupSolutionModel.FK_ScheduleUnit_ScheduleUnitCalender", "ScheduleUnit", value);
                 }
             }
         }

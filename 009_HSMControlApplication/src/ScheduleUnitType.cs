@@ -6,8 +6,8 @@ namespace HSMControlApplication
     /// </summary>
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference = true)]
     [global::System.Serializable()]
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="BackupSolutionModel", Name="ScheduleUnitType")]
-    public class ScheduleUnitType : global::System.Data.Objects.DataClasses.EntityObject
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="BackupSolutionModel", Name="ScheduleUnitType")]
+    public class ScheduleUnitType : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         /// <summary>
         /// Takes every non-nullable member. The key is a long here, unlike the int key of
@@ -22,7 +22,7 @@ namespace HSMControlApplication
         }
         #region Primitive Properties
     
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public long ScheduleUnitTypeId
         {
@@ -37,14 +37,14 @@ namespace HSMControlApplication
                 if (_ScheduleUnitTypeId != value)
                 {
                     this.ReportPropertyChanging("ScheduleUnitTypeId");
-                    _ScheduleUnitTypeId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _ScheduleUnitTypeId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("ScheduleUnitTypeId");
                 }
             }
         }
         private long _ScheduleUnitTypeId;
     
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string ScheduleUnitTypeName
         {
@@ -57,7 +57,7 @@ namespace HSMControlApplication
                 this.ReportPropertyChanging("ScheduleUnitTypeName");
                 // False forbids null: assigning null throws a ConstraintException before any value
                 // is stored.
-                _ScheduleUnitTypeName = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                _ScheduleUnitTypeName = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                 this.ReportPropertyChanged("ScheduleUnitTypeName");
             }
         }
@@ -69,14 +69,14 @@ namespace HSMControlApplication
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_ScheduleUnit_ScheduleUnitType", "ScheduleUnit")]
-        public global::System.Data.Objects.DataClasses.EntityCollection<ScheduleUnit> ScheduleUnit
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_ScheduleUnit_ScheduleUnitType", "ScheduleUnit")]
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<ScheduleUnit> ScheduleUnit
         {
             get
             {
                 // The relationship name must match the model's association name character for
                 // character.
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<ScheduleUnit>("BackupSolutionModel.FK_ScheduleUnit_ScheduleUnitType", "ScheduleUnit");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<ScheduleUnit>("BackupSolutionModel.FK_ScheduleUnit_ScheduleUnitType", "ScheduleUnit");
             }
             set
             {
@@ -84,7 +84,7 @@ namespace HSMControlApplication
                 // membership through the collection's own methods.
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<ScheduleUnit>("BackupSolutionModel.FK_ScheduleUnit_ScheduleUnitType", "ScheduleUnit", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<ScheduleUnit>("BackupSolutionModel.FK_ScheduleUnit_ScheduleUnitType", "ScheduleUnit", value);
                 }
             }
         }

@@ -2,8 +2,8 @@ namespace HSMControlApplication
 {
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference = true)]
     [global::System.Serializable()]
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="BackupSolutionModel", Name="Search")]
-    public class Search : global::System.Data.Objects.DataClasses.EntityObject
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="BackupSolutionModel", Name="Search")]
+    public class Search : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         /// <summary>
         /// Sets every member the model requires; a null suggestionText throws from its setter. Rank
@@ -19,7 +19,7 @@ namespace HSMControlApplication
         }
         #region Primitive Properties
     
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public long Id
         {
@@ -34,14 +34,14 @@ namespace HSMControlApplication
                 if (_Id != value)
                 {
                     this.ReportPropertyChanging("Id");
-                    _Id = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _Id = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("Id");
                 }
             }
         }
         private long _Id;
     
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string SuggestionText
         {
@@ -53,13 +53,13 @@ namespace HSMControlApplication
             {
                 this.ReportPropertyChanging("SuggestionText");
                 // False means null is rejected with a ConstraintException.
-                _SuggestionText = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                _SuggestionText = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                 this.ReportPropertyChanged("SuggestionText");
             }
         }
         private string _SuggestionText;
     
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public int Rank
         {
@@ -72,7 +72,7 @@ namespace HSMControlApplication
                 // Rank reports a change on every write, even when the value is unchanged, so
                 // tracking can mark it modified without a new value.
                 this.ReportPropertyChanging("Rank");
-                _Rank = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _Rank = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("Rank");
             }
         }

@@ -2,8 +2,8 @@ namespace HSMControlApplication
 {
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference = true)]
     [global::System.Serializable()]
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="BackupSolutionModel", Name="ServiceFunction")]
-    public class ServiceFunction : global::System.Data.Objects.DataClasses.EntityObject
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="BackupSolutionModel", Name="ServiceFunction")]
+    public class ServiceFunction : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         /// <summary>
         /// Only the key and name are required; ServiceFunctionDescrition stays null until set.
@@ -17,7 +17,7 @@ namespace HSMControlApplication
         }
         #region Primitive Properties
     
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public long ServiceFunctionId
         {
@@ -32,14 +32,14 @@ namespace HSMControlApplication
                 if (_ServiceFunctionId != value)
                 {
                     this.ReportPropertyChanging("ServiceFunctionId");
-                    _ServiceFunctionId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _ServiceFunctionId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("ServiceFunctionId");
                 }
             }
         }
         private long _ServiceFunctionId;
     
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string ServiceFunctionName
         {
@@ -52,13 +52,13 @@ namespace HSMControlApplication
                 this.ReportPropertyChanging("ServiceFunctionName");
                 // A null name throws a ConstraintException because the model marks it
                 // non-nullable.
-                _ServiceFunctionName = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                _ServiceFunctionName = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                 this.ReportPropertyChanged("ServiceFunctionName");
             }
         }
         private string _ServiceFunctionName;
     
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string ServiceFunctionDescrition
         {
@@ -71,7 +71,7 @@ namespace HSMControlApplication
                 this.ReportPropertyChanging("ServiceFunctionDescrition");
                 // True lets null through, matching the nullable column; this is why the factory
                 // leaves the member out.
-                _ServiceFunctionDescrition = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _ServiceFunctionDescrition = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("ServiceFunctionDescrition");
             }
         }
@@ -87,14 +87,14 @@ namespace HSMControlApplication
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_Role_ServiceFunction_ServiceFunction", "Role_ServiceFunction")]
-        public global::System.Data.Objects.DataClasses.EntityCollection<Role_ServiceFunction> Role_ServiceFunction
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_Role_ServiceFunction_ServiceFunction", "Role_ServiceFunction")]
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<Role_ServiceFunction> Role_ServiceFunction
         {
             get
             {
                 // The association and role names must match the model exactly, or the collection
                 // cannot be resolved.
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<Role_ServiceFunction>("BackupSolutionModel.FK_Role_ServiceFunction_ServiceFunction", "Role_ServiceFunction");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<Role_ServiceFunction>("BackupSolutionModel.FK_Role_ServiceFunction_ServiceFunction", "Role_ServiceFunction");
             }
             set
             {
@@ -102,7 +102,7 @@ namespace HSMControlApplication
                 // through the collection.
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<Role_ServiceFunction>("BackupSolutionModel.FK_Role_ServiceFunction_ServiceFunction", "Role_ServiceFunction", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<Role_ServiceFunction>("BackupSolutionModel.FK_Role_ServiceFunction_ServiceFunction", "Role_ServiceFunction", value);
                 }
             }
         }

@@ -6,8 +6,8 @@ namespace HSMControlApplication
     /// </summary>
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference = true)]
     [global::System.Serializable()]
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="BackupSolutionModel", Name="SuccessFulJobRequest")]
-    public class SuccessFulJobRequest : global::System.Data.Objects.DataClasses.EntityObject
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="BackupSolutionModel", Name="SuccessFulJobRequest")]
+    public class SuccessFulJobRequest : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         /// <summary>
         /// Requires the key, the job id and the three non-nullable times; ScheduledOut and Result
@@ -27,7 +27,7 @@ namespace HSMControlApplication
         }
         #region Primitive Properties
     
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public long SuccessfulJobRequestId
         {
@@ -42,14 +42,14 @@ namespace HSMControlApplication
                 if (_SuccessfulJobRequestId != value)
                 {
                     this.ReportPropertyChanging("SuccessfulJobRequestId");
-                    _SuccessfulJobRequestId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _SuccessfulJobRequestId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("SuccessfulJobRequestId");
                 }
             }
         }
         private long _SuccessfulJobRequestId;
     
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public long FileSystemJobId
         {
@@ -62,13 +62,13 @@ namespace HSMControlApplication
                 // No equality check, so each write reports a change even when the job id is the
                 // same.
                 this.ReportPropertyChanging("FileSystemJobId");
-                _FileSystemJobId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _FileSystemJobId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("FileSystemJobId");
             }
         }
         private long _FileSystemJobId;
     
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.DateTime StartTime
         {
@@ -81,13 +81,13 @@ namespace HSMControlApplication
                 this.ReportPropertyChanging("StartTime");
                 // DateTime is not nullable here, so a row that never had StartTime set holds
                 // DateTime.MinValue rather than null.
-                _StartTime = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _StartTime = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("StartTime");
             }
         }
         private global::System.DateTime _StartTime;
     
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.DateTime EndTime
         {
@@ -98,13 +98,13 @@ namespace HSMControlApplication
             set
             {
                 this.ReportPropertyChanging("EndTime");
-                _EndTime = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _EndTime = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("EndTime");
             }
         }
         private global::System.DateTime _EndTime;
     
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.DateTime ScheduledIn
         {
@@ -115,7 +115,7 @@ namespace HSMControlApplication
             set
             {
                 this.ReportPropertyChanging("ScheduledIn");
-                _ScheduledIn = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _ScheduledIn = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("ScheduledIn");
             }
         }
@@ -125,7 +125,7 @@ namespace HSMControlApplication
         /// Nullable, so null means no ScheduledOut value has been recorded; the factory leaves it
         /// null.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<global::System.DateTime> ScheduledOut
         {
@@ -136,13 +136,13 @@ namespace HSMControlApplication
             set
             {
                 this.ReportPropertyChanging("ScheduledOut");
-                _ScheduledOut = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _ScheduledOut = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("ScheduledOut");
             }
         }
         private global::System.Nullable<global::System.DateTime> _ScheduledOut;
     
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string Result
         {
@@ -154,7 +154,7 @@ namespace HSMControlApplication
             {
                 this.ReportPropertyChanging("Result");
                 // True accepts null, so a row may have no Result text.
-                _Result = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _Result = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("Result");
             }
         }
@@ -170,19 +170,19 @@ namespace HSMControlApplication
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_SuccessFulJobRequest_FileSystemJob", "FileSystemJob")]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("BackupSolutionModel", "FK_SuccessFulJobRequest_FileSystemJob", "FileSystemJob")]
         public global::HSMControlApplication.FileSystemJob FileSystemJob
         {
             get
             {
                 // Returns null when no related job is loaded for this row.
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<global::HSMControlApplication.FileSystemJob>("BackupSolutionModel.FK_SuccessFulJobRequest_FileSystemJob", "FileSystemJob").Value;
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<global::HSMControlApplication.FileSystemJob>("BackupSolutionModel.FK_SuccessFulJobRequest_FileSystemJob", "FileSystemJob").Value;
             }
             // Assigning null clears the reference, unlike the FileSystemJobReference setter, which
             // ignores null.
             set
             {
-                ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<global::HSMControlApplication.FileSystemJob>("BackupSolutionModel.FK_SuccessFulJobRequest_FileSystemJob", "FileSystemJob").Value = value;
+                ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<global::HSMControlApplication.FileSystemJob>("BackupSolutionModel.FK_SuccessFulJobRequest_FileSystemJob", "FileSystemJob").Value = value;
             }
         }
     
@@ -192,18 +192,18 @@ namespace HSMControlApplication
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         [global::System.ComponentModel.BrowsableAttribute(false)]
-        public global::System.Data.Objects.DataClasses.EntityReference<global::HSMControlApplication.FileSystemJob> FileSystemJobReference
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityReference<global::HSMControlApplication.FileSystemJob> FileSystemJobReference
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<global::HSMControlApplication.FileSystemJob>("BackupSolutionModel.FK_SuccessFulJobRequest_FileSystemJob", "FileSystemJob");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<global::HSMControlApplication.FileSystemJob>("BackupSolutionModel.FK_SuccessFulJobRequest_FileSystemJob", "FileSystemJob");
             }
             set
             {
                 // Null is ignored, so the existing reference object is kept.
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<global::HSMControlApplication.FileSystemJob>("BackupSolutionModel.FK_SuccessFulJobRequest_FileSystemJob", "FileSystemJob", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<global::HSMControlApplication.FileSystemJob>("BackupSolutionModel.FK_SuccessFulJobRequest_FileSystemJob", "FileSystemJob", value);
                 }
             }
         }

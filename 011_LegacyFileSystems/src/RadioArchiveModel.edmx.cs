@@ -7,10 +7,10 @@ namespace LegacyFileSystems
     /// <summary>
     /// بایگانی رسانه‌ها
     /// </summary>
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="RadioArchiveModel", Name="Archive")]
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="RadioArchiveModel", Name="Archive")]
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
     [global::System.Serializable()]
-    public class Archive : global::System.Data.Objects.DataClasses.EntityObject
+    public class Archive : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         /// <summary>
         /// Create a new Archive object.
@@ -38,7 +38,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Int32 ID
         {
@@ -65,7 +65,7 @@ namespace LegacyFileSystems
                     this.ReportPropertyChanging("ID");
                     // SetValidValue for a non-nullable Int32 passes the value through unchanged;
                     // any int, including 0 and negatives, is accepted here.
-                    _ID = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "ID");
+                    _ID = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "ID");
                     this.ReportPropertyChanged("ID");
                 }
             }
@@ -75,7 +75,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> NoeManba
         {
@@ -93,7 +93,7 @@ namespace LegacyFileSystems
                 this.ReportPropertyChanging("NoeManba");
                 // The Nullable<Int32> overload of SetValidValue accepts null, matching
                 // IsNullable=true on the attribute, so clearing the value stores a database NULL.
-                _NoeManba = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "NoeManba");
+                _NoeManba = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "NoeManba");
                 this.ReportPropertyChanged("NoeManba");
             }
         }
@@ -102,7 +102,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> Mozoo
         {
@@ -113,7 +113,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("Mozoo");
-                _Mozoo = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "Mozoo");
+                _Mozoo = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "Mozoo");
                 this.ReportPropertyChanged("Mozoo");
             }
         }
@@ -122,7 +122,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public System.String onvan
         {
@@ -137,7 +137,7 @@ namespace LegacyFileSystems
                 // than rejected. Empty strings are kept as empty strings, distinct from null. No
                 // length limit is checked at this point; an overlong value fails only when the
                 // store rejects it during SaveChanges.
-                _onvan = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "onvan");
+                _onvan = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "onvan");
                 this.ReportPropertyChanged("onvan");
             }
         }
@@ -146,7 +146,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> NoeMianBarname
         {
@@ -159,7 +159,7 @@ namespace LegacyFileSystems
                 this.ReportPropertyChanging("NoeMianBarname");
                 // Same pattern as the other nullable integers: null is accepted and no range is
                 // checked, so any Int32 value reaches the database unchanged.
-                _NoeMianBarname = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "NoeMianBarname");
+                _NoeMianBarname = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "NoeMianBarname");
                 this.ReportPropertyChanged("NoeMianBarname");
             }
         }
@@ -168,7 +168,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> NoeMoosighi
         {
@@ -179,7 +179,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("NoeMoosighi");
-                _NoeMoosighi = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "NoeMoosighi");
+                _NoeMoosighi = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "NoeMoosighi");
                 this.ReportPropertyChanged("NoeMoosighi");
             }
         }
@@ -188,7 +188,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> monasebat
         {
@@ -199,7 +199,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("monasebat");
-                _monasebat = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "monasebat");
+                _monasebat = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "monasebat");
                 this.ReportPropertyChanged("monasebat");
             }
         }
@@ -208,7 +208,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> khanandeh
         {
@@ -219,7 +219,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("khanandeh");
-                _khanandeh = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "khanandeh");
+                _khanandeh = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "khanandeh");
                 this.ReportPropertyChanged("khanandeh");
             }
         }
@@ -228,7 +228,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> zaban
         {
@@ -239,7 +239,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("zaban");
-                _zaban = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "zaban");
+                _zaban = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "zaban");
                 this.ReportPropertyChanged("zaban");
             }
         }
@@ -248,7 +248,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> ghari
         {
@@ -259,7 +259,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("ghari");
-                _ghari = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "ghari");
+                _ghari = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "ghari");
                 this.ReportPropertyChanged("ghari");
             }
         }
@@ -268,7 +268,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> karshenas
         {
@@ -279,7 +279,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("karshenas");
-                _karshenas = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "karshenas");
+                _karshenas = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "karshenas");
                 this.ReportPropertyChanged("karshenas");
             }
         }
@@ -288,7 +288,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> tahiehKonandeh
         {
@@ -299,7 +299,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("tahiehKonandeh");
-                _tahiehKonandeh = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "tahiehKonandeh");
+                _tahiehKonandeh = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "tahiehKonandeh");
                 this.ReportPropertyChanged("tahiehKonandeh");
             }
         }
@@ -308,7 +308,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> gooyandeh
         {
@@ -319,7 +319,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("gooyandeh");
-                _gooyandeh = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "gooyandeh");
+                _gooyandeh = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "gooyandeh");
                 this.ReportPropertyChanged("gooyandeh");
             }
         }
@@ -328,7 +328,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> GozareshGar
         {
@@ -339,7 +339,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("GozareshGar");
-                _GozareshGar = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "GozareshGar");
+                _GozareshGar = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "GozareshGar");
                 this.ReportPropertyChanged("GozareshGar");
             }
         }
@@ -348,7 +348,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> SedaBardar
         {
@@ -359,7 +359,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("SedaBardar");
-                _SedaBardar = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "SedaBardar");
+                _SedaBardar = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "SedaBardar");
                 this.ReportPropertyChanged("SedaBardar");
             }
         }
@@ -368,7 +368,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public System.String nameKarbar
         {
@@ -381,7 +381,7 @@ namespace LegacyFileSystems
                 this.ReportPropertyChanging("nameKarbar");
                 // nameKarbar is a free string with nullable validation only. No format or length
                 // is enforced here.
-                _nameKarbar = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "nameKarbar");
+                _nameKarbar = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "nameKarbar");
                 this.ReportPropertyChanged("nameKarbar");
             }
         }
@@ -390,7 +390,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> GhabeliatePakhsh
         {
@@ -401,7 +401,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("GhabeliatePakhsh");
-                _GhabeliatePakhsh = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "GhabeliatePakhsh");
+                _GhabeliatePakhsh = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "GhabeliatePakhsh");
                 this.ReportPropertyChanged("GhabeliatePakhsh");
             }
         }
@@ -410,7 +410,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> AhangSaz
         {
@@ -421,7 +421,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("AhangSaz");
-                _AhangSaz = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "AhangSaz");
+                _AhangSaz = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "AhangSaz");
                 this.ReportPropertyChanged("AhangSaz");
             }
         }
@@ -430,7 +430,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> Navazandeh
         {
@@ -441,7 +441,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("Navazandeh");
-                _Navazandeh = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "Navazandeh");
+                _Navazandeh = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "Navazandeh");
                 this.ReportPropertyChanged("Navazandeh");
             }
         }
@@ -450,7 +450,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> Orkester
         {
@@ -461,7 +461,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("Orkester");
-                _Orkester = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "Orkester");
+                _Orkester = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "Orkester");
                 this.ReportPropertyChanged("Orkester");
             }
         }
@@ -470,7 +470,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> DastGah
         {
@@ -481,7 +481,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("DastGah");
-                _DastGah = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "DastGah");
+                _DastGah = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "DastGah");
                 this.ReportPropertyChanged("DastGah");
             }
         }
@@ -490,7 +490,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> Halat
         {
@@ -501,7 +501,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("Halat");
-                _Halat = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "Halat");
+                _Halat = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "Halat");
                 this.ReportPropertyChanged("Halat");
             }
         }
@@ -510,7 +510,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> Tabagheh
         {
@@ -521,7 +521,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("Tabagheh");
-                _Tabagheh = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "Tabagheh");
+                _Tabagheh = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "Tabagheh");
                 this.ReportPropertyChanged("Tabagheh");
             }
         }
@@ -530,7 +530,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public System.String TarikhePakhsh
         {
@@ -545,7 +545,7 @@ namespace LegacyFileSystems
                 // is done, so any text is accepted. Sorting or comparing these values compares
                 // characters, not dates: "1399/9/1" orders after "1399/10/1" unless the text is
                 // zero-padded.
-                _TarikhePakhsh = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "TarikhePakhsh");
+                _TarikhePakhsh = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "TarikhePakhsh");
                 this.ReportPropertyChanged("TarikhePakhsh");
             }
         }
@@ -554,7 +554,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public System.String TarikheHazf
         {
@@ -568,7 +568,7 @@ namespace LegacyFileSystems
                 // TarikheHazf is also a plain string. An empty string and null are both accepted
                 // and are different values in the store, so code that tests for a deletion date
                 // must treat both.
-                _TarikheHazf = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "TarikheHazf");
+                _TarikheHazf = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "TarikheHazf");
                 this.ReportPropertyChanged("TarikheHazf");
             }
         }
@@ -577,7 +577,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> GhesmateBarname
         {
@@ -588,7 +588,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("GhesmateBarname");
-                _GhesmateBarname = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "GhesmateBarname");
+                _GhesmateBarname = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "GhesmateBarname");
                 this.ReportPropertyChanged("GhesmateBarname");
             }
         }
@@ -597,7 +597,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> Moddat
         {
@@ -610,7 +610,7 @@ namespace LegacyFileSystems
                 this.ReportPropertyChanging("Moddat");
                 // Moddat is an unconstrained nullable integer. The unit is not fixed here, and
                 // negative numbers are not rejected.
-                _Moddat = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "Moddat");
+                _Moddat = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "Moddat");
                 this.ReportPropertyChanged("Moddat");
             }
         }
@@ -619,7 +619,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public System.String TarikheVorood
         {
@@ -632,7 +632,7 @@ namespace LegacyFileSystems
                 this.ReportPropertyChanging("TarikheVorood");
                 // TarikheVorood follows the same string rule as the other date fields: stored
                 // verbatim, with no conversion or validation.
-                _TarikheVorood = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "TarikheVorood");
+                _TarikheVorood = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "TarikheVorood");
                 this.ReportPropertyChanged("TarikheVorood");
             }
         }
@@ -641,7 +641,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public System.String TarikheTolid
         {
@@ -654,7 +654,7 @@ namespace LegacyFileSystems
                 this.ReportPropertyChanging("TarikheTolid");
                 // TarikheTolid is stored as text like the other dates, so a mix of formats across
                 // records is possible and is not detected here.
-                _TarikheTolid = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "TarikheTolid");
+                _TarikheTolid = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "TarikheTolid");
                 this.ReportPropertyChanged("TarikheTolid");
             }
         }
@@ -663,7 +663,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public System.String AddreseArchive
         {
@@ -676,7 +676,7 @@ namespace LegacyFileSystems
                 this.ReportPropertyChanging("AddreseArchive");
                 // AddreseArchive is stored as given. No path normalization or existence check
                 // happens on assignment.
-                _AddreseArchive = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "AddreseArchive");
+                _AddreseArchive = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "AddreseArchive");
                 this.ReportPropertyChanged("AddreseArchive");
             }
         }
@@ -685,7 +685,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public System.String KalamateKelidi
         {
@@ -698,7 +698,7 @@ namespace LegacyFileSystems
                 this.ReportPropertyChanging("KalamateKelidi");
                 // KalamateKelidi is one string. Any separator convention between keywords lives in
                 // the callers, not in this setter.
-                _KalamateKelidi = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "KalamateKelidi");
+                _KalamateKelidi = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "KalamateKelidi");
                 this.ReportPropertyChanged("KalamateKelidi");
             }
         }
@@ -707,7 +707,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public System.String Tozih
         {
@@ -718,7 +718,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("Tozih");
-                _Tozih = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "Tozih");
+                _Tozih = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "Tozih");
                 this.ReportPropertyChanged("Tozih");
             }
         }
@@ -727,7 +727,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public System.String Kholase
         {
@@ -738,7 +738,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("Kholase");
-                _Kholase = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "Kholase");
+                _Kholase = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "Kholase");
                 this.ReportPropertyChanged("Kholase");
             }
         }
@@ -747,7 +747,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public System.String FileShenidari
         {
@@ -761,7 +761,7 @@ namespace LegacyFileSystems
                 // FileShenidari and FileAsli are independent strings. Setting one never touches
                 // the other, so they can point to different or missing files without any error
                 // here.
-                _FileShenidari = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "FileShenidari");
+                _FileShenidari = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "FileShenidari");
                 this.ReportPropertyChanged("FileShenidari");
             }
         }
@@ -770,7 +770,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public System.String FileAsli
         {
@@ -781,7 +781,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("FileAsli");
-                _FileAsli = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "FileAsli");
+                _FileAsli = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "FileAsli");
                 this.ReportPropertyChanged("FileAsli");
             }
         }
@@ -790,7 +790,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public System.String MediaID
         {
@@ -803,7 +803,7 @@ namespace LegacyFileSystems
                 this.ReportPropertyChanging("MediaID");
                 // MediaID is a string, so leading zeros and non-numeric text are preserved exactly
                 // as assigned.
-                _MediaID = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "MediaID");
+                _MediaID = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "MediaID");
                 this.ReportPropertyChanged("MediaID");
             }
         }
@@ -812,7 +812,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public System.String FirstBlock
         {
@@ -827,7 +827,7 @@ namespace LegacyFileSystems
                 // integer. Any arithmetic across them needs a parse on the string side, and that
                 // parse can fail on empty or non-numeric text. For example, FirstBlock "100" with
                 // EndBlock 149 gives 50 blocks only after int.Parse succeeds.
-                _FirstBlock = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "FirstBlock");
+                _FirstBlock = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "FirstBlock");
                 this.ReportPropertyChanged("FirstBlock");
             }
         }
@@ -836,7 +836,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public System.String BlockSize
         {
@@ -847,7 +847,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("BlockSize");
-                _BlockSize = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "BlockSize");
+                _BlockSize = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "BlockSize");
                 this.ReportPropertyChanged("BlockSize");
             }
         }
@@ -856,7 +856,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public System.String FileSize
         {
@@ -869,7 +869,7 @@ namespace LegacyFileSystems
                 this.ReportPropertyChanging("FileSize");
                 // FileSize is text. Comparing two sizes as strings orders "900" after "1200", so
                 // convert before comparing.
-                _FileSize = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "FileSize");
+                _FileSize = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "FileSize");
                 this.ReportPropertyChanged("FileSize");
             }
         }
@@ -878,7 +878,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> OfflineCMD
         {
@@ -891,7 +891,7 @@ namespace LegacyFileSystems
                 this.ReportPropertyChanging("OfflineCMD");
                 // OfflineCMD is a nullable integer with no range check. null and 0 are distinct
                 // stored values.
-                _OfflineCMD = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "OfflineCMD");
+                _OfflineCMD = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "OfflineCMD");
                 this.ReportPropertyChanged("OfflineCMD");
             }
         }
@@ -900,7 +900,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> EndBlock
         {
@@ -913,7 +913,7 @@ namespace LegacyFileSystems
                 this.ReportPropertyChanging("EndBlock");
                 // EndBlock accepts null, so a record can have a FirstBlock without an EndBlock.
                 // Nothing here enforces EndBlock being at or beyond FirstBlock.
-                _EndBlock = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "EndBlock");
+                _EndBlock = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "EndBlock");
                 this.ReportPropertyChanged("EndBlock");
             }
         }
@@ -922,7 +922,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public System.String archiveCode
         {
@@ -935,7 +935,7 @@ namespace LegacyFileSystems
                 this.ReportPropertyChanging("archiveCode");
                 // archiveCode is a nullable string. Uniqueness across records is not checked by
                 // this class.
-                _archiveCode = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "archiveCode");
+                _archiveCode = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true, "archiveCode");
                 this.ReportPropertyChanged("archiveCode");
             }
         }
@@ -944,7 +944,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public Nullable<global::System.Int32> SelectedFile
         {
@@ -955,7 +955,7 @@ namespace LegacyFileSystems
             set
             {
                 this.ReportPropertyChanging("SelectedFile");
-                _SelectedFile = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "SelectedFile");
+                _SelectedFile = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "SelectedFile");
                 this.ReportPropertyChanged("SelectedFile");
             }
         }
@@ -964,7 +964,7 @@ namespace LegacyFileSystems
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Guid UniqueId
         {
@@ -979,7 +979,7 @@ namespace LegacyFileSystems
                 // has no equality guard. Reassigning the same Guid still marks the column modified
                 // on a tracked entity. It is not the entity key, so changing it on a tracked
                 // object does not throw, unlike ID.
-                _UniqueId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, "UniqueId");
+                _UniqueId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, "UniqueId");
                 this.ReportPropertyChanged("UniqueId");
             }
         }

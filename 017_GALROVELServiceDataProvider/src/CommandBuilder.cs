@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using System.Data.Common.CommandTrees;
-using System.Data.Metadata.Edm;
+using System.Data.Entity.Core.Common.CommandTrees;
+using System.Data.Entity.Core.Metadata.Edm;
 using System.Linq;
 
 namespace GALROVEL.ServiceDataProvider
@@ -14,7 +14,7 @@ namespace GALROVEL.ServiceDataProvider
         /// kind throws NotSupportedException. Unsupported expressions anywhere inside abort the
         /// whole conversion.
         /// </summary>
-        public DataServiceInterface.CommandHolders.DbCommandTree BuildCommand(System.Data.Common.CommandTrees.DbCommandTree commandTree)
+        public DataServiceInterface.CommandHolders.DbCommandTree BuildCommand(System.Data.Entity.Core.Common.CommandTrees.DbCommandTree commandTree)
         {
             if (commandTree == null)
             {
@@ -28,7 +28,7 @@ namespace GALROVEL.ServiceDataProvider
                 DataServiceInterface.CommandHolders.DbQueryCommandTree tree = new DataServiceInterface.CommandHolders.DbQueryCommandTree();
 
                 tree.Parameters = new Dictionary<string, DataServiceInterface.CommandHolders.TypeUsage>();
-                foreach (KeyValuePair<string, System.Data.Metadata.Edm.TypeUsage> keyValuePair in (commandTree as DbQueryCommandTree).Parameters)
+                foreach (KeyValuePair<string, System.Data.Entity.Core.Metadata.Edm.TypeUsage> keyValuePair in (commandTree as DbQueryCommandTree).Parameters)
                 {
                     tree.Parameters.Add(keyValuePair.Key, CreateTypeUsage(keyValuePair.Value));
                 }
@@ -44,7 +44,7 @@ namespace GALROVEL.ServiceDataProvider
                 tree.Target = BuildExpressionBinding((commandTree as DbInsertCommandTree).Target);
                 
                 tree.Parameters = new Dictionary<string, DataServiceInterface.CommandHolders.TypeUsage>();
-                foreach (KeyValuePair<string, System.Data.Metadata.Edm.TypeUsage> keyValuePair in (commandTree as DbInsertCommandTree).Parameters)
+                foreach (KeyValuePair<string, System.Data.Entity.Core.Metadata.Edm.TypeUsage> keyValuePair in (commandTree as DbInsertCommandTree).Parameters)
                 {
                     tree.Parameters.Add(keyValuePair.Key, CreateTypeUsage(keyValuePair.Value));
                 }
@@ -65,7 +65,7 @@ namespace GALROVEL.ServiceDataProvider
                 DataServiceInterface.CommandHolders.DbDeleteCommandTree returnTree = new DataServiceInterface.CommandHolders.DbDeleteCommandTree();
 
                 returnTree.Parameters = new Dictionary<string, DataServiceInterface.CommandHolders.TypeUsage>();
-                foreach (KeyValuePair<string, System.Data.Metadata.Edm.TypeUsage> keyValuePair in tree.Parameters)
+                foreach (KeyValuePair<string, System.Data.Entity.Core.Metadata.Edm.TypeUsage> keyValuePair in tree.Parameters)
                 {
                     returnTree.Parameters.Add(keyValuePair.Key, CreateTypeUsage(keyValuePair.Value));
                 }
@@ -83,7 +83,7 @@ namespace GALROVEL.ServiceDataProvider
                 DataServiceInterface.CommandHolders.DbUpdateCommandTree returnTree = new DataServiceInterface.CommandHolders.DbUpdateCommandTree();
 
                 returnTree.Parameters = new Dictionary<string, DataServiceInterface.CommandHolders.TypeUsage>();
-                foreach (KeyValuePair<string, System.Data.Metadata.Edm.TypeUsage> keyValuePair in (commandTree as DbUpdateCommandTree).Parameters)
+                foreach (KeyValuePair<string, System.Data.Entity.Core.Metadata.Edm.TypeUsage> keyValuePair in (commandTree as DbUpdateCommandTree).Parameters)
                 {
                     returnTree.Parameters.Add(keyValuePair.Key, CreateTypeUsage(keyValuePair.Value));
                 }
@@ -111,7 +111,7 @@ namespace GALROVEL.ServiceDataProvider
          /// The key is the bare set name. The receiving service must resolve scans with this same
          /// rule.
          /// </summary>
-         string GetEntitySetKey(System.Data.Metadata.Edm.EntitySetBase entitySetBase)
+         string GetEntitySetKey(System.Data.Entity.Core.Metadata.Edm.EntitySetBase entitySetBase)
         {   
             return entitySetBase.Name; 
         }
@@ -121,7 +121,7 @@ namespace GALROVEL.ServiceDataProvider
         /// to each element of its input. VariableName must match the names used by variable
         /// references inside the bound expression's consumers, so it is copied verbatim.
         /// </summary>
-        DataServiceInterface.CommandHolders.DbExpressionBinding BuildExpressionBinding (System.Data.Common.CommandTrees.DbExpressionBinding dbExpressionBinding)
+        DataServiceInterface.CommandHolders.DbExpressionBinding BuildExpressionBinding (System.Data.Entity.Core.Common.CommandTrees.DbExpressionBinding dbExpressionBinding)
         {
             DataServiceInterface.CommandHolders.DbExpressionBinding dbExpressionBindingReturn = new DataServiceInterface.CommandHolders.DbExpressionBinding()
             {
@@ -195,7 +195,7 @@ namespace GALROVEL.ServiceDataProvider
         /// take precedence. An empty list gives an empty array. Collation is copied as given and
         /// may be null.
         /// </summary>
-        private DataServiceInterface.CommandHolders.DbSortClause[] DbSortClauseBuilder(IList<System.Data.Common.CommandTrees.DbSortClause> iList)
+        private DataServiceInterface.CommandHolders.DbSortClause[] DbSortClauseBuilder(IList<System.Data.Entity.Core.Common.CommandTrees.DbSortClause> iList)
         {
             List<DataServiceInterface.CommandHolders.DbSortClause> returnList = new List<DataServiceInterface.CommandHolders.DbSortClause>();
 
@@ -340,7 +340,7 @@ namespace GALROVEL.ServiceDataProvider
             newInstanceExpression.Arguments = new System.Collections.Generic.List<DataServiceInterface.CommandHolders.DbExpression>();
             newInstanceExpression.ExpressionKind = (DataServiceInterface.CommandHolders.DbExpressionKind)System.Enum.ToObject(typeof(DataServiceInterface.CommandHolders.DbExpressionKind), expression.ExpressionKind);
             newInstanceExpression.ResultType = CreateTypeUsage(expression.ResultType);
-            foreach (System.Data.Common.CommandTrees.DbExpression item in expression.Arguments)
+            foreach (System.Data.Entity.Core.Common.CommandTrees.DbExpression item in expression.Arguments)
             {
                 newInstanceExpression.Arguments.Add(Visit(item));
             }
@@ -449,7 +449,7 @@ namespace GALROVEL.ServiceDataProvider
         /// throws NotSupportedException. The commandBuilder argument is not read; conversion runs
         /// on this instance.
         /// </summary>
-        private DataServiceInterface.CommandHolders.DbAggregate DbAggregateBuilder(System.Data.Common.CommandTrees.DbAggregate dbAggregate, CommandBuilder commandBuilder)
+        private DataServiceInterface.CommandHolders.DbAggregate DbAggregateBuilder(System.Data.Entity.Core.Common.CommandTrees.DbAggregate dbAggregate, CommandBuilder commandBuilder)
         {
             if (dbAggregate as DbFunctionAggregate != null)
             {
@@ -497,7 +497,7 @@ namespace GALROVEL.ServiceDataProvider
         /// computed, and GroupVariable refers to the group as a whole inside group aggregates. Both
         /// names must be copied unchanged for references to resolve.
         /// </summary>
-        DataServiceInterface.CommandHolders.DbGroupExpressionBinding BuildGroupExpressionBinding(System.Data.Common.CommandTrees.DbGroupExpressionBinding dbGroupExpressionBinding)
+        DataServiceInterface.CommandHolders.DbGroupExpressionBinding BuildGroupExpressionBinding(System.Data.Entity.Core.Common.CommandTrees.DbGroupExpressionBinding dbGroupExpressionBinding)
         {
             DataServiceInterface.CommandHolders.DbGroupExpressionBinding returnDbGroupExpressionBinding = new DataServiceInterface.CommandHolders.DbGroupExpressionBinding()
             {
@@ -520,7 +520,7 @@ namespace GALROVEL.ServiceDataProvider
         /// or complex types, throws NotSupportedException. Rows and collections recurse into their
         /// member types, so nested rows of collections are copied in full.
         /// </summary>
-        private DataServiceInterface.CommandHolders.TypeUsage CreateTypeUsage(System.Data.Metadata.Edm.TypeUsage typeUsage)
+        private DataServiceInterface.CommandHolders.TypeUsage CreateTypeUsage(System.Data.Entity.Core.Metadata.Edm.TypeUsage typeUsage)
         {
             DataServiceInterface.CommandHolders.TypeUsage returnTypeUsage = new DataServiceInterface.CommandHolders.TypeUsage();
 
@@ -540,29 +540,29 @@ namespace GALROVEL.ServiceDataProvider
                     ).ToList()
                 };
             }
-            else if (typeUsage.EdmType as System.Data.Metadata.Edm.CollectionType != null)
+            else if (typeUsage.EdmType as System.Data.Entity.Core.Metadata.Edm.CollectionType != null)
             {
                 returnTypeUsage.EdmType = new DataServiceInterface.CommandHolders.CollectionType()
                 {
-                    TypeUsage = CreateTypeUsage((typeUsage.EdmType as System.Data.Metadata.Edm.CollectionType).TypeUsage)
+                    TypeUsage = CreateTypeUsage((typeUsage.EdmType as System.Data.Entity.Core.Metadata.Edm.CollectionType).TypeUsage)
                 };
             }
-            else if (typeUsage.EdmType as System.Data.Metadata.Edm.PrimitiveType != null)
+            else if (typeUsage.EdmType as System.Data.Entity.Core.Metadata.Edm.PrimitiveType != null)
             {
                 // Primitive types travel as the full CLR type name, for example System.Int32, so
                 // the service can rebuild the type without Entity Framework metadata.
                 returnTypeUsage.EdmType = new DataServiceInterface.CommandHolders.PrimitiveType()
                 {
-                    Type = (typeUsage.EdmType as System.Data.Metadata.Edm.PrimitiveType).ClrEquivalentType.FullName
+                    Type = (typeUsage.EdmType as System.Data.Entity.Core.Metadata.Edm.PrimitiveType).ClrEquivalentType.FullName
                 };
             }
-            else if (typeUsage.EdmType as System.Data.Metadata.Edm.EntityType != null)
+            else if (typeUsage.EdmType as System.Data.Entity.Core.Metadata.Edm.EntityType != null)
             {
                 // Entity types carry only their name; properties and keys are not copied, so the
                 // service has to look the type up by this name.
                 returnTypeUsage.EdmType = new DataServiceInterface.CommandHolders.EntityType()
                 {
-                    Name = (typeUsage.EdmType as System.Data.Metadata.Edm.EntityType).Name
+                    Name = (typeUsage.EdmType as System.Data.Entity.Core.Metadata.Edm.EntityType).Name
                 };
             }
             else

@@ -433,7 +433,7 @@ namespace SpecialRadioConsumer
 
         private long GetUserId(BackupSolutionEntities backupSolutionEntities)
         {
-            var serviceDataProvider = ((ServiceConnection)(((System.Data.EntityClient.EntityConnection)backupSolutionEntities.Connection).StoreConnection));
+            var serviceDataProvider = ((ServiceConnection)(((System.Data.Entity.Core.EntityClient.EntityConnection)backupSolutionEntities.Connection).StoreConnection));
             var userName = serviceDataProvider.User;
             var user = backupSolutionEntities.User.Single(o => o.UserName == userName);
             return user.UserId;

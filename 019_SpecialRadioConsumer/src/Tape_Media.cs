@@ -3,7 +3,7 @@ namespace SpecialRadioConsumer
     #region
 
     using System;
-    using System.Data.Objects.DataClasses;
+    using System.Data.Entity.Core.Objects.DataClasses;
     using System.Runtime.Serialization;
     using System.Xml.Serialization;
 

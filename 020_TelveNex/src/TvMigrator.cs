@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using System.Data.EntityClient;
+using System.Data.Entity.Core.EntityClient;
 using System.IO;
 using System.Linq;
 using System.Text;

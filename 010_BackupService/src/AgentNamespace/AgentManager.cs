@@ -8,8 +8,8 @@ using HostUtilities;
 using System.ServiceModel.Channels;
 using System.ServiceModel;
 using System.ServiceModel.Description;
-using System.Data.EntityClient;
-using System.Data.Objects;
+using System.Data.Entity.Core.EntityClient;
+using System.Data.Entity.Core.Objects;
 using DataToBusinessSynthesizer;
 using GALROVEL.Utility.Collections;
 namespace BackupService.AgentNamespace

@@ -1,5 +1,5 @@
 using System;
-using System.Data.EntityClient;
+using System.Data.Entity.Core.EntityClient;
 using System.IdentityModel.Selectors;
 using System.IO;
 using System.Linq;

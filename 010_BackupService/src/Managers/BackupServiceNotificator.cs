@@ -384,7 +384,7 @@ namespace BackupService.Managers
         {
             // A fresh context per event is used only to build the EntityKey from the type name and
             // object. Any failure, such as an unknown type, drops the event silently.
-            using (var context = new BackupService.Data.BackupSolutionEntities(new System.Data.EntityClient.EntityConnection(Properties.Settings.Default.connectionString)))
+            using (var context = new BackupService.Data.BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(Properties.Settings.Default.connectionString)))
             {
                 try
                 {
@@ -394,7 +394,7 @@ namespace BackupService.Managers
                         TypeOfValue = typeOfValue,
                         UserUniqueIdentifier = userUniqueIdentifier,
                         Value =
-                            ((System.Data.Objects.ObjectContext) context)
+                            ((System.Data.Entity.Core.Objects.ObjectContext) context)
                                 .CreateEntityKey(typeOfValue, Value)
                                 .EntityKeyValues.Select(
                                     member => new KeyValuePair<string, object>(member.Key, member.Value)).ToArray(),
@@ -416,7 +416,7 @@ namespace BackupService.Managers
 
         private void dataChangesBrokerInterface_entityChanged(object oldValue, object currentValue, string typeOfValue,string userUniqueIdentifier)
         {
-            using (var context = new BackupService.Data.BackupSolutionEntities(new System.Data.EntityClient.EntityConnection(Properties.Settings.Default.connectionString)))
+            using (var context = new BackupService.Data.BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(Properties.Settings.Default.connectionString)))
             {
                 try
                 {
@@ -426,7 +426,7 @@ namespace BackupService.Managers
                         TypeOfValue = typeOfValue,
                         UserUniqueIdentifier = userUniqueIdentifier,
                         Value =
-                            ((System.Data.Objects.ObjectContext) context)
+                            ((System.Data.Entity.Core.Objects.ObjectContext) context)
                                 .CreateEntityKey(typeOfValue, currentValue)
                                 .EntityKeyValues.Select(
                                     member => new KeyValuePair<string, object>(member.Key, member.Value)).ToArray(),
@@ -443,7 +443,7 @@ namespace BackupService.Managers
 
         private void dataChangesBrokerInterface_entityAdded(object Value, string typeOfValue, string userUniqueIdentifier)
         {
-            using (var context = new BackupService.Data.BackupSolutionEntities(new System.Data.EntityClient.EntityConnection(Properties.Settings.Default.connectionString)))
+            using (var context = new BackupService.Data.BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(Properties.Settings.Default.connectionString)))
             {
                 try
                 {
@@ -453,7 +453,7 @@ namespace BackupService.Managers
                         TypeOfValue = typeOfValue,
                         UserUniqueIdentifier = userUniqueIdentifier,
                         Value =
-                            ((System.Data.Objects.ObjectContext) context)
+                            ((System.Data.Entity.Core.Objects.ObjectContext) context)
                                 .CreateEntityKey(typeOfValue, Value)
                                 .EntityKeyValues.Select(
                                     member => new KeyValuePair<string, object>(member.Key, member.Value)).ToArray(),

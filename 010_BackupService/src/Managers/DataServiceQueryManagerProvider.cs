@@ -161,7 +161,7 @@ namespace BackupService.Managers
 
         public IDataServiceQueryManager GetNewQueryManager(string name, string pass)
         {
-            BackupSolutionEntities dataEntities = new BackupSolutionEntities(new System.Data.EntityClient.EntityConnection(Settings.Default.connectionString), new ServiceUserIdentityProvider(name));
+            BackupSolutionEntities dataEntities = new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(Settings.Default.connectionString), new ServiceUserIdentityProvider(name));
 
             QueryManager result = new QueryManager(dataEntities);
 

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Xml.Serialization;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 using BackupService.Data;
 using BackupSolutionSharedLib;
 using QueryManagerCacheAndNotification;
@@ -85,7 +85,7 @@ namespace BackupService.Managers
                     else
                     {
                         ((InnerResourceCollection)(object)outer.ix.packList.ChosenResourceCollection).jmu.agent.UnMount(fullPath);
-                        using (var entity = new BackupSolutionEntities(new System.Data.EntityClient.EntityConnection(BackupService.Properties.Settings.Default.connectionString)))
+                        using (var entity = new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(BackupService.Properties.Settings.Default.connectionString)))
                         {
                             // The one-time broker is registered on this context before the save,
                             // so the save below is the change it observes.
@@ -153,7 +153,7 @@ namespace BackupService.Managers
 
                     GALROVEL.FileSystem.DestinationInfo destination = ((InnerResourceCollection)(object)outer.ix.packList.ChosenResourceCollection).jmu.agent.Format(tapePath, fileSystemRequestFormat.format, newName.tape.Compressed, outer.runningJobRequest.RunningJobRequestId);
 
-                    using (var entity = new BackupSolutionEntities(new System.Data.EntityClient.EntityConnection(BackupService.Properties.Settings.Default.connectionString)))
+                    using (var entity = new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(BackupService.Properties.Settings.Default.connectionString)))
                     {
                         RunningJobRequest request = entity.RunningJobRequest.Single(o => o.RunningJobRequestId == outer.runningJobRequest.RunningJobRequestId);
                         // The tape name comes from the last segment of the stored request's
@@ -295,7 +295,7 @@ namespace BackupService.Managers
                     ulong capacity = result.DestinationInfo.Capacity;
                     string name = result.Name;
 
-                    using (var entity = new BackupSolutionEntities(new System.Data.EntityClient.EntityConnection(BackupService.Properties.Settings.Default.connectionString)))
+                    using (var entity = new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(BackupService.Properties.Settings.Default.connectionString)))
                     {
                         // Single throws when the name matches no tape, so the else branch below is
                         // reached only if Single returns null.

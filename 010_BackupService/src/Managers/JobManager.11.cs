@@ -4,7 +4,7 @@ using System.Linq;
 using System.Data;
 using System.ServiceModel;
 using System.Transactions;
-using System.Data.EntityClient;
+using System.Data.Entity.Core.EntityClient;
 
 using System.Xml.FileSystem;
 using System.Xml.FileSystem.Remote;

@@ -123,7 +123,7 @@ namespace BackupService.Managers
                 SpinWait.SpinUntil((() => { return copyEnded[0]; }), new TimeSpan(0, 1, 0));
 
                 using (BackupSolutionEntities backupSolutionEntities =
-                    new BackupSolutionEntities(new System.Data.EntityClient.EntityConnection(Settings.Default.connectionString)))
+                    new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(Settings.Default.connectionString)))
                 {
                     // Each successful unit that carries a file system entry is loaded into the
                     // index and saved on its own, so entries already stored stay in place if a
@@ -230,7 +230,7 @@ namespace BackupService.Managers
         /// </summary>
         private ProcessResultEnum processJobRequest(PackList packList)
         {
-            using (BackupSolutionEntities backupSolutionEntities=new BackupSolutionEntities(new System.Data.EntityClient.EntityConnection(Settings.Default.connectionString)))
+            using (BackupSolutionEntities backupSolutionEntities=new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(Settings.Default.connectionString)))
             {
                 // The job's request row must exist exactly once.
                 RunningJobRequest runningJobRequest = backupSolutionEntities.RunningJobRequest.Single(
@@ -464,7 +464,7 @@ namespace BackupService.Managers
                                     // worker thread after the outer context may already have been
                                     // disposed.
                                     using (BackupSolutionEntities scanEntities =
-                                        new BackupSolutionEntities(new System.Data.EntityClient.EntityConnection(Settings.Default.connectionString)))
+                                        new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(Settings.Default.connectionString)))
                                     {
                                         DirectoryLoader1(null, result, scanEntities);
                                         scanEntities.SaveChanges();
@@ -644,7 +644,7 @@ namespace BackupService.Managers
                                 {
                                     TapeInfo tapeInfo = (TapeInfo) result.Item.ResultDetail;
                                     using (BackupSolutionEntities tapeEntities =
-                                        new BackupSolutionEntities(new System.Data.EntityClient.EntityConnection(Settings.Default.connectionString)))
+                                        new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(Settings.Default.connectionString)))
                                     {
                                         // The loaded tape is matched by barcode against TapeName.
                                         // An unknown barcode still completes the job, but no tape

@@ -7,7 +7,7 @@ using BackupService.Data;
 
 using BackupSolutionSharedLib;
 
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 
 using GALROVEL.FileSystem.Index;
 using System.Xml.Serialization;

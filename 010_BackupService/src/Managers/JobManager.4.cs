@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using BackupService.Data;
 using GALROVEL.FileSystem.Index;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 
 namespace BackupService.Managers
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using BackupService.Data;
-using System.Data.EntityClient;
+using System.Data.Entity.Core.EntityClient;
 using QueryManagerCacheAndNotification;
 using BackupService.Managers;
 using DataToBusinessSynthesizer;

@@ -143,7 +143,7 @@ namespace BackupService.Managers
                 object protocolObj = new object();
                 // The request is reloaded with FileSystemJob and Job eagerly included, because the
                 // pools are read after this context is disposed.
-                using (var bse = new BackupSolutionEntities(new System.Data.EntityClient.EntityConnection(Settings.Default.connectionString)))
+                using (var bse = new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(Settings.Default.connectionString)))
                 {
                     var rjr = bse.RunningJobRequest.Include("FileSystemJob").Include("FileSystemJob.Job").Single(o => o.RunningJobRequestId == runningJobRequest.RunningJobRequestId);
                     this.RunningJobRequest = rjr;
@@ -242,7 +242,7 @@ namespace BackupService.Managers
             }
             void GetResolvedFileSystemRequest()
             {
-                using (var bse = new BackupSolutionEntities(new System.Data.EntityClient.EntityConnection(Settings.Default.connectionString)))
+                using (var bse = new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(Settings.Default.connectionString)))
                 {
                     var packwithagents = packList.Where(o => o.agent != null);
 

@@ -166,7 +166,7 @@ namespace BackupService.Managers
             /// </summary>
             private pack SchemeResolver(string str,pack.PackKey key)
             {
-                using (BackupSolutionEntities db = new BackupSolutionEntities(new System.Data.EntityClient.EntityConnection(global::BackupService.Properties.Settings.Default.connectionString)))
+                using (BackupSolutionEntities db = new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(global::BackupService.Properties.Settings.Default.connectionString)))
                 {
                     pack p = new pack(); p.key = key;
                     string[] strsplit = str.Split(new char[] { '/' });

@@ -20,7 +20,7 @@ namespace BackupService.Managers
 
     using HSMCommunicator;
     using System.Security.Principal;
-    using System.Data.EntityClient;
+    using System.Data.Entity.Core.EntityClient;
     using System.ServiceModel;
     using System.Transactions;
 

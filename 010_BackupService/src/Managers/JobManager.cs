@@ -13,14 +13,14 @@ using GALROVEL.Utility.Collections;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
-using System.Data.Objects;
-using System.Data.Objects.DataClasses;
+using System.Data.Entity.Core.Objects;
+using System.Data.Entity.Core.Objects.DataClasses;
 using System.Linq;
 using System.Threading;
 
 using BackupSolutionSharedLib;
 using BackupService.JobModule;
-using System.Data.EntityClient;
+using System.Data.Entity.Core.EntityClient;
 using System.Data;
 using System.IO;
 using System.Data.Sql;

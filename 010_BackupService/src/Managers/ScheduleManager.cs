@@ -233,7 +233,7 @@ namespace BackupService.Managers
         private void Initialization(bool periodicOrFull,Job j)
         {
             ScheduleUnit[] Su;
-            using (BackupSolutionEntities e = new BackupSolutionEntities(new System.Data.EntityClient.EntityConnection(Properties.Settings.Default.connectionString)))
+            using (BackupSolutionEntities e = new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(Properties.Settings.Default.connectionString)))
             {
                 if (j == null)
                     Su = e.ScheduleUnit.Include("ScheduleUnitType").Include("ScheduleUnitCalendar").Include("Job").
@@ -271,7 +271,7 @@ namespace BackupService.Managers
             TrackingUnit t = new TrackingUnit();
             t.LastChild = temp.ScheduleUnitType.ScheduleUnitTypeName;
             bool throwflag;
-            using (BackupSolutionEntities e = new BackupSolutionEntities(new System.Data.EntityClient.EntityConnection(Properties.Settings.Default.connectionString)))
+            using (BackupSolutionEntities e = new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(Properties.Settings.Default.connectionString)))
             {
                 while (temp != null) 
                 {
@@ -370,9 +370,9 @@ namespace BackupService.Managers
             DateTime now22;
             Calendar c = new GregorianCalendar();
             Dictionary<string, ScheduleUnitType> ScheduleUnitTypes = new Dictionary<string, ScheduleUnitType>();
-            using (BackupSolutionEntities e = new BackupSolutionEntities(new System.Data.EntityClient.EntityConnection(Properties.Settings.Default.connectionString)))
+            using (BackupSolutionEntities e = new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(Properties.Settings.Default.connectionString)))
             {
-                ScheduleUnitType[] temp = e.ScheduleUnitType.Execute(System.Data.Objects.MergeOption.NoTracking).ToArray();
+                ScheduleUnitType[] temp = e.ScheduleUnitType.Execute(System.Data.Entity.Core.Objects.MergeOption.NoTracking).ToArray();
                 foreach (ScheduleUnitType item in temp)
                 {
                     ScheduleUnitTypes.Add(item.ScheduleUnitTypeName, item);

@@ -1,6 +1,6 @@
 using GALROVEL.FileSystem;
 using System.ServiceModel;
-using System.Data.Objects.DataClasses;
+using System.Data.Entity.Core.Objects.DataClasses;
 
 namespace ApplicationServer.Data.Archive
 {

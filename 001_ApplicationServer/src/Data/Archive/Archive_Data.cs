@@ -9,9 +9,9 @@ namespace ApplicationServer.Data.Archive
     /// No Metadata Documentation available.
     /// </summary>
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="ArchiveDBModel", Name="Tape_Inbox")]
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="ArchiveDBModel", Name="Tape_Inbox")]
     [global::System.Serializable()]
-    public class Tape_Inbox : global::System.Data.Objects.DataClasses.EntityObject
+    public class Tape_Inbox : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         /// <summary>
         /// Create a new Tape_Inbox object.
@@ -37,7 +37,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Int64 Id
         {
@@ -55,7 +55,7 @@ namespace ApplicationServer.Data.Archive
                     // This must run before the field is written so the state manager can capture
                     // the original value. Moving it after the assignment would lose that value.
                     this.ReportPropertyChanging("Id");
-                    _Id = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _Id = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("Id");
                 }
             }
@@ -69,7 +69,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<global::System.Int32> Priority
         {
@@ -83,7 +83,7 @@ namespace ApplicationServer.Data.Archive
                 // value the property already holds still reports a change and marks the property
                 // as modified.
                 this.ReportPropertyChanging("Priority");
-                _Priority = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _Priority = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("Priority");
             }
         }
@@ -92,7 +92,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.String FileName
         {
@@ -105,7 +105,7 @@ namespace ApplicationServer.Data.Archive
                 this.ReportPropertyChanging("FileName");
                 // The second argument lets null through. With false, as for MediaID, SetValidValue
                 // throws on null instead.
-                _FileName = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _FileName = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("FileName");
             }
         }
@@ -114,7 +114,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.String FileID
         {
@@ -125,7 +125,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("FileID");
-                _FileID = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _FileID = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("FileID");
             }
         }
@@ -134,7 +134,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<global::System.Int32> Status
         {
@@ -145,7 +145,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("Status");
-                _Status = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _Status = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("Status");
             }
         }
@@ -154,7 +154,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<global::System.Int32> Type
         {
@@ -165,7 +165,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("Type");
-                _Type = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _Type = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("Type");
             }
         }
@@ -179,7 +179,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<global::System.DateTime> StartTime
         {
@@ -190,7 +190,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("StartTime");
-                _StartTime = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _StartTime = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("StartTime");
             }
         }
@@ -199,7 +199,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<global::System.DateTime> EndTime
         {
@@ -210,7 +210,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("EndTime");
-                _EndTime = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _EndTime = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("EndTime");
             }
         }
@@ -223,7 +223,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<global::System.Int64> EstimateSeconds
         {
@@ -234,7 +234,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("EstimateSeconds");
-                _EstimateSeconds = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _EstimateSeconds = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("EstimateSeconds");
             }
         }
@@ -243,7 +243,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<global::System.Guid> ProgID
         {
@@ -254,7 +254,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("ProgID");
-                _ProgID = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _ProgID = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("ProgID");
             }
         }
@@ -263,7 +263,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.String StatusMessage
         {
@@ -274,7 +274,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("StatusMessage");
-                _StatusMessage = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _StatusMessage = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("StatusMessage");
             }
         }
@@ -287,18 +287,18 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Byte[] LastTimeStamp
         {
             get
             {
-                return global::System.Data.Objects.DataClasses.StructuralObject.GetValidValue(_LastTimeStamp);
+                return global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.GetValidValue(_LastTimeStamp);
             }
             set
             {
                 this.ReportPropertyChanging("LastTimeStamp");
-                _LastTimeStamp = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _LastTimeStamp = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("LastTimeStamp");
             }
         }
@@ -307,7 +307,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.String UserDefineData
         {
@@ -318,7 +318,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("UserDefineData");
-                _UserDefineData = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _UserDefineData = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("UserDefineData");
             }
         }
@@ -327,7 +327,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<global::System.Int64> DigitalMediaId
         {
@@ -338,7 +338,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("DigitalMediaId");
-                _DigitalMediaId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _DigitalMediaId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("DigitalMediaId");
             }
         }
@@ -347,7 +347,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<global::System.Int64> RequestId
         {
@@ -358,7 +358,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("RequestId");
-                _RequestId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _RequestId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("RequestId");
             }
         }
@@ -367,7 +367,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.String Title
         {
@@ -378,7 +378,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("Title");
-                _Title = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _Title = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("Title");
             }
         }
@@ -387,7 +387,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.String Description
         {
@@ -398,7 +398,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("Description");
-                _Description = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _Description = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("Description");
             }
         }
@@ -407,7 +407,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<global::System.Guid> TitleID
         {
@@ -418,7 +418,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("TitleID");
-                _TitleID = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _TitleID = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("TitleID");
             }
         }
@@ -427,7 +427,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<global::System.Int64> ShotId
         {
@@ -438,7 +438,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("ShotId");
-                _ShotId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _ShotId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("ShotId");
             }
         }
@@ -447,7 +447,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<global::System.DateTime> OrderTime
         {
@@ -458,7 +458,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("OrderTime");
-                _OrderTime = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _OrderTime = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("OrderTime");
             }
         }
@@ -471,7 +471,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.String Sets
         {
@@ -482,7 +482,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("Sets");
-                _Sets = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _Sets = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("Sets");
             }
         }
@@ -491,7 +491,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<global::System.DateTime> Start
         {
@@ -502,7 +502,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("Start");
-                _Start = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _Start = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("Start");
             }
         }
@@ -511,7 +511,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<global::System.DateTime> End
         {
@@ -522,7 +522,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("End");
-                _End = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                _End = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("End");
             }
         }
@@ -531,7 +531,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.String UserDescription
         {
@@ -542,7 +542,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("UserDescription");
-                _UserDescription = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _UserDescription = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("UserDescription");
             }
         }
@@ -553,9 +553,9 @@ namespace ApplicationServer.Data.Archive
     /// No Metadata Documentation available.
     /// </summary>
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="ArchiveDBModel", Name="Tape_Media")]
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="ArchiveDBModel", Name="Tape_Media")]
     [global::System.Serializable()]
-    public class Tape_Media : global::System.Data.Objects.DataClasses.EntityObject
+    public class Tape_Media : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         /// <summary>
         /// Create a new Tape_Media object.
@@ -579,7 +579,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.String MediaID
         {
@@ -596,7 +596,7 @@ namespace ApplicationServer.Data.Archive
                 if (_MediaID != value)
                 {
                     this.ReportPropertyChanging("MediaID");
-                    _MediaID = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                    _MediaID = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                     this.ReportPropertyChanged("MediaID");
                 }
             }
@@ -606,7 +606,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.String MediaName
         {
@@ -617,7 +617,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("MediaName");
-                _MediaName = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _MediaName = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("MediaName");
             }
         }
@@ -630,7 +630,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.String CreateTime
         {
@@ -641,7 +641,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("CreateTime");
-                _CreateTime = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _CreateTime = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("CreateTime");
             }
         }
@@ -654,7 +654,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.String Capacity
         {
@@ -665,7 +665,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("Capacity");
-                _Capacity = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _Capacity = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("Capacity");
             }
         }
@@ -674,7 +674,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.String BlockSize
         {
@@ -685,7 +685,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("BlockSize");
-                _BlockSize = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _BlockSize = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("BlockSize");
             }
         }
@@ -694,7 +694,7 @@ namespace ApplicationServer.Data.Archive
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.String Remaining
         {
@@ -705,7 +705,7 @@ namespace ApplicationServer.Data.Archive
             set
             {
                 this.ReportPropertyChanging("Remaining");
-                _Remaining = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _Remaining = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("Remaining");
             }
         }
