@@ -22,6 +22,7 @@ namespace DataServiceInterface.CommandHolders
         EntityType,
         EnumType,
         EnumMember,
+        Facet,
         EdmFunction,
         FunctionParameter,
         GlobalItem,

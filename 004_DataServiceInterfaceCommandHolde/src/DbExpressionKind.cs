@@ -64,6 +64,7 @@ namespace DataServiceInterface.CommandHolders
         UnionAll,
         VariableReference = 56,
         Lambda = 57,
+        In = 58,
         GroupJoin = 100,
         RightOuterJoin = 101
     }
