@@ -15,7 +15,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using EntityKey = System.Data.EntityKey;
+using EntityKey = System.Data.Entity.Core.EntityKey;
 
 namespace EmbededFileSystemHsmClient
 {
@@ -685,7 +685,7 @@ namespace EmbededFileSystemHsmClient
                     // written without being reloaded. Save errors are swallowed and the caller is
                     // not told about them.
                     context.Attach(prompt);
-                    context.ObjectStateManager.ChangeObjectState(prompt, System.Data.EntityState.Modified);
+                    context.ObjectStateManager.ChangeObjectState(prompt, System.Data.Entity.EntityState.Modified);
                     context.SaveChanges();
                 }
             }
@@ -704,7 +704,7 @@ namespace EmbededFileSystemHsmClient
            {
                     // Attaching requires that the entity is not tracked by another live context.
                     context.Attach(fileSystemEntry);
-                    context.ObjectStateManager.ChangeObjectState(fileSystemEntry, System.Data.EntityState.Modified);
+                    context.ObjectStateManager.ChangeObjectState(fileSystemEntry, System.Data.Entity.EntityState.Modified);
                     context.SaveChanges();
            }
         }

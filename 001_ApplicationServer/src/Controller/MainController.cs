@@ -953,7 +953,7 @@ namespace ApplicationServer.Controller
                                 var saved =
                                     (SuccessFulJobRequest)
                                         backupSolutionEntities.GetObjectByKey(
-                                            new System.Data.EntityKey(
+                                            new System.Data.Entity.Core.EntityKey(
                                                 backupSolutionEntities.DefaultContainerName + "." + "SuccessFulJobRequest", key));
                                 jobId = saved.FileSystemJob.FileSystemJobId;
                                 result = saved.Result;
@@ -963,7 +963,7 @@ namespace ApplicationServer.Controller
                                 var saved =
                                     (FailedJobRequest)
                                         backupSolutionEntities.GetObjectByKey(
-                                            new System.Data.EntityKey(
+                                            new System.Data.Entity.Core.EntityKey(
                                                 backupSolutionEntities.DefaultContainerName + "." + "FailedJobRequest", key));
                                 jobId = saved.FileSystemJob.FileSystemJobId;
                                 result = saved.FailingReason;
