@@ -79,7 +79,7 @@ namespace GALROVEL.FilterEditor
 			this._value1.RemoveAfterEditingWhenEmpty = false;
 			this._value1.Size = new System.Drawing.Size(81, 19);
 			this._value1.TabIndex = 6;
-			this._value1.VisualType = ConditionInfo.DataType.String;
+			this._value1.VisualType = ConditionInfo.DataType.SimpleString;
 			this._value1.ValueChanged += new EditableLinkValueChanged(this.EditableLinkValueChanged);
 			// 
 			// _lblAnd
@@ -104,7 +104,7 @@ namespace GALROVEL.FilterEditor
 			this._value2.RemoveAfterEditingWhenEmpty = false;
 			this._value2.Size = new System.Drawing.Size(81, 19);
 			this._value2.TabIndex = 7;
-			this._value2.VisualType = ConditionInfo.DataType.String;
+			this._value2.VisualType = ConditionInfo.DataType.SimpleString;
 			this._value2.ValueChanged += new EditableLinkValueChanged(this.EditableLinkValueChanged);
 			// 
 			// BetweenEditableLink

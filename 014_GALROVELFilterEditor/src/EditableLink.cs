@@ -7,7 +7,9 @@ namespace GALROVEL.FilterEditor
     using System.Windows.Forms;
     using Library.ConditionInfo;
     using Library.DropDownPanelLibrary;
+#if GALROVEL_COMMON
     using Galrovel.Common;
+#endif
 
     public partial class EditableLink : UserControl
     {
@@ -249,13 +251,13 @@ namespace GALROVEL.FilterEditor
             // editor visible; an unknown DataType throws with the link already hidden.
             switch (VisualType)
             {
-                case DataType.String:
+                case DataType.SimpleString:
                     _txtValue.Visible = true;
                     _hook.AssignControl(_txtValue, EndEdit);
                     if (hasData) _txtValue.Text = _lnkValue.Text;
                     _txtValue.Focus();
                     break;
-                case DataType.Number:
+                case DataType.SimpleNumeric:
                     _numValue.Visible = true;
                     _hook.AssignControl(_numValue, EndEdit);
                     if (hasData)
@@ -267,8 +269,8 @@ namespace GALROVEL.FilterEditor
                     }
                     _numValue.Focus();
                     break;
-                case DataType.List:
-                case DataType.Type:
+                case DataType.FlatListString:
+                case DataType.FlatListNumeric:
                     _comboValues.Visible = true;
                     _hook.AssignControl(_comboValues, EndEdit);
                     if (hasData) _comboValues.Text = _lnkValue.Text;
@@ -278,8 +280,8 @@ namespace GALROVEL.FilterEditor
                     // Return stores the selection shown.
                     if (_comboValues.Items.Count > 0) _acceptChangedValue = true;
                     break;
-                case DataType.Tree:
-                case DataType.Group:
+                case DataType.TreeListString:
+                case DataType.TreeListNumeric:
                     _comboTree.Visible = true;
                     _hook.AssignControl(_comboTree, EndEdit);
                     // The drop-down tree is built on the first edit only and then reused, so later
@@ -293,6 +295,7 @@ namespace GALROVEL.FilterEditor
                                                 RightToLeft = RightToLeft,
                                                 RightToLeftLayout = true
                                             };
+#if GALROVEL_COMMON
                         var list = _bindingSource.DataSource as IList<ListItem>;
                         if (list != null)
                         {
@@ -305,6 +308,7 @@ namespace GALROVEL.FilterEditor
 
                             treeControl.Nodes.AddRange(ddnList);
                         }
+#endif
                         _comboTree.DropDownControl = treeControl;
                         _comboTree.ValueChanged += ComboTreeValueChanged;
                         _comboTree.FinishEditing += ComboTreeFinishEditing;
@@ -314,7 +318,7 @@ namespace GALROVEL.FilterEditor
                     if (hasData) _comboTree.SetValue((long)(int)((HierarchyListItem) _lnkValue.Tag).Value);
                     _comboTree.Focus();
                     break;
-                case DataType.Date:
+                case DataType.SimpleDate:
                     _maskTxtDateTime.Visible = true;
                     _hook.AssignControl(_maskTxtDateTime, EndEdit);
                     // Date and Time share one masked box and only the mask changes; acceptance
@@ -324,7 +328,7 @@ namespace GALROVEL.FilterEditor
                     _maskTxtDateTime.SelectAll();
                     _maskTxtDateTime.Focus();
                     break;
-                case DataType.Time:
+                case DataType.SimpleTime:
                     _maskTxtDateTime.Visible = true;
                     _hook.AssignControl(_maskTxtDateTime, EndEdit);
                     _maskTxtDateTime.Mask = "00:00";
@@ -332,7 +336,7 @@ namespace GALROVEL.FilterEditor
                     _maskTxtDateTime.SelectAll();
                     _maskTxtDateTime.Focus();
                     break;
-                case DataType.DateTime:
+                case DataType.CalendarDate:
                     _datePicker.Visible = true;
                     _hook.AssignControl(_datePicker, EndEdit);
                     if (hasData) _datePicker.Text = _lnkValue.Text;
@@ -356,7 +360,7 @@ namespace GALROVEL.FilterEditor
                 bool hasData;
                 switch (VisualType)
                 {
-                    case DataType.String:
+                    case DataType.SimpleString:
                         hasData = !string.IsNullOrEmpty(_txtValue.Text);
                         if (hasData)
                         {
@@ -365,7 +369,7 @@ namespace GALROVEL.FilterEditor
                             _lnkValue.Tag = _txtValue.Text;
                         }
                         break;
-                    case DataType.Number:
+                    case DataType.SimpleNumeric:
                         // Only values above zero count as data; zero or a negative number, once
                         // accepted, brings the placeholder back.
                         hasData = _numValue.Value > new decimal(0);
@@ -376,8 +380,8 @@ namespace GALROVEL.FilterEditor
                             _lnkValue.Tag = _numValue.Value;
                         }
                         break;
-                    case DataType.List:
-                    case DataType.Type:
+                    case DataType.FlatListString:
+                    case DataType.FlatListNumeric:
                         hasData = !string.IsNullOrEmpty(_comboValues.Text);
                         if (hasData)
                         {
@@ -386,8 +390,8 @@ namespace GALROVEL.FilterEditor
                             _lnkValue.Tag = _comboValues.SelectedItem;
                         }
                         break;
-                    case DataType.Tree:
-                    case DataType.Group:
+                    case DataType.TreeListString:
+                    case DataType.TreeListNumeric:
                         hasData = _comboTree.Value != null;
                         if (hasData)
                         {
@@ -398,8 +402,8 @@ namespace GALROVEL.FilterEditor
                             _lnkValue.Tag = ((TreeNode)_comboTree.Value).Tag;
                         }
                         break;
-                    case DataType.Date:
-                    case DataType.Time:
+                    case DataType.SimpleDate:
+                    case DataType.SimpleTime:
                         hasData = _maskTxtDateTime.ValidateText() != null;
                         if (hasData)
                         {
@@ -408,7 +412,7 @@ namespace GALROVEL.FilterEditor
                             _lnkValue.Tag = _maskTxtDateTime.Text;
                         }
                         break;
-                    case DataType.DateTime:
+                    case DataType.CalendarDate:
                         hasData = DateTime.MinValue != _datePicker.SelectedDateTime;
                         if (hasData)
                         {
@@ -424,7 +428,7 @@ namespace GALROVEL.FilterEditor
                 {
                     // Tag goes through the property, so it carries the value just stored on the
                     // link.
-                    OnValueChanged(new EditableLinkEventArgs(Tag));
+                    OnValueChanged(new EditableLinkEventArgs(new[] { Tag }));
                 }
                 else
                 {
@@ -470,20 +474,20 @@ namespace GALROVEL.FilterEditor
             {
                 switch (VisualType)
                 {
-                    case DataType.String:
+                    case DataType.SimpleString:
                         return string.IsNullOrEmpty(_txtValue.Text);
-                    case DataType.Number:
+                    case DataType.SimpleNumeric:
                         return _numValue.Value == new decimal(0);
-                    case DataType.List:
-                    case DataType.Type:
+                    case DataType.FlatListString:
+                    case DataType.FlatListNumeric:
                         return string.IsNullOrEmpty(_comboValues.Text);
-                    case DataType.Tree:
-                    case DataType.Group:
+                    case DataType.TreeListString:
+                    case DataType.TreeListNumeric:
                         return false;
-                    case DataType.Date:
-                    case DataType.Time:
+                    case DataType.SimpleDate:
+                    case DataType.SimpleTime:
                         return _maskTxtDateTime.ValidateText() == null;
-                    case DataType.DateTime:
+                    case DataType.CalendarDate:
                         return false;
                     default:
                         throw new ArgumentOutOfRangeException();

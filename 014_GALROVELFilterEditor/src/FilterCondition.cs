@@ -508,23 +508,23 @@ namespace GALROVEL.FilterEditor
 
             _tsmiDoseNotEqual.Image = FilterIconHelper.GetNotEqualIcon();
             _tsmiDoseNotEqual.Text = LocalizationRes.FilterClauseDoseNotEqual;
-            _tsmiDoseNotEqual.Tag = OperatorType.NotEqual;
+            _tsmiDoseNotEqual.Tag = OperatorType.DoseNotEqual;
 
             _tsmiIsGreaterThan.Image = FilterIconHelper.GetGreaterThanIcon();
             _tsmiIsGreaterThan.Text = LocalizationRes.FilterClauseIsGreaterThan;
-            _tsmiIsGreaterThan.Tag = OperatorType.Greater;
+            _tsmiIsGreaterThan.Tag = OperatorType.IsGreaterThan;
 
             _tsmiIsGreaterThanOrEqual.Image = FilterIconHelper.GetGreaterThanOrEqualIcon();
             _tsmiIsGreaterThanOrEqual.Text = LocalizationRes.FilterClauseIsGreaterThanOrEqual;
-            _tsmiIsGreaterThanOrEqual.Tag = OperatorType.GreaterEqual;
+            _tsmiIsGreaterThanOrEqual.Tag = OperatorType.IsGreaterThanOrEqual;
 
             _tsmiIsLessThan.Image = FilterIconHelper.GetLessThanIcon();
             _tsmiIsLessThan.Text = LocalizationRes.FilterClauseIsLessThan;
-            _tsmiIsLessThan.Tag = OperatorType.Less;
+            _tsmiIsLessThan.Tag = OperatorType.IsLessThan;
 
             _tsmiIsLessThanOrEqual.Image = FilterIconHelper.GetLessThanOrEqualIcon();
             _tsmiIsLessThanOrEqual.Text = LocalizationRes.FilterClauseIsLessThanOrEqual;
-            _tsmiIsLessThanOrEqual.Tag = OperatorType.LessEqual;
+            _tsmiIsLessThanOrEqual.Tag = OperatorType.IsLessThanOrEqual;
 
             _tsmiIsBlank.Image = FilterIconHelper.GetIsBlankIcon();
             _tsmiIsBlank.Text = LocalizationRes.FilterClauseIsBlank;
@@ -540,31 +540,31 @@ namespace GALROVEL.FilterEditor
 
             _tsmiDoseNotContains.Image = FilterIconHelper.GetDoseNotContainsIcon();
             _tsmiDoseNotContains.Text = LocalizationRes.FilterClauseDoseNotContain;
-            _tsmiDoseNotContains.Tag = OperatorType.NotContains;
+            _tsmiDoseNotContains.Tag = OperatorType.DoseNotContains;
 
             _tsmiBeginWith.Image = FilterIconHelper.GetBeginWithIcon();
             _tsmiBeginWith.Text = LocalizationRes.FilterClauseBeginsWith;
-            _tsmiBeginWith.Tag = OperatorType.BeginWith;
+            _tsmiBeginWith.Tag = OperatorType.BeginsWith;
 
             _tsmiEndWith.Image = FilterIconHelper.GetEndWithIcon();
             _tsmiEndWith.Text = LocalizationRes.FilterClauseEndsWith;
-            _tsmiEndWith.Tag = OperatorType.EndWith;
+            _tsmiEndWith.Tag = OperatorType.EndsWith;
 
             _tsmiIsLike.Image = FilterIconHelper.GetIsLikeIcon();
             _tsmiIsLike.Text = LocalizationRes.FilterClauseIsLike;
-            _tsmiIsLike.Tag = OperatorType.Like;
+            _tsmiIsLike.Tag = OperatorType.IsLike;
 
             _tsmiIsNotLike.Image = FilterIconHelper.GetIsNotLikeIcon();
             _tsmiIsNotLike.Text = LocalizationRes.FilterClauseIsNotLike;
-            _tsmiIsNotLike.Tag = OperatorType.NotLike;
+            _tsmiIsNotLike.Tag = OperatorType.IsNotLike;
 
             _tsmiIsBetween.Image = FilterIconHelper.GetIsBetweenIcon();
             _tsmiIsBetween.Text = LocalizationRes.FilterClauseIsBetween;
-            _tsmiIsBetween.Tag = OperatorType.Between;
+            _tsmiIsBetween.Tag = OperatorType.IsBetween;
 
             _tsmiIsNotBetween.Image = FilterIconHelper.GetIsNotBetweenIcon();
             _tsmiIsNotBetween.Text = LocalizationRes.FilterClauseIsNotBetween;
-            _tsmiIsNotBetween.Tag = OperatorType.NotBetween;
+            _tsmiIsNotBetween.Tag = OperatorType.IsNotBetween;
 
             _tsmiIsAnyOf.Image = FilterIconHelper.GetIsAnyOfIcon();
             _tsmiIsAnyOf.Text = LocalizationRes.FilterClauseIsAnyOf;
@@ -725,37 +725,37 @@ namespace GALROVEL.FilterEditor
                         case OperatorType.Equal:
                             this._tsmiEquals.Visible = true;
                             break;
-                        case OperatorType.NotEqual:
+                        case OperatorType.DoseNotEqual:
                             this._tsmiDoseNotEqual.Visible = true;
                             break;
-                        case OperatorType.Greater:
+                        case OperatorType.IsGreaterThan:
                             this._tsmiIsGreaterThan.Visible = true;
                             break;
-                        case OperatorType.GreaterEqual:
+                        case OperatorType.IsGreaterThanOrEqual:
                             this._tsmiIsGreaterThanOrEqual.Visible = true;
                             break;
-                        case OperatorType.Less:
+                        case OperatorType.IsLessThan:
                             this._tsmiIsLessThan.Visible = true;
                             break;
-                        case OperatorType.LessEqual:
+                        case OperatorType.IsLessThanOrEqual:
                             this._tsmiIsLessThanOrEqual.Visible = true;
                             break;
                         case OperatorType.Contains:
                             this._tsmiContains.Visible = true;
                             break;
-                        case OperatorType.NotContains:
+                        case OperatorType.DoseNotContains:
                             this._tsmiDoseNotContains.Visible = true;
                             break;
-                        case OperatorType.BeginWith:
+                        case OperatorType.BeginsWith:
                             this._tsmiBeginWith.Visible = true;
                             break;
-                        case OperatorType.EndWith:
+                        case OperatorType.EndsWith:
                             this._tsmiEndWith.Visible = true;
                             break;
-                        case OperatorType.Like:
+                        case OperatorType.IsLike:
                             this._tsmiIsLike.Visible = true;
                             break;
-                        case OperatorType.NotLike:
+                        case OperatorType.IsNotLike:
                             this._tsmiIsNotLike.Visible = true;
                             break;
                         case OperatorType.IsBlank:
@@ -764,10 +764,10 @@ namespace GALROVEL.FilterEditor
                         case OperatorType.IsNotBlank:
                             this._tsmiIsNotBlank.Visible = true;
                             break;
-                        case OperatorType.Between:
+                        case OperatorType.IsBetween:
                             this._tsmiIsBetween.Visible = true;
                             break;
-                        case OperatorType.NotBetween:
+                        case OperatorType.IsNotBetween:
                             this._tsmiIsNotBetween.Visible = true;
                             break;
                         case OperatorType.IsAnyOf:
@@ -831,37 +831,37 @@ namespace GALROVEL.FilterEditor
                 case OperatorType.Equal:
                     this._lnkOperators.Text = LocalizationRes.FilterClauseEquals;
                     break;
-                case OperatorType.NotEqual:
+                case OperatorType.DoseNotEqual:
                     this._lnkOperators.Text = LocalizationRes.FilterClauseDoseNotEqual;
                     break;
-                case OperatorType.Greater:
+                case OperatorType.IsGreaterThan:
                     this._lnkOperators.Text = LocalizationRes.FilterClauseIsGreaterThan;
                     break;
-                case OperatorType.GreaterEqual:
+                case OperatorType.IsGreaterThanOrEqual:
                     this._lnkOperators.Text = LocalizationRes.FilterClauseIsGreaterThanOrEqual;
                     break;
-                case OperatorType.Less:
+                case OperatorType.IsLessThan:
                     this._lnkOperators.Text = LocalizationRes.FilterClauseIsLessThan;
                     break;
-                case OperatorType.LessEqual:
+                case OperatorType.IsLessThanOrEqual:
                     this._lnkOperators.Text = LocalizationRes.FilterClauseIsLessThanOrEqual;
                     break;
                 case OperatorType.Contains:
                     this._lnkOperators.Text = LocalizationRes.FilterClauseContains;
                     break;
-                case OperatorType.NotContains:
+                case OperatorType.DoseNotContains:
                     this._lnkOperators.Text = LocalizationRes.FilterClauseDoseNotContain;
                     break;
-                case OperatorType.BeginWith:
+                case OperatorType.BeginsWith:
                     this._lnkOperators.Text = LocalizationRes.FilterClauseBeginsWith;
                     break;
-                case OperatorType.EndWith:
+                case OperatorType.EndsWith:
                     this._lnkOperators.Text = LocalizationRes.FilterClauseEndsWith;
                     break;
-                case OperatorType.Like:
+                case OperatorType.IsLike:
                     this._lnkOperators.Text = LocalizationRes.FilterClauseIsLike;
                     break;
-                case OperatorType.NotLike:
+                case OperatorType.IsNotLike:
                     this._lnkOperators.Text = LocalizationRes.FilterClauseIsNotLike;
                     break;
                 case OperatorType.IsBlank:
@@ -870,10 +870,10 @@ namespace GALROVEL.FilterEditor
                 case OperatorType.IsNotBlank:
                     this._lnkOperators.Text = LocalizationRes.FilterClauseIsNotBlank;
                     break;
-                case OperatorType.Between:
+                case OperatorType.IsBetween:
                     this._lnkOperators.Text = LocalizationRes.FilterClauseIsBetween;
                     break;
-                case OperatorType.NotBetween:
+                case OperatorType.IsNotBetween:
                     this._lnkOperators.Text = LocalizationRes.FilterClauseIsNotBetween;
                     break;
                 case OperatorType.IsAnyOf:
@@ -903,17 +903,17 @@ namespace GALROVEL.FilterEditor
             switch (type)
             {
                 case OperatorType.Equal:
-                case OperatorType.NotEqual:
-                case OperatorType.Greater:
-                case OperatorType.GreaterEqual:
-                case OperatorType.Less:
-                case OperatorType.LessEqual:
+                case OperatorType.DoseNotEqual:
+                case OperatorType.IsGreaterThan:
+                case OperatorType.IsGreaterThanOrEqual:
+                case OperatorType.IsLessThan:
+                case OperatorType.IsLessThanOrEqual:
                 case OperatorType.Contains:
-                case OperatorType.NotContains:
-                case OperatorType.BeginWith:
-                case OperatorType.EndWith:
-                case OperatorType.Like:
-                case OperatorType.NotLike:
+                case OperatorType.DoseNotContains:
+                case OperatorType.BeginsWith:
+                case OperatorType.EndsWith:
+                case OperatorType.IsLike:
+                case OperatorType.IsNotLike:
                     EditableLink editableLink = new EditableLink();
                     editableLink.VisualType = CurrentConditionInfo.DataType;
                     // IsReadOnly is copied into the editor when it is built. Changing IsReadOnly
@@ -939,8 +939,8 @@ namespace GALROVEL.FilterEditor
 
                     this._pnlValue.Controls.Add(editableLink);
                     break;
-                case OperatorType.Between:
-                case OperatorType.NotBetween:
+                case OperatorType.IsBetween:
+                case OperatorType.IsNotBetween:
                     BetweenEditableLink betweenEditableLink = new BetweenEditableLink();
                     betweenEditableLink.VisualType = CurrentConditionInfo.DataType;
                     betweenEditableLink.IsReadOnly = IsReadOnly;

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using GALROVEL.FilterEditor.Library;
+using ConditionInfo = GALROVEL.FilterEditor.Library.ConditionInfo;
 
 namespace GALROVEL.FilterEditor
 {
@@ -314,7 +315,7 @@ namespace GALROVEL.FilterEditor
             // GorupOperator.
             if (IsNot)
             {
-                sb.AppendFormat("{0} (", mode == ConditionInfo.PreviewMode.Debug ? "NOT" : Library.ConditionInfo.LocalizationRes.FilterClauseNot);
+                sb.AppendFormat("{0} (", mode == ConditionInfo.PreviewMode.Sql ? "NOT" : Library.ConditionInfo.LocalizationRes.FilterClauseNot);
             }
             else
             {
@@ -365,7 +366,7 @@ namespace GALROVEL.FilterEditor
 
             // Removes a trailing " AND " left when the last nodes were skipped. The length of the
             // localized word plus 2 covers the spaces on both sides; with "AND" that is 5
-            // characters. The check uses the localized word only, so in Debug mode the literal
+            // characters. The check uses the localized word only, so in Sql mode the literal
             // "AND" is trimmed only when it matches that word.
             if (sb.ToString().EndsWith(ConditionInfo.LocalizationRes.FilterClauseAnd + " ", StringComparison.CurrentCultureIgnoreCase))
             {
@@ -581,11 +582,11 @@ namespace GALROVEL.FilterEditor
             {
                 case ConditionInfo.OperatorType.And:
                 case ConditionInfo.OperatorType.NotAnd:
-                    return mode == ConditionInfo.PreviewMode.Debug ? "AND" : Library.ConditionInfo.LocalizationRes.FilterClauseAnd;
+                    return mode == ConditionInfo.PreviewMode.Sql ? "AND" : Library.ConditionInfo.LocalizationRes.FilterClauseAnd;
                 case ConditionInfo.OperatorType.Or:
                 case ConditionInfo.OperatorType.NotOr:
 
-                    return mode == ConditionInfo.PreviewMode.Debug ? "OR" : ConditionInfo.LocalizationRes.FilterClauseOr;
+                    return mode == ConditionInfo.PreviewMode.Sql ? "OR" : ConditionInfo.LocalizationRes.FilterClauseOr;
                 default: throw new ArgumentOutOfRangeException();
             }
         }

@@ -33,7 +33,7 @@ namespace GALROVEL.FilterEditor.Library
             // TValue, while subgroups recurse.
             Func<Group, TValue[]> valueFinder = Y<Group, TValue[]>(f => g => g.Items.Select(o => new { o, grp = o as Group }).
                                                                      Select(a => new { a, gc = a.o as GroupCondition }).SelectMany(a => a.a.grp == null ?
-                                                                     a.gc.con.Values.Select(p => TypeHelper.GetObject<TValue>(p.Value)) :
+                                                                     a.gc.Values.Select(p => TypeHelper.GetObject<TValue>(p.Value)) :
                                                                      f(a.a.grp), (a, b) => b).ToArray()); 
 
             // Distinct is applied only after all documents are flattened, so duplicates across

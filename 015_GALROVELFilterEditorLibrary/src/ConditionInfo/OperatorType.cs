@@ -7,8 +7,9 @@ namespace GALROVEL.FilterEditor.Library.ConditionInfo
     public enum OperatorType
     {
         /// <summary>
-        /// Numbering starts at 1, so 0 is not a valid member.
+        /// The value of a condition whose operator has not been chosen yet.
         /// </summary>
+        NoOperator = 0,
         Equal = 1,
         DoseNotEqual = 2,
         IsGreaterThan = 3,

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
+using GALROVEL.SearchEngine.Library;
 
 
 namespace WindowsFormsApplication1
@@ -203,70 +204,70 @@ namespace WindowsFormsApplication1
                 case GroupConditionOperator.Equal:
                     expression = Expression.Equal(left, Expression.Constant(TypeHelper.GetObject(condition.Values[0].Value, dataType), dataType));
                     break;
-                case GroupConditionOperator.NotEqual:
+                case GroupConditionOperator.DoseNotEqual:
                     expression = Expression.NotEqual(left, Expression.Constant(TypeHelper.GetObject(condition.Values[0].Value, dataType), dataType));
                     break;
-                case GroupConditionOperator.GreaterThan:
+                case GroupConditionOperator.IsGreaterThan:
                     expression = Expression.GreaterThan(left, Expression.Constant(TypeHelper.GetObject(condition.Values[0].Value, dataType), dataType));
                     break;
-                case GroupConditionOperator.GreaterThanOrEqual:
+                case GroupConditionOperator.IsGreaterThanOrEqual:
                     expression = Expression.GreaterThanOrEqual(left, Expression.Constant(TypeHelper.GetObject(condition.Values[0].Value, dataType), dataType));
                     break;
-                case GroupConditionOperator.LessThan:
+                case GroupConditionOperator.IsLessThan:
                     expression = Expression.LessThan(left, Expression.Constant(TypeHelper.GetObject(condition.Values[0].Value, dataType), dataType));
                     break;
-                case GroupConditionOperator.LessThanOrEqual:
+                case GroupConditionOperator.IsLessThanOrEqual:
                     expression = Expression.LessThanOrEqual(left, Expression.Constant(TypeHelper.GetObject(condition.Values[0].Value, dataType), dataType));
                     break;
                 case GroupConditionOperator.Contains:
-                case GroupConditionOperator.NotContains:
-                case GroupConditionOperator.Format:
-                case GroupConditionOperator.NotFormat:
-                    // Format and NotFormat build the same Contains call as Contains and
-                    // NotContains.
+                case GroupConditionOperator.DoseNotContains:
+                case GroupConditionOperator.IsLike:
+                case GroupConditionOperator.IsNotLike:
+                    // IsLike and IsNotLike build the same Contains call as Contains and
+                    // DoseNotContains.
                     expression = Expression.Call(left, "Contains", null, Expression.Constant(TypeHelper.GetObject(condition.Values[0].Value, dataType), dataType));
-                    if (condition.Operator == GroupConditionOperator.NotContains || condition.Operator == GroupConditionOperator.NotFormat)
+                    if (condition.Operator == GroupConditionOperator.DoseNotContains || condition.Operator == GroupConditionOperator.IsNotLike)
                     {
                         expression = Expression.Not(expression);
                     }
 
                     break;
-                case GroupConditionOperator.StartsWith:
+                case GroupConditionOperator.BeginsWith:
                     expression = Expression.Call(left, "StartsWith", null, Expression.Constant(TypeHelper.GetObject(condition.Values[0].Value, dataType), dataType));
                     break;
                 case GroupConditionOperator.EndsWith:
                     expression = Expression.Call(left, "EndsWith", null, Expression.Constant(TypeHelper.GetObject(condition.Values[0].Value, dataType), dataType));
                     break;
-                case GroupConditionOperator.IsNull:
-                case GroupConditionOperator.IsNotNull:
-                    // IsNull compares with the type's default from GetDefaultType, so for a
+                case GroupConditionOperator.IsBlank:
+                case GroupConditionOperator.IsNotBlank:
+                    // IsBlank compares with the type's default from GetDefaultType, so for a
                     // non-nullable int it matches 0, not null.
                     expression = Expression.Equal(left, Expression.Constant(TypeHelper.GetDefaultType(dataType), dataType));
-                    if (condition.Operator == GroupConditionOperator.IsNotNull)
+                    if (condition.Operator == GroupConditionOperator.IsNotBlank)
                     {
                         expression = Expression.Not(expression);
                     }
                     break;
-                case GroupConditionOperator.Between:
-                case GroupConditionOperator.NotBetween:
+                case GroupConditionOperator.IsBetween:
+                case GroupConditionOperator.IsNotBetween:
                     // Both bounds are inclusive: Between with values 1 and 5 keeps 1 through 5.
                     // The first two values are lower then upper.
                     expression = Expression.And(
                         Expression.GreaterThanOrEqual(left, Expression.Constant(TypeHelper.GetObject(values.First(), dataType), dataType)),
                         Expression.LessThanOrEqual(left, Expression.Constant(TypeHelper.GetObject(values.Skip(1).First(), dataType), dataType)));
-                    if (condition.Operator == GroupConditionOperator.NotBetween)
+                    if (condition.Operator == GroupConditionOperator.IsNotBetween)
                     {
                         expression = Expression.Not(expression);
                     }
                     break;
-                case GroupConditionOperator.In:
-                case GroupConditionOperator.NotIn:
-                    // In becomes left == v1 | left == v2 | ...; an empty value list leaves the
+                case GroupConditionOperator.IsAnyOf:
+                case GroupConditionOperator.IsNoneOf:
+                    // IsAnyOf becomes left == v1 | left == v2 | ...; an empty value list leaves the
                     // void seed, which Not cannot negate.
                     var t = values.Aggregate(Expression.Empty() as Expression,
                      (s, n) => JoinExpression(GroupOperator.Or, s, Expression.Equal(left, Expression.Constant(TypeHelper.GetObject(n, dataType), dataType))));
                     expression = t;
-                    if (condition.Operator == GroupConditionOperator.NotIn)
+                    if (condition.Operator == GroupConditionOperator.IsNoneOf)
                     {
                         expression = Expression.Not(expression);
                     }
@@ -276,100 +277,6 @@ namespace WindowsFormsApplication1
             }
 
             return expression;
-        }
-    }
-    internal class TypeHelper
-    {
-        public static TValue GetObject<TValue>(string value)
-        {
-            return (TValue)GetObject(value, typeof(TValue));
-        }
-
-        public static object GetObject(string value, Type type)
-        {
-            // Nullable<T> is unwrapped so the text is parsed as T; the boxed T still fits the
-            // Nullable constant.
-            if (type.Name.StartsWith("Nullable"))
-            {
-                type = type.GetGenericArguments()[0];
-            }
-
-            // Types are matched by short name, so any type named like a supported one takes that
-            // branch.
-            if (type.Name.Equals(typeof(byte).Name))
-            {
-                // Parse uses the current culture and throws on text that does not fit the type,
-                // such as 300 for byte.
-                return Byte.Parse(value);
-            }
-            else if (type.Name.Equals(typeof(short).Name))
-            {
-                return short.Parse(value);
-            }
-            else if (type.Name.Equals(typeof(int).Name))
-            {
-                return int.Parse(value);
-            }
-            else if (type.Name.Equals(typeof(long).Name))
-            {
-                return long.Parse(value);
-            }
-            else if (type.Name.Equals(typeof(string).Name))
-            {
-                return value;
-            }
-            else if (type.Name.Equals(typeof(DateTime).Name))
-            {
-                return DateTime.Parse(value);
-            }
-            else if (type.Name.Equals(typeof(bool).Name))
-            {
-                return Convert.ToBoolean(value);
-            }
-            else
-            {
-                throw new NotSupportedException();
-            }
-        }
-
-        /// <summary>
-        /// Gives the constant IsNull compares against: null for Nullable and string, zero or
-        /// DateTime.MinValue otherwise. bool has no branch.
-        /// </summary>
-        public static Object GetDefaultType(Type type)
-        {
-
-            if (type.Name.StartsWith("Nullable"))
-            {
-                return null;
-            }
-
-            if (type.Name.Equals(typeof(byte).Name))
-            {
-                return (byte)0;
-            }
-            else if (type.Name.Equals(typeof(short).Name))
-            {
-                return (short)0;
-            }
-            else if (type.Name.Equals(typeof(int).Name))
-            {
-                return 0;
-            }
-            else if (type.Name.Equals(typeof(long).Name))
-            {
-                return 0L;
-            }
-            else if (type.Name.Equals(typeof(string).Name))
-            {
-                return null;
-            }
-            else if (type.Name.Equals(typeof(DateTime).Name))
-            {
-                return new DateTime();
-            }
-
-            throw new NotSupportedException();
         }
     }
 }

@@ -3,7 +3,7 @@ using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
 
-namespace WindowsFormsApplication1
+namespace GALROVEL.SearchEngine.Library
 {
     internal class ConditionXmlHelper
     {
