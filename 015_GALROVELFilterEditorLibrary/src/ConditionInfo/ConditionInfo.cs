@@ -347,10 +347,10 @@ namespace GALROVEL.FilterEditor.Library.ConditionInfo
             // Operator is written as the enum name. PropertyName appears only when non-empty. The
             // two mapping attributes are written together whenever MappingMethodName is non-empty;
             // a null parameter becomes an empty attribute value.
-            condition.AppendFormat("<Condition Operand=\"{0}\" Operator=\"{1}\"{2}{3}>", Operand.Value,
+            condition.AppendFormat("<Condition Operand=\"{0}\" Operator=\"{1}\"{2}{3}>", EscapeXml(Operand.Value),
                 SelectedOperator,
-                (string.IsNullOrEmpty(Operand.PropertyName)) ? string.Empty : string.Format(" PropertyName=\"{0}\"", Operand.PropertyName),
-                (string.IsNullOrEmpty(Operand.MappingMethodName)) ? string.Empty : string.Format(" MappingMethodName=\"{0}\" MappingMethodParameter=\"{1}\"", Operand.MappingMethodName, Operand.MappingMethodParameter));
+                (string.IsNullOrEmpty(Operand.PropertyName)) ? string.Empty : string.Format(" PropertyName=\"{0}\"", EscapeXml(Operand.PropertyName)),
+                (string.IsNullOrEmpty(Operand.MappingMethodName)) ? string.Empty : string.Format(" MappingMethodName=\"{0}\" MappingMethodParameter=\"{1}\"", EscapeXml(Operand.MappingMethodName), EscapeXml(Operand.MappingMethodParameter)));
 
             // Null SelectedValues yields an empty element, for example <Condition Operand="AGE"
             // Operator="IsBlank"></Condition>.
@@ -361,10 +361,10 @@ namespace GALROVEL.FilterEditor.Library.ConditionInfo
                     if (obj is ListItem)
                     {
                         ListItem listItem = obj as ListItem;
-                        condition.AppendFormat("<ListItem><Value>{0}</Value><Text>{1}</Text></ListItem>", listItem.Value, listItem.Text);
+                        condition.AppendFormat("<ListItem><Value>{0}</Value><Text>{1}</Text></ListItem>", EscapeXml(listItem.Value), EscapeXml(listItem.Text));
                     }
                     else
-                        condition.AppendFormat("<Simple><Value>{0}</Value></Simple>", obj);
+                        condition.AppendFormat("<Simple><Value>{0}</Value></Simple>", EscapeXml(obj));
                 }
 
             }
@@ -469,6 +469,14 @@ namespace GALROVEL.FilterEditor.Library.ConditionInfo
         {
             string text = value as string;
             return text == null ? value : text.Replace("'", "''");
+        }
+
+        /// <summary>
+        /// Values are written into XML text and attributes with &amp;, &lt;, &gt; and quotes escaped.
+        /// </summary>
+        private static string EscapeXml(object value)
+        {
+            return System.Security.SecurityElement.Escape(Convert.ToString(value));
         }
 
         /// <summary>
