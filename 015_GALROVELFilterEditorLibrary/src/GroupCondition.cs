@@ -9,9 +9,18 @@ namespace GALROVEL.FilterEditor.Library
     [System.Serializable()]
     public class GroupCondition
     {
+        private GroupConditionValue[] _values;
+
+        /// <summary>
+        /// Empty, never null, for a condition without values (IsBlank, IsNotBlank).
+        /// </summary>
         [XmlElement("ListItem", typeof(GroupConditionListItem))]
         [XmlElement("Simple", typeof(GroupConditionValue))]
-        public GroupConditionValue[] Values { get; set; }
+        public GroupConditionValue[] Values
+        {
+            get { return _values ?? new GroupConditionValue[0]; }
+            set { _values = value; }
+        }
 
         [XmlAttribute]
         public string Operand { get; set; }

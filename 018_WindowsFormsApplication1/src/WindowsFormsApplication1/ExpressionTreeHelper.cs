@@ -71,10 +71,14 @@ namespace WindowsFormsApplication1
             
             if (group != null)
             {
-                // Items of a group are folded with the group's own operator; nested groups
-                // recurse, so any depth of and/or nesting is allowed.
-                return ((object[])group.Items).AsQueryable().Aggregate(Expression.Empty() as Expression,
-                (expression, n) => JoinExpression(group.Operator, expression, GetExpression(n)));
+                // Items of a group are folded with And or Or; a NotAnd or NotOr group negates the
+                // whole fold, as its text reads NOT (a AND b AND c). Nested groups recurse, so any
+                // depth of and/or nesting is allowed.
+                var negated = group.Operator == GroupOperator.NotAnd || group.Operator == GroupOperator.NotOr;
+                var joinOperator = group.Operator == GroupOperator.NotAnd ? GroupOperator.And : group.Operator == GroupOperator.NotOr ? GroupOperator.Or : group.Operator;
+                var body = ((object[])group.Items).AsQueryable().Aggregate(Expression.Empty() as Expression,
+                (expression, n) => JoinExpression(joinOperator, expression, GetExpression(n)));
+                return negated ? Expression.Not(body) : body;
             }
             
             // A node that is neither a group nor a condition contributes the void seed, which the
