@@ -22,6 +22,12 @@ namespace TapeServer
         const int IOCTL_SCSI_PASS_THROUGH_DIRECT = 0x4d014;
         const int IOCTL_SCSI_GET_ADDRESS = 0x41018;
 
+        /// <summary>
+        /// SCSI_IOCTL_DATA_IN and SCSI_IOCTL_DATA_OUT of the pass-through request.
+        /// </summary>
+        public const byte scsi_io_control_direction_in = 1;
+        public const byte scsi_io_control_direction_out = 0;
+
         [DllImport("Kernel32.dll", EntryPoint = "DeviceIoControl", SetLastError = true)]
         static extern int DIC(SafeFileHandle handle, int method, IntPtr inbuff, int length, IntPtr outBuff, int lengthOut,
             out int inReturned,
@@ -145,7 +151,47 @@ namespace TapeServer
 
         }
 
+        /// <summary>
+        /// Sends one CDB through IOCTL_SCSI_PASS_THROUGH_DIRECT. The CDB length follows from the
+        /// opcode group; the 32 sense bytes are copied to sense and bytesReturned gets the bytes
+        /// transferred. Returns the DeviceIoControl result: non-zero when the request reached the
+        /// device, whose own failure shows in the sense data.
+        /// </summary>
+        public int deviceIoControl(byte[] cdb, byte dataIn, byte[] buffer, uint length, byte[] sense, ref uint bytesReturned)
+        {
+            var request = new _SCSI_PASS_THROUGH_DIRECT_WITH_BUFFER();
+            int size = Marshal.SizeOf(typeof(_SCSI_PASS_THROUGH_DIRECT_WITH_BUFFER));
+            int senseOffset = (int)Marshal.OffsetOf(typeof(_SCSI_PASS_THROUGH_DIRECT_WITH_BUFFER), "ucSenseBuf");
+            int cdbOffset = (int)Marshal.OffsetOf(typeof(_SCSI_PASS_THROUGH_DIRECT), "Cdb");
+            GCHandle data = GCHandle.Alloc(buffer, GCHandleType.Pinned);
+            IntPtr ptr = Marshal.AllocHGlobal(size);
+            try
+            {
+                request.sptd.Length = (ushort)Marshal.SizeOf(typeof(_SCSI_PASS_THROUGH_DIRECT));
+                request.sptd.CdbLength = (byte)(cdb[0] < 0x20 ? 6 : cdb[0] < 0x60 ? 10 : cdb[0] >= 0x80 && cdb[0] < 0xA0 ? 16 : 12);
+                request.sptd.SenseInfoLength = 0x20;
+                request.sptd.DataIn = dataIn;
+                request.sptd.DataTransferLength = length;
+                request.sptd.TimeOutValue = 60 * 60;
+                request.sptd.DataBuffer = data.AddrOfPinnedObject();
+                request.sptd.SenseInfoOffset = (uint)senseOffset;
+                Marshal.StructureToPtr(request, ptr, false);
+                Marshal.Copy(cdb, 0, ptr + cdbOffset, Math.Min(cdb.Length, (int)request.sptd.CdbLength));
 
+                int bytes;
+                int result = DIC(_handle, IOCTL_SCSI_PASS_THROUGH_DIRECT, ptr, size, ptr, size, out bytes, IntPtr.Zero);
+
+                Marshal.Copy(ptr + senseOffset, sense, 0, Math.Min(sense.Length, 0x20));
+                request = (_SCSI_PASS_THROUGH_DIRECT_WITH_BUFFER)Marshal.PtrToStructure(ptr, typeof(_SCSI_PASS_THROUGH_DIRECT_WITH_BUFFER));
+                bytesReturned = request.sptd.DataTransferLength;
+                return result;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(ptr);
+                data.Free();
+            }
+        }
     }
 
 }

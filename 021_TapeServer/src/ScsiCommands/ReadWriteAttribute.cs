@@ -26,7 +26,11 @@ namespace TapeServer.ScsiCommands
         public enum attributeNames : ushort
         {
             remaining = 0x0000,
+            RemainingCapacityInPartitionInMiB = 0x0000,
+            RemainingCapacityInPartitionInMiBytes = 0x0000,
             max = 0x0001,
+            MaximumCapacityInPartitionInMiB = 0x0001,
+            MaximumCapacityInPartitionInMiBytes = 0x0001,
             changeratt1 = 0x0002,
             loadCount = 0x0003,
             mamremaining = 0x0004,
@@ -34,6 +38,7 @@ namespace TapeServer.ScsiCommands
             changeratt3 = 0x0006,
             initcount = 0x0007,
             VCR = 0x0009,
+            VolumeChangeReference = 0x0009,
             volumeIdentifier = 0x0008,
             DeviceVendorSerialNumberAtLastLoad = 0x20A,
             DeviceVendorSerialNumberAtLoad1 = 0x20B,
@@ -73,6 +78,7 @@ namespace TapeServer.ScsiCommands
             LoadUnloadAtPartition = 0x080A,
             ApplicationFormatVersion = 0x080B,
             VolumeCoherencyInfo = 0x080C,
+            VolumeCoherencyInformation = 0x080C,
             UniqueCartridgeIdentity = 0x1000
         }
 
