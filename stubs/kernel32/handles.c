@@ -32,11 +32,9 @@ typedef struct {
 const char *k32_dir(void)
 {
     static char dir[4096];
-    if (!dir[0]) {
-        const char *env = getenv("TAPE_STANDIN_DIR");
-        snprintf(dir, sizeof dir, "%s", env && *env ? env : "/tmp/tape-standin");
-        mkdir(dir, 0777);
-    }
+    const char *env = getenv("TAPE_STANDIN_DIR");
+    snprintf(dir, sizeof dir, "%s", env && *env ? env : "/tmp/tape-standin");
+    mkdir(dir, 0777);
     return dir;
 }
 

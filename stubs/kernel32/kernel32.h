@@ -49,7 +49,7 @@ int k32_tape_scsi(k32_handle *h, const uint8_t *cdb, uint8_t *data, uint32_t len
 int k32_changer_scsi(k32_handle *h, const uint8_t *cdb, uint8_t *data, uint32_t length,
                      uint32_t *transferred, uint8_t *sense);
 
-/* Folder of the stand-in's tapes and library, created on first use. */
+/* Folder of the stand-in's tapes and library (TAPE_STANDIN_DIR, read at each call), created if missing. */
 const char *k32_dir(void);
 
 /* The device identification designator of drive unit (VPD 83h and changer DVCID). */

@@ -134,10 +134,13 @@ static int load(drive_t *d, int unit)
     return ERROR_SUCCESS;
 }
 
+/* A drive belongs to the stand-in's folder: opened under another folder, it loads anew. */
 void k32_tape_open(k32_handle *h)
 {
-    if (!drives[h->unit].loaded)
-        load(&drives[h->unit], h->unit);
+    drive_t *d = &drives[h->unit];
+    const char *dir = k32_dir();
+    if (!d->loaded || strncmp(d->path, dir, strlen(dir)) != 0 || d->path[strlen(dir)] != '/')
+        load(d, h->unit);
 }
 
 void k32_drive_changed(int unit)
