@@ -38,6 +38,14 @@ const char *k32_dir(void)
     return dir;
 }
 
+int k32_valid(k32_handle *h, int kind)
+{
+    if (h && h != INVALID_HANDLE_VALUE && (h->kind == kind || (!kind && h->kind)))
+        return 1;
+    errno = ERROR_INVALID_HANDLE;
+    return 0;
+}
+
 void k32_sense(uint8_t *sense, uint8_t key, uint8_t asc, uint8_t ascq)
 {
     memset(sense, 0, 18);
@@ -75,10 +83,9 @@ void *CreateFile(const char *name, DWORD access, DWORD share, void *security, DW
 
 BOOL CloseHandle(k32_handle *h)
 {
-    if (!h || h == INVALID_HANDLE_VALUE) {
-        errno = ERROR_INVALID_HANDLE;
+    if (!k32_valid(h, 0))
         return 0;
-    }
+    h->kind = 0;
     free(h);
     errno = 0;
     return 1;
@@ -87,6 +94,8 @@ BOOL CloseHandle(k32_handle *h)
 BOOL DeviceIoControl(k32_handle *h, DWORD code, void *in, DWORD in_size, void *out, DWORD out_size,
                      DWORD *returned, void *overlapped)
 {
+    if (!k32_valid(h, 0))
+        return 0;
     if (code == IOCTL_SCSI_GET_ADDRESS && out_size >= sizeof(SCSI_ADDRESS)) {
         SCSI_ADDRESS *address = out;
         memset(address, 0, sizeof *address);
@@ -122,18 +131,14 @@ BOOL DeviceIoControl(k32_handle *h, DWORD code, void *in, DWORD in_size, void *o
 
 BOOL ReadFile(k32_handle *h, void *buffer, DWORD count, DWORD *read, void *overlapped)
 {
-    if (h->kind != K32_TAPE) {
-        errno = ERROR_INVALID_FUNCTION;
+    if (!k32_valid(h, K32_TAPE))
         return 0;
-    }
     return k32_tape_read(h, buffer, count, read);
 }
 
 BOOL WriteFile(k32_handle *h, const void *buffer, DWORD count, DWORD *written, void *overlapped)
 {
-    if (h->kind != K32_TAPE) {
-        errno = ERROR_INVALID_FUNCTION;
+    if (!k32_valid(h, K32_TAPE))
         return 0;
-    }
     return k32_tape_write(h, buffer, count, written);
 }

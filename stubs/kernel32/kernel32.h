@@ -38,6 +38,9 @@ typedef struct k32_handle {
     int unit;
 } k32_handle;
 
+/* A handle this library gave out and that is still open; others set ERROR_INVALID_HANDLE. */
+int k32_valid(k32_handle *h, int kind);
+
 /* Fixed-format sense data of a failed SCSI command. */
 void k32_sense(uint8_t *sense, uint8_t key, uint8_t asc, uint8_t ascq);
 

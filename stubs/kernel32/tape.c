@@ -196,6 +196,10 @@ static drive_t *ready(k32_handle *h)
     return d->loaded ? d : NULL;
 }
 
+#define CHECK_HANDLE(h) \
+    if (!k32_valid(h, K32_TAPE)) \
+        return ERROR_INVALID_HANDLE;
+
 BOOL k32_tape_read(k32_handle *h, uint8_t *buffer, DWORD count, DWORD *read)
 {
     drive_t *d = ready(h);
@@ -259,6 +263,7 @@ BOOL k32_tape_write(k32_handle *h, const uint8_t *buffer, DWORD count, DWORD *wr
 
 DWORD SetTapePosition(k32_handle *h, DWORD method, DWORD partition, DWORD low, DWORD high, BOOL immediate)
 {
+    CHECK_HANDLE(h)
     drive_t *d = ready(h);
     if (!d)
         return ERROR_NO_MEDIA_IN_DRIVE;
@@ -312,6 +317,7 @@ DWORD SetTapePosition(k32_handle *h, DWORD method, DWORD partition, DWORD low, D
 
 DWORD GetTapePosition(k32_handle *h, DWORD type, DWORD *partition, DWORD *low, DWORD *high)
 {
+    CHECK_HANDLE(h)
     drive_t *d = ready(h);
     if (!d)
         return ERROR_NO_MEDIA_IN_DRIVE;
@@ -323,6 +329,7 @@ DWORD GetTapePosition(k32_handle *h, DWORD type, DWORD *partition, DWORD *low, D
 
 DWORD PrepareTape(k32_handle *h, DWORD operation, BOOL immediate)
 {
+    CHECK_HANDLE(h)
     drive_t *d = &drives[h->unit];
     switch (operation) {
     case 0: /* TAPE_LOAD */
@@ -340,6 +347,7 @@ DWORD PrepareTape(k32_handle *h, DWORD operation, BOOL immediate)
 
 DWORD WriteTapemark(k32_handle *h, DWORD type, DWORD count, BOOL immediate)
 {
+    CHECK_HANDLE(h)
     drive_t *d = ready(h);
     if (!d)
         return ERROR_NO_MEDIA_IN_DRIVE;
@@ -355,6 +363,7 @@ DWORD WriteTapemark(k32_handle *h, DWORD type, DWORD count, BOOL immediate)
 
 DWORD EraseTape(k32_handle *h, DWORD type, BOOL immediate)
 {
+    CHECK_HANDLE(h)
     drive_t *d = ready(h);
     if (!d)
         return ERROR_NO_MEDIA_IN_DRIVE;
@@ -371,6 +380,7 @@ static uint64_t used_mib(drive_t *d, int n)
 
 DWORD GetTapeParameters(k32_handle *h, DWORD operation, DWORD *size, void *info)
 {
+    CHECK_HANDLE(h)
     drive_t *d = &drives[h->unit];
     uint8_t *out = info;
     if (operation == 0) { /* TAPE_GET_MEDIA_PARAMETERS */
@@ -398,6 +408,7 @@ DWORD GetTapeParameters(k32_handle *h, DWORD operation, DWORD *size, void *info)
 
 DWORD SetTapeParameters(k32_handle *h, DWORD operation, void *info)
 {
+    CHECK_HANDLE(h)
     drive_t *d = &drives[h->unit];
     if (operation == 0) { /* TAPE_SET_MEDIA_PARAMETERS */
         memcpy(&d->block_size, info, 4);
