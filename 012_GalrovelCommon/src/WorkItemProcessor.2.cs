@@ -1,5 +1,4 @@
 using System;
-using Zallavia.UI.Process;
 
 namespace Galrovel.Common
 {

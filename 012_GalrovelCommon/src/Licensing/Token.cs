@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
-using Mohajer.UI.Process;
 
 namespace Galrovel.Common.Licensing
 {

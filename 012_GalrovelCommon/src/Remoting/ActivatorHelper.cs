@@ -3,7 +3,6 @@ using System.Runtime.Remoting;
 using System.Runtime.Remoting.Proxies;
 using System.Security.Cryptography;
 using AutoMapper;
-using Galrovel.Common.Events;
 using System.Security;
 
 namespace Galrovel.Common.Remoting

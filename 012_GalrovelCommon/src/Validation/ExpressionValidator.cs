@@ -132,7 +132,7 @@ namespace Galrovel.Common.Validation
         /// <summary>
         /// Performs validation using the dynamically configured Expression
         /// </summary>
-        protected override void DoValidate(TParam objectToValidate, object currentTarget, string key, ValidationResults validationResults)
+        protected override void DoValidate(TParam objectToValidate, object currentTarget, string key, Microsoft.Practices.EnterpriseLibrary.Validation.ValidationResults validationResults)
         {
             // A null target is typed as object, so $o expressions can only use object members in
             // that case.

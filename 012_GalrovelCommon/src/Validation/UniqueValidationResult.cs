@@ -7,7 +7,7 @@ namespace Galrovel.Common.Validation
     /// Result of UniqueValidator. It carries the objects that share a duplicate value and the
     /// properties that were compared, so callers can locate the offending items.
     /// </summary>
-    public class UniqueValidationResult : ValidationResult
+    public class UniqueValidationResult : Microsoft.Practices.EnterpriseLibrary.Validation.ValidationResult
     {
         public UniqueValidationResult(string message, object target, string key, string tag,Validator validator) 
             : base(message, target, key, tag, validator)
@@ -15,7 +15,7 @@ namespace Galrovel.Common.Validation
 
         }
 
-        public UniqueValidationResult(string message, object target, string key, string tag, Validator validator, IEnumerable<ValidationResult> nestedValidationResults) 
+        public UniqueValidationResult(string message, object target, string key, string tag, Validator validator, IEnumerable<Microsoft.Practices.EnterpriseLibrary.Validation.ValidationResult> nestedValidationResults) 
             : base(message, target, key, tag, validator, nestedValidationResults)
         {
 

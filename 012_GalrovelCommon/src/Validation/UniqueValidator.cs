@@ -5,7 +5,6 @@ using Microsoft.Practices.EnterpriseLibrary.Validation;
 using Microsoft.Practices.EnterpriseLibrary.Validation.Validators;
 using System.Collections.Specialized;
 using Microsoft.Practices.EnterpriseLibrary.Validation.Configuration;
-using Microsoft.Practices.EnterpriseLibrary.Validation.Integration;
 using Galrovel.Common.Validation.Configuration;
 using Galrovel.Common.Validation;
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
@@ -75,7 +74,7 @@ namespace Galrovel.Common.Validation
             return propVal == null || ((!EmptyValue.IsEmpty()) && propVal.ToString() == EmptyValue);
         }
 
-        protected override void DoValidate(TParam objectToValidate, object currentTarget, string key, ValidationResults validationResults)
+        protected override void DoValidate(TParam objectToValidate, object currentTarget, string key, Microsoft.Practices.EnterpriseLibrary.Validation.ValidationResults validationResults)
         {
             // With no properties, each item itself is compared. Otherwise every item must expose
             // each listed name as a public property, read by reflection. Values from all
