@@ -28,10 +28,13 @@ namespace Galrovel.Common
             return member.IsDefined(typeof(T), true);
         }
 
-        /// <summary>True when type is a closed form of the open generic type genericTypeDefinition.</summary>
+        /// <summary>True when type or one of its base types is a closed form of the open generic type genericTypeDefinition.</summary>
         public static bool IsAClosedTypeOf(this Type type, Type genericTypeDefinition)
         {
-            return type.IsGenericType && !type.ContainsGenericParameters && type.GetGenericTypeDefinition() == genericTypeDefinition;
+            for (var t = type; t != null; t = t.BaseType)
+                if (t.IsGenericType && !t.ContainsGenericParameters && t.GetGenericTypeDefinition() == genericTypeDefinition)
+                    return true;
+            return false;
         }
 
         /// <summary>The text after the first marker; empty when the marker is absent.</summary>

@@ -8,6 +8,16 @@ namespace Galrovel.Common
     /// </summary>
     public sealed class WorkItemProcessor<T> : WorkItemProcessor<T, object>
     {
+        public WorkItemProcessor(string threadName, Action<T> action)
+            : base(threadName, item => { action(item); return null; })
+        {
+        }
+
+        public WorkItemProcessor(Action<T> action)
+            : this(null, action)
+        {
+        }
+
         public void QueueWorkItemAndWait(T workItem)
         {
             base.QueueWorkItemAndWait(workItem);

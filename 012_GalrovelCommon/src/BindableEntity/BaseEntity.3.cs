@@ -27,6 +27,13 @@ namespace Galrovel.Common.BindableEntity
 
         private static Type translatableBEType = typeof(BaseEntity<,>);
 
+        /// <summary>
+        /// The maps of the scanned assemblies; the mapper is built anew from them after each scan.
+        /// </summary>
+        private static List<Action<IMapperConfigurationExpression>> translationMaps = new List<Action<IMapperConfigurationExpression>>();
+
+        private static IMapper Mapper = new MapperConfiguration(cfg => { }).CreateMapper();
+
         #endregion Private Fields
 
         #region Public Methods and Operators
@@ -99,19 +106,17 @@ namespace Galrovel.Common.BindableEntity
                 // intermediate bases are skipped.
                 if (baseEntityType.IsAbstract || !baseEntityType.IsAClosedTypeOf(translatableBEType)) continue;
                 var genArgs = baseEntityType.BaseType.GetGenericArguments();
-                Mapper.CreateMap(genArgs[0], genArgs[1]);
-                Mapper.CreateMap(genArgs[1], genArgs[0]);
 
                 Type t2 = genArgs[0];
                 // Copy of the entity type for the lambda; entities mapped from TTranslate are
                 // built by Create rather than a plain constructor.
-                Mapper.FindTypeMapFor(genArgs[1], genArgs[0]).DestinationCtor = o => Create(t2);
-
-                // Runs after both maps exist because it looks them up to ignore members.
-                ApplyTranslationAttributes(genArgs[0], genArgs[1]);
+                translationMaps.Add(cfg => ApplyTranslationAttributes(genArgs[0], genArgs[1],
+                    cfg.CreateMap(genArgs[0], genArgs[1]),
+                    cfg.CreateMap(genArgs[1], genArgs[0]).ConstructUsing(o => Create(t2))));
             }
 
             translationCheckedAssemblies.Add(ass);
+            Mapper = new MapperConfiguration(cfg => translationMaps.ForEach(m => m(cfg))).CreateMapper();
 
             // Only the first level follows references; referenced assemblies are scanned without
             // processReferences, so the walk stops there.
@@ -130,7 +135,7 @@ namespace Galrovel.Common.BindableEntity
                     catch { }
         }
 
-        private static void ApplyTranslationAttributes(Type baseEntityType, Type toType)
+        private static void ApplyTranslationAttributes(Type baseEntityType, Type toType, IMappingExpression mapper3, IMappingExpression mapper2)
         {
             var props = baseEntityType.GetProperties(
                         BindingFlags.Instance | BindingFlags.Public | BindingFlags.FlattenHierarchy);
@@ -138,22 +143,11 @@ namespace Galrovel.Common.BindableEntity
             // members marked to be ignored or renamed.
             var changedProps = props.Where(p => p.HasAttribute<IgnoreTranslationAttribute>() || p.HasAttribute<ChangeTranslationNameAttribute>() || p.DeclaringType.Assembly == typeof(BaseEntity).Assembly);
 
-            var mapper3 = Mapper.FindTypeMapFor(baseEntityType, toType);
-            var mapper2 = Mapper.FindTypeMapFor(toType, baseEntityType);
             foreach (var prop in changedProps)
             {
-                var m = mapper3.GetPropertyMaps().Where(
-                    p =>
-                    p.DestinationProperty.MemberInfo.Name == prop.Name &&
-                    p.DestinationProperty.MemberInfo.MemberType == prop.MemberType).FirstOrDefault();
                 // Members are ignored in both directions so neither side overwrites them.
-                if (m != null) m.Ignore();
-
-                m = mapper2.GetPropertyMaps().Where(
-                    p =>
-                    p.DestinationProperty.MemberInfo.Name == prop.Name &&
-                    p.DestinationProperty.MemberInfo.MemberType == prop.MemberType).FirstOrDefault();
-                if (m != null) m.Ignore();
+                if (toType.GetProperty(prop.Name) != null) mapper3.ForMember(prop.Name, m => m.Ignore());
+                mapper2.ForMember(prop.Name, m => m.Ignore());
             }
         }
 

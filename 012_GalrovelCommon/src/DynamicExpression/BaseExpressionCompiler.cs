@@ -17,6 +17,7 @@ namespace Galrovel.Common.DynamicExpression
         protected DynamicMethodState GetMethodState(MethodInfo dynamicMethod)
         {
             DynamicMethodState state = new DynamicMethodState();
+            state.Method = dynamicMethod;
 
             // 獲取方法的Body
             MethodBody body = dynamicMethod.GetMethodBody();

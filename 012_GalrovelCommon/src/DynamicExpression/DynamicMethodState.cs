@@ -15,5 +15,11 @@ namespace Galrovel.Common.DynamicExpression
         public int MaxStackSize;
         public IDictionary<int, LocalVariable> LocalVariables;
         public TokenOffset TokenOffset;
+
+        /// <summary>
+        /// The compiled method itself, in the domain that compiled it.
+        /// </summary>
+        [NonSerialized]
+        public System.Reflection.MethodInfo Method;
     }
 }
