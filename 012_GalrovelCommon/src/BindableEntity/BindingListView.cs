@@ -107,15 +107,14 @@ namespace Galrovel.Common.BindableEntity
         _sortedFilteredList = _filterdOriginalList;
       else
       {
-        var query = _filterdOriginalList.Cast<object>();
-        // Each OrderBy replaces the previous key, so the last description is the primary one;
-        // OrderBy is stable, so earlier ones only break ties. Property values must be comparable
-        // by the default comparer, or ToList throws.
+        IOrderedEnumerable<object> query = null;
+        // The first description is the primary key; each later one only breaks ties. Property
+        // values must be comparable by the default comparer, or ToList throws.
         foreach (ListSortDescription sd in _sortDesc)
           if (sd.SortDirection == ListSortDirection.Ascending)
-            query = query.OrderBy((it) => sd.PropertyDescriptor.GetValue(it));
+            query = query == null ? _filterdOriginalList.Cast<object>().OrderBy((it) => sd.PropertyDescriptor.GetValue(it)) : query.ThenBy((it) => sd.PropertyDescriptor.GetValue(it));
           else
-            query = query.OrderByDescending((it) => sd.PropertyDescriptor.GetValue(it));
+            query = query == null ? _filterdOriginalList.Cast<object>().OrderByDescending((it) => sd.PropertyDescriptor.GetValue(it)) : query.ThenByDescending((it) => sd.PropertyDescriptor.GetValue(it));
 
         // ToList runs the query now, so later property edits do not reorder the view until the
         // next sort or Refresh.

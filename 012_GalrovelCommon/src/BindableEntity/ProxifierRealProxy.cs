@@ -66,6 +66,12 @@ namespace   Galrovel.Common.BindableEntity
             
             if (mcm == null) return null;
 
+            // Under Mono a call on INotifyPropertyChanged/Changing through the transparent proxy
+            // arrives as the entity's own implementation; it is handled here as on the interface.
+            var notificationMethod = GetNotificationInterfaceMethod(mcm.MethodBase);
+            if (notificationMethod != null)
+                return new ReturnMessage(notificationMethod.Invoke(this, mcm.Args), mcm.Args, mcm.ArgCount, mcm.LogicalCallContext, mcm);
+
             #region RealProxy Hacks
             // two ugly hacks to pipe propertychanging through real proxy and also to know when
             // inotifypropertychanged is raised.
@@ -188,6 +194,21 @@ namespace   Galrovel.Common.BindableEntity
 	    }
 
         
+
+        private static MethodBase GetNotificationInterfaceMethod(MethodBase method)
+        {
+            var type = method.DeclaringType;
+            if (type == null || type.IsInterface) return null;
+            foreach (var itf in new[] { typeof(INotifyPropertyChanged), typeof(INotifyPropertyChanging) })
+            {
+                if (!itf.IsAssignableFrom(type)) continue;
+                var map = type.GetInterfaceMap(itf);
+                for (int i = 0; i < map.TargetMethods.Length; i++)
+                    if (map.TargetMethods[i].MethodHandle == method.MethodHandle)
+                        return map.InterfaceMethods[i];
+            }
+            return null;
+        }
 
         private ReturnMessage InterceptMethodCall(IMethodCallMessage mcm)
         {

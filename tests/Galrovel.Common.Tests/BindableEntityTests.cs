@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Runtime.Remoting;
+using Galrovel.Common.BindableEntity;
+using Xunit;
+
+namespace Galrovel.Common.Tests
+{
+    [Serializable]
+    public class Person : BaseEntity<Person>
+    {
+        public string Name { get; set; }
+        public int Age { get; set; }
+    }
+
+    public class PersonDto
+    {
+        public string Name { get; set; }
+        public int Age { get; set; }
+    }
+
+    [Serializable]
+    public class Member : BaseEntity<Member, PersonDto>
+    {
+        public string Name { get; set; }
+        public int Age { get; set; }
+    }
+
+    public class Row
+    {
+        public string Name { get; set; }
+        public int Group { get; set; }
+    }
+
+    public class BindableEntityTests
+    {
+        [Fact]
+        public void ProxyRaisesPropertyChangedAndTracksDirtyState()
+        {
+            var p = Person.Create();
+            Assert.Equal(DirtyState.New, p.DirtyState);
+            p.ResetState();
+            Assert.False(p.IsDirty);
+
+            var changed = new List<string>();
+            ((INotifyPropertyChanged)p).PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+            p.Name = "Sara";
+
+            Assert.Equal(new[] { "Name" }, changed);
+            Assert.Equal(DirtyState.Modified, p.DirtyState);
+        }
+
+        [Fact]
+        public void CancelEditRestoresValuesAndEndEditKeepsThem()
+        {
+            var p = Person.Create();
+            p.Name = "before";
+            var edit = (System.ComponentModel.IEditableObject)p;
+
+            edit.BeginEdit();
+            p.Name = "cancelled";
+            edit.CancelEdit();
+            Assert.Equal("before", p.Name);
+
+            edit.BeginEdit();
+            p.Name = "kept";
+            edit.EndEdit();
+            Assert.Equal("kept", p.Name);
+        }
+
+        [Fact]
+        public void CloneCopiesValuesIntoANewEntity()
+        {
+            var p = Person.Create();
+            p.Name = "Reza";
+            p.Age = 40;
+
+            var copy = p.Clone();
+
+            Assert.NotSame(Person.UnWrapBindable(p), Person.UnWrapBindable(copy));
+            Assert.Equal("Reza", copy.Name);
+            Assert.Equal(40, copy.Age);
+        }
+
+        [Fact]
+        public void TranslationMapsBothWaysAndGivesACleanBindableEntity()
+        {
+            var member = (Member)(BaseEntity<Member, PersonDto>)new PersonDto { Name = "Nima", Age = 7 };
+
+            Assert.True(RemotingServices.IsTransparentProxy(member));
+            Assert.Equal("Nima", member.Name);
+            Assert.Equal(7, member.Age);
+            Assert.False(member.IsDirty);
+
+            member.Age = 8;
+            PersonDto back = member;
+            Assert.Equal("Nima", back.Name);
+            Assert.Equal(8, back.Age);
+        }
+
+        [Fact]
+        public void ListViewFiltersByStringAndSortsByPriority()
+        {
+            var rows = new List<Row>
+            {
+                new Row { Name = "a", Group = 2 },
+                new Row { Name = "b", Group = 1 },
+                new Row { Name = "c", Group = 2 },
+                new Row { Name = "d", Group = 3 },
+            };
+            var view = rows.ToView();
+            var props = TypeDescriptor.GetProperties(typeof(Row));
+
+            ((System.ComponentModel.IBindingListView)view).Filter = "Group <= 2";
+            Assert.True(view.IsFiltered);
+            view.ApplySort(new ListSortDescriptionCollection(new[]
+            {
+                new ListSortDescription(props["Group"], ListSortDirection.Ascending),
+                new ListSortDescription(props["Name"], ListSortDirection.Descending),
+            }));
+            Assert.Equal("bca", Names(view));
+
+            view.RemoveFilter();
+            view.RemoveSort();
+            Assert.Equal("abcd", Names(view));
+        }
+
+        /// <summary>The rows as a bound grid reads them: through the list's indexer.</summary>
+        private static string Names(System.Collections.IList view)
+        {
+            return string.Concat(Enumerable.Range(0, view.Count).Select(i => ((Row)view[i]).Name));
+        }
+    }
+}
