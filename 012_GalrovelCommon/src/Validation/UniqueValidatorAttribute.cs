@@ -16,9 +16,8 @@ namespace Galrovel.Common.Validation
 
         protected override Validator DoCreateValidator(Type targetType)
         {
-            // The property type must accept an IEnumerator, otherwise the attribute cannot be used
-            // on it.
-            if (!targetType.IsAssignableFrom(typeof(System.Collections.IEnumerator)))
+            // The property type must be enumerable, otherwise the attribute cannot be used on it.
+            if (!typeof(System.Collections.IEnumerable).IsAssignableFrom(targetType))
                 throw new InvalidOperationException("UniqueValidator cannot be applied to this property of type:" + targetType.ToString());
             var genericValidatorType = typeof(UniqueValidator<>).MakeGenericType(targetType);
             string[] properties = this.Properties.Split(new char[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries);
