@@ -16,7 +16,7 @@ namespace Galrovel.Common.Remoting
     /// DoNothing returns the failure. An exception thrown by the service itself is wrapped in
     /// InternalServerException.
     /// </summary>
-    internal class ProxyWrapper : RealProxy
+    internal class ProxyWrapper : RealProxy, IRemotingTypeInfo
     {
         private object _target;
 
@@ -68,6 +68,20 @@ namespace Galrovel.Common.Remoting
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// The wrapper can be cast to whatever the wrapped proxy can be cast to.
+        /// </summary>
+        public bool CanCastTo(Type fromType, object o)
+        {
+            return fromType.IsInstanceOfType(_target);
+        }
+
+        public string TypeName
+        {
+            get { return GetProxiedType().FullName; }
+            set { }
         }
 
         private string GetUrl()

@@ -7,6 +7,8 @@ namespace Galrovel.Common.Remoting
     /// Raised when a remote service call is cancelled because the service could not be reached;
     /// carries the target service, the method and optional caller data.
     /// </summary>
+    // Mono lets only exceptions of serializable types out of a RealProxy.
+    [Serializable]
     public class ServiceCallCancelledException : ApplicationException
     {
         public Type ServiceType { get; private set; }
