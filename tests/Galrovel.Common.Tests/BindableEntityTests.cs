@@ -15,6 +15,13 @@ namespace Galrovel.Common.Tests
         public int Age { get; set; }
     }
 
+    [Serializable]
+    public class Team : BaseEntity<Team>
+    {
+        public Team() { Members = new List<Person>(); }
+        public IList<Person> Members { get; set; }
+    }
+
     public class PersonDto
     {
         public string Name { get; set; }
@@ -50,6 +57,25 @@ namespace Galrovel.Common.Tests
 
             Assert.Equal(new[] { "Name" }, changed);
             Assert.Equal(DirtyState.Modified, p.DirtyState);
+        }
+
+        [Fact]
+        public void ItemsAddedToAListPropertyAreReportedAsAssociationChanges()
+        {
+            var team = Team.Create();
+            team.ResetState();
+            var member = Person.Create();
+
+            team.Members.Add(member);
+
+            Assert.True(team.IsDirty);
+            var change = Assert.Single(team.GetDirtyAssociations());
+            Assert.Equal("Members", change.AssociationName);
+            Assert.Equal(AssociationChange.Added, change.Change);
+            Assert.Same(member, change.Item);
+
+            team.ResetState();
+            Assert.False(team.IsDirty);
         }
 
         [Fact]

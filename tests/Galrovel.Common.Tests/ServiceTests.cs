@@ -55,6 +55,7 @@ namespace Galrovel.Common.Tests
         {
             var ex = Assert.Throws<FileNotFoundException>(() => LicenseReader.SetLicenseFile("HSMServer.lic"));
             Assert.Contains("SLL.DLL", ex.Message, StringComparison.OrdinalIgnoreCase);
+            Assert.Throws<DllNotFoundException>(() => Token.Instance);
         }
 
         [Fact]
