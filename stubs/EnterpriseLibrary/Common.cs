@@ -103,7 +103,6 @@ namespace Microsoft.Practices.EnterpriseLibrary.Common.Configuration
 
         public void Add(T element) { BaseAdd(element, true); }
         public T Get(string name) { return (T)BaseGet(name); }
-        public bool Contains(string name) { return BaseGet(name) != null; }
 
         public new IEnumerator<T> GetEnumerator()
         {

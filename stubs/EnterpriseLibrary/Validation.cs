@@ -19,7 +19,6 @@ namespace Microsoft.Practices.EnterpriseLibrary.Validation
         Attributes = 1,
         Configuration = 2,
         DataAnnotations = 4,
-        Both = Attributes | Configuration,
         All = Attributes | Configuration | DataAnnotations
     }
 
@@ -56,7 +55,6 @@ namespace Microsoft.Practices.EnterpriseLibrary.Validation
         public void AddResult(ValidationResult validationResult) { results.Add(validationResult); }
         public void AddAllResults(IEnumerable<ValidationResult> sourceValidationResults) { results.AddRange(sourceValidationResults); }
         public bool IsValid { get { return results.Count == 0; } }
-        public int Count { get { return results.Count; } }
         public IEnumerator<ValidationResult> GetEnumerator() { return results.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
@@ -360,8 +358,6 @@ namespace Microsoft.Practices.EnterpriseLibrary.Validation.Validators
         {
             this.validators = validators;
         }
-
-        public IEnumerable<Validator> Validators { get { return validators; } }
 
         protected override string DefaultMessageTemplate { get { return null; } }
 

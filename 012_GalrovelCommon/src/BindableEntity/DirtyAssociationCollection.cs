@@ -54,10 +54,6 @@ namespace Galrovel.Common.BindableEntity
 
         public IDirtySupport AssociatedObject { get; private set; }
 
-        public bool IsReadOnly { get { return _isReadOnly; } }
-
-        public int Count { get { return _entries.Count; } }
-
         public void ReportChange(string associationName, object item, AssociationChange change, Cardinality cardinality, bool isComposition)
         {
             CheckWritable();

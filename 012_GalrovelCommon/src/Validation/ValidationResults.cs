@@ -24,13 +24,6 @@ namespace Galrovel.Common.Validation
 
         public bool IsValid { get { return _results.Count == 0; } }
 
-        public int Count { get { return _results.Count; } }
-
-        public void AddResult(ValidationResult result)
-        {
-            _results.Add(result);
-        }
-
         public void AddAllResults(IEnumerable<ValidationResult> results)
         {
             _results.AddRange(results);
