@@ -97,5 +97,27 @@ namespace Galrovel.Common
         {
             return source.Any(item => equals(item, value));
         }
+
+        /// <summary>
+        /// Builds a node per item and hangs each under the node of the item whose key is its parent key;
+        /// returns the nodes whose parent is not in the list.
+        /// </summary>
+        public static IEnumerable<TNode> ToHierarchy<T, TNode, TKey>(this IEnumerable<T> items, Func<T, TNode> create,
+            Func<T, TKey> key, Func<T, TKey> parentKey, Action<TNode, TNode> addChild)
+        {
+            var list = items.ToList();
+            var nodes = list.ToDictionary(key, create);
+            var roots = new List<TNode>();
+            foreach (var item in list)
+            {
+                TNode parent;
+                var parentValue = parentKey(item);
+                if (parentValue != null && nodes.TryGetValue(parentValue, out parent))
+                    addChild(parent, nodes[key(item)]);
+                else
+                    roots.Add(nodes[key(item)]);
+            }
+            return roots;
+        }
     }
 }

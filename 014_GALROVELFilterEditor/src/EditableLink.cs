@@ -7,9 +7,7 @@ namespace GALROVEL.FilterEditor
     using System.Windows.Forms;
     using Library.ConditionInfo;
     using Library.DropDownPanelLibrary;
-#if GALROVEL_COMMON
     using Galrovel.Common;
-#endif
 
     public partial class EditableLink : UserControl
     {
@@ -295,7 +293,6 @@ namespace GALROVEL.FilterEditor
                                                 RightToLeft = RightToLeft,
                                                 RightToLeftLayout = true
                                             };
-#if GALROVEL_COMMON
                         var list = _bindingSource.DataSource as IList<ListItem>;
                         if (list != null)
                         {
@@ -308,7 +305,6 @@ namespace GALROVEL.FilterEditor
 
                             treeControl.Nodes.AddRange(ddnList);
                         }
-#endif
                         _comboTree.DropDownControl = treeControl;
                         _comboTree.ValueChanged += ComboTreeValueChanged;
                         _comboTree.FinishEditing += ComboTreeFinishEditing;
