@@ -19,6 +19,7 @@ namespace GALROVEL.FileSystemImplement
     /// enumeration handles are GCHandle values converted to long, so each one must be freed exactly
     /// once.
     /// </summary>
+    [System.ServiceModel.ServiceBehavior(InstanceContextMode = System.ServiceModel.InstanceContextMode.Single, ConcurrencyMode = System.ServiceModel.ConcurrencyMode.Multiple, IncludeExceptionDetailInFaults = true)]
     public class FtpFileSystem : IFileSystemInterface
     {
         /// <summary>

@@ -69,11 +69,15 @@ namespace GALROVEL.FileSystem
         void SetFileTimeUtc(long handle, DateTime create, DateTime change, DateTime access);
 
         [OperationContract]
+        [ServiceKnownType(typeof(directory))]
+        [ServiceKnownType(typeof(file))]
         EnumerationResultHolder EnumerateFileSystemEntries(bool withParentium, long? handle, out object fileSystemEntry,
             string path, string searchPattern, long userState, SearchOption searchOption, DateTime? selectByNotAccessedFrom,
             DateTime? selectByModifiedAfterDateTime, DateTime? selectByCreateAfterDateTime, bool? selectByArchiveBit, int level);
 
         [OperationContract]
+        [ServiceKnownType(typeof(directory))]
+        [ServiceKnownType(typeof(file))]
         CopyResult Copy(List<CopyRequestUnit> copyRequestUnits, ActionOnExist actionOnExist, long userState,
             ulong? startOfFile, ulong? endOfFile, int metadataLevel);
 
@@ -84,6 +88,8 @@ namespace GALROVEL.FileSystem
         void CheckOperationStatus(long userState, ref StatusInfo statusInfo);
 
         [OperationContract]
+        [ServiceKnownType(typeof(directory))]
+        [ServiceKnownType(typeof(file))]
         object GetRequestFileSystemEntryInfo(string path, long handle = 0);
 
         [OperationContract]
@@ -117,6 +123,8 @@ namespace GALROVEL.FileSystem
         void Finalizer();
 
         [OperationContract]
+        [ServiceKnownType(typeof(directory))]
+        [ServiceKnownType(typeof(file))]
         object Move(string oldPath, string newPath, bool overwrite, long userState);
     }
 

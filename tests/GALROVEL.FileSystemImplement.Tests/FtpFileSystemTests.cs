@@ -4,7 +4,6 @@ namespace GALROVEL.FileSystemImplement.Tests {
     using System.IO;
     using System.Linq;
     using System.Net;
-    using System.Text;
     using GALROVEL.FileSystem;
     using GALROVEL.FileSystem.Index;
     using Xunit;
@@ -19,53 +18,25 @@ namespace GALROVEL.FileSystemImplement.Tests {
                 ftp.BaseAddress, "anonymous", "test@", false, 0, null);
         }
 
-        internal static void WriteText(IFileSystemInterface fs, string path, ActionOnExist action, string text) {
-            var bytes = Encoding.UTF8.GetBytes(text);
-            long handle = fs.OpenFile(path, null, null, 0, action, FileShare.None, FileAccess.Write, null);
-            fs.Write(handle, bytes, 0, (uint)bytes.Length);
-            fs.Close(handle, false);
-        }
-
-        internal static string ReadText(IFileSystemInterface fs, string path) {
-            long handle = fs.OpenFile(path, null, null, 0, ActionOnExist.Append, FileShare.Read, FileAccess.Read, null);
-            var result = new MemoryStream();
-            var buffer = new byte[4096];
-            uint read;
-            while ((read = fs.Read(handle, buffer, 0, (uint)buffer.Length)) > 0) result.Write(buffer, 0, (int)read);
-            fs.Close(handle, false);
-            return Encoding.UTF8.GetString(result.ToArray());
-        }
-
-        internal static List<object> List(IFileSystemInterface fs, string path, SearchOption option) {
-            var entries = new List<object>();
-            long? handle = null;
-            do {
-                object entry;
-                handle = fs.EnumerateFileSystemEntries(true, handle, out entry, path, "*", 0, option, null, null, null, null, -1).handle;
-                if (entry != null) entries.Add(entry);
-            } while (handle.HasValue);
-            return entries;
-        }
-
         [Fact]
         public void MountWriteEachExistActionReadListTimesDelete() {
             _fs.Mount("ftp1", 0);
             _fs.CreateDirectory("ftp1/d/e", 0, null, null);
             Assert.True(_fs.Exists("ftp1/d/e", true));
 
-            WriteText(_fs, "ftp1/d/e/a.txt", ActionOnExist.Append, "first");
+            FileSystemHelpers.WriteText(_fs, "ftp1/d/e/a.txt", ActionOnExist.Append, "first");
             // Cancel keeps the existing file and writes beside it under a free name.
-            WriteText(_fs, "ftp1/d/e/a.txt", ActionOnExist.Cancel, "second");
+            FileSystemHelpers.WriteText(_fs, "ftp1/d/e/a.txt", ActionOnExist.Cancel, "second");
             // Overwrite refuses an existing file.
-            Assert.Throws<IOException>(() => WriteText(_fs, "ftp1/d/e/a.txt", ActionOnExist.Overwrite, "x"));
+            Assert.Throws<IOException>(() => FileSystemHelpers.WriteText(_fs, "ftp1/d/e/a.txt", ActionOnExist.Overwrite, "x"));
             // Append writes to the path as given, replacing what was there.
-            WriteText(_fs, "ftp1/d/e/a.txt", ActionOnExist.Append, "third");
+            FileSystemHelpers.WriteText(_fs, "ftp1/d/e/a.txt", ActionOnExist.Append, "third");
 
-            Assert.Equal("third", ReadText(_fs, "ftp1/d/e/a.txt"));
-            Assert.Equal("second", ReadText(_fs, "ftp1/d/e/a(1).txt"));
+            Assert.Equal("third", FileSystemHelpers.ReadText(_fs, "ftp1/d/e/a.txt"));
+            Assert.Equal("second", FileSystemHelpers.ReadText(_fs, "ftp1/d/e/a(1).txt"));
             Assert.Equal(5UL, _fs.GetSize("ftp1/d/e/a.txt"));
 
-            var all = List(_fs, "ftp1/d", SearchOption.AllDirectories);
+            var all = FileSystemHelpers.List(_fs, "ftp1/d", SearchOption.AllDirectories);
             Assert.Equal(new[] { "a(1).txt", "a.txt", "e" }, all.Select(o => o is file f ? f.name : ((directory)o).name).OrderBy(n => n, StringComparer.Ordinal));
             var a = all.OfType<file>().Single(f => f.name == "a.txt");
             Assert.Equal("5", a.length);
@@ -96,15 +67,15 @@ namespace GALROVEL.FileSystemImplement.Tests {
 
         [Fact]
         public void ExistsTellsFilesFromDirectoriesAndWritingMakesTheParents() {
-            WriteText(_fs, "ftp1/p/q/b.bin", ActionOnExist.Cancel, "b");
+            FileSystemHelpers.WriteText(_fs, "ftp1/p/q/b.bin", ActionOnExist.Cancel, "b");
             Assert.True(_fs.Exists("ftp1/p/q/b.bin", false));
             Assert.False(_fs.Exists("ftp1/p/q/b.bin", true));
             Assert.True(_fs.Exists("ftp1/p/q", true));
             Assert.False(_fs.Exists("ftp1/p/q", false));
-            WriteText(_fs, "ftp1/p/q/b.bin", ActionOnExist.Cancel, "c");
-            WriteText(_fs, "ftp1/p/q/b.bin", ActionOnExist.Cancel, "d");
-            Assert.Equal("d", ReadText(_fs, "ftp1/p/q/b(2).bin"));
-            Assert.Equal(new[] { "q" }, List(_fs, "ftp1/p", SearchOption.TopDirectoryOnly).Cast<directory>().Select(o => o.name));
+            FileSystemHelpers.WriteText(_fs, "ftp1/p/q/b.bin", ActionOnExist.Cancel, "c");
+            FileSystemHelpers.WriteText(_fs, "ftp1/p/q/b.bin", ActionOnExist.Cancel, "d");
+            Assert.Equal("d", FileSystemHelpers.ReadText(_fs, "ftp1/p/q/b(2).bin"));
+            Assert.Equal(new[] { "q" }, FileSystemHelpers.List(_fs, "ftp1/p", SearchOption.TopDirectoryOnly).Cast<directory>().Select(o => o.name));
             Assert.Throws<NotSupportedException>(() => FileSystemFactory.BuildFileSystem("x", null, null, FileSystemType.LTFS, "", "", "", false, 0, null));
         }
     }

@@ -8,7 +8,10 @@ namespace GALROVEL.FileSystemImplement.Tests {
 
     /// <summary>
     /// Starts Debian's vsftpd on 127.0.0.1 (a free port) with a writable anonymous folder "pub";
-    /// the run needs the vsftpd package and root.
+    /// the run needs the vsftpd package and root. vsftpd answers a listing of a missing name with
+    /// an empty list, which the FTP file system takes for an existing directory, so the tests write
+    /// below directories two levels deep (proftpd lists rightly but refuses SIZE in ASCII mode,
+    /// which Mono's FtpWebRequest sends).
     /// </summary>
     public class FtpServerFixture : IDisposable {
         readonly Process _process;
