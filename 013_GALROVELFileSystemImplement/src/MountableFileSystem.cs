@@ -14,6 +14,7 @@ namespace GALROVEL.FileSystemImplement
     /// mounted file system in _residentFileSystem receives the path with that first segment
     /// removed. At most one resident file system is held at a time.
     /// </summary>
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple, IncludeExceptionDetailInFaults = true)]
     internal class MountableFileSystem : IFileSystemInterface, IDisposable
     {
         private readonly string _name;
