@@ -5,7 +5,6 @@ using System.Linq.Expressions;
 using QueryManagerCacheAndNotification;
 using DataToBusinessSynthesizer;
 using BackupService.Data;
-using DataToBusinessSynthesizer.Managers;
 
 namespace BackupService.Managers
 {

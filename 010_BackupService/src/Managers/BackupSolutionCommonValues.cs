@@ -1,6 +1,4 @@
-using GALROVEL.FileSystem.Index;
 using System;
-using Index = BackupSolutionData.MetaData.Index;
 
 namespace BackupService.Managers
 {
