@@ -20,17 +20,23 @@ namespace HostUtilities
             binding.ReaderQuotas.MaxDepth = int.MaxValue;
             binding.ReaderQuotas.MaxNameTableCharCount = int.MaxValue;
             binding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
-            binding.ReceiveTimeout = new TimeSpan(ReceiveTimeout);
-            binding.SendTimeout = new TimeSpan(SendTimeout);
+            binding.ReceiveTimeout = Timeout(ReceiveTimeout);
+            binding.SendTimeout = Timeout(SendTimeout);
 
-            AddressHeader addressHeaderUsername = AddressHeader.CreateAddressHeader("UserName", "Auth", username);
-            AddressHeader addressHeaderPassword = AddressHeader.CreateAddressHeader("Password", "Auth", password);
+            // The credentials travel as UserName/Password headers (namespace Auth), put on each
+            // request by the behaviour that the provider adds to its endpoint.
+            EndpointAddress endpointAddress = new EndpointAddress(_address, EndpointIdentity.CreateDnsIdentity(_address.Host));
 
-            AddressHeaderCollection addressHeaderCollection = new AddressHeaderCollection(new AddressHeader[] { addressHeaderUsername, addressHeaderPassword });
+            return serviceClientProvider.GetClient(binding, endpointAddress, new AuthHeaderClientBehavior(username, password));
+        }
 
-            EndpointAddress endpointAddress = new EndpointAddress(_address, EndpointIdentity.CreateDnsIdentity(_address.Host), addressHeaderCollection);
-
-            return serviceClientProvider.GetClient(binding, endpointAddress, null);
+        /// <summary>
+        /// Mono turns a send timeout into HttpWebRequest.Timeout (int milliseconds) and throws
+        /// beyond it, so longer timeouts are cut to int.MaxValue milliseconds.
+        /// </summary>
+        internal static TimeSpan Timeout(long ticks)
+        {
+            return new TimeSpan(Math.Min(ticks, TimeSpan.FromMilliseconds(int.MaxValue).Ticks));
         }
     }
 }

@@ -46,11 +46,11 @@ namespace HostUtilities
             binding.ReaderQuotas.MaxDepth = int.MaxValue;
             binding.ReaderQuotas.MaxNameTableCharCount = int.MaxValue;
             binding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
-            binding.ReceiveTimeout = new TimeSpan(ReceiveTimeout);
-            binding.SendTimeout = new TimeSpan(SendTimeout);
+            binding.ReceiveTimeout = ServiceClientProvider.Timeout(ReceiveTimeout);
+            binding.SendTimeout = ServiceClientProvider.Timeout(SendTimeout);
             if (userNamePasswordValidator != null)
             {
-                host.Authentication.ServiceAuthenticationManager = new MyServiceAuthenticationManager(userNamePasswordValidator);
+                host.Description.Behaviors.Add(new AuthHeaderServiceBehavior(userNamePasswordValidator));
             }
             host.AddServiceEndpoint(single.GetType().GetInterfaces().Where(o => o.GetCustomAttributes(typeof(ServiceContractAttribute), false).Count() != 0).First().UnderlyingSystemType, binding, "/");
 
