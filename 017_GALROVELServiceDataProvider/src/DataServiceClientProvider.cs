@@ -13,8 +13,9 @@ namespace GALROVEL.ServiceDataProvider
     {
         public IDataService GetClient(Binding binding, EndpointAddress endpointAddress, IEndpointBehavior endpointBehavior)
         {
-            // Each call builds a new client, so the caller owns and closes it.
-            return new DataSeviceClientBase(binding, endpointAddress);
+            // Each call builds a new client, so the caller owns and closes it. The behaviour goes on
+            // the client's endpoint.
+            return new DataSeviceClientBase(binding, endpointAddress, endpointBehavior);
         }
     }
 }

@@ -8,6 +8,7 @@ using DataServiceInterface.CommandHolders;
 using System.Threading;
 using HostUtilities;
 using System.ServiceModel.Channels;
+using System.ServiceModel.Description;
 
 namespace GALROVEL.ServiceDataProvider
 {
@@ -16,6 +17,7 @@ namespace GALROVEL.ServiceDataProvider
         private readonly Binding _binding;
         private readonly EndpointAddress _endpointAddress;
         private ChannelProxy _channel;
+        private readonly ChannelFactory<IDataService> _channelFactory;
         /// <summary>
         /// Wraps one generated service channel and counts the calls currently using it. The channel
         /// may only be aborted once no call holds it, so a failing call never tears the channel out
@@ -109,24 +111,18 @@ namespace GALROVEL.ServiceDataProvider
         }
 
         /// <summary>
-        /// The completion callback for every Begin call. AsyncState is always the gate semaphore
-        /// passed to that Begin call, so releasing it wakes the thread that is blocked in
-        /// gate.Wait. If the operation finishes synchronously, the release happens before Wait. The
-        /// count is then already 1 and Wait returns at once.
-        /// </summary>
-        private void AsyncCallback(IAsyncResult ar)
-        {
-            ((SemaphoreSlim)ar.AsyncState).Release();
-        }
-
-        /// <summary>
         /// No channel is created here. The first call to the Channel getter builds it from the
         /// stored binding and address, so construction itself never touches the network.
         /// </summary>
-        public DataSeviceClientBase(Binding binding,EndpointAddress endpointAddress)
+        public DataSeviceClientBase(Binding binding,EndpointAddress endpointAddress, IEndpointBehavior endpointBehavior = null)
         {
             _binding = binding;
             _endpointAddress = endpointAddress;
+            // Channels come from one factory whose endpoint carries the caller's behaviour (under
+            // Mono the credential headers travel only through it).
+            _channelFactory = new ChannelFactory<IDataService>(binding, endpointAddress);
+            if (endpointBehavior != null)
+                _channelFactory.Endpoint.Behaviors.Add(endpointBehavior);
         }
 
         /// <summary>
@@ -145,13 +141,13 @@ namespace GALROVEL.ServiceDataProvider
                 {
                     if (_channel == null)
                     {
-                        _channel=new ChannelProxy{DataService= ChannelFactory<IDataService>.CreateChannel(_binding, _endpointAddress)};
+                        _channel=new ChannelProxy{DataService= _channelFactory.CreateChannel()};
                     }
                     // The replaced proxy is not aborted here. Its own dec calls abort it when its
                     // last holder returns, while new calls go to the new channel.
                     if (_channel.CheckIfIsEnded())
                     {
-                        _channel = new ChannelProxy { DataService = ChannelFactory<IDataService>.CreateChannel(_binding, _endpointAddress) };
+                        _channel = new ChannelProxy { DataService = _channelFactory.CreateChannel() };
                     }                    
                 }                
                 // The hold is taken after the lock is released. The returned proxy is the one the
@@ -167,32 +163,16 @@ namespace GALROVEL.ServiceDataProvider
         /// <returns>Return connection flag</returns>
 		public Guid OpenConnection()
         {
-            // The local copy is needed because the field may be replaced by another thread. Begin,
-            // End and dec must all go to the same proxy that received the hold.
+            // The local copy is needed because the field may be replaced by another thread. The
+            // call and dec must both go to the same proxy that received the hold.
             ChannelProxy theChannel=Channel;
             try
             {
-                // If the End call throws, this value is never returned. Guid.Empty is only the
+                // If the call throws, this value is never returned. Guid.Empty is only the
                 // starting value before the service reply.
                 Guid flag = Guid.Empty;
-                // The initial count of zero is what makes Wait block until the callback runs. The
-                // semaphore is disposed only after End has returned, because the callback must not
-                // release a disposed semaphore.
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginOpenConnection(AsyncCallback, gate);
-                    // Blocks the calling thread with no timeout. Any time limit comes from the
-                    // binding, and when the operation times out the callback still fires and End
-                    // throws.
-                    gate.Wait();
-                    // End must be called on the same channel and with the IAsyncResult from its
-                    // Begin call. This is where a service fault or a communication error from the
-                    // operation is raised.
-                    flag = theChannel.DataService.EndOpenConnection(iar);                                      
-                }
-                // The hold is released only after End has returned, so the channel cannot be
+                flag = theChannel.DataService.OpenConnection();
+                // The hold is released only after the call has returned, so the channel cannot be
                 // aborted while this call is still reading its reply.
                 theChannel.dec(false);
                 return flag;
@@ -225,14 +205,7 @@ namespace GALROVEL.ServiceDataProvider
             ChannelProxy theChannel = Channel;
             try
             {
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginCloseConnection(guid, AsyncCallback, gate);
-                    gate.Wait();
-                    theChannel.DataService.EndCloseConnection(iar);                    
-                }
+                theChannel.DataService.CloseConnection(guid);
                 theChannel.dec(false);
             }
             catch (FaultException<ExceptionDetail> ex)
@@ -263,16 +236,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 DataReaderInfo dataReaderInfo;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginCreateDataReader(command, ref dbParameterCollection, behavior, dbCommandTree, clientAddress, connection, AsyncCallback, gate);
-                    gate.Wait();
-                    // The parameter array is passed by ref to End as well. The caller's array is
-                    // the one returned with the reply, not the one that was sent.
-                    dataReaderInfo = theChannel.DataService.EndCreateDataReader(ref dbParameterCollection, iar);                    
-                }
+                dataReaderInfo = theChannel.DataService.CreateDataReader(command, ref dbParameterCollection, behavior, dbCommandTree, clientAddress, connection);
                 theChannel.dec(false);
                 return dataReaderInfo;
             }
@@ -304,16 +268,7 @@ namespace GALROVEL.ServiceDataProvider
             {
                 // Zero is only the starting value. A failed call throws instead of returning it.
                 int rows = 0;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginExecuteNonQuery(commandText, ref dbParameterCollection, dbCommandTree, clientAddress, connection, AsyncCallback, gate);
-                    gate.Wait();
-                    // Updates the caller's parameter array from the reply together with the row
-                    // count.
-                    rows = theChannel.DataService.EndExecuteNonQuery(ref dbParameterCollection, iar);                    
-                }
+                rows = theChannel.DataService.ExecuteNonQuery(commandText, ref dbParameterCollection, dbCommandTree, clientAddress, connection);
                 theChannel.dec(false);
                 return rows;
             }
@@ -345,14 +300,7 @@ namespace GALROVEL.ServiceDataProvider
             ChannelProxy theChannel = Channel;
             try
             {
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginBeginTransaction(transactionId, connectionId, AsyncCallback, gate);
-                    gate.Wait();
-                    theChannel.DataService.EndBeginTransaction(iar);                    
-                }
+                theChannel.DataService.BeginTransaction(transactionId, connectionId);
                 theChannel.dec(false);
             }
             catch (FaultException<ExceptionDetail> ex)
@@ -376,14 +324,7 @@ namespace GALROVEL.ServiceDataProvider
             ChannelProxy theChannel = Channel;
             try
             {
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginCommit(transactionId, AsyncCallback, gate);
-                    gate.Wait();
-                    theChannel.DataService.EndCommit(iar);                    
-                }
+                theChannel.DataService.Commit(transactionId);
                 theChannel.dec(false);
             }
             catch (FaultException<ExceptionDetail> ex)
@@ -408,14 +349,7 @@ namespace GALROVEL.ServiceDataProvider
             ChannelProxy theChannel = Channel;
             try
             {
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginRollBack(transactionId, AsyncCallback, gate);
-                    gate.Wait();
-                    theChannel.DataService.EndRollBack(iar);                    
-                }
+                theChannel.DataService.RollBack(transactionId);
                 theChannel.dec(false);
             }
             catch (FaultException<ExceptionDetail> ex)
@@ -441,14 +375,7 @@ namespace GALROVEL.ServiceDataProvider
             ChannelProxy theChannel = Channel;
             try
             {
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginClose(handle, AsyncCallback, gate);
-                    gate.Wait();
-                    theChannel.DataService.EndClose(iar);                    
-                }
+                theChannel.DataService.Close(handle);
                 theChannel.dec(false);
             }
             catch (FaultException<ExceptionDetail> ex)
@@ -475,14 +402,7 @@ namespace GALROVEL.ServiceDataProvider
                 // The null start is replaced by the service reply before it is returned. A failure
                 // throws instead.
                 DataTable dataTable=null;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetSchemaTable(handle, AsyncCallback, gate);
-                    gate.Wait();
-                    dataTable = theChannel.DataService.EndGetSchemaTable(iar);                    
-                }
+                dataTable = theChannel.DataService.GetSchemaTable(handle);
                 theChannel.dec(false);
                 return dataTable;
             }
@@ -508,14 +428,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 bool result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginNextResult(handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndNextResult(iar);                    
-                }
+                result = theChannel.DataService.NextResult(handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -533,7 +446,7 @@ namespace GALROVEL.ServiceDataProvider
         }
 
 		/// <summary>
-		/// The out value is assigned only by the End call. If the call throws, the caller never
+		/// The out value is assigned only by the reply. If the call throws, the caller never
 		/// receives the value.
 		/// </summary>
 		public bool Read(Guid handle, out DataReaderInfo dataReaderInfo)
@@ -542,15 +455,8 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 bool result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginRead(handle, AsyncCallback, gate);
-                    gate.Wait();
-                    // The row information comes back with the boolean result in the same reply.
-                    result = theChannel.DataService.EndRead(out dataReaderInfo, iar);                    
-                }
+                // The row information comes back with the boolean result in the same reply.
+                result = theChannel.DataService.Read(handle, out dataReaderInfo);
                 theChannel.dec(false);
                 return result;
             }
@@ -575,14 +481,7 @@ namespace GALROVEL.ServiceDataProvider
             ChannelProxy theChannel = Channel;
             try
             {
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginDispose(transactionId, AsyncCallback, gate);
-                    gate.Wait();
-                    theChannel.DataService.EndDispose(iar);                    
-                }
+                theChannel.DataService.Dispose(transactionId);
                 theChannel.dec(false);
             }
             catch (FaultException<ExceptionDetail> ex)
@@ -601,7 +500,7 @@ namespace GALROVEL.ServiceDataProvider
         #region IDataRecord Methods
 		/// <summary>
 		/// Every record accessor below follows the same pattern. The ordinal and handle go to the
-		/// service, and the value comes back from End. Each value costs one full round trip, and a
+		/// service, and the value comes back in the reply. Each value costs one full round trip, and a
 		/// bad ordinal or handle comes back as a converted service fault.
 		/// </summary>
 		public string GetName(int ordinal, Guid handle)
@@ -610,14 +509,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 string result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetName(ordinal, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetName(iar);                    
-                }
+                result = theChannel.DataService.GetName(ordinal, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -644,15 +536,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 int result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetValues(handle, ref values, AsyncCallback, gate);
-                    gate.Wait();
-                    // The returned count and the filled array both come from this End call.
-                    result = theChannel.DataService.EndGetValues(ref values, iar);                    
-                }
+                result = theChannel.DataService.GetValues(handle, ref values);
                 theChannel.dec(false);
                 return result;
             }
@@ -678,14 +562,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 bool result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginIsDbNull(ordinal, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndIsDbNull(iar);                    
-                }
+                result = theChannel.DataService.IsDbNull(ordinal, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -712,14 +589,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 int result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetOrdinal(name, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetOrdinal(iar);                    
-                }
+                result = theChannel.DataService.GetOrdinal(name, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -742,14 +612,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 string result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetDataTypeName(ordinal, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetDataTypeName(iar);                    
-                }
+                result = theChannel.DataService.GetDataTypeName(ordinal, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -775,14 +638,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 Type result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetFieldType(ordinal, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetFieldType(iar);                    
-                }
+                result = theChannel.DataService.GetFieldType(ordinal, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -808,14 +664,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 object result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetValue(ordinal, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetValue(iar);                    
-                }
+                result = theChannel.DataService.GetValue(ordinal, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -832,7 +681,7 @@ namespace GALROVEL.ServiceDataProvider
         }
 
 		/// <summary>
-		/// The enumerator is the object returned by the End call. Moving it forward makes no calls
+		/// The enumerator is the object returned by the call. Moving it forward makes no calls
 		/// through this client.
 		/// </summary>
 		public IEnumerator GetEnumerator(Guid handle)
@@ -841,14 +690,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 IEnumerator enume;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetEnumerator(handle, AsyncCallback, gate);
-                    gate.Wait();
-                    enume = theChannel.DataService.EndGetEnumerator(iar);                    
-                }
+                enume = theChannel.DataService.GetEnumerator(handle);
                 theChannel.dec(false);
                 return enume;
             }
@@ -870,14 +712,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 bool result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetBoolean(ordinal, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetBoolean(iar);                    
-                }
+                result = theChannel.DataService.GetBoolean(ordinal, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -899,14 +734,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 byte result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetByte(ordinal, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetByte(iar);                   
-                }
+                result = theChannel.DataService.GetByte(ordinal, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -924,7 +752,7 @@ namespace GALROVEL.ServiceDataProvider
 
 		/// <summary>
 		/// The buffer, offsets and length are sent with the request. The method returns the long
-		/// from the End call. The End call takes no buffer argument, so nothing in this method
+		/// from the reply. The buffer is not passed by ref, so nothing in this method
 		/// copies data back into the caller's array.
 		/// </summary>
 		public long GetBytes(int ordinal, long dataOffset, byte[] buffer, int bufferOffset, int length, Guid handle)
@@ -933,14 +761,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 long result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetBytes(ordinal, dataOffset, buffer, bufferOffset, length, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetBytes(iar);                    
-                }
+                result = theChannel.DataService.GetBytes(ordinal, dataOffset, buffer, bufferOffset, length, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -963,14 +784,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 char result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetChar(ordinal, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetChar(iar);                    
-                }
+                result = theChannel.DataService.GetChar(ordinal, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -988,7 +802,7 @@ namespace GALROVEL.ServiceDataProvider
 
 		/// <summary>
 		/// The buffer handling is the same as in GetBytes. The buffer is sent with the request, and
-		/// the return value is the long from the End call.
+		/// the return value is the long from the reply.
 		/// </summary>
 		public long GetChars(int ordinal, long dataOffset, char[] buffer, int bufferOffset, int length, Guid handle)
         {
@@ -996,14 +810,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 long result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetChars(ordinal, dataOffset, buffer, bufferOffset, length, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetChars(iar);                    
-                }
+                result = theChannel.DataService.GetChars(ordinal, dataOffset, buffer, bufferOffset, length, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -1029,14 +836,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 Guid result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetGuid(ordinal, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetGuid(iar);                    
-                }
+                result = theChannel.DataService.GetGuid(ordinal, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -1059,14 +859,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 Int16 result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetInt16(ordinal, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetInt16(iar);                    
-                }
+                result = theChannel.DataService.GetInt16(ordinal, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -1088,14 +881,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 int result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetInt32(ordinal, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetInt32(iar);
-                }
+                result = theChannel.DataService.GetInt32(ordinal, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -1117,14 +903,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 long result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetInt64(ordinal, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetInt64(iar);
-                }
+                result = theChannel.DataService.GetInt64(ordinal, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -1150,14 +929,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 Type result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetProviderSpecificFieldType(ordinal, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetProviderSpecificFieldType(iar);                    
-                }
+                result = theChannel.DataService.GetProviderSpecificFieldType(ordinal, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -1182,14 +954,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 object result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetProviderSpecificValue(ordinal, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetProviderSpecificValue(iar);                    
-                }
+                result = theChannel.DataService.GetProviderSpecificValue(ordinal, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -1207,7 +972,7 @@ namespace GALROVEL.ServiceDataProvider
 
 		/// <summary>
 		/// The values array is passed by value, unlike GetValues. Only the returned count comes
-		/// back from the End call, and nothing from the reply is assigned to the array here.
+		/// back in the reply, and nothing from the reply is assigned to the array here.
 		/// </summary>
 		public int GetProviderSpecificValues(Object[] values, Guid handle)
         {
@@ -1215,14 +980,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 int result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetProviderSpecificValues(values, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetProviderSpecificValues(iar);                    
-                }
+                result = theChannel.DataService.GetProviderSpecificValues(values, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -1247,14 +1005,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 string result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetString(ordinal, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetString(iar);                    
-                }
+                result = theChannel.DataService.GetString(ordinal, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -1282,14 +1033,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 int result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetDepth(handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetDepth(iar);
-                }
+                result = theChannel.DataService.GetDepth(handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -1315,14 +1059,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 bool result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetIsClosed(handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetIsClosed(iar);
-                }
+                result = theChannel.DataService.GetIsClosed(handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -1348,14 +1085,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 int result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetRecordsAffected(handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetRecordsAffected(iar);                    
-                }
+                result = theChannel.DataService.GetRecordsAffected(handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -1380,14 +1110,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 int result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetVisibleFieldCount(handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetVisibleFieldCount(iar);                    
-                }
+                result = theChannel.DataService.GetVisibleFieldCount(handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -1415,14 +1138,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 DateTime result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetDateTime(ordinal, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetDateTime(iar);
-                }
+                result = theChannel.DataService.GetDateTime(ordinal, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -1447,14 +1163,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 decimal result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetDecimal(ordinal, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetDecimal(iar);                    
-                }
+                result = theChannel.DataService.GetDecimal(ordinal, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -1477,14 +1186,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 double result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetDouble(ordinal, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetDouble(iar);                    
-                }
+                result = theChannel.DataService.GetDouble(ordinal, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -1507,14 +1209,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 float result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetFloat(ordinal, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetFloat(iar);                    
-                }
+                result = theChannel.DataService.GetFloat(ordinal, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -1541,14 +1236,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 int result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetFieldCount(handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetFieldCount(iar);                    
-                }
+                result = theChannel.DataService.GetFieldCount(handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -1574,14 +1262,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 object result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetThisByOrdinal(ordinal, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetThisByOrdinal(iar);                    
-                }
+                result = theChannel.DataService.GetThisByOrdinal(ordinal, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -1606,14 +1287,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 object result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetThisByName(name, handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetThisByName(iar);                    
-                }
+                result = theChannel.DataService.GetThisByName(name, handle);
                 theChannel.dec(false);
                 return result;
             }
@@ -1638,14 +1312,7 @@ namespace GALROVEL.ServiceDataProvider
             try
             {
                 bool result;
-                using (SemaphoreSlim gate = new SemaphoreSlim(0))
-                {
-                    // The IAsyncResult returned by the begin operation
-                    // is used to identify it for the End Operation
-                    IAsyncResult iar = theChannel.DataService.BeginGetHasRows(handle, AsyncCallback, gate);
-                    gate.Wait();
-                    result = theChannel.DataService.EndGetHasRows(iar);                    
-                }
+                result = theChannel.DataService.GetHasRows(handle);
                 theChannel.dec(false);
                 return result;
             }

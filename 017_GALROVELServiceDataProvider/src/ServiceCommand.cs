@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.Common;
+using System.Data.Entity.Core.Common;
 using System.Transactions;
 using DataServiceInterface;
 using DataServiceInterface.CommandHolders;

@@ -20,7 +20,7 @@ namespace DataServiceNotificatorInterface.Client
         /// <returns>istanza per invocazioni remote del servizio</returns>
         public BrinoDor.DataServiceNotificatorInterface GetClient(Binding binding, EndpointAddress endpointAddress, IEndpointBehavior endpointBehavior)
         {
-            return new DataServiceNotificatorClientBase(binding, endpointAddress);
+            return new DataServiceNotificatorClientBase(binding, endpointAddress, endpointBehavior);
         }
     }
 
@@ -95,6 +95,7 @@ namespace DataServiceNotificatorInterface.Client
         readonly EndpointAddress _endpointAddress;
 
         DataServiceNotificatorClientBase.ChannelProxy _channel;
+        readonly ChannelFactory<DataServiceNotificatorInterface> _channelFactory;
 
         /// <summary>
         /// Each read hands out a proxy with its count already raised, so callers must not read it
@@ -107,12 +108,12 @@ namespace DataServiceNotificatorInterface.Client
                 {
                     if (_channel == null)
                     {
-                        _channel = new ChannelProxy() { DataService = ChannelFactory<DataServiceNotificatorInterface>.CreateChannel(_binding, _endpointAddress) };
+                        _channel = new ChannelProxy() { DataService = _channelFactory.CreateChannel() };
                     }
 
                     if (_channel.CheckIfIsEnded())
                     {
-                        _channel = new ChannelProxy() { DataService = ChannelFactory<DataServiceNotificatorInterface>.CreateChannel(_binding, _endpointAddress) };
+                        _channel = new ChannelProxy() { DataService = _channelFactory.CreateChannel() };
                     }
 
                 }
@@ -121,8 +122,13 @@ namespace DataServiceNotificatorInterface.Client
             } 
         }
 
-        public DataServiceNotificatorClientBase(Binding binding, EndpointAddress endpointAddress)
+        public DataServiceNotificatorClientBase(Binding binding, EndpointAddress endpointAddress, IEndpointBehavior endpointBehavior = null)
         {
+            // Channels come from one factory whose endpoint carries the caller's behaviour (under
+            // Mono the credential headers travel only through it).
+            _channelFactory = new ChannelFactory<DataServiceNotificatorInterface>(binding, endpointAddress);
+            if (endpointBehavior != null)
+                _channelFactory.Endpoint.Behaviors.Add(endpointBehavior);
             _binding = binding;
             _endpointAddress = endpointAddress;
         }
