@@ -11,7 +11,6 @@ using HSMMetaData;
 using LegacyFileSystems;
 using GALROVEL.FileSystem;
 using GALROVEL.FileSystem.Index;
-using SpecialRadioConsumer;
 using TelveNex;
 using System.Security.Permissions;
 using System.ServiceModel.Channels;
@@ -485,7 +484,7 @@ namespace GALROVEL.FileSystemImplement
 
             private class MyClass
             {
-                public Tape_FilesArchive archive { get; set; }
+                public LegacyFileSystems.Tape_FilesArchive archive { get; set; }
                 public IEnumerable<Tape_HeaderFile> jj { get; set; }
             }
 
