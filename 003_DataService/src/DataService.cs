@@ -1,4 +1,3 @@
-using clConnectionPoolManager;
 using DataServiceInterface;
 using DataServiceInterface.CommandHolders;
 using GALROVEL.Utility.Impersonation;
@@ -15,7 +14,6 @@ using System.Collections;
 using System.Data;
 using System.Runtime.Remoting.Metadata.W3cXsd2001;
 using System.Security.Policy;
-using System.Web;
 using DataService.CommandResolver;
 
 namespace DataService
@@ -808,9 +806,14 @@ namespace DataService
             SpinWait.SpinUntil(() => _transactions.TryRemove(transactionId, out tmp));
             foreach (var connection in tmp.Connections)
             {
-                if (_connectionSessions.TryGetValue(connection, out var manager) && manager.Disposed)
+                if (_connectionSessions.TryGetValue(connection, out var manager))
                 {
-                    SpinWait.SpinUntil(() => _connectionSessions.TryRemove(connection, out _));
+                    // The session's later commands run outside the finished transaction.
+                    manager.TransactionId = null;
+                    if (manager.Disposed)
+                    {
+                        SpinWait.SpinUntil(() => _connectionSessions.TryRemove(connection, out _));
+                    }
                 }
             }
         }

@@ -17,7 +17,7 @@ namespace GALROVEL.ServiceDataProvider
         private readonly Binding _binding;
         private readonly EndpointAddress _endpointAddress;
         private ChannelProxy _channel;
-        private readonly ChannelFactory<IDataService> _channelFactory;
+        private readonly IEndpointBehavior _endpointBehavior;
         /// <summary>
         /// Wraps one generated service channel and counts the calls currently using it. The channel
         /// may only be aborted once no call holds it, so a failing call never tears the channel out
@@ -118,11 +118,20 @@ namespace GALROVEL.ServiceDataProvider
         {
             _binding = binding;
             _endpointAddress = endpointAddress;
-            // Channels come from one factory whose endpoint carries the caller's behaviour (under
-            // Mono the credential headers travel only through it).
-            _channelFactory = new ChannelFactory<IDataService>(binding, endpointAddress);
-            if (endpointBehavior != null)
-                _channelFactory.Endpoint.Behaviors.Add(endpointBehavior);
+            _endpointBehavior = endpointBehavior;
+        }
+
+        /// <summary>
+        /// A channel of its own factory, as the static ChannelFactory.CreateChannel builds it, with
+        /// the caller's behaviour on the factory's endpoint (under Mono the credential headers
+        /// travel only through it). Aborting an ended channel then leaves later channels usable.
+        /// </summary>
+        private IDataService CreateChannel()
+        {
+            var factory = new ChannelFactory<IDataService>(_binding, _endpointAddress);
+            if (_endpointBehavior != null)
+                factory.Endpoint.Behaviors.Add(_endpointBehavior);
+            return factory.CreateChannel();
         }
 
         /// <summary>
@@ -141,13 +150,13 @@ namespace GALROVEL.ServiceDataProvider
                 {
                     if (_channel == null)
                     {
-                        _channel=new ChannelProxy{DataService= _channelFactory.CreateChannel()};
+                        _channel=new ChannelProxy{DataService= CreateChannel()};
                     }
                     // The replaced proxy is not aborted here. Its own dec calls abort it when its
                     // last holder returns, while new calls go to the new channel.
                     if (_channel.CheckIfIsEnded())
                     {
-                        _channel = new ChannelProxy { DataService = _channelFactory.CreateChannel() };
+                        _channel = new ChannelProxy { DataService = CreateChannel() };
                     }                    
                 }                
                 // The hold is taken after the lock is released. The returned proxy is the one the

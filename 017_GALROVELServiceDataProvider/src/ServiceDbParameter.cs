@@ -12,6 +12,7 @@ namespace GALROVEL.ServiceDataProvider
         public ServiceDbParameter()
         {
             Direction = ParameterDirection.Input;
+            SourceVersion = DataRowVersion.Current;
         }
 
         public override DbType DbType { get; set; }

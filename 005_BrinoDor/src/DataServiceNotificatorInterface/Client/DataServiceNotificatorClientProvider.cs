@@ -95,7 +95,20 @@ namespace DataServiceNotificatorInterface.Client
         readonly EndpointAddress _endpointAddress;
 
         DataServiceNotificatorClientBase.ChannelProxy _channel;
-        readonly ChannelFactory<DataServiceNotificatorInterface> _channelFactory;
+        readonly IEndpointBehavior _endpointBehavior;
+
+        /// <summary>
+        /// A channel of its own factory, as the static ChannelFactory.CreateChannel builds it, with
+        /// the caller's behaviour on the factory's endpoint (under Mono the credential headers
+        /// travel only through it). Aborting an ended channel then leaves later channels usable.
+        /// </summary>
+        DataServiceNotificatorInterface CreateChannel()
+        {
+            var factory = new ChannelFactory<DataServiceNotificatorInterface>(_binding, _endpointAddress);
+            if (_endpointBehavior != null)
+                factory.Endpoint.Behaviors.Add(_endpointBehavior);
+            return factory.CreateChannel();
+        }
 
         /// <summary>
         /// Each read hands out a proxy with its count already raised, so callers must not read it
@@ -108,12 +121,12 @@ namespace DataServiceNotificatorInterface.Client
                 {
                     if (_channel == null)
                     {
-                        _channel = new ChannelProxy() { DataService = _channelFactory.CreateChannel() };
+                        _channel = new ChannelProxy() { DataService = CreateChannel() };
                     }
 
                     if (_channel.CheckIfIsEnded())
                     {
-                        _channel = new ChannelProxy() { DataService = _channelFactory.CreateChannel() };
+                        _channel = new ChannelProxy() { DataService = CreateChannel() };
                     }
 
                 }
@@ -124,11 +137,7 @@ namespace DataServiceNotificatorInterface.Client
 
         public DataServiceNotificatorClientBase(Binding binding, EndpointAddress endpointAddress, IEndpointBehavior endpointBehavior = null)
         {
-            // Channels come from one factory whose endpoint carries the caller's behaviour (under
-            // Mono the credential headers travel only through it).
-            _channelFactory = new ChannelFactory<DataServiceNotificatorInterface>(binding, endpointAddress);
-            if (endpointBehavior != null)
-                _channelFactory.Endpoint.Behaviors.Add(endpointBehavior);
+            _endpointBehavior = endpointBehavior;
             _binding = binding;
             _endpointAddress = endpointAddress;
         }
