@@ -35,9 +35,6 @@ namespace GALROVEL.FileSystemImplement
                 case FileSystemType.LTFSLimited:
                     result = new LinearTapeFileSystemLimited(GetTapeServer(drive), drive, parent, fileSystemCallBacks, writeByMinOrMax);
                     break;
-                case FileSystemType.TV:
-                    result = new TvFileSystem(GetTapeServer(drive), drive, parent, fileSystemCallBacks);
-                    break;
             }
         }
 
@@ -46,7 +43,7 @@ namespace GALROVEL.FileSystemImplement
             IFileSystemCallBacks fileSystemCallBacks, string baseAddress, string userName, string password,
             bool writeByMinOrMax, ulong ltfsIndexWritesPeriods)
         {
-            foreach (var fileSystemType in new[] { FileSystemType.LTFS, FileSystemType.LTFSLimited, FileSystemType.TV })
+            foreach (var fileSystemType in new[] { FileSystemType.LTFS, FileSystemType.LTFSLimited })
             {
                 yield return BuildFileSystem(null, parent, fileSystemCallBacks, fileSystemType, baseAddress, userName,
                     password, writeByMinOrMax, ltfsIndexWritesPeriods, null);
@@ -69,6 +66,11 @@ namespace GALROVEL.FileSystemImplement
         public static ChangerServer GetSCSIChanger(string address)
         {
             return new ChangerServer(address);
+        }
+
+        public static FileBaseChanger GetFileBaseChanger(string address)
+        {
+            return new FileBaseChanger(address);
         }
     }
 }

@@ -345,7 +345,7 @@ namespace GALROVEL.FileSystemImplement
             lp.index = "a";
             lp.data = "b";
             _ltfsLabel.partitions = lp;
-            _ltfsLabel.version = version.Item20_0_0;
+            _ltfsLabel.version = GALROVEL.FileSystem.Label.version.Item20_0_0;
             _ltfsLabel.volumeuuid = volumeUuid;
             //ltfslabel//
             MemoryStream m = new MemoryStream();

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using GALROVEL.FileSystem;
 using GALROVEL.FileSystem.Index;
-using Utility;
 using TapeServer;
 using TapeServer.ScsiCommands;
 using static GALROVEL.FileSystem.IndexSerialization;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.IO;
 using TapeServer.ScsiCommands;
 using TapeServer;
-using Utility;
 using ReadWriteAttribute = TapeServer.ScsiCommands.ReadWriteAttribute;
 using SeekOrigin = System.IO.SeekOrigin;
 
