@@ -11,17 +11,7 @@ namespace GALROVEL.FileSystemImplement.Tests {
     /// <summary>LTFS on two partitions (index in a, data in b) on the tape stand-in.</summary>
     [Collection("tape")]
     public class LinearTapeFileSystemTests : TapeStandIn {
-        static readonly byte[] Big = Enumerable.Range(0, 200000).Select(i => (byte)(i * 7)).ToArray();
 
-        static void Write(IFileSystemInterface fs, string path, ActionOnExist action, byte[] bytes, MetaData metaData = null) {
-            long handle = fs.OpenFile(path, null, null, 0, action, FileShare.None, FileAccess.Write, metaData);
-            fs.Write(handle, bytes, 0, (uint)bytes.Length);
-            fs.Close(handle, false);
-        }
-
-        static void Write(IFileSystemInterface fs, string path, ActionOnExist action, string text) {
-            Write(fs, path, action, Encoding.UTF8.GetBytes(text));
-        }
 
         IFileSystemInterface Formatted() {
             var fs = Build(FileSystemType.LTFS);
@@ -33,12 +23,6 @@ namespace GALROVEL.FileSystemImplement.Tests {
             var fs = Build(FileSystemType.LTFS);
             fs.Mount("vol", 0);
             return fs;
-        }
-
-        static string[] Names(IFileSystemInterface fs, string path) {
-            return FileSystemHelpers.List(fs, path, SearchOption.AllDirectories)
-                .Select(o => o is file f ? f.Parent.name + "/" + f.name + ":" + f.length : ((directory)o).name)
-                .OrderBy(o => o, StringComparer.Ordinal).ToArray();
         }
 
         [Fact]

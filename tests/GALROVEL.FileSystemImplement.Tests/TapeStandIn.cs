@@ -2,7 +2,11 @@ namespace GALROVEL.FileSystemImplement.Tests {
     using System;
     using System.Collections.Generic;
     using System.IO;
+    using System.Linq;
+    using System.Text;
     using GALROVEL.FileSystem;
+    using GALROVEL.FileSystem.Index;
+    using HSMMetaData;
     using Xunit;
 
     /// <summary>The tape tests share the stand-in's folder, read from the environment: one at a time.</summary>
@@ -15,6 +19,7 @@ namespace GALROVEL.FileSystemImplement.Tests {
     public abstract class TapeStandIn : IDisposable {
         protected readonly string Folder;
         protected const string Drive = @"\\.\Tape0";
+        protected static readonly byte[] Big = Enumerable.Range(0, 200000).Select(i => (byte)(i * 7)).ToArray();
 
         protected TapeStandIn(string library = null) {
             Folder = Path.Combine(Path.GetTempPath(), "tapefs-" + Guid.NewGuid().ToString("N"));
@@ -40,6 +45,22 @@ namespace GALROVEL.FileSystemImplement.Tests {
 
         protected static string ReadAll(IFileSystemInterface fs, string path) {
             return System.Text.Encoding.UTF8.GetString(ReadBytes(fs, path));
+        }
+
+        protected static void Write(IFileSystemInterface fs, string path, ActionOnExist action, byte[] bytes, MetaData metaData = null) {
+            long handle = fs.OpenFile(path, null, null, 0, action, FileShare.None, FileAccess.Write, metaData);
+            fs.Write(handle, bytes, 0, (uint)bytes.Length);
+            fs.Close(handle, false);
+        }
+
+        protected static void Write(IFileSystemInterface fs, string path, ActionOnExist action, string text) {
+            Write(fs, path, action, Encoding.UTF8.GetBytes(text));
+        }
+
+        protected static string[] Names(IFileSystemInterface fs, string path) {
+            return FileSystemHelpers.List(fs, path, SearchOption.AllDirectories)
+                .Select(o => o is file f ? f.Parent.name + "/" + f.name + ":" + f.length : ((directory)o).name)
+                .OrderBy(o => o, StringComparer.Ordinal).ToArray();
         }
 
         public void Dispose() {
