@@ -15,6 +15,11 @@ namespace GALROVEL.FileSystemImplement
             IFileSystemCallBacks fileSystemCallBacks, FileSystemType fileSystemType, string baseAddress, string userName,
             string password, bool writeByMinOrMax, ulong ltfsIndexWritesPeriods, ref IFileSystemInterface result)
         {
+            // Shares are no tape: no file system of this assembly serves them.
+            if (fileSystemType == FileSystemType.DOTNETFX_WALKTHROUGH_FS || fileSystemType == FileSystemType.DOTNETFX_WALKTHROUGH_FS_SHARED)
+            {
+                return;
+            }
             if (name != null)
             {
                 result = new MountableFileSystem(name, parent, fileSystemCallBacks, baseAddress, userName, password,

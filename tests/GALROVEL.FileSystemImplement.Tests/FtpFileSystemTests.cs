@@ -76,7 +76,7 @@ namespace GALROVEL.FileSystemImplement.Tests {
             FileSystemHelpers.WriteText(_fs, "ftp1/p/q/b.bin", ActionOnExist.Cancel, "d");
             Assert.Equal("d", FileSystemHelpers.ReadText(_fs, "ftp1/p/q/b(2).bin"));
             Assert.Equal(new[] { "q" }, FileSystemHelpers.List(_fs, "ftp1/p", SearchOption.TopDirectoryOnly).Cast<directory>().Select(o => o.name));
-            Assert.Throws<NotSupportedException>(() => FileSystemFactory.BuildFileSystem("x", null, null, FileSystemType.LTFS, "", "", "", false, 0, null));
+            Assert.Throws<NotSupportedException>(() => FileSystemFactory.BuildFileSystem("x", null, null, FileSystemType.DOTNETFX_WALKTHROUGH_FS_SHARED, "", "", "", false, 0, null));
         }
     }
 }

@@ -70,5 +70,26 @@ namespace GALROVEL.FileSystemImplement.Tests {
 
             Assert.Throws<DirectoryNotFoundException>(() => _slot.Mount("elsewhere/one", 0));
         }
+    
+        [Fact]
+        public void OnePartitionAndRawTapesAreServedToo() {
+            Answer(PromptResult.Completed, "");
+            _slot.Format("slot/lim", FileSystemType.LTFSLimited, false, 0);
+            Write(_slot, "slot/lim/a.txt", ActionOnExist.DoNotOverwrite, "on lim");
+            _slot.UnMount("slot/lim");
+            // The two-partition candidate refuses the tape; the one-partition one mounts it.
+            Answer(PromptResult.Completed, "slot/lim?barcode=TAPE01");
+            _slot.Mount("slot/lim", 0);
+            Assert.Equal("on lim", ReadAll(_slot, "slot/lim/a.txt"));
+
+            var blocks = new byte[2 * 65536];
+            new Random(1).NextBytes(blocks);
+            Answer(PromptResult.Completed, "");
+            _slot.FormatAsRaw("slot/raw", FileSystemType.Raw, false, 0);
+            Write(_slot, "slot/raw/a/0", ActionOnExist.Append, blocks);
+            _slot.UnMount("slot/raw");
+            _slot.MountAsRaw("slot/raw", 0);
+            Assert.Equal(blocks, ReadBytes(_slot, "slot/raw/a/0"));
+        }
     }
 }

@@ -99,11 +99,16 @@ namespace GALROVEL.FileSystem.Index
             contents = new List<object>();
         }
 
-        /// <summary>A copy of the entry itself, with an empty contents list of its own.</summary>
+        /// <summary>
+        /// A copy of the entry itself, with an empty contents list of its own and its parents copied
+        /// the same way: the copy shares nothing with the index tree, whose cycles (a directory in
+        /// the contents of its Parent) cannot travel over WCF.
+        /// </summary>
         public object CloneWithNoContents()
         {
             var clone = (directory)MemberwiseClone();
             clone.contents = new List<object>();
+            clone.Parent = (directory)Parent?.CloneWithNoContents();
             return clone;
         }
     }
@@ -130,10 +135,12 @@ namespace GALROVEL.FileSystem.Index
             return MemberwiseClone();
         }
 
-        /// <summary>A file holds no contents: the same as Clone.</summary>
+        /// <summary>A copy of the file with its parents copied without contents (see directory).</summary>
         public object CloneWithNoContents()
         {
-            return MemberwiseClone();
+            var clone = (file)MemberwiseClone();
+            clone.Parent = (directory)Parent?.CloneWithNoContents();
+            return clone;
         }
     }
 
