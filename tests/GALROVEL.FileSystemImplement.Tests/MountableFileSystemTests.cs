@@ -91,5 +91,25 @@ namespace GALROVEL.FileSystemImplement.Tests {
             _slot.MountAsRaw("slot/raw", 0);
             Assert.Equal(blocks, ReadBytes(_slot, "slot/raw/a/0"));
         }
+    
+        [Fact]
+        public void AChangerThatIsAFolderMovesTapesInItsLibraryFile() {
+            var slot = FileSystemFactory.BuildFileSystem("slot", null, _operator, FileSystemType.LTFS,
+                Drive + ";" + Folder, null, null, true, 0, null);
+            Answer(PromptResult.Completed, "");
+            slot.Format("slot/one", FileSystemType.LTFS, false, 0);
+            Write(slot, "slot/one/a.txt", ActionOnExist.NotOverWrite, "on one");
+            slot.UnMount("slot/one");
+
+            Answer(PromptResult.Completed, "slot/two?barcode=TAPE02");
+            Assert.ThrowsAny<Exception>(() => slot.Mount("slot/two", 0));
+            var library = File.ReadAllText(Path.Combine(Folder, "library.txt"));
+            Assert.Contains("slot 4097 TAPE01L4", library);
+            Assert.Contains("drive 256 TAPE02L4", library);
+
+            Answer(PromptResult.Completed, "slot/one?barcode=TAPE01");
+            slot.Mount("slot/one", 0);
+            Assert.Equal("on one", ReadAll(slot, "slot/one/a.txt"));
+        }
     }
 }
