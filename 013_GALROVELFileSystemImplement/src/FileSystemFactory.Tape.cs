@@ -15,6 +15,11 @@ namespace GALROVEL.FileSystemImplement
             IFileSystemCallBacks fileSystemCallBacks, FileSystemType fileSystemType, string baseAddress, string userName,
             string password, bool writeByMinOrMax, ulong ltfsIndexWritesPeriods, ref IFileSystemInterface result)
         {
+            // Shares are no tape: no file system of this assembly serves them.
+            if (fileSystemType == FileSystemType.DOTNETFX_WALKTHROUGH_FS || fileSystemType == FileSystemType.DOTNETFX_WALKTHROUGH_FS_SHARED)
+            {
+                return;
+            }
             if (name != null)
             {
                 result = new MountableFileSystem(name, parent, fileSystemCallBacks, baseAddress, userName, password,
@@ -69,6 +74,11 @@ namespace GALROVEL.FileSystemImplement
         public static ChangerServer GetSCSIChanger(string address)
         {
             return new ChangerServer(address);
+        }
+
+        public static FileBaseChanger GetFileBaseChanger(string address)
+        {
+            return new FileBaseChanger(address);
         }
     }
 }
