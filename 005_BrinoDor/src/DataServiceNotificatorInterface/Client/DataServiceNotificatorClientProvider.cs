@@ -20,7 +20,7 @@ namespace DataServiceNotificatorInterface.Client
         /// <returns>istanza per invocazioni remote del servizio</returns>
         public BrinoDor.DataServiceNotificatorInterface GetClient(Binding binding, EndpointAddress endpointAddress, IEndpointBehavior endpointBehavior)
         {
-            return new DataServiceNotificatorClientBase(binding, endpointAddress);
+            return new DataServiceNotificatorClientBase(binding, endpointAddress, endpointBehavior);
         }
     }
 
@@ -95,6 +95,20 @@ namespace DataServiceNotificatorInterface.Client
         readonly EndpointAddress _endpointAddress;
 
         DataServiceNotificatorClientBase.ChannelProxy _channel;
+        readonly IEndpointBehavior _endpointBehavior;
+
+        /// <summary>
+        /// A channel of its own factory, as the static ChannelFactory.CreateChannel builds it, with
+        /// the caller's behaviour on the factory's endpoint (under Mono the credential headers
+        /// travel only through it). Aborting an ended channel then leaves later channels usable.
+        /// </summary>
+        DataServiceNotificatorInterface CreateChannel()
+        {
+            var factory = new ChannelFactory<DataServiceNotificatorInterface>(_binding, _endpointAddress);
+            if (_endpointBehavior != null)
+                factory.Endpoint.Behaviors.Add(_endpointBehavior);
+            return factory.CreateChannel();
+        }
 
         /// <summary>
         /// Each read hands out a proxy with its count already raised, so callers must not read it
@@ -107,12 +121,12 @@ namespace DataServiceNotificatorInterface.Client
                 {
                     if (_channel == null)
                     {
-                        _channel = new ChannelProxy() { DataService = ChannelFactory<DataServiceNotificatorInterface>.CreateChannel(_binding, _endpointAddress) };
+                        _channel = new ChannelProxy() { DataService = CreateChannel() };
                     }
 
                     if (_channel.CheckIfIsEnded())
                     {
-                        _channel = new ChannelProxy() { DataService = ChannelFactory<DataServiceNotificatorInterface>.CreateChannel(_binding, _endpointAddress) };
+                        _channel = new ChannelProxy() { DataService = CreateChannel() };
                     }
 
                 }
@@ -121,8 +135,9 @@ namespace DataServiceNotificatorInterface.Client
             } 
         }
 
-        public DataServiceNotificatorClientBase(Binding binding, EndpointAddress endpointAddress)
+        public DataServiceNotificatorClientBase(Binding binding, EndpointAddress endpointAddress, IEndpointBehavior endpointBehavior = null)
         {
+            _endpointBehavior = endpointBehavior;
             _binding = binding;
             _endpointAddress = endpointAddress;
         }
