@@ -8,6 +8,7 @@ using DataToBusinessSynthesizer;
 using QueryManagerCacheAndNotification;
 using BackupService.Data;
 using GALROVEL.FileSystem.Index;
+using FileEntryXml = GALROVEL.FileSystem.Index.file;
 
 namespace BackupService.ExpressionFilterer
 {

@@ -10,7 +10,6 @@ using BackupService.Data;
 using DataToBusinessSynthesizer;
 using HostUtilities;
 using HSMService;
-using HSM_Service.Datas;
 using GALROVEL.LicenseUtillity;
 using DataToBusinessSynthesizerInvokingOrders = DataToBusinessSynthesizer.DataToBusinessSynthesizerInvokingOrders;
 using AgentManager = BackupService.AgentNamespace.AgentManager;

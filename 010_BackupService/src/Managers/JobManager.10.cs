@@ -151,7 +151,7 @@ namespace BackupService.Managers
                         semaphoreSlim.Release();
                     }
 
-                    GALROVEL.FileSystem.DestinationInfo destination = ((InnerResourceCollection)(object)outer.ix.packList.ChosenResourceCollection).jmu.agent.Format(tapePath, fileSystemRequestFormat.format, newName.tape.Compressed, outer.runningJobRequest.RunningJobRequestId);
+                    GALROVEL.FileSystem.DestinationInfo destination = ((InnerResourceCollection)(object)outer.ix.packList.ChosenResourceCollection).jmu.agent.Format(tapePath, (GALROVEL.FileSystem.FileSystemType)Enum.Parse(typeof(GALROVEL.FileSystem.FileSystemType), fileSystemRequestFormat.format.ToString()), newName.tape.Compressed, outer.runningJobRequest.RunningJobRequestId);
 
                     using (var entity = new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(BackupService.Properties.Settings.Default.connectionString)))
                     {

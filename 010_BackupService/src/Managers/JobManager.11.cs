@@ -1,13 +1,12 @@
 #region #local# NameSpace
 using System;
 using System.Linq;
+using System.Threading;
 using System.Data;
 using System.ServiceModel;
 using System.Transactions;
 using System.Data.Entity.Core.EntityClient;
 
-using System.Xml.FileSystem;
-using System.Xml.FileSystem.Remote;
 using System.Linq.Expressions;
 
 
@@ -23,13 +22,11 @@ using System.Net.NetworkInformation;
 #region software design
 using DataService;
 using DataServiceNotificatorInterface;
-using DataToBusinessSynthesizer.Interface;
 #endregion
 #region graphical
 #endregion
 #region logic
 using GALROVEL.Utility;
-using BackupSolutionSharedLib.Data;
 using HostUtilities;
 #endregion
 #endregion
@@ -44,8 +41,20 @@ namespace BackupService.Managers
         /// result. The release in the inner finally assumes the caller already acquired
         /// moveSemaphoreSlim.
         /// </summary>
+        private sealed partial class RenameWork
+        {
+        internal void Execute()
+        {
+            MoveEntryPerform(fileSystemRequestEnumerateFileSystemEntries);
+        }
+
         public void MoveEntryPerform(FileSystemRequestRename Fs)
         {
+            pack pack = path;
+            SemaphoreSlim moveSemaphoreSlim = semaphoreSlim;
+            JobManager startService = outer.ix.iw;
+            PackList packList = outer.ix.packList;
+            RunningJobRequest runningJobRequest = outer.runningJobRequest;
 
             string[] strspl = pack.str.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
             // Target path is agent/resource/tape/NewName, with the resource and tape parts left
@@ -142,6 +151,7 @@ namespace BackupService.Managers
                 }
                 #endregion
             }
+        }
         }
         #endregion
     }

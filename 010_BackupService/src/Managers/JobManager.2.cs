@@ -57,7 +57,7 @@ namespace BackupService.Managers
                     // Packs are grouped by order, and each group describes one copy unit. Every
                     // group must hold exactly one From pack and one To pack, otherwise Single
                     // throws and the job fails through the outer catch.
-                    foreach (IGrouping<int, pack> grouping in packList.Packs.GroupBy(c => c.order))
+                    foreach (IGrouping<int, pack> grouping in packList.Packs.GroupBy(c => c.PackId))
                     {
                         pack key = grouping.Single(c=>c.key==pack.PackKey.From);
                         pack pack2 = grouping.Single(c => c.key == pack.PackKey.To);
@@ -116,7 +116,7 @@ namespace BackupService.Managers
                 // This is a blocking call that runs after the caller has already been released.
                 // Its result drives all of the database updates that follow.
                 copyResult = fileSystemInterface.Copy(copyRequestUnitList,
-                    packList.ExistanceActionEnum, runningJobRequestId, null, null, packList.MetadatalLevel);
+                    ToActionOnExist(packList.ExistanceActionEnum), runningJobRequestId, null, null, packList.MetadatalLevel);
                 // The flag is set before SpinUntil, so the wait returns at once. The one-minute
                 // timeout never comes into play.
                 copyEnded[0] = true;
@@ -268,57 +268,7 @@ namespace BackupService.Managers
                         }
                         preScenario(runningJobRequest.RunningJobRequestId, packList.JobType);
                         SemaphoreSlim semaphoreSlim = new SemaphoreSlim(0);
-                        // The work runs through BeginInvoke on a thread-pool thread. The semaphore
-                        // makes this method wait until the outcome has been recorded, so in effect
-                        // the call is synchronous.
-                        Action action = new Action(() =>
-                        {
-                            try
-                            {
-                                FileSystemRequestMakeDirectory fileSystemRequestMakeDirectory = (FileSystemRequestMakeDirectory) fileSystemRequestFormat.Item;
-
-                                IFileSystemInterface agent = ((InnerResourceCollection) packList.ChosenResourceCollection).jmu.agent;
-                                OperationContextScope operationContextScope = null;
-                                // Credentials are attached only when both the user name and the
-                                // password are set. The scope adds the header to calls made on
-                                // this channel until it is disposed.
-                                if (newName.agent.UserName != null && newName.agent.Password != null)
-                                {
-                                    operationContextScope = new OperationContextScope((IContextChannel) agent);
-                                    UserNamePasswordHeader.addToMessageHeader(operationContextScope,
-                                        new UserNamePasswordHeader(newName.agent.UserName,
-                                            newName.agent.Password));
-                                }
-
-                                IAsyncResult taskResult = agent.BeginMakeDirectory(fileSystemRequestMakeDirectory, packList.Id, null, null);
-                                // Blocks until the asynchronous WCF call completes; End then
-                                // returns the result or throws the remote fault.
-                                taskResult.AsyncWaitHandle.WaitOne();
-                                FileSystemRequestResult result = agent.EndMakeDirectory(taskResult);
-                                // If End throws, this line is skipped and the scope is not
-                                // disposed.
-                                if (operationContextScope != null) operationContextScope.Dispose();
-                                // result.Item must not be null here; if it is, ToString throws and
-                                // the job is recorded as failed.
-                                completeScenario(packList.Id, result.Item.ToString(), packList.JobType);
-                            }
-                            catch (Exception ex)
-                            {
-                                failScenario(packList.Id, ex.ToString(), packList.JobType, false);
-                            }
-                            finally
-                            {
-                                // Released in finally so the dispatcher never stays blocked,
-                                // whatever the outcome.
-                                semaphoreSlim.Release();
-                            }
-                        });
-                        // Passing EndInvoke as the callback completes the delegate's asynchronous
-                        // pattern, and it rethrows nothing because the lambda catches everything.
-                        action.BeginInvoke(action.EndInvoke, null);
-                        semaphoreSlim.Wait();
-                        semaphoreSlim.Dispose();
-                        return ProcessResultEnum.Success;
+                        return dispatchWork(new FormatWork { newName = newName, semaphoreSlim = semaphoreSlim, fileSystemRequestFormat = fileSystemRequestFormat, outer = new bj(this, packList, runningJobRequest) }.Execute, semaphoreSlim);
                     }
                     case JobTypes.Delete:
                     {
@@ -331,77 +281,7 @@ namespace BackupService.Managers
                         }
                         preScenario(runningJobRequest.RunningJobRequestId, packList.JobType);
                         SemaphoreSlim semaphoreSlim = new SemaphoreSlim(0);
-                        Action action1 = () =>
-                        {
-                            try
-                            {
-                                FileSystemRequestFormat fileSystemRequestFormat =
-                                    (FileSystemRequestFormat) FileSystemRequest.deserialize(new StringReader(runningJobRequest.FileSystemJob.JobRequest)).Item;
-                                FileSystemRequestDelete fileSystemRequestDelete = (FileSystemRequestDelete) fileSystemRequestFormat.Item;
-                                // Filter values that were not specified become null, so the agent
-                                // can tell "not filtering" apart from false or the minimum date.
-                                FilterRequest filterRequest = new FilterRequest
-                                {
-                                    selectByArchiveBit =
-                                        fileSystemRequestDelete.selectByArchiveBitSpecified
-                                            ? fileSystemRequestDelete.selectByArchiveBit
-                                            : (bool?) null,
-                                    selectByNotAccessedFrom =
-                                        fileSystemRequestDelete.selectByNotAccessedFromSpecified
-                                            ? fileSystemRequestDelete.selectByNotAccessedFrom
-                                            : (DateTime?) null
-                                };
-                                IFileSystemInterface agent = ((InnerResourceCollection) packList.ChosenResourceCollection).jmu.agent;
-                                OperationContextScope operationContextScope = null;
-                                if (from.agent.UserName != null && from.agent.Password != null)
-                                {
-                                    operationContextScope = new OperationContextScope((IContextChannel) agent);
-                                    UserNamePasswordHeader.addToMessageHeader(operationContextScope,
-                                        new UserNamePasswordHeader(from.agent.UserName, from.agent.Password));
-                                }
-                                IAsyncResult taskResult = agent.BeginDelete(packList.Id, fileSystemRequestDelete, filterRequest,
-                                    null
-                                    , null);
-                                taskResult.AsyncWaitHandle.WaitOne();
-                                FileSystemRequestResult result = agent.EndDelete(taskResult);
-                                if (operationContextScope != null) operationContextScope.Dispose();
-                                string resultDetail = "";
-                                // The detail is serialized only when an Item is returned, but the
-                                // State check below dereferences Item anyway. A null Item
-                                // therefore throws and ends up in the catch as a failure.
-                                if (result.Item!=null)
-                                {
-                                    using (StringWriter resultWriter = new StringWriter())
-                                    {
-                                        new XmlSerializer(typeof(ReplicationDetail), new[] { typeof(directory), typeof(file) }).Serialize(resultWriter,
-                                            result.Item.ResultDetail);
-                                        resultDetail = resultWriter.ToString();
-                                    }
-                                }
-
-                                if (result.Item.State== FileSystemRequestResultState.Success)
-
-                                    completeScenario(packList.Id, resultDetail, packList.JobType);
-                                else
-                                    failScenario(packList.Id, resultDetail, packList.JobType, false);
-                            }
-                            catch (Exception ex)
-                            {
-                                failScenario(packList.Id, ex.ToString(), packList.JobType, false);
-                            }
-                            finally
-                            {
-                                // Disposed inside the worker after Release, and disposed again by
-                                // the dispatcher after Wait. Dispose on SemaphoreSlim may be
-                                // called more than once.
-                                semaphoreSlim.Release();
-                                semaphoreSlim.Dispose();
-                            }
-                        };
-                        action1.BeginInvoke(action1.EndInvoke, null);
-                        semaphoreSlim.Wait();
-                        semaphoreSlim.Dispose();
-                        return ProcessResultEnum.Success;
+                        return dispatchWork(new DeleteWork { from = from, semaphoreSlim = semaphoreSlim, outer = new bj(this, packList, runningJobRequest) }.Execute, semaphoreSlim);
                     }
                     case JobTypes.Scan:
                     {
@@ -417,81 +297,8 @@ namespace BackupService.Managers
                             ((InnerResourceCollection) packList.ChosenResourceCollection).jmu.metaAgent, JobTypes.Scan);
                         if (path.tape != null) setTapeForRunningJobRequest(runningJobRequest, path.tape.TapeName);
                         preScenario(runningJobRequest.RunningJobRequestId, packList.JobType);
-
                         SemaphoreSlim semaphoreSlim = new SemaphoreSlim(0);
-                        Action action2 = () =>
-                        {
-                            try
-                            {
-                                FilterRequest filterRequest = new FilterRequest
-                                {
-                                    selectByArchiveBit = archivebit,
-                                    selectByNotAccessedFrom = notaccessfrom,
-                                    selectByModifiedAfter = modifiedafter,
-                                    selectByCreateAfter = createafter
-                                };
-                                IFileSystemInterface agent =
-                                    ((InnerResourceCollection) packList.ChosenResourceCollection).jmu.agent;
-                                OperationContextScope operationContextScope = null;
-                                if (path.agent.UserName != null && path.agent.Password != null)
-                                {
-                                    operationContextScope = new OperationContextScope((IContextChannel) agent);
-                                    UserNamePasswordHeader.addToMessageHeader(operationContextScope,
-                                        new UserNamePasswordHeader(path.agent.UserName, path.agent.Password));
-                                }
-                                IAsyncResult taskResult = agent.BeginEnumerateFileSystemEntries(packList.Id,fileSystemRequestEnumerateFileSystemEntries, filterRequest, null, null);
-                                taskResult.AsyncWaitHandle.WaitOne();
-                                FileSystemRequestResult fileSystemRequestResult =
-                                    agent.EndEnumerateFileSystemEntries(taskResult);
-                                if (operationContextScope != null) operationContextScope.Dispose();
-                                string resultDetail = "";
-                                if (fileSystemRequestResult.Item!=null)
-                                {
-                                    using (StringWriter resultWriter = new StringWriter())
-                                    {
-                                        new XmlSerializer(typeof(GALROVEL.FileSystem.Index.@dynamic), new[] { typeof(directory), typeof(file) }).Serialize(resultWriter,
-                                            ((GALROVEL.FileSystem.Index.@dynamic)fileSystemRequestResult.Item.ResultDetail));
-                                        resultDetail = resultWriter.ToString();
-                                    }
-                                }
-                                // The entries are written into the index only when the scan
-                                // succeeds; on failure only the detail text is kept.
-                                if (fileSystemRequestResult.Item.State == FileSystemRequestResultState.Success)
-                                {
-                                    GALROVEL.FileSystem.Index.@dynamic result = (GALROVEL.FileSystem.Index.@dynamic) fileSystemRequestResult.Item.ResultDetail;
-
-                                    // A separate context is used because this code runs on the
-                                    // worker thread after the outer context may already have been
-                                    // disposed.
-                                    using (BackupSolutionEntities scanEntities =
-                                        new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(Settings.Default.connectionString)))
-                                    {
-                                        DirectoryLoader1(null, result, scanEntities);
-                                        scanEntities.SaveChanges();
-                                    }
-
-
-                                    completeScenario(packList.Id, resultDetail, packList.JobType);
-                                }
-                                else
-                                {
-                                    failScenario(packList.Id, resultDetail, packList.JobType, false);
-                                }
-                            }
-                            catch (Exception ex)
-                            {
-                                failScenario(packList.Id, ex.ToString(), packList.JobType, false);
-                            }
-                            finally
-                            {
-                                semaphoreSlim.Release();
-                                semaphoreSlim.Dispose();
-                            }
-                        };
-                        action2.BeginInvoke(action2.EndInvoke, null);
-                        semaphoreSlim.Wait();
-                        semaphoreSlim.Dispose();
-                        return ProcessResultEnum.Success;
+                        return dispatchWork(new EnumerateWork { path = path, semaphoreSlim = semaphoreSlim, fileSystemRequestEnumerateFileSystemEntries = fileSystemRequestEnumerateFileSystemEntries, notaccessfrom = notaccessfrom, modifiedafter = modifiedafter, createafter = createafter, archivebit = archivebit, outer = new bj(this, packList, runningJobRequest) }.Execute, semaphoreSlim);
                     }
                     case JobTypes.Rename:
                     {
@@ -502,113 +309,8 @@ namespace BackupService.Managers
                         if (path.tape != null) setTapeForRunningJobRequest(runningJobRequest, path.tape.TapeName);
                         else throw new Exception("only for tapes");
                         preScenario(runningJobRequest.RunningJobRequestId, packList.JobType);
-
                         SemaphoreSlim semaphoreSlim = new SemaphoreSlim(0);
-                        Action action3 = () =>
-                        {
-                            try
-                            {
-                                IFileSystemInterface agent =
-                                    ((InnerResourceCollection) packList.ChosenResourceCollection).jmu.agent;
-                                OperationContextScope operationContextScope = null;
-                                if (path.agent.UserName != null && path.agent.Password != null)
-                                {
-                                    operationContextScope = new OperationContextScope((IContextChannel) agent);
-                                    UserNamePasswordHeader.addToMessageHeader(operationContextScope,
-                                        new UserNamePasswordHeader(path.agent.UserName, path.agent.Password));
-                                }
-                                IAsyncResult taskResult = agent.BeginRename(packList.Id, fileSystemRequestEnumerateFileSystemEntries,
-                                    null
-                                    , null);
-                                taskResult.AsyncWaitHandle.WaitOne();
-                                FileSystemRequestResult result = agent.EndRename(taskResult);
-                                if (operationContextScope != null) operationContextScope.Dispose();
-                                string resultDetail = "";
-                                if (result.Item!=null)
-                                {
-                                    using (StringWriter resultWriter = new StringWriter())
-                                    {
-                                        new XmlSerializer(typeof(RenameDetail), new[] { typeof(directory), typeof(file) }).Serialize(resultWriter,
-                                            result.Item.ResultDetail);
-                                        resultDetail = resultWriter.ToString();
-                                    }
-                                }
-                                if (result.Item.State == FileSystemRequestResultState.Success)
-                                {
-                                    completeScenario(packList.Id, resultDetail, packList.JobType);
-                                }
-                                else
-                                    failScenario(packList.Id, resultDetail, packList.JobType, false);
-                            }
-                            catch (Exception ex)
-                            {
-                                failScenario(packList.Id, ex.ToString(), packList.JobType, false);
-                            }
-                            finally
-                            {
-                                semaphoreSlim.Release();
-                                semaphoreSlim.Dispose();
-                            }
-                        };
-                        action3.BeginInvoke(action3.EndInvoke, null);
-                        semaphoreSlim.Wait();
-                        semaphoreSlim.Dispose();
-                        return ProcessResultEnum.Success;
-                    }
-                    case JobTypes.Browse:
-                    {
-                        pack path = packList.Packs.Single(o => o.key == pack.PackKey.Path);
-                        setAgentForRunningJobRequest(runningJobRequest,
-                            ((InnerResourceCollection) packList.ChosenResourceCollection).jmu.metaAgent, JobTypes.Browse);
-                        if (path.tape != null) setTapeForRunningJobRequest(runningJobRequest, path.tape.TapeName);
-                        preScenario(runningJobRequest.RunningJobRequestId, packList.JobType);
-
-                        SemaphoreSlim semaphoreSlim = new SemaphoreSlim(0);
-                        Action action4 = () =>
-                        {
-                            try
-                            {
-                                FileSystemRequestBrowse fileSystemRequestBrowse = (FileSystemRequestBrowse) (FileSystemRequest.deserialize(new StringReader(runningJobRequest.FileSystemJob.JobRequest)).Item);
-                                IFileSystemInterface agent =
-                                    ((InnerResourceCollection) packList.ChosenResourceCollection).jmu.agent;
-                                OperationContextScope operationContextScope = null;
-                                if (path.agent.UserName != null && path.agent.Password != null)
-                                {
-                                    operationContextScope = new OperationContextScope((IContextChannel) agent);
-                                    UserNamePasswordHeader.addToMessageHeader(operationContextScope, new UserNamePasswordHeader(path.agent.UserName, path.agent.Password));
-                                }
-                                // Browse always records its result through failScenario, whether
-                                // or not the browse succeeded.
-                                IAsyncResult taskResult = agent.BeginppAsync_Browse(packList.Id,fileSystemRequestBrowse,null,null);
-                                taskResult.AsyncWaitHandle.WaitOne();
-                                FileSystemRequestResult result = agent.EndppAsync_Browse(taskResult);
-                                if (operationContextScope != null) operationContextScope.Dispose();
-                                string resultDetail = "";
-                                if (result.Item != null)
-                                {
-                                    using (StringWriter resultWriter = new StringWriter())
-                                    {
-                                        new XmlSerializer(typeof(BrowseDetail), new[] { typeof(directory), typeof(file) }).Serialize(resultWriter,
-                                            ((BrowseDetail)result.Item.ResultDetail));
-                                        resultDetail = resultWriter.ToString();
-                                    }
-                                }
-                                failScenario(packList.Id, resultDetail, packList.JobType, false);
-                            }
-                            catch (Exception ex)
-                            {
-                                failScenario(packList.Id, ex.ToString(), packList.JobType, false);
-                            }
-                            finally
-                            {
-                                semaphoreSlim.Release();
-                                semaphoreSlim.Dispose();
-                            }
-                        };
-                        action4.BeginInvoke(action4.EndInvoke, null);
-                        semaphoreSlim.Wait();
-                        semaphoreSlim.Dispose();
-                        return ProcessResultEnum.Success;
+                        return dispatchWork(new RenameWork { path = path, semaphoreSlim = semaphoreSlim, fileSystemRequestEnumerateFileSystemEntries = fileSystemRequestEnumerateFileSystemEntries, outer = new bj(this, packList, runningJobRequest) }.Execute, semaphoreSlim);
                     }
                     case JobTypes.ApplyMetaData:
                         // ApplyMetaData is rejected here with an exception rather than dispatched.
@@ -620,79 +322,17 @@ namespace BackupService.Managers
                         setAgentForRunningJobRequest(runningJobRequest, ((InnerResourceCollection)packList.ChosenResourceCollection).jmu.metaAgent,JobTypes.GetCurrentTape);
                         if (path.tape != null) setTapeForRunningJobRequest(runningJobRequest, path.tape.TapeName);
                         preScenario(runningJobRequest.RunningJobRequestId, packList.JobType);
-
                         SemaphoreSlim semaphoreSlim=new SemaphoreSlim(0);
-                        Action action5 = new Action(() =>
-                        {
-                            try
-                            {
-                                IFileSystemInterface agent = ((InnerResourceCollection) packList.ChosenResourceCollection).jmu.agent;
-                                OperationContextScope operationContextScope = null;
-                                if (path.agent.UserName != null && path.agent.Password != null)
-                                {
-                                    operationContextScope = new OperationContextScope((IContextChannel) agent);
-                                    UserNamePasswordHeader.addToMessageHeader(operationContextScope, new UserNamePasswordHeader(path.agent.UserName, path.agent.Password));
-                                }
-                                IAsyncResult taskResult = agent.BeginGetCurrentTape(packList.Id,fileSystemRequestEnumerateFileSystemEntries, null, null);
-                                taskResult.AsyncWaitHandle.WaitOne();
-                                FileSystemRequestResult result = agent.EndGetCurrentTape(taskResult);
-                                if (operationContextScope != null) operationContextScope.Dispose();
-
-                                // A null Item or a non-success state are both treated as failures,
-                                // so this branch never dereferences a null Item.
-                                if (result.Item != null && result.Item.State== FileSystemRequestResultState.Success)
-                                {
-                                    TapeInfo tapeInfo = (TapeInfo) result.Item.ResultDetail;
-                                    using (BackupSolutionEntities tapeEntities =
-                                        new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(Settings.Default.connectionString)))
-                                    {
-                                        // The loaded tape is matched by barcode against TapeName.
-                                        // An unknown barcode still completes the job, but no tape
-                                        // is updated.
-                                        Tape tape =
-                                            tapeEntities.Tape.SingleOrDefault(
-                                                c => c.TapeName == tapeInfo.TapeBarcode);
-                                        if (tape != null)
-                                        {
-                                            backupServiceNotificator.registerOneTimeBroker(tapeEntities);
-                                            XmlSerializer tapeInfoSer =
-                                                new XmlSerializer(typeof (TapeInfo));
-                                            StringBuilder tapeInfoSb = new StringBuilder();
-                                            tapeInfoSer.Serialize(new StringWriter(tapeInfoSb),
-                                                tapeInfo);
-
-                                            tape.Info = tapeInfoSb.ToString();
-                                            // Remaining is divided by 1024 before it is stored.
-                                            // For example, 2097152 becomes 2048, and any remainder
-                                            // is discarded by integer division.
-                                            tape.TapeRemaining = tapeInfo.Remaining/1024;
-                                            setTapeParameters(tape);
-                                        }
-                                        // SaveChanges runs even when no tape matched; in that case
-                                        // there is nothing to write.
-                                        tapeEntities.SaveChanges();
-                                    }
-                                    completeScenario(packList.Id, "cucul",packList.JobType);
-                                }
-                                else
-                                {
-                                    failScenario(packList.Id,"cucul", packList.JobType, false);
-                                }
-                            }
-                            catch (Exception ex)
-                            {
-                                failScenario(packList.Id,ex.ToString(), packList.JobType, false);
-                            }
-                            finally
-                            {
-                                semaphoreSlim.Release();
-                                semaphoreSlim.Dispose();
-                            }
-                        });
-                        action5.BeginInvoke(action5.EndInvoke, null);
-                        semaphoreSlim.Wait();
-                        semaphoreSlim.Dispose();
-                        return ProcessResultEnum.Success;
+                        return dispatchWork(new MountWork { path = path, semaphoreSlim = semaphoreSlim, fileSystemRequestEnumerateFileSystemEntries = fileSystemRequestEnumerateFileSystemEntries, outer = new bj(this, packList, runningJobRequest) }.Execute, semaphoreSlim);
+                    }
+                    case JobTypes.GetSize:
+                    {
+                        pack path = packList.Packs.Single(o => o.key == pack.PackKey.Path);
+                        setAgentForRunningJobRequest(runningJobRequest, ((InnerResourceCollection)packList.ChosenResourceCollection).jmu.metaAgent, JobTypes.GetSize);
+                        if (path.tape != null) setTapeForRunningJobRequest(runningJobRequest, path.tape.TapeName);
+                        preScenario(runningJobRequest.RunningJobRequestId, packList.JobType);
+                        SemaphoreSlim semaphoreSlim = new SemaphoreSlim(0);
+                        return dispatchWork(new GetSizeWork { path = path, semaphoreSlim = semaphoreSlim, outer = new bj(this, packList, runningJobRequest) }.Execute, semaphoreSlim);
                     }
                     default:
                         // Job types not handled above throw here. This happens before preScenario,

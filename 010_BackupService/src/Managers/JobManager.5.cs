@@ -7,8 +7,6 @@ using System.Data.SqlClient;
 using System.Transactions;
 using BackupService.AgentNamespace;
 using BackupSolutionSharedLib;
-using DataToBusinessSynthesizer.Protocols;
-using BackupService.Agents;
 using QueryManagerCacheAndNotification;
 using GALROVEL.ResourceManager;
 using GALROVEL.FileSystem.Index;

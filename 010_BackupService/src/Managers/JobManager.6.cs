@@ -18,7 +18,6 @@ using DataServiceNotificatorInterface;
 using GALROVEL.FileSystem;
 using System.Transactions;
 using BackupSolutionSharedLib;
-using HostUtilities.HsmHelpers;
 using BackupService.AgentNamespace;
 using GALROVEL.ResourceManager;
 

@@ -13,7 +13,6 @@ using System.Runtime.Remoting;
 using System.Runtime.Serialization.Formatters;
 using BackupSolutionSharedLib;
 using System.IO.Ports;
-using BackupService.Notifier;
 
 namespace BackupService.Managers
 {
@@ -26,7 +25,7 @@ namespace BackupService.Managers
         /// <summary>
         /// used at debug for checking resource manager deadlock
         /// </summary>
-        public class MockResourceManagementUnit : IResourceManagementUnit
+        public partial class MockResourceManagementUnit : IResourceManagementUnit
         {
             /// <summary>
             /// Identity comes only from the running request id. Equality and hashing follow it, so

@@ -12,19 +12,16 @@ namespace BackupService.Managers
     using System.Linq;
 
     using BackupService.Data;
-    using BackupService.HSMMetaData;
     using BackupService.Properties;
     using BackupSolutionSharedLib;
 
     using HostUtilities;
 
-    using HSMCommunicator;
     using System.Security.Principal;
     using System.Data.Entity.Core.EntityClient;
     using System.ServiceModel;
     using System.Transactions;
 
-    using Notificator.Client;
 
     using QueryManagerCacheAndNotification;
 

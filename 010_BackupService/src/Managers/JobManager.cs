@@ -1,12 +1,8 @@
 using BackupService.AgentNamespace;
 using BackupService.Data;
-using BackupService.Resources;
 using DataToBusinessSynthesizer;
 using QueryManagerCacheAndNotification;
 using GALROVEL.FileSystem;
-using GALROVEL.FileSystem.FileSystemERequest;
-using GALROVEL.FileSystem.FileSystemRequest;
-using GALROVEL.Priority;
 using GALROVEL.ResourceManager;
 using GALROVEL.Utility;
 using GALROVEL.Utility.Collections;
@@ -240,7 +236,7 @@ namespace BackupService.Managers
         {
             bool[] copyEnded = (bool[])((dynamic)obj).copyEnded;
             long rw = (long)((dynamic)obj).rw;
-            IFileSystemInterface jmu = (IFileSystemInterface)((dynamic)obj).jmu;
+            GALROVEL.FileSystem.IFileSystemInterface jmu = (GALROVEL.FileSystem.IFileSystemInterface)((dynamic)obj).jmu;
             
             // copyEnded is a one-element array so the caller can set the stop flag by reference.
             // The loop polls every 5 seconds and only checks the flag after each sleep, so

@@ -1,0 +1,52 @@
+using System;
+using System.Threading;
+using BackupService.Data;
+using BackupSolutionSharedLib;
+using GALROVEL.FileSystem;
+using QueryManagerCacheAndNotification;
+
+namespace BackupService.Managers
+{
+    public partial class JobManager : DataChangesAwareInterface, IDisposable
+    {
+        /// <summary>
+        /// What a work item of processJobRequest reads of its dispatch: the job manager (ix.iw), the
+        /// dispatched pack list (ix.packList) and the request (runningJobRequest).
+        /// </summary>
+        private sealed class bj
+        {
+            public Scope ix;
+            public RunningJobRequest runningJobRequest;
+
+            public bj(JobManager jobManager, PackList packList, RunningJobRequest request)
+            {
+                ix = new Scope { iw = jobManager, packList = packList };
+                runningJobRequest = request;
+            }
+
+            internal sealed class Scope
+            {
+                public JobManager iw;
+                public PackList packList;
+            }
+        }
+
+        /// <summary>
+        /// Runs a work item on its own thread and returns once it has released the semaphore, that
+        /// is once it has marked its tape and opened its ticket.
+        /// </summary>
+        private static ProcessResultEnum dispatchWork(ThreadStart execute, SemaphoreSlim semaphoreSlim)
+        {
+            new Thread(execute).Start();
+            semaphoreSlim.Wait();
+            semaphoreSlim.Dispose();
+            return ProcessResultEnum.Success;
+        }
+
+        /// <summary>What a copy does with a file that exists: skip it, or else write over it.</summary>
+        private static ActionOnExist ToActionOnExist(ExistanceActionEnum existanceAction)
+        {
+            return existanceAction == ExistanceActionEnum.Skip ? ActionOnExist.Cancel : ActionOnExist.Overwrite;
+        }
+    }
+}
