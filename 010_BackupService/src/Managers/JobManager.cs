@@ -235,8 +235,8 @@ namespace BackupService.Managers
         void ProcessWatcher(object obj)
         {
             bool[] copyEnded = (bool[])((dynamic)obj).copyEnded;
-            long rw = (long)((dynamic)obj).rw;
-            GALROVEL.FileSystem.IFileSystemInterface jmu = (GALROVEL.FileSystem.IFileSystemInterface)((dynamic)obj).jmu;
+            long rw = (long)((dynamic)obj).jobId;
+            GALROVEL.FileSystem.IFileSystemInterface jmu = (GALROVEL.FileSystem.IFileSystemInterface)((dynamic)obj).agent;
             
             // copyEnded is a one-element array so the caller can set the stop flag by reference.
             // The loop polls every 5 seconds and only checks the flag after each sleep, so
