@@ -23,7 +23,7 @@ namespace BackupService.Properties
         }
 
         [global::System.Configuration.ApplicationScopedSetting]
-        [global::System.Configuration.DefaultSettingValue("http://127.0.0.1:8731/AgentManagerService")]
+        [global::System.Configuration.DefaultSettingValue("http://127.0.0.1:8731/AgentManager")]
         public string agentManagerService
         {
             get { return (string)this["agentManagerService"]; }
