@@ -3,7 +3,7 @@ using System.Configuration;
 using System.Data.Entity.Core.EntityClient;
 using System.Data.SQLite;
 using System.IO;
-using System.Text.RegularExpressions;
+using System.Reflection;
 using System.Xml.Serialization;
 using BackupService.Data;
 using BackupService.Managers;
@@ -37,15 +37,12 @@ namespace BackupService.Tests
         }
 
         /// <summary>
-        /// The ordering config the way BackupServiceBuilder reads it: its PositionOfOrdering text
-        /// (taken from its source, which is not built yet) through XmlSerializer.
+        /// The ordering config the way BackupServiceBuilder reads it: its PositionOfOrdering text through XmlSerializer.
         /// </summary>
         public static DataToBusinessSynthesizerInvokingOrders BuilderConfig()
         {
-            string source;
-            using (var reader = new StreamReader(typeof(TestDatabase).Assembly.GetManifestResourceStream("BackupServiceBuilder.cs")))
-                source = reader.ReadToEnd();
-            var xml = Regex.Match(source, "PositionOfOrdering = @\"(.*?)\";", RegexOptions.Singleline).Groups[1].Value.Replace("\"\"", "\"");
+            var xml = (string)typeof(BackupService.Managers.BackupServiceBuilder)
+                .GetField("PositionOfOrdering", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             return (DataToBusinessSynthesizerInvokingOrders)new XmlSerializer(typeof(DataToBusinessSynthesizerInvokingOrders))
                 .Deserialize((TextReader)new StringReader(xml));
         }
