@@ -96,7 +96,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
             finally
             {
@@ -140,7 +140,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -161,7 +161,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -208,7 +208,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
             finally
             {
@@ -256,7 +256,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -268,7 +268,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -280,7 +280,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -324,7 +324,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
             finally
             {
@@ -343,7 +343,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -355,7 +355,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -367,7 +367,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -379,7 +379,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -391,7 +391,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -403,7 +403,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -416,7 +416,7 @@ namespace DataService
 
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -428,7 +428,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -440,7 +440,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -452,7 +452,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -464,7 +464,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -476,7 +476,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -488,7 +488,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -500,7 +500,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -512,7 +512,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -524,7 +524,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -536,7 +536,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -548,7 +548,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -560,7 +560,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -572,7 +572,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -584,7 +584,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -596,7 +596,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
 
         }
@@ -613,7 +613,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -625,7 +625,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -637,7 +637,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -649,7 +649,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -661,7 +661,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -673,7 +673,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -685,7 +685,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -697,7 +697,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -709,7 +709,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -721,7 +721,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
 
         }
@@ -734,7 +734,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
@@ -759,7 +759,7 @@ namespace DataService
             }
             catch (Exception exception)
             {
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception));
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(exception), exception.Message);
             }
         }
 
