@@ -41,6 +41,7 @@ namespace HostUtilities
 
         public void AddBindingParameters(ServiceEndpoint endpoint, BindingParameterCollection bindingParameters)
         {
+            ServiceKnownTypes.Fill(endpoint.Contract);
         }
 
         public void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)

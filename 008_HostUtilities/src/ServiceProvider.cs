@@ -52,7 +52,8 @@ namespace HostUtilities
             {
                 host.Description.Behaviors.Add(new AuthHeaderServiceBehavior(userNamePasswordValidator));
             }
-            host.AddServiceEndpoint(single.GetType().GetInterfaces().Where(o => o.GetCustomAttributes(typeof(ServiceContractAttribute), false).Count() != 0).First().UnderlyingSystemType, binding, "/");
+            ServiceEndpoint endpoint = host.AddServiceEndpoint(single.GetType().GetInterfaces().Where(o => o.GetCustomAttributes(typeof(ServiceContractAttribute), false).Count() != 0).First().UnderlyingSystemType, binding, "/");
+            ServiceKnownTypes.Fill(endpoint.Contract);
 
             host.Open();
             hosts.Add(host);
