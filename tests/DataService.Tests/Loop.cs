@@ -21,7 +21,10 @@ namespace DataService.Tests
     {
         public const string Password = "secret";
 
-        /// <summary>The connection string of the server's settings (010 App.config).</summary>
+        /// <summary>
+        /// The server's connection string, as in this project's App.config. The database runs in WAL mode:
+        /// the authorization manager reads through connections of its own while a session writes.
+        /// </summary>
         public const string ServerConnection = "metadata=res://BackupService/Data.BackupSolution.csdl|res://BackupService/Data.BackupSolution.ssdl|res://BackupService/Data.BackupSolution.msl;provider=System.Data.SQLite.EF6;provider connection string=\"data source=BackupSolution.db;journal mode=Wal\"";
 
         private readonly ServiceProvider _serviceProvider = new ServiceProvider();
@@ -32,7 +35,8 @@ namespace DataService.Tests
 
         public Loop()
         {
-            File.Delete("BackupSolution.db");
+            foreach (var file in new[] { "BackupSolution.db", "BackupSolution.db-wal", "BackupSolution.db-shm" })
+                File.Delete(file);
             BackupSolutionDatabase.CreateIfMissing(ServerConnection);
             AdminId = Seed();
 
