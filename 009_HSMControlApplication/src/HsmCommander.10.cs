@@ -9,13 +9,11 @@ using System.Linq.Expressions;
 using System.Drawing;
 using Microsoft.Win32;
 using QueryManagerCacheAndNotification;
-using HSMServiceNotificationCommunicationBridge;
 
 using System.Security;
 using System.ServiceModel;
 using System.ServiceModel.Description;
 using System.Reflection;
-using IconUtilityCache;
 #endregion
 
 namespace HSMControlApplication

@@ -2,29 +2,14 @@ using BackupSolutionSharedLib;
 using System;
 using System.Data.Entity;
 using System.Windows.Forms;
-using DevExpress.Printing;
-using DevExpress.Printing.Core.Native;
-using DevExpress.Utils;
-using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.Controls;
-using HSMControlApplication.Kernel.MainForm.ChildForms;
 using BrinoDor;
 using DataToBusinessSynthesizer;
-using HSMServiceEntities.Entities;
-using BrinoDor.ExceptionsConfiguration;
-using IconUtility;
-using HSMDatabase.DatabaseManager;
 using System.Threading;
-using HSMControlApplication.View.PublicControls;
-using BrinoDor.EntityConfigurations;
-using BackupForm;
-using HSMControlApplication.Infrastructure.Synchronization;
-using HSMControlApplication.Infrastructure.Synchronization.FormSynchronizationProvider;
 
 namespace HSMControlApplication
 {
-    public partial class HsmCommander : DevExpress.XtraEditors.XtraForm, DataServiceNotificatorInterface
+    public partial class HsmCommander : DevExpress.XtraEditors.XtraForm, BrinoDor.DataServiceNotificatorInterface
     {
         public enum Selections { Agents, AgentPools, Jobs, RunningJobs, FileSystemJobs, Tapes, TapePools, Prompt, Reports }
     }

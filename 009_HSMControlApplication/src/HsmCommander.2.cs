@@ -20,7 +20,7 @@ namespace HSMControlApplication
     /// <summary>
     /// پنجره نرم افزار دستگاه نواری
     /// </summary>
-    public partial class HsmCommander : XtraForm, DataServiceNotificatorInterface
+    public partial class HsmCommander : XtraForm, BrinoDor.DataServiceNotificatorInterface
     {
         /// <summary>
         /// Builds the list for the level below the clicked item, chosen by the runtime type of tag.

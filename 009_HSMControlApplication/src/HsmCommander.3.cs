@@ -7,7 +7,6 @@ using BackupSolutionSharedLib;
 using DataToBusinessSynthesizer;
 using DevExpress.XtraEditors;
 using BrinoDor;
-using IconUtility;
 using QueryManagerCacheAndNotification;
 using GALROVEL.Utility;
 using GALROVEL.Utility.Collections;
@@ -15,7 +14,7 @@ using SearchLib;
 
 namespace HSMControlApplication
 {
-    public partial class HsmCommander : XtraForm, DataServiceNotificatorInterface
+    public partial class HsmCommander : XtraForm, BrinoDor.DataServiceNotificatorInterface
     {
         /// <summary>
         /// Walks the exception chain to its innermost exception and shows that message as the

@@ -7,10 +7,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using BackupSolutionSharedLib.Tools;
 using DataToBusinessSynthesizer;
-using HSMControlApplication.ManageControl;
-using HSMControlApplication.Properties;
 using HSMControlApplication.Setting;
 using BrinoDor;
 using QueryManagerCacheAndNotification;
@@ -21,7 +18,7 @@ using BackupSolutionSharedLib;
 namespace HSMControlApplication
 {
     // ReSharper disable once InconsistentNaming
-    public partial class HsmCommander : XtraForm, DataServiceNotificatorInterface
+    public partial class HsmCommander : XtraForm, BrinoDor.DataServiceNotificatorInterface
     {  
         private void bindableListView_ItemDrag(object sender, ItemDragEventArgs e)
         {

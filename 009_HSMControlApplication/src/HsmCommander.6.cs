@@ -1,16 +1,11 @@
 using DevExpress.XtraEditors;
-using DevExpress.XtraPrinting.Shape.Native;
-using IconUtility;
 using QueryManagerCacheAndNotification;
 using GALROVEL.Utility.Collections;
 using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Linq;
-using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraEditors.Controls;
 using System.Reflection;
-using HSMClient;
 
 namespace HSMControlApplication
 {

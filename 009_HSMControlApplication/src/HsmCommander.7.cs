@@ -6,19 +6,14 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using BrinoDor;
-using Message;
 using System.ServiceModel;
-using DevExpress.Utils.Serializing.Helpers;
 using DataToBusinessSynthesizer;
 using QueryManagerCacheAndNotification;
-using QueryManagerCacheAndNotification.CacheStorage;
 using GALROVEL.Utility.Collections;
-using FileSystem = HSMDatabaseAccessLayer.DatabaseObjectManager.FileSystem;
 using GALROVEL.Utility;
 using System.Data.Entity.Core.Objects.DataClasses;
 using System.Data.SqlClient;
 using System.Xml.Serialization;
-using DevExpress.Utils;
 
 
 namespace HSMControlApplication

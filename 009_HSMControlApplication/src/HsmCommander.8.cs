@@ -2,7 +2,6 @@ using BackupSolutionSharedLib;
 using DataToBusinessSynthesizer;
 using DevExpress.XtraEditors;
 using BrinoDor;
-using IconUtility;
 using QueryManagerCacheAndNotification;
 using GALROVEL.Utility.Collections;
 using SearchLib;
@@ -20,14 +19,13 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using HSMClient;
 using GALROVEL.Utility;
 
 namespace HSMControlApplication
 {
     using ThreadExceptionEventHandler = System.Threading.ThreadExceptionEventHandler;
 
-    public partial class HsmCommander : XtraForm, DataServiceNotificatorInterface
+    public partial class HsmCommander : XtraForm, BrinoDor.DataServiceNotificatorInterface
     {
         private void UpdateItem(List<object> iEnumerable)
         {

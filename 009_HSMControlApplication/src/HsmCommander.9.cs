@@ -1,5 +1,4 @@
 using DataToBusinessSynthesizer;
-using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 using GALROVEL.FileSystem;
 using GALROVEL.Utility.Collections;

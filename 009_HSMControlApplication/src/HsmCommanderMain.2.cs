@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
-using DevExpress.XtraGrid.Columns;
 using System.Data.Entity.Core.Objects;
 using System.Data.Entity.Core.Objects.DataClasses;
 using System.Drawing;
@@ -26,27 +25,11 @@ using System.Threading;
 using System.Timers;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using DataFilter;
 using DataToBusinessSynthesizer;
-using DataToBusinessSynthesizer.Exceptions;
-using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
-using DevExpress.XtraGrid.Views.Grid;
-using HSMClient.FileSystem;
-using HSMClientCore;
-using HSMClientPager.Images;
-using HSMClientPager.MetaData.MetaData;
-using HSMClientPager.MetaData.Normal;
-using HSMControlApplication.Exceptions;
 using HSMControlApplication.MetaData;
-using HSMControlApplication.ProxyService;
 using HSMControlApplication.Setting;
-using HSMControlApplication.Setting.Client;
-using HSMControlApplication.Setting.Server;
 using BrinoDor;
-using HSMServiceProxy.ProxyService;
-using IconUtility;
-using ServiceClientDuplex.ServiceProxy;
 using System.Data.Entity;
 using BackupSolutionSharedLib;
 using QueryManagerCacheAndNotification;
@@ -55,7 +38,7 @@ using HSMControlApplication;
 
 namespace HSMControlApplication
 {
-	public partial class HsmCommander : XtraForm, DataServiceNotificatorInterface
+	public partial class HsmCommander : XtraForm, BrinoDor.DataServiceNotificatorInterface
 	{
         /// <summary>
         /// Builds a rename (renameOrMove false) or move (true) job for the single selected entry,

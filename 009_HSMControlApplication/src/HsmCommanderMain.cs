@@ -11,20 +11,13 @@ using DevExpress.XtraEditors;
 using System.IO;
 using System.ServiceModel;
 using Microsoft.Win32;
-using IconUtility;
 using GALROVEL.Utility.Collections;
 using GALROVEL.Utility;
 using GALROVEL.FileSystem;
-using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Views.Base;
-using DevExpress.XtraGrid;
 using SearchLib;
 using DataToBusinessSynthesizer;
-using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraGrid.Views.BandedGrid;
 using System.Data;
 using System.Data.Entity.Core.Objects.DataClasses;
-using DevExpress.Utils;
 using System.Data.Entity.Core.EntityClient;
 
 

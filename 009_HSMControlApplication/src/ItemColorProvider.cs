@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using HSMUiWindowsClientLogic;
 using System.Reflection;
 
 namespace HSMControlApplication

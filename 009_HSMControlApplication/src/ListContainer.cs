@@ -5,8 +5,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Event;
-using Service;
 using GALROVEL.FileSystem;
 
 namespace HSMControlApplication

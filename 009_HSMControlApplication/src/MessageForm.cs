@@ -1,6 +1,4 @@
 using System.Windows.Forms;
-using Service;
-using Event;
 
 namespace HSMControlApplication
 {

@@ -1,4 +1,3 @@
-using IconUtils;
 using System;
 using System.ComponentModel;
 using System.Data.Entity.Core.Objects.DataClasses;

@@ -1,17 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
-using Database;
 using HSMControlApplication.SimpleSearchControls;
-using HsmCommander;
+using Selections = HSMControlApplication.HsmCommander.Selections;
 using QueryManagerCacheAndNotification;
-using GALROVEL.EntityConversion;
-using GALROVEL.Search;
 
 using System;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using GALROVEL.XmlSerialization;
-using Torrato.XmlSerialization;
 
 namespace HSMControlApplication
 {

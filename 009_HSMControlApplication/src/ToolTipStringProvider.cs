@@ -1,10 +1,9 @@
 using System.Linq;
 using System.Text;
-using HSMUiWindowsClientLogic;
 
 namespace HSMControlApplication
 {
-    public class ToolTipStringProvider : HSMUiWindowsClientLogic.IToolTipStringProvider
+    public class ToolTipStringProvider : IToolTipStringProvider
     {
         public string GetToolTipString(object obj)
         {
