@@ -107,11 +107,11 @@ namespace HSMControlApplication
                     item.Text = value1 == null ? "" : value1.ToString();
                     foreach (var ch in Columns.OfType<ColumnHeader>().Skip(1))
                     {
-                        object value =
+                        object value2 =
                             GetDataMemberValue(o,
                                                ((DisplayInfo)(ch.Tag)).
                                                    DataMember);
-                        item.SubItems.Add(value == null ? "" : value.ToString());
+                        item.SubItems.Add(value2 == null ? "" : value2.ToString());
                     }
                     Items.Add(item);
                     if (ItemColorProvider != null)

@@ -276,7 +276,7 @@ namespace HSMControlApplication
                     _tabControl.SelectedTab.Controls.Clear();
                     // The search result replaces the tab's contents but keeps the current
                     // navigation path, so going up leaves the search.
-                    var lv = _hsmCommander.createBindableListView(bindingList, (_tabControl.SelectedTab.Tag as TabPageControlBackWardNavigationInfo).GetPath(), _tabControl.SelectedTab.Name + "ListView");
+                    var lv = _hsmCommander.createBindableListView(bindingList, (_tabControl.SelectedTab.Tag as TabPageControlBackWardNavigationInfo).GetPath(), _tabControl.SelectedTab.Name + "ListView", _tabControl.SelectedTab.Tag as TabPageControlBackWardNavigationInfo);
                     lv.SupportAdding = false;
                     lv.SupportDeleting = false;
                     lv.SupportEditing = false;

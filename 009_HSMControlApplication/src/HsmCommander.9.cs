@@ -137,7 +137,7 @@ namespace HSMControlApplication
 
                         Tape tape = tag as Tape;
                         var tabNavigationUnitInfos = tabPageControlBackWardNavigationInfo.GetList();
-                        if ((Selections)tabNavigationUnitInfos.First().Obj == Selections.AgentTapes)
+                        if ((Selections)tabNavigationUnitInfos.First().Obj == Selections.Agents)
                         {
                             string path = "";
                             foreach (TabPageControlBackWardNavigationInfo.NavigationUnitInfo tabNavigationUnitInfo in tabNavigationUnitInfos.Skip(1))
@@ -355,7 +355,7 @@ namespace HSMControlApplication
                             // The entity is re-read under the key built from the notification, in
                             // a short-lived context. The list gets the stored values, not the
                             // key-only stub, and nothing is replaced when the row cannot be found.
-                            objectContextAware.TryGetObjectByKey(new EntityKey(objectContextAware.DefaultContainerName + "." + typeOfValue, key.Select(o => { return new KeyValuePair<string, object>(o.Key, (object)o.Value); })), out ob);
+                            objectContextAware.TryGetObjectByKey(new System.Data.Entity.Core.EntityKey(objectContextAware.DefaultContainerName + "." + typeOfValue, key.Select(o => { return new KeyValuePair<string, object>(o.Key, (object)o.Value); })), out ob);
                             if (ob != null)
                                 enhancedObservable.Replace(obj, ob);
                         }

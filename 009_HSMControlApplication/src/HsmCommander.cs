@@ -107,7 +107,7 @@ namespace HSMControlApplication
             InitializeComponent();
             Load += HsmCommander_Load;
             SplashScreen ss = new SplashScreen("HSM.png");
-            ss.Show(false);
+            try { ss.Show(false); } catch (NotImplementedException) { ss = null; } // no WPF under Mono: the start goes on without the splash
             LoginForm loginForm = new LoginForm();
             if (Setting.Setting.Settings.RememberMe)
             {
@@ -179,12 +179,12 @@ namespace HSMControlApplication
                 finally
                 {
                     // The splash closes whether setup succeeds or fails.
-                    ss.Close(TimeSpan.Zero);
+                    ss?.Close(TimeSpan.Zero);
                 }
             }
             else
             {
-                ss.Close(TimeSpan.Zero);
+                ss?.Close(TimeSpan.Zero);
                 // Throwing from the constructor is how a cancelled login stops the form from being
                 // created; the splash is closed first so it does not stay on screen.
                 throw new Exception("Login Canceled");

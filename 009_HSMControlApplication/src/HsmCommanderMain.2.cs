@@ -182,7 +182,7 @@ namespace HSMControlApplication
 
                                     running.FileSystemJobId = job.FileSystemJobId;
                                     running.Progress = 0;
-                                    running.Status = (long)RunningJobStatus.Pending;
+                                    running.Status = (int)RunningJobStatus.Pending;
                                     queryManager.Add(running);
                                     try
                                     {
@@ -578,7 +578,7 @@ namespace HSMControlApplication
                         // whatever type they had in the exported data.
                         resmetaData = new FileSystemEntryMetaData()
                         {
-                            MetaDataType = (long)MetaDataType.PlainText,
+                            MetaDataType = (int)MetaDataType.@string,
                             MetaDataName = foundOrAdd,
                             MetadataGroup = group
                         };

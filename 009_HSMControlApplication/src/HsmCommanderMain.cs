@@ -432,7 +432,7 @@ namespace HSMControlApplication
                         // This expects exactly one root-only navigation entry with the same
                         // Selections value. If there are none, Clone on null throws, and if there
                         // are several, SingleOrDefault throws.
-                        TabPageControlBackWardNavigationInfo newTabPageControlBackWard =
+                        TabPageControlBackWardNavigationInfo newTabPageControlBackWard = (TabPageControlBackWardNavigationInfo)
                             _customs.TabPageControlBackWardNavigationInfos.
                                 SingleOrDefault(o => o.GetList().Count == 1
                                                     && (int)o.GetList().Single().Obj

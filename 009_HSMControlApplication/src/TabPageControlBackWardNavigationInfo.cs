@@ -135,8 +135,8 @@ namespace HSMControlApplication
             return Path;
         }
 
-        public void Forward(object obj, string pathFragment, ListContainer listContainer, SearchForm filter,
-            SearchForm search)
+        public void Forward(object obj, string pathFragment, ListContainer listContainer, SearchForm filter = null,
+            SearchForm search = null)
         {
             Path.Add(new NavigationUnitInfo
             {

@@ -14,7 +14,7 @@ namespace QueryManagerCacheAndNotification
     /// is then replaced by the context's ObjectQuery for T (with its includes and merge option), so the
     /// query runs as LINQ to Entities.
     /// </summary>
-    public abstract class BaseQueryManager : IQueryProvider
+    public abstract partial class BaseQueryManager : IQueryProvider
     {
         /// <summary>
         /// A query source: the parameter that stands for it in expressions, the merge option of its

@@ -14,7 +14,7 @@ namespace QueryManagerCacheAndNotification
     /// query expression passes through the registered filterers, in the order they were registered,
     /// before it runs.
     /// </summary>
-    public class QueryManager : BaseQueryManager, IQueryManager, IDisposable
+    public partial class QueryManager : BaseQueryManager, IQueryManager, IDisposable
     {
         private readonly ObjectContextAware _context;
 
