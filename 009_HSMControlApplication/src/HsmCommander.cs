@@ -106,8 +106,8 @@ namespace HSMControlApplication
         {
             InitializeComponent();
             Load += HsmCommander_Load;
-            SplashScreen ss = new SplashScreen("HSM.png");
-            try { ss.Show(false); } catch (NotImplementedException) { ss = null; } // no WPF under Mono: the start goes on without the splash
+            SplashScreen ss = null;
+            try { ss = new SplashScreen("HSM.png"); ss.Show(false); } catch (NotImplementedException) { ss = null; } // no WPF under Mono: the start goes on without the splash
             LoginForm loginForm = new LoginForm();
             if (Setting.Setting.Settings.RememberMe)
             {
