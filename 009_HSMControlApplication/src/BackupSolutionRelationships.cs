@@ -2,6 +2,9 @@ using System.Data.Entity.Core.Metadata.Edm;
 using System.Data.Entity.Core.Objects.DataClasses;
 using HSMControlApplication;
 
+// The entity classes of this assembly map to BackupSolutionModel by their Edm attributes.
+[assembly: EdmSchemaAttribute()]
+
 // The associations of BackupSolutionModel that the entity classes navigate (foreign keys exposed on the dependent entity).
 [assembly: EdmRelationshipAttribute("BackupSolutionModel", "FK_Agent_AgentPool_Agent", "Agent", RelationshipMultiplicity.One, typeof(Agent), "Agent_AgentPool", RelationshipMultiplicity.Many, typeof(Agent_AgentPool), true)]
 [assembly: EdmRelationshipAttribute("BackupSolutionModel", "FK_Agent_AgentPool_AgentPool", "AgentPool", RelationshipMultiplicity.One, typeof(AgentPool), "Agent_AgentPool", RelationshipMultiplicity.Many, typeof(Agent_AgentPool), true)]

@@ -46,6 +46,9 @@ namespace HSMControlApplication
                 System.Runtime.GCSettings.LatencyMode = System.Runtime.GCLatencyMode.Batch;
                 Application.EnableVisualStyles();
                 Application.SetCompatibleTextRenderingDefault(false);
+                // Under Mono a WCF call made on a thread that holds the WinForms synchronization
+                // context waits forever for a reply posted to that same thread.
+                WindowsFormsSynchronizationContext.AutoInstall = false;
                 var uiCtx = System.Threading.Thread.CurrentThread;
                 var ctx = System.Threading.Thread.CurrentThread;
                 // The replacement DateTimeFormatInfo only sets FullDateTimePattern, so "F"

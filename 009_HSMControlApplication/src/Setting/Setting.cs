@@ -64,7 +64,7 @@ namespace HSMControlApplication.Setting
         {
             get
             {
-                return string.Format("metadata=res://*/BackupSolutionModel.csdl|res://*/BackupSolutionModel.ssdl|res://*/BackupSolutionModel.msl;provider=GALROVEL.ServiceDataProvider;provider connection string=\"Server={0};User={1};Pass={2};ClientAddress={3};CertificationSerial={4}\"",
+                return string.Format("metadata=res://HSMControlApplication/BackupSolutionModel.csdl|res://HSMControlApplication/BackupSolutionModel.ssdl|res://HSMControlApplication/BackupSolutionModel.msl;provider=GALROVEL.ServiceDataProvider;provider connection string=\"Server={0};User={1};Pass={2};ClientAddress={3};CertificationSerial={4}\"",
                     ServerIp, UserName, PlainPassword, ClientAddress, CertificationSerial);
             }
         }
