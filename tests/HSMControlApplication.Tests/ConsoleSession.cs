@@ -68,7 +68,7 @@ namespace HSMControlApplication.Tests
 
         public bool IsOpen
         {
-            get { return Form != null && !Form.IsDisposed && (bool)Form.Invoke(new Func<bool>(() => Form.Visible)); }
+            get { return Form != null && Form.IsHandleCreated && !Form.IsDisposed && (bool)Form.Invoke(new Func<bool>(() => Form.Visible)); }
         }
 
         public T On<T>(Func<HsmCommander, T> action)
@@ -152,7 +152,7 @@ namespace HSMControlApplication.Tests
 
         public void Dispose()
         {
-            if (Form != null && !Form.IsDisposed)
+            if (Form != null && Form.IsHandleCreated && !Form.IsDisposed)
                 Form.BeginInvoke(new Action(Form.Close));
             _thread.Join(TimeSpan.FromSeconds(30));
         }

@@ -34,7 +34,7 @@ namespace HSMControlApplication.Tests
             File.Delete(new SQLiteConnectionStringBuilder(new EntityConnectionStringBuilder(ConnectionString).ProviderConnectionString).DataSource);
             BackupSolutionDatabase.CreateIfMissing(ConnectionString);
             Seed();
-            _host.Service(DataServiceAddress, new DataService.DataService(new QueryManagers()), new PasswordCheck(), "");
+            OnOwnThread(() => _host.Service(DataServiceAddress, new DataService.DataService(new QueryManagers()), new PasswordCheck(), ""));
         }
 
         public static string ConnectionString
@@ -69,7 +69,26 @@ namespace HSMControlApplication.Tests
 
         public void Dispose()
         {
-            _host.Dispose();
+            OnOwnThread(_host.Dispose);
+        }
+
+        /// <summary>
+        /// Mono's service host leaves a transaction scope on the thread that opens and closes it,
+        /// which breaks the next database connection on that thread: the host is handled on a
+        /// thread of its own.
+        /// </summary>
+        private static void OnOwnThread(Action action)
+        {
+            Exception failure = null;
+            var thread = new System.Threading.Thread(() =>
+            {
+                try { action(); }
+                catch (Exception e) { failure = e; }
+            });
+            thread.Start();
+            thread.Join();
+            if (failure != null)
+                throw failure;
         }
 
         /// <summary>Accepts a user of the database with the password stored for it.</summary>
