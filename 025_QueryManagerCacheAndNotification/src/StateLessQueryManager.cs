@@ -14,9 +14,16 @@ namespace QueryManagerCacheAndNotification
             _objectContextProvider = objectContextProvider;
         }
 
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<IObjectContextProvider, StateLessQueryManager> Managers =
+            new System.Runtime.CompilerServices.ConditionalWeakTable<IObjectContextProvider, StateLessQueryManager>();
+
+        /// <summary>
+        /// One manager a provider, so that queries made by separate calls (a Union of two sources)
+        /// are bound by the same manager.
+        /// </summary>
         public static StateLessQueryManager Create(IObjectContextProvider objectContextProvider)
         {
-            return new StateLessQueryManager(objectContextProvider);
+            return Managers.GetValue(objectContextProvider, o => new StateLessQueryManager(o));
         }
 
         protected override ObjectContextAware ContextForQuery()

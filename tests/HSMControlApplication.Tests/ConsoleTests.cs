@@ -24,6 +24,35 @@ namespace HSMControlApplication.Tests
         }
 
         [Fact]
+        public void EachListOpensWithItsRowsAndGoesBack()
+        {
+            var roots = new Dictionary<string, string>
+            {
+                { "Agents", "agent1" }, { "AgentPools", "pool1" }, { "Tapes", "tape1" }, { "TapePools", "tapePool1" },
+                { "Jobs", "default" }, { "FileSystemJobs", "fileSystemJob1" }, { "RunningJobs", "0" }, { "Reports", "fileSystemJob1" },
+                { "Prompt", "prompt1" },
+            };
+            // a row of a root list, and what opening it shows
+            var below = new Dictionary<string, string> { { "Agents", "resource1" }, { "Tapes", "entry1" } };
+            using (new ServerParts())
+            using (var console = new ConsoleSession(ServerParts.User, ServerParts.Password))
+            {
+                foreach (var root in roots)
+                {
+                    console.Open(root.Key);
+                    Assert.Equal(new[] { root.Value }, console.Rows());
+                    if (below.ContainsKey(root.Key))
+                    {
+                        console.GoDown(root.Value);
+                        Assert.Equal(new[] { below[root.Key] }, console.Rows());
+                        console.GoUp();
+                        Assert.Equal(new[] { root.Value }, console.Rows());
+                    }
+                }
+            }
+        }
+
+        [Fact]
         public void RefusesAWrongPasswordWithAMessage()
         {
             using (new ServerParts())

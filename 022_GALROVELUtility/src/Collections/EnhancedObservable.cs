@@ -79,6 +79,18 @@ namespace GALROVEL.Utility.Collections
                     .Invoke(null, new object[] { query, Expression.Lambda(body, parameter) });
                 first = false;
             }
+            // Pages need an order: without a sort key the rows go by their key.
+            if (first)
+            {
+                foreach (var key in _keyProps)
+                {
+                    var parameter = Expression.Parameter(typeof(T), "o");
+                    query = (IQueryable<T>)typeof(Queryable).GetMethods().Single(m => m.Name == (first ? "OrderBy" : "ThenBy") && m.GetParameters().Length == 2)
+                        .MakeGenericMethod(typeof(T), key.PropertyType)
+                        .Invoke(null, new object[] { query, Expression.Lambda(Expression.Property(parameter, key), parameter) });
+                    first = false;
+                }
+            }
             return query;
         }
 
