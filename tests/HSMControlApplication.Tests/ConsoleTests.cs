@@ -53,6 +53,29 @@ namespace HSMControlApplication.Tests
         }
 
         [Fact]
+        public void ARowChangedOnTheServerIsShownThroughANotification()
+        {
+            using (new ServerParts())
+            using (var console = new ConsoleSession(ServerParts.User, ServerParts.Password))
+            {
+                console.Open("Agents");
+                long agentId;
+                using (var context = ServerParts.Context())
+                {
+                    var agent = context.Agent.Single(o => o.AgentName == "agent1");
+                    agent.AgentName = "agent1 renamed";
+                    context.SaveChanges();
+                    agentId = agent.AgentId;
+                }
+                // the server's notificator calls the client back on the address its connection named
+                var callback = ServiceClientProvider.serviceClientInitiator(ServerParts.User, ServerParts.Password,
+                    ConsoleSession.ClientAddress, new DataServiceNotificatorClientProvider());
+                callback.onEntityChanged(new[] { new KeyValuePair<string, object>("AgentId", agentId) }, "Agent", "server");
+                Assert.True(ConsoleSession.WaitFor(() => console.Rows().SequenceEqual(new[] { "agent1 renamed" })), string.Join(",", console.Rows()));
+            }
+        }
+
+        [Fact]
         public void RefusesAWrongPasswordWithAMessage()
         {
             using (new ServerParts())
