@@ -64,34 +64,39 @@ namespace GALROVEL.Utility.Collections
             return query;
         }
 
+        /// <summary>
+        /// The sort keys of the DisplayInfos by their Position; pages need an order, so without
+        /// one the rows go by their key.
+        /// </summary>
         private IQueryable<T> Ordered(IQueryable<T> query)
         {
             bool first = true;
             foreach (var info in DisplayInfos.Where(o => o.OrderByInfos != null).OrderBy(o => o.OrderByInfos.Position))
             {
-                var parameter = Expression.Parameter(typeof(T), "o");
-                Expression body = parameter;
-                foreach (var member in info.DataMember.Split('.'))
-                    body = Expression.Property(body, member);
-                string method = (first ? "OrderBy" : "ThenBy") + (info.OrderByInfos.AscOrDesc ? "" : "Descending");
-                query = (IQueryable<T>)typeof(Queryable).GetMethods().Single(m => m.Name == method && m.GetParameters().Length == 2)
-                    .MakeGenericMethod(typeof(T), body.Type)
-                    .Invoke(null, new object[] { query, Expression.Lambda(body, parameter) });
+                query = OrderStep(query, info.DataMember.Split('.'), first, info.OrderByInfos.AscOrDesc);
                 first = false;
             }
-            // Pages need an order: without a sort key the rows go by their key.
             if (first)
             {
                 foreach (var key in _keyProps)
                 {
-                    var parameter = Expression.Parameter(typeof(T), "o");
-                    query = (IQueryable<T>)typeof(Queryable).GetMethods().Single(m => m.Name == (first ? "OrderBy" : "ThenBy") && m.GetParameters().Length == 2)
-                        .MakeGenericMethod(typeof(T), key.PropertyType)
-                        .Invoke(null, new object[] { query, Expression.Lambda(Expression.Property(parameter, key), parameter) });
+                    query = OrderStep(query, new[] { key.Name }, first, true);
                     first = false;
                 }
             }
             return query;
+        }
+
+        private static IQueryable<T> OrderStep(IQueryable<T> query, string[] memberPath, bool first, bool ascending)
+        {
+            var parameter = Expression.Parameter(typeof(T), "o");
+            Expression body = parameter;
+            foreach (var member in memberPath)
+                body = Expression.Property(body, member);
+            string method = (first ? "OrderBy" : "ThenBy") + (ascending ? "" : "Descending");
+            return (IQueryable<T>)typeof(Queryable).GetMethods().Single(m => m.Name == method && m.GetParameters().Length == 2)
+                .MakeGenericMethod(typeof(T), body.Type)
+                .Invoke(null, new object[] { query, Expression.Lambda(body, parameter) });
         }
 
         private List<T> Load(int skip, int take)
