@@ -26,6 +26,7 @@ namespace HSMControlApplication
         public HeaderControl()
         {
             Height = 22;
+            MinimumSize = new Size(0, 22); // the list sizes the header to its content
             Controls.Add(_label);
             Controls.Add(_filterButton);
             Controls.Add(_expandButton);
