@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using BackupService.Data;
 using DataServiceNotificatorInterface.Client;
 using HostUtilities;
 using Xunit;
@@ -55,18 +54,11 @@ namespace HSMControlApplication.Tests
         [Fact]
         public void ARowChangedOnTheServerIsShownThroughANotification()
         {
-            using (new ServerParts())
+            using (var server = new ServerParts())
             using (var console = new ConsoleSession(ServerParts.User, ServerParts.Password))
             {
                 console.Open("Agents");
-                long agentId;
-                using (var context = ServerParts.Context())
-                {
-                    var agent = context.Agent.Single(o => o.AgentName == "agent1");
-                    agent.AgentName = "agent1 renamed";
-                    context.SaveChanges();
-                    agentId = agent.AgentId;
-                }
+                var agentId = server.RenameAgent("agent1", "agent1 renamed");
                 // the server's notificator calls the client back on the address its connection named
                 var callback = ServiceClientProvider.serviceClientInitiator(ServerParts.User, ServerParts.Password,
                     ConsoleSession.ClientAddress, new DataServiceNotificatorClientProvider());

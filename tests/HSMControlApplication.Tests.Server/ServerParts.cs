@@ -1,25 +1,22 @@
 using System;
-using System.Collections;
-using System.Configuration;
 using System.Data.Entity.Core.EntityClient;
-using System.Data.SQLite;
 using System.IdentityModel.Selectors;
 using System.IO;
 using System.Linq;
-using System.Linq.Expressions;
 using BackupService.Data;
 using BackupService.Managers;
 using DataService;
-using DataServiceInterface;
+using DataService.Tests;
+using DataToBusinessSynthesizer;
 using HostUtilities;
-using QueryManagerCacheAndNotification;
 
 namespace HSMControlApplication.Tests
 {
     /// <summary>
-    /// The server's side, started in the test process behind its licence check: its database (a new
-    /// SQLite file made by the server's code), 003's data service on its query managers, served over
-    /// WCF by 008 on 127.0.0.1.
+    /// The server's side, started in the test process behind its licence check as the data-service
+    /// tests start it (their Loop and QueryManagerProvider): a new SQLite database, the synthesizer
+    /// with the authorization manager, 003's data service on the server's query managers, served over
+    /// WCF by 008 on 127.0.0.1. The console's user holds every right on the rows the console lists.
     /// </summary>
     public sealed class ServerParts : IDisposable
     {
@@ -27,24 +24,40 @@ namespace HSMControlApplication.Tests
         public const string User = "admin";
         public const string Password = "secret";
 
+        private static readonly string[] Rights =
+        {
+            "Agent", "AgentPool", "Agent_AgentPool", "AgentResource", "Tape", "TapePool", "Tape_TapePool", "FileSystemEntry",
+            "Job", "FileSystemJob", "RunningJobRequest", "SuccessFulJobRequest", "FailedJobRequest", "Prompt", "User",
+        };
+
         private readonly ServiceProvider _host = new ServiceProvider();
 
         public ServerParts()
         {
-            File.Delete(new SQLiteConnectionStringBuilder(new EntityConnectionStringBuilder(ConnectionString).ProviderConnectionString).DataSource);
-            BackupSolutionDatabase.CreateIfMissing(ConnectionString);
+            foreach (var file in new[] { "BackupSolution.db", "BackupSolution.db-wal", "BackupSolution.db-shm" })
+                File.Delete(file);
+            BackupSolutionDatabase.CreateIfMissing(Loop.ServerConnection);
             Seed();
-            OnOwnThread(() => _host.Service(DataServiceAddress, new DataService.DataService(new QueryManagers()), new PasswordCheck(), ""));
+            var synthesizer = new DataToBusinessSynthesizer.DataToBusinessSynthesizer(Orders());
+            var queryManagers = new QueryManagerProvider(synthesizer, new AuthorizationManager(synthesizer));
+            OnOwnThread(() => _host.Service(DataServiceAddress, new DataService.DataService(queryManagers), new PasswordCheck(), ""));
         }
 
-        public static string ConnectionString
+        private static BackupSolutionEntities Context()
         {
-            get { return ConfigurationManager.ConnectionStrings["BackupSolutionEntities"].ConnectionString; }
+            return new BackupSolutionEntities(new EntityConnection(Loop.ServerConnection), new ServiceUserIdentityProvider("server"));
         }
 
-        public static BackupSolutionEntities Context()
+        /// <summary>Renames an agent in the server's database; gives its key.</summary>
+        public long RenameAgent(string name, string newName)
         {
-            return new BackupSolutionEntities(new EntityConnection(ConnectionString), new ServiceUserIdentityProvider("server"));
+            using (var context = Context())
+            {
+                var agent = context.Agent.Single(o => o.AgentName == name);
+                agent.AgentName = newName;
+                context.SaveChanges();
+                return agent.AgentId;
+            }
         }
 
         /// <summary>One row of each kind the console lists, owned by the console's user.</summary>
@@ -53,6 +66,10 @@ namespace HSMControlApplication.Tests
             using (var context = Context())
             {
                 var user = new User { UserName = User, UserPassword = Password, Active = true };
+                var role = new Role { RoleName = "Administrators" };
+                context.User_Role.AddObject(new User_Role { User = user, Role = role });
+                foreach (var name in Rights)
+                    context.Role_ServiceFunction.AddObject(new Role_ServiceFunction { Role = role, ServiceFunction = new ServiceFunction { ServiceFunctionName = name }, IsAllowOrDeny = true, Adding = true, Deleting = true, Changing = true, Materializing = true, OtherUsers = true });
                 var agent = new Agent { AgentName = "agent1", AgentServiceHostUserName = "", AgentServiceHostPassword = "", User = user, AgentMaximumActiveJobs = 1 };
                 context.AgentResource.AddObject(new AgentResource { AgentResourceName = "resource1", AgentResourceAddressInProtocol = "ftp://127.0.0.1/", AgentResourceUsername = "", AgentResourcePassword = "", Agent = agent, ResourceType = 1 });
                 context.Agent_AgentPool.AddObject(new Agent_AgentPool { Agent = agent, AgentPool = new AgentPool { AgentPoolName = "pool1", User = user } });
@@ -65,6 +82,24 @@ namespace HSMControlApplication.Tests
                 context.SuccessFulJobRequest.AddObject(new SuccessFulJobRequest { FileSystemJob = fileSystemJob, ScheduledIn = DateTime.Now, StartTime = DateTime.Now, EndTime = DateTime.Now, Result = "done1" });
                 context.SaveChanges();
             }
+        }
+
+        /// <summary>The authorization manager takes part in every event of the rows the console lists.</summary>
+        private static DataToBusinessSynthesizerInvokingOrders Orders()
+        {
+            DataToBusinessSynthesizerInvokingOrdersEntity[] Entities()
+            {
+                return Array.ConvertAll(Rights, name => new DataToBusinessSynthesizerInvokingOrdersEntity
+                {
+                    entityName = name,
+                    BusinessObjectName = new[] { new DataToBusinessSynthesizerInvokingOrdersEntityBusinessObjectName { name = "AuthorizationManager" } }
+                });
+            }
+            return new DataToBusinessSynthesizerInvokingOrders
+            {
+                Adding = Entities(), Deleting = Entities(), Changing = Entities(), Materializing = Entities(),
+                Added = Entities(), Deleted = Entities(), Changed = Entities(), Materialized = Entities()
+            };
         }
 
         public void Dispose()
@@ -100,48 +135,6 @@ namespace HSMControlApplication.Tests
                     if (!context.User.Any(o => o.UserName == userName && o.UserPassword == password))
                         throw new Exception("Authentication failed");
             }
-        }
-
-        /// <summary>A query manager on a new context of the server's database for each session.</summary>
-        private class QueryManagers : IQueryManagerProvider
-        {
-            public IDataServiceQueryManager GetNewQueryManager(string user, string pass)
-            {
-                return new SessionQueryManager(new BackupSolutionEntities(new EntityConnection(ConnectionString), new ServiceUserIdentityProvider(user)), user, pass);
-            }
-        }
-
-        private class SessionQueryManager : QueryManager, IDataServiceQueryManager
-        {
-            public SessionQueryManager(BackupSolutionEntities context, string user, string pass) : base(context)
-            {
-                User = user;
-                Pass = pass;
-            }
-
-            public Expression GetExpression(Type type)
-            {
-                return ((IQueryable)typeof(BaseQueryManager).GetMethod("GetIQueryable", Type.EmptyTypes).MakeGenericMethod(type).Invoke(this, null)).Expression;
-            }
-
-            public int ExecuteNonQuery(string text, ServiceParameter[] dbParameters)
-            {
-                return ExecuteNonQuery(text, dbParameters.Select(o => o.Value).ToArray());
-            }
-
-            public IEnumerable ExecuteStoredQuery(string text, ServiceParameter[] dbParameters, out Type type)
-            {
-                return ExecuteStoredQuery(text, dbParameters.Select(o => o.Value).ToArray(), out type);
-            }
-
-            public Guid? TransactionId { get; set; }
-            public string User { get; }
-            public string Pass { get; }
-            public string UserImp { get; set; }
-            public string PassImper { get; set; }
-            public string Domain { get; set; }
-            public bool RunWithImpersonation { get; set; }
-            public bool Disposed { get; set; }
         }
     }
 }
