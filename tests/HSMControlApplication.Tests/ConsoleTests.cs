@@ -59,6 +59,11 @@ namespace HSMControlApplication.Tests
             {
                 console.Open("Agents");
                 var agentId = server.RenameAgent("agent1", "agent1 renamed");
+                // a caller without the session's password is refused
+                var stranger = ServiceClientProvider.serviceClientInitiator(ServerParts.User, "wrong",
+                    ConsoleSession.ClientAddress, new DataServiceNotificatorClientProvider());
+                Assert.ThrowsAny<System.Exception>(() => stranger.onEntityChanged(new[] { new KeyValuePair<string, object>("AgentId", agentId) }, "Agent", "server"));
+                Assert.Equal(new[] { "agent1" }, console.Rows());
                 // the server's notificator calls the client back on the address its connection named
                 var callback = ServiceClientProvider.serviceClientInitiator(ServerParts.User, ServerParts.Password,
                     ConsoleSession.ClientAddress, new DataServiceNotificatorClientProvider());
