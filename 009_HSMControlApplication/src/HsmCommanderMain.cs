@@ -11,20 +11,13 @@ using DevExpress.XtraEditors;
 using System.IO;
 using System.ServiceModel;
 using Microsoft.Win32;
-using IconUtility;
 using GALROVEL.Utility.Collections;
 using GALROVEL.Utility;
 using GALROVEL.FileSystem;
-using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Views.Base;
-using DevExpress.XtraGrid;
 using SearchLib;
 using DataToBusinessSynthesizer;
-using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraGrid.Views.BandedGrid;
 using System.Data;
 using System.Data.Entity.Core.Objects.DataClasses;
-using DevExpress.Utils;
 using System.Data.Entity.Core.EntityClient;
 
 
@@ -439,7 +432,7 @@ namespace HSMControlApplication
                         // This expects exactly one root-only navigation entry with the same
                         // Selections value. If there are none, Clone on null throws, and if there
                         // are several, SingleOrDefault throws.
-                        TabPageControlBackWardNavigationInfo newTabPageControlBackWard =
+                        TabPageControlBackWardNavigationInfo newTabPageControlBackWard = (TabPageControlBackWardNavigationInfo)
                             _customs.TabPageControlBackWardNavigationInfos.
                                 SingleOrDefault(o => o.GetList().Count == 1
                                                     && (int)o.GetList().Single().Obj

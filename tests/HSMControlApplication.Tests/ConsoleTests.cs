@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using System.Linq;
+using DataServiceNotificatorInterface.Client;
+using HostUtilities;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace HSMControlApplication.Tests
+{
+    public class ConsoleTests
+    {
+        [Fact]
+        public void LogsInAndShowsTheAgents()
+        {
+            using (new ServerParts())
+            using (var console = new ConsoleSession(ServerParts.User, ServerParts.Password))
+            {
+                Assert.True(console.IsOpen, string.Join("; ", console.Errors));
+                console.Open("Agents");
+                Assert.Equal(new[] { "agent1" }, console.Rows());
+            }
+        }
+
+        [Fact]
+        public void EachListOpensWithItsRowsAndGoesBack()
+        {
+            var roots = new Dictionary<string, string>
+            {
+                { "Agents", "agent1" }, { "AgentPools", "pool1" }, { "Tapes", "tape1" }, { "TapePools", "tapePool1" },
+                { "Jobs", "default" }, { "FileSystemJobs", "fileSystemJob1" }, { "RunningJobs", "0" }, { "Reports", "fileSystemJob1" },
+                { "Prompt", "prompt1" },
+            };
+            // a row of a root list, and what opening it shows
+            var below = new Dictionary<string, string> { { "Agents", "resource1" }, { "Tapes", "entry1" } };
+            using (new ServerParts())
+            using (var console = new ConsoleSession(ServerParts.User, ServerParts.Password))
+            {
+                foreach (var root in roots)
+                {
+                    console.Open(root.Key);
+                    Assert.Equal(new[] { root.Value }, console.Rows());
+                    if (below.ContainsKey(root.Key))
+                    {
+                        console.GoDown(root.Value);
+                        Assert.Equal(new[] { below[root.Key] }, console.Rows());
+                        console.GoUp();
+                        Assert.Equal(new[] { root.Value }, console.Rows());
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void ARowChangedOnTheServerIsShownThroughANotification()
+        {
+            using (var server = new ServerParts())
+            using (var console = new ConsoleSession(ServerParts.User, ServerParts.Password))
+            {
+                console.Open("Agents");
+                var agentId = server.RenameAgent("agent1", "agent1 renamed");
+                // a caller without the session's password is refused
+                var stranger = ServiceClientProvider.serviceClientInitiator(ServerParts.User, "wrong",
+                    ConsoleSession.ClientAddress, new DataServiceNotificatorClientProvider());
+                Assert.ThrowsAny<System.Exception>(() => stranger.onEntityChanged(new[] { new KeyValuePair<string, object>("AgentId", agentId) }, "Agent", "server"));
+                Assert.Equal(new[] { "agent1" }, console.Rows());
+                // the server's notificator calls the client back on the address its connection named
+                var callback = ServiceClientProvider.serviceClientInitiator(ServerParts.User, ServerParts.Password,
+                    ConsoleSession.ClientAddress, new DataServiceNotificatorClientProvider());
+                callback.onEntityChanged(new[] { new KeyValuePair<string, object>("AgentId", agentId) }, "Agent", "server");
+                Assert.True(ConsoleSession.WaitFor(() => console.Rows().SequenceEqual(new[] { "agent1 renamed" })), string.Join(",", console.Rows()));
+            }
+        }
+
+        [Fact]
+        public void RefusesAWrongPasswordWithAMessage()
+        {
+            using (new ServerParts())
+            using (var console = new ConsoleSession(ServerParts.User, "wrong"))
+            {
+                Assert.False(console.IsOpen);
+                Assert.Contains(console.Errors, o => o.StartsWith("login failed: ") && o.Contains("Authentication failed"));
+            }
+        }
+    }
+}
