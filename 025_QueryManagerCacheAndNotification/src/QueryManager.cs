@@ -60,8 +60,21 @@ namespace QueryManagerCacheAndNotification
             _context.DeleteObject(deletedObject);
         }
 
+        /// <summary>
+        /// When the ambient transaction of a save is rolled back, the context lets go of the entities it
+        /// tracks: the store no longer holds the rows saved in it, and hands out their keys again.
+        /// </summary>
         public int SaveChanges()
         {
+            var transaction = System.Transactions.Transaction.Current;
+            if (transaction != null)
+                transaction.TransactionCompleted += (sender, e) =>
+                {
+                    if (e.Transaction.TransactionInformation.Status == System.Transactions.TransactionStatus.Aborted)
+                        foreach (var entry in _context.ObjectStateManager.GetObjectStateEntries(EntityState.Added | EntityState.Deleted | EntityState.Modified | EntityState.Unchanged)
+                                     .Where(o => !o.IsRelationship && o.Entity != null).ToList())
+                            _context.Detach(entry.Entity);
+                };
             return _context.SaveChanges();
         }
 

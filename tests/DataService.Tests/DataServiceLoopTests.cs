@@ -59,18 +59,19 @@ namespace DataService.Tests
             using (var context = _loop.Client("admin"))
             {
                 context.Connection.Open();
+                var inside = new TapePool { TapePoolName = "inside", UserId = _loop.AdminId };
                 using (var transaction = context.Connection.BeginTransaction())
                 {
-                    context.TapePool.AddObject(new TapePool { TapePoolName = "inside", UserId = _loop.AdminId });
+                    context.TapePool.AddObject(inside);
                     context.SaveChanges();
                     Assert.Equal(1, context.TapePool.Count(o => o.TapePoolName == "inside"));
                     transaction.Rollback();
                 }
                 Assert.Equal(0, context.TapePool.Count(o => o.TapePoolName == "inside"));
-            }
-            using (var context = _loop.Client("admin"))
-            {
-                context.Connection.Open();
+
+                // The same connection (one server session) inserts again: the store hands out the
+                // rolled-back row's key once more.
+                context.Detach(inside);
                 using (var transaction = context.Connection.BeginTransaction())
                 {
                     context.TapePool.AddObject(new TapePool { TapePoolName = "committed", UserId = _loop.AdminId });
@@ -79,7 +80,7 @@ namespace DataService.Tests
                 }
             }
             using (var context = _loop.Client("admin"))
-                Assert.Equal(1, context.TapePool.Count(o => o.TapePoolName == "committed"));
+                Assert.Equal("committed", string.Join(",", context.TapePool.Where(o => o.TapePoolName == "inside" || o.TapePoolName == "committed").Select(o => o.TapePoolName)));
         }
 
         [Fact]

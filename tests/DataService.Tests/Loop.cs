@@ -1,9 +1,10 @@
 using System;
 using System.Data.Entity.Core.EntityClient;
-using System.IdentityModel.Selectors;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Xml.Serialization;
 using BackupService.Data;
 using BackupService.Managers;
 using DataToBusinessSynthesizer;
@@ -12,20 +13,22 @@ using HostUtilities;
 namespace DataService.Tests
 {
     /// <summary>
-    /// The server's side of the loop as 010's builder sets it up after its licence check: a fresh SQLite
-    /// database, the synthesizer with the authorization manager, 003's DataService on 010's query manager
-    /// provider, hosted by 008 on 127.0.0.1. Clients reach it through the GALROVEL.ServiceDataProvider
-    /// provider with the server's own context classes and a model whose SSDL names that provider.
+    /// The server's side of the loop as 010's BackupServiceBuilder sets it up after its licence check: a fresh
+    /// SQLite database at the server's connection string (its settings, from App.config), the synthesizer on the
+    /// builder's ordering, DataSecurityAware and the authorization manager, 003's DataService on 010's
+    /// DataServiceQueryManagerProvider, hosted by 008 on 127.0.0.1 with the builder's password validator.
+    /// Clients reach it through the GALROVEL.ServiceDataProvider provider with the server's own context classes
+    /// and a model whose SSDL names that provider.
     /// </summary>
     public sealed class Loop : IDisposable
     {
         public const string Password = "secret";
 
-        /// <summary>
-        /// The server's connection string, as in this project's App.config. The database runs in WAL mode:
-        /// the authorization manager reads through connections of its own while a session writes.
-        /// </summary>
-        public const string ServerConnection = "metadata=res://BackupService/Data.BackupSolution.csdl|res://BackupService/Data.BackupSolution.ssdl|res://BackupService/Data.BackupSolution.msl;provider=System.Data.SQLite.EF6;provider connection string=\"data source=BackupSolution.db;journal mode=Wal\"";
+        private static readonly Assembly Server = typeof(BackupServiceBuilder).Assembly;
+
+        /// <summary>The server's connection string, read from its settings as the provider and validator read it.</summary>
+        public static readonly string ServerConnection = (string)Server.GetType("BackupService.Properties.Settings")
+            .GetProperty("connectionString").GetValue(Server.GetType("BackupService.Properties.Settings").GetProperty("Default").GetValue(null));
 
         private readonly ServiceProvider _serviceProvider = new ServiceProvider();
         private readonly string _address;
@@ -38,16 +41,25 @@ namespace DataService.Tests
             foreach (var file in new[] { "BackupSolution.db", "BackupSolution.db-wal", "BackupSolution.db-shm" })
                 File.Delete(file);
             BackupSolutionDatabase.CreateIfMissing(ServerConnection);
-            AdminId = Seed();
 
-            var synthesizer = new DataToBusinessSynthesizer.DataToBusinessSynthesizer(Orders("TapePool", "User"));
+            var xml = (string)typeof(BackupServiceBuilder).GetField("PositionOfOrdering", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var synthesizer = new DataToBusinessSynthesizer.DataToBusinessSynthesizer(
+                (DataToBusinessSynthesizerInvokingOrders)new XmlSerializer(typeof(DataToBusinessSynthesizerInvokingOrders)).Deserialize(new StringReader(xml)));
+            Server.GetType("BackupService.Managers.DataSecurityAware").GetMethod("createInstance").Invoke(null, new object[] { synthesizer });
+            // The first users are written before the authorization manager takes part (no user holds a right
+            // yet); DataSecurityAware encrypts their passwords on adding, as the server stores them.
+            AdminId = Seed(synthesizer);
             var authorizationManager = new AuthorizationManager(synthesizer);
+
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             _address = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/DataService";
             listener.Stop();
-            _serviceProvider.Service(_address, new DataService(new QueryManagerProvider(synthesizer, authorizationManager)),
-                new PasswordValidator(), "", long.MaxValue, long.MaxValue);
+            // AgentManager cannot be built without a licence (it reads the licence's "Agents" value). The
+            // provider needs it only in AnotherFileSystemExpressionFilterer, for the one agent-directory
+            // listing query shape, which these tests do not send: it gets null.
+            _serviceProvider.Service(_address, new DataService(new DataServiceQueryManagerProvider(null, synthesizer, authorizationManager)),
+                new BackupServiceBuilder.BackupServiceUsernamePasswordValidator(), "", long.MaxValue, long.MaxValue);
             // Opening the host leaves an ambient transaction on this thread.
             System.Transactions.Transaction.Current = null;
 
@@ -74,13 +86,14 @@ namespace DataService.Tests
         /// <summary>
         /// Users admin (role with every right on TapePool and User) and guest (no role), and one tape pool of admin.
         /// </summary>
-        private static long Seed()
+        private static long Seed(DataToBusinessSynthesizer.DataToBusinessSynthesizer synthesizer)
         {
-            using (var context = new BackupSolutionEntities(new EntityConnection(ServerConnection)))
+            using (var context = new BackupSolutionEntities(new EntityConnection(ServerConnection), new ServiceUserIdentityProvider("admin")))
             {
-                var admin = new User { UserName = "admin", Active = true };
+                synthesizer.registerNewDataChangesBroker(context);
+                var admin = new User { UserName = "admin", UserPassword = Password, Active = true };
                 context.User.AddObject(admin);
-                context.User.AddObject(new User { UserName = "guest", Active = true });
+                context.User.AddObject(new User { UserName = "guest", UserPassword = Password, Active = true });
                 var role = new Role { RoleName = "Administrators" };
                 context.Role.AddObject(role);
                 context.SaveChanges();
@@ -95,37 +108,6 @@ namespace DataService.Tests
                 context.TapePool.AddObject(new TapePool { TapePoolName = "pool0", UserId = admin.UserId });
                 context.SaveChanges();
                 return admin.UserId;
-            }
-        }
-
-        /// <summary>The authorization manager takes part in every event of these entity types.</summary>
-        private static DataToBusinessSynthesizerInvokingOrders Orders(params string[] entityNames)
-        {
-            DataToBusinessSynthesizerInvokingOrdersEntity[] Entities()
-            {
-                return Array.ConvertAll(entityNames, name => new DataToBusinessSynthesizerInvokingOrdersEntity
-                {
-                    entityName = name,
-                    BusinessObjectName = new[] { new DataToBusinessSynthesizerInvokingOrdersEntityBusinessObjectName { name = "AuthorizationManager" } }
-                });
-            }
-            return new DataToBusinessSynthesizerInvokingOrders
-            {
-                Adding = Entities(), Deleting = Entities(), Changing = Entities(), Materializing = Entities(),
-                Added = Entities(), Deleted = Entities(), Changed = Entities(), Materialized = Entities()
-            };
-        }
-
-        /// <summary>
-        /// Accepts the test password only; 010's BackupServiceUsernamePasswordValidator is nested in the
-        /// builder, which is not in the build yet.
-        /// </summary>
-        private class PasswordValidator : UserNamePasswordValidator
-        {
-            public override void Validate(string userName, string password)
-            {
-                if (password != Password)
-                    throw new Exception("Authentication failed");
             }
         }
 

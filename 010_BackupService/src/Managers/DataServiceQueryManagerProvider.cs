@@ -162,6 +162,8 @@ namespace BackupService.Managers
         public IDataServiceQueryManager GetNewQueryManager(string name, string pass)
         {
             BackupSolutionEntities dataEntities = new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(Settings.Default.connectionString), new ServiceUserIdentityProvider(name));
+            // SQLite: the session's commands and its transaction run on one connection, open for the session.
+            dataEntities.Connection.Open();
 
             QueryManager result = new QueryManager(dataEntities);
 

@@ -16,7 +16,7 @@ namespace BackupService.Properties
         }
 
         [global::System.Configuration.ApplicationScopedSetting]
-        [global::System.Configuration.DefaultSettingValue("metadata=res://BackupService/Data.BackupSolution.csdl|res://BackupService/Data.BackupSolution.ssdl|res://BackupService/Data.BackupSolution.msl;provider=System.Data.SQLite.EF6;provider connection string=\"data source=BackupSolution.db\"")]
+        [global::System.Configuration.DefaultSettingValue("metadata=res://BackupService/Data.BackupSolution.csdl|res://BackupService/Data.BackupSolution.ssdl|res://BackupService/Data.BackupSolution.msl;provider=System.Data.SQLite.EF6;provider connection string=\"data source=BackupSolution.db;journal mode=Wal\"")]
         public string connectionString
         {
             get { return (string)this["connectionString"]; }
