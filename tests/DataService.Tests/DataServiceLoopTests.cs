@@ -104,6 +104,44 @@ namespace DataService.Tests
             }
         }
 
+        /// <summary>
+        /// Expression kinds beyond the plain filtered, sorted and paged join: each query's result as the
+        /// server computes it from the seeded users admin and guest and admin's pool0.
+        /// </summary>
+        [Fact]
+        public void QueryExpressionKindsAreConvertedAndRun()
+        {
+            using (var context = _loop.Client("admin"))
+            {
+                var names = new[] { "guest", "nobody" };
+                Assert.Equal(new[] { "guest" }, context.User.Where(o => names.Contains(o.UserName)).Select(o => o.UserName.ToLower()).ToList());
+                Assert.Equal(new[] { "guest" }, context.User.Where(o => !(o.UserName == "admin") || o.UserPassword == null).Select(o => o.UserName).ToList());
+                Assert.True(context.User.Any(o => o.UserName == "guest"));
+                Assert.Equal(_loop.AdminId + 1, context.User.Max(o => o.UserId));
+                Assert.Equal("True 2 " + (_loop.AdminId + 1), string.Join(",", context.User.GroupBy(o => o.Active).Select(o => new { o.Key, Count = o.Count(), Max = o.Max(u => u.UserId) }).ToList().Select(o => o.Key + " " + o.Count + " " + o.Max)));
+                Assert.Equal("admin pool0,guest ", string.Join(",", (from user in context.User
+                                                                       join pool in context.TapePool.Where(o => o.TapePoolName == "pool0") on user.UserId equals pool.UserId into pools
+                                                                       from pool in pools.DefaultIfEmpty()
+                                                                       orderby user.UserName
+                                                                       select new { user.UserName, pool.TapePoolName }).ToList().Select(o => o.UserName + " " + o.TapePoolName)));
+                Assert.Equal(new[] { "a", "b" }, context.User.OrderBy(o => o.UserId).Select(o => o.UserName == "admin" ? "a" : "b").ToList());
+                Assert.Equal(new[] { "admin", "guest", "pool0" }, context.User.Select(o => o.UserName).Concat(context.TapePool.Where(o => o.TapePoolName == "pool0").Select(o => o.TapePoolName)).OrderBy(o => o).ToList());
+                Assert.Equal(new[] { true }, context.User.Select(o => o.Active).Distinct().ToList());
+                Assert.Equal("guest", context.User.OrderByDescending(o => o.UserId).First().UserName);
+            }
+        }
+
+        /// <summary>Query parameters reach the server with their values, a null one included.</summary>
+        [Fact]
+        public void QueryParametersIncludingANullOneReachTheServer()
+        {
+            using (var context = _loop.Client("admin"))
+            {
+                string name = "pool0", description = null;
+                Assert.Equal(new[] { "pool0" }, context.TapePool.Where(o => o.TapePoolName == name && o.TapePoolDescription == description).Select(o => o.TapePoolName).ToList());
+            }
+        }
+
         [Fact]
         public void AnExpressionKindWithoutAHolderIsRefusedByTheClient()
         {

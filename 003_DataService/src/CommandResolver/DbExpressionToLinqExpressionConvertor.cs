@@ -1055,13 +1055,16 @@ namespace DataService.CommandResolver
             };
 
             keySelectorExpression.Arguments = expression.Keys;
+            // The keys are written against the input variable, the aggregates' arguments against the
+            // group variable: both stand for an element of the input.
+            var keyParameter = Expression.Parameter(parameterExpression.Type, expression.Input.VariableName);
+            _variableReference.Add(keyParameter);
             Expression keySelectorAnalyzer = Visit(keySelectorExpression);
+            _variableReference.Remove(keyParameter);
 
-            var lamndaExpression = Expression.Lambda(keySelectorAnalyzer, parameterExpression);
+            var lamndaExpression = Expression.Lambda(keySelectorAnalyzer, keyParameter);
 
 
-            // The grouping parameter is the group variable, not the input variable, because the
-            // keys are written against the group variable.
             var queryable = Expression.Call(typeof (Queryable), "GroupBy",
                                             new[]
                                                 {
