@@ -24,11 +24,10 @@ namespace DataService.Tests
     {
         public const string Password = "secret";
 
-        private static readonly Assembly Server = typeof(BackupServiceBuilder).Assembly;
+        private static readonly Type Settings = typeof(BackupServiceBuilder).Assembly.GetType("BackupService.Properties.Settings");
 
         /// <summary>The server's connection string, read from its settings as the provider and validator read it.</summary>
-        public static readonly string ServerConnection = (string)Server.GetType("BackupService.Properties.Settings")
-            .GetProperty("connectionString").GetValue(Server.GetType("BackupService.Properties.Settings").GetProperty("Default").GetValue(null));
+        private static readonly string ServerConnection = (string)Settings.GetProperty("connectionString").GetValue(Settings.GetProperty("Default").GetValue(null));
 
         private readonly ServiceProvider _serviceProvider = new ServiceProvider();
         private readonly string _address;
@@ -45,7 +44,7 @@ namespace DataService.Tests
             var xml = (string)typeof(BackupServiceBuilder).GetField("PositionOfOrdering", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             var synthesizer = new DataToBusinessSynthesizer.DataToBusinessSynthesizer(
                 (DataToBusinessSynthesizerInvokingOrders)new XmlSerializer(typeof(DataToBusinessSynthesizerInvokingOrders)).Deserialize(new StringReader(xml)));
-            Server.GetType("BackupService.Managers.DataSecurityAware").GetMethod("createInstance").Invoke(null, new object[] { synthesizer });
+            typeof(BackupServiceBuilder).Assembly.GetType("BackupService.Managers.DataSecurityAware").GetMethod("createInstance").Invoke(null, new object[] { synthesizer });
             // The first users are written before the authorization manager takes part (no user holds a right
             // yet); DataSecurityAware encrypts their passwords on adding, as the server stores them.
             AdminId = Seed(synthesizer);
