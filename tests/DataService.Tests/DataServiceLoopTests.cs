@@ -59,18 +59,19 @@ namespace DataService.Tests
             using (var context = _loop.Client("admin"))
             {
                 context.Connection.Open();
+                var inside = new TapePool { TapePoolName = "inside", UserId = _loop.AdminId };
                 using (var transaction = context.Connection.BeginTransaction())
                 {
-                    context.TapePool.AddObject(new TapePool { TapePoolName = "inside", UserId = _loop.AdminId });
+                    context.TapePool.AddObject(inside);
                     context.SaveChanges();
                     Assert.Equal(1, context.TapePool.Count(o => o.TapePoolName == "inside"));
                     transaction.Rollback();
                 }
                 Assert.Equal(0, context.TapePool.Count(o => o.TapePoolName == "inside"));
-            }
-            using (var context = _loop.Client("admin"))
-            {
-                context.Connection.Open();
+
+                // The same connection (one server session) inserts again: the store hands out the
+                // rolled-back row's key once more.
+                context.Detach(inside);
                 using (var transaction = context.Connection.BeginTransaction())
                 {
                     context.TapePool.AddObject(new TapePool { TapePoolName = "committed", UserId = _loop.AdminId });
@@ -79,7 +80,7 @@ namespace DataService.Tests
                 }
             }
             using (var context = _loop.Client("admin"))
-                Assert.Equal(1, context.TapePool.Count(o => o.TapePoolName == "committed"));
+                Assert.Equal("committed", string.Join(",", context.TapePool.Where(o => o.TapePoolName == "inside" || o.TapePoolName == "committed").Select(o => o.TapePoolName)));
         }
 
         [Fact]
@@ -100,6 +101,44 @@ namespace DataService.Tests
                 context.TapePool.AddObject(new TapePool { TapePoolName = "guest", UserId = _loop.AdminId });
                 // The server's refusal comes back as a fault carrying its message.
                 Assert.Contains("Access Denied", Messages(Assert.ThrowsAny<Exception>(() => context.SaveChanges())));
+            }
+        }
+
+        /// <summary>
+        /// Expression kinds beyond the plain filtered, sorted and paged join: each query's result as the
+        /// server computes it from the seeded users admin and guest and admin's pool0.
+        /// </summary>
+        [Fact]
+        public void QueryExpressionKindsAreConvertedAndRun()
+        {
+            using (var context = _loop.Client("admin"))
+            {
+                var names = new[] { "guest", "nobody" };
+                Assert.Equal(new[] { "guest" }, context.User.Where(o => names.Contains(o.UserName)).Select(o => o.UserName.ToLower()).ToList());
+                Assert.Equal(new[] { "guest" }, context.User.Where(o => !(o.UserName == "admin") || o.UserPassword == null).Select(o => o.UserName).ToList());
+                Assert.True(context.User.Any(o => o.UserName == "guest"));
+                Assert.Equal(_loop.AdminId + 1, context.User.Max(o => o.UserId));
+                Assert.Equal("True 2 " + (_loop.AdminId + 1), string.Join(",", context.User.GroupBy(o => o.Active).Select(o => new { o.Key, Count = o.Count(), Max = o.Max(u => u.UserId) }).ToList().Select(o => o.Key + " " + o.Count + " " + o.Max)));
+                Assert.Equal("admin pool0,guest ", string.Join(",", (from user in context.User
+                                                                       join pool in context.TapePool.Where(o => o.TapePoolName == "pool0") on user.UserId equals pool.UserId into pools
+                                                                       from pool in pools.DefaultIfEmpty()
+                                                                       orderby user.UserName
+                                                                       select new { user.UserName, pool.TapePoolName }).ToList().Select(o => o.UserName + " " + o.TapePoolName)));
+                Assert.Equal(new[] { "a", "b" }, context.User.OrderBy(o => o.UserId).Select(o => o.UserName == "admin" ? "a" : "b").ToList());
+                Assert.Equal(new[] { "admin", "guest", "pool0" }, context.User.Select(o => o.UserName).Concat(context.TapePool.Where(o => o.TapePoolName == "pool0").Select(o => o.TapePoolName)).OrderBy(o => o).ToList());
+                Assert.Equal(new[] { true }, context.User.Select(o => o.Active).Distinct().ToList());
+                Assert.Equal("guest", context.User.OrderByDescending(o => o.UserId).First().UserName);
+            }
+        }
+
+        /// <summary>Query parameters reach the server with their values, a null one included.</summary>
+        [Fact]
+        public void QueryParametersIncludingANullOneReachTheServer()
+        {
+            using (var context = _loop.Client("admin"))
+            {
+                string name = "pool0", description = null;
+                Assert.Equal(new[] { "pool0" }, context.TapePool.Where(o => o.TapePoolName == name && o.TapePoolDescription == description).Select(o => o.TapePoolName).ToList());
             }
         }
 
