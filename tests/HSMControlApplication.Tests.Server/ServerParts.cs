@@ -14,7 +14,7 @@ namespace HSMControlApplication.Tests
 {
     /// <summary>
     /// The server's side, started in the test process behind its licence check as the data-service
-    /// tests start it (their Loop and QueryManagerProvider): a new SQLite database, the synthesizer
+    /// tests start it (their Loop; 010's DataServiceQueryManagerProvider with no agent manager, which needs the licence): a new SQLite database, the synthesizer
     /// with the authorization manager, 003's data service on the server's query managers, served over
     /// WCF by 008 on 127.0.0.1. The console's user holds every right on the rows the console lists.
     /// </summary>
@@ -39,7 +39,7 @@ namespace HSMControlApplication.Tests
             BackupSolutionDatabase.CreateIfMissing(Loop.ServerConnection);
             Seed();
             var synthesizer = new DataToBusinessSynthesizer.DataToBusinessSynthesizer(Orders());
-            var queryManagers = new QueryManagerProvider(synthesizer, new AuthorizationManager(synthesizer));
+            var queryManagers = new DataServiceQueryManagerProvider(null, synthesizer, new AuthorizationManager(synthesizer));
             OnOwnThread(() => _host.Service(DataServiceAddress, new DataService.DataService(queryManagers), new PasswordCheck(), ""));
         }
 
