@@ -47,7 +47,7 @@ namespace EmbededFileSystemHsmClient
                                 System.IO.File.AppendAllText("garvolix",e.ExceptionObject.ToString());
                             }
                         };
-                        caller.Notified.Add((DataServiceNotificatorInterface) gatherer);
+                        caller.Notified.Add((BrinoDor.DataServiceNotificatorInterface) gatherer);
                         Application.EnableVisualStyles();
                         Application.SetCompatibleTextRenderingDefault(false);
                         Application.Run(new MainForm(gatherer));

@@ -85,6 +85,8 @@ BOOL CloseHandle(k32_handle *h)
 {
     if (!k32_valid(h, 0))
         return 0;
+    if (h->kind == K32_MAPPING)
+        k32_mapping_close(h);
     h->kind = 0;
     free(h);
     errno = 0;

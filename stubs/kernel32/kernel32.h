@@ -28,7 +28,7 @@ typedef int BOOL;
 #define ERROR_NO_DATA_DETECTED 1104
 #define ERROR_NO_MEDIA_IN_DRIVE 1112
 
-enum k32_kind { K32_TAPE = 1, K32_CHANGER = 2 };
+enum k32_kind { K32_TAPE = 1, K32_CHANGER = 2, K32_MAPPING = 3 };
 
 /* What a HANDLE points to. The first 8 bytes stay zero: Mono's SafeFileHandle, when it releases
    the handle itself, then sees a dead handle and leaves it alone. */
@@ -68,5 +68,8 @@ void k32_drive_changed(int unit);
 BOOL k32_tape_read(k32_handle *h, uint8_t *buffer, DWORD count, DWORD *read);
 BOOL k32_tape_write(k32_handle *h, const uint8_t *buffer, DWORD count, DWORD *written);
 void k32_tape_open(k32_handle *h);
+
+/* Closes the shared memory of a file mapping handle (mapping.c). */
+void k32_mapping_close(k32_handle *h);
 
 #endif

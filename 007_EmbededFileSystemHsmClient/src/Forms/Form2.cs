@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using DevExpress.XtraEditors;
+using QueryManagerCacheAndNotification;
+
+namespace EmbededFileSystemHsmClient
+{
+    /// <summary>
+    /// The message consumer: shows the prompts the server adds for this client's jobs (received
+    /// at the consumer's notification address) and saves the user's Yes or No on the selected one.
+    /// </summary>
+    public class Form2 : XtraForm
+    {
+        private readonly HsmHelper _hsmHelper;
+        private readonly List<Prompt> _prompts = new List<Prompt>();
+        private readonly ListBox _list = new ListBox { Dock = DockStyle.Fill };
+        private DataServiceNotificator _notificator;
+
+        public Form2(HsmHelper hsmHelper)
+        {
+            _hsmHelper = hsmHelper;
+            Text = "HSM client: messages";
+            Width = 500;
+            Height = 300;
+            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 32 };
+            var no = new Button { Text = "No" };
+            var yes = new Button { Text = "Yes" };
+            no.Click += (s, e) => Answer(false);
+            yes.Click += (s, e) => Answer(true);
+            buttons.Controls.Add(no);
+            buttons.Controls.Add(yes);
+            Controls.Add(_list);
+            Controls.Add(buttons);
+            _hsmHelper.PromptAdded += (s, e) => OnUiThread(() => Add(e.Prompt));
+            _hsmHelper.PromptDeleted += (s, e) => OnUiThread(() => Remove(e.PromptId));
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            var settings = Setting.Setting.Settings;
+            _notificator = new DataServiceNotificator(settings.UserName, settings.getPAss(), settings.GetNotificationAddress(false),
+                settings.CertificationSerial);
+            _notificator.Notified.Add(_hsmHelper);
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            if (_notificator != null)
+                _notificator.Dispose();
+            _notificator = null;
+            base.OnFormClosed(e);
+        }
+
+        /// <summary>The prompts waiting for an answer, in order of arrival.</summary>
+        internal IList<Prompt> Prompts
+        {
+            get { return _prompts; }
+        }
+
+        private void OnUiThread(Action action)
+        {
+            if (InvokeRequired)
+                BeginInvoke(action);
+            else
+                action();
+        }
+
+        private void Add(Prompt prompt)
+        {
+            _prompts.Add(prompt);
+            _list.Items.Add(prompt.PromptMessage + (prompt.PromptPath == null ? "" : " (" + prompt.PromptPath + ")"));
+            if (_list.SelectedIndex < 0)
+                _list.SelectedIndex = 0;
+        }
+
+        private void Remove(long promptId)
+        {
+            var index = _prompts.FindIndex(o => o.PromptId == promptId);
+            if (index < 0)
+                return;
+            _prompts.RemoveAt(index);
+            _list.Items.RemoveAt(index);
+        }
+
+        /// <summary>Saves the answer on the selected prompt, which then leaves the list.</summary>
+        internal void Answer(bool answer)
+        {
+            var index = _list.SelectedIndex;
+            if (index < 0)
+                return;
+            var prompt = _prompts[index];
+            prompt.PromptAnswer = answer;
+            _hsmHelper.SavePrompt(prompt);
+            Remove(prompt.PromptId);
+        }
+    }
+}
