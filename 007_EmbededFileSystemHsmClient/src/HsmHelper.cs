@@ -50,7 +50,7 @@ namespace EmbededFileSystemHsmClient
             if (path.ToLower().StartsWith(Setting.Setting.Settings.FilteredDirectory.ToLower()))
             {
                 path = path.Remove(0, Setting.Setting.Settings.FilteredDirectory.Length);
-                var s = path.Split(new[] { @"\" }, StringSplitOptions.RemoveEmptyEntries);
+                var s = path.Split(new[] { @"\", "/" }, StringSplitOptions.RemoveEmptyEntries);
                 // At least a pool segment and a file name are needed. A path naming only a pool,
                 // or nothing, is never offline.
                 if (s.Length > 1)
@@ -140,7 +140,7 @@ namespace EmbededFileSystemHsmClient
             {
                 var format = jobUnit.FileAddress;
                 var fileName = format.Remove(0, Setting.Setting.Settings.FilteredDirectory.Length);
-                var s = fileName.Split(new[] { @"\" }, StringSplitOptions.RemoveEmptyEntries);
+                var s = fileName.Split(new[] { @"\", "/" }, StringSplitOptions.RemoveEmptyEntries);
 
                 // Only a pending backup of the same file blocks a new backup. A pending restore
                 // does not.
@@ -217,7 +217,7 @@ namespace EmbededFileSystemHsmClient
                             var fileSystemJob = new FileSystemJob();
                             // JobExists matches this name exactly, so the "backup:" prefix and the
                             // trimmed relative path must stay in step with it.
-                            fileSystemJob.FileSystemJobName = "backup:" + fileName.TrimStart('\\');
+                            fileSystemJob.FileSystemJobName = "backup:" + fileName.TrimStart('\\', '/');
                             fileSystemJob.JobId = _jobId;
                             fileSystemJob.JobTargetedTapePoolId = tapePoolId;
                             fileSystemJob.JobTargetedAgentPoolId = _agentPoolId;
@@ -255,7 +255,7 @@ namespace EmbededFileSystemHsmClient
                             // The source is the file as shared by the agent resource, addressed
                             // with forward slashes relative to the watched folder and including
                             // the pool segment.
-                            fileSystemRequestCopy.CopyItem[0].from = "sharing://" + Setting.Setting.Settings.AgentResourceName+"/" + fileName.TrimStart('\\').Replace('\\','/');
+                            fileSystemRequestCopy.CopyItem[0].from = "sharing://" + Setting.Setting.Settings.AgentResourceName+"/" + fileName.TrimStart('\\', '/').Replace('\\','/');
                             fileSystemRequestCopy.CopyItem[0].to= new []{"tape://"+linage2};
 
                             // The backup is forced even if an entry already exists on tape, so
@@ -295,7 +295,7 @@ namespace EmbededFileSystemHsmClient
             {
                 var format = jobUnit.FileAddress;
                 var fileName = format.Remove(0, Setting.Setting.Settings.FilteredDirectory.Length);
-                var s = fileName.Split(new[] { @"\" }, StringSplitOptions.RemoveEmptyEntries);
+                var s = fileName.Split(new[] { @"\", "/" }, StringSplitOptions.RemoveEmptyEntries);
 
              
 
@@ -373,7 +373,7 @@ namespace EmbededFileSystemHsmClient
                     if (selectedEntry != null)
                     {
                         var fileSystemJob = new FileSystemJob();
-                        fileSystemJob.FileSystemJobName = "restore:"+fileName.TrimStart('\\');
+                        fileSystemJob.FileSystemJobName = "restore:"+fileName.TrimStart('\\', '/');
                         fileSystemJob.JobId = _jobId;
                         
                         fileSystemJob.JobTargetedAgentPoolId = _agentPoolId;
@@ -390,7 +390,7 @@ namespace EmbededFileSystemHsmClient
                         fileSystemRequestCopy.CopyItem[0].from = selectedEntry.Address;
                         // The target is the file's own place under the agent share, so the restore
                         // writes the data back over the local stub.
-                        fileSystemRequestCopy.CopyItem[0].to = new[] { "sharing://" + Setting.Setting.Settings.AgentResourceName+"/"+ fileName.TrimStart('\\').Replace('\\', '/') };
+                        fileSystemRequestCopy.CopyItem[0].to = new[] { "sharing://" + Setting.Setting.Settings.AgentResourceName+"/"+ fileName.TrimStart('\\', '/').Replace('\\', '/') };
 
                         // No metadata is sent with a restore, and no tape pool is targeted. The
                         // source address already names the tape.
@@ -424,7 +424,7 @@ namespace EmbededFileSystemHsmClient
             if (path.ToLower().StartsWith(Setting.Setting.Settings.FilteredDirectory.ToLower()))
             {
                 path = path.Remove(0, Setting.Setting.Settings.FilteredDirectory.Length);
-                var s = path.Split(new[] { @"\" }, StringSplitOptions.RemoveEmptyEntries);
+                var s = path.Split(new[] { @"\", "/" }, StringSplitOptions.RemoveEmptyEntries);
                 // A bare pool path lists everything in the pool. An empty path has no pool to
                 // query.
                 if(s.Length==0)
@@ -545,7 +545,7 @@ namespace EmbededFileSystemHsmClient
             if (fileName.ToLower().StartsWith(Setting.Setting.Settings.FilteredDirectory.ToLower()))
             {
                 fileName = fileName.Remove(0, Setting.Setting.Settings.FilteredDirectory.Length);
-                var s = fileName.Split(new[] { @"\" }, StringSplitOptions.RemoveEmptyEntries);
+                var s = fileName.Split(new[] { @"\", "/" }, StringSplitOptions.RemoveEmptyEntries);
 
                 if (s.Length > 1)
                 {
@@ -553,7 +553,7 @@ namespace EmbededFileSystemHsmClient
                     {
                         using (var context = (BackupSolutionEntities) this._objectContextProvider.GetObjectContext())
                         {
-                            var s1 = fileName.TrimStart('\\');
+                            var s1 = fileName.TrimStart('\\', '/');
                             // The name is the address relative to the watched folder without its
                             // leading backslash. It must match the prefix and path that the job
                             // builders write.
@@ -565,7 +565,7 @@ namespace EmbededFileSystemHsmClient
                     {
                         using (var context = (BackupSolutionEntities)this._objectContextProvider.GetObjectContext())
                         {
-                            var s1 = fileName.TrimStart('\\');
+                            var s1 = fileName.TrimStart('\\', '/');
                             return context.FileSystemJob.Any(p => p.JobId == _jobId && p.FileSystemJobName == "backup:"+s1);
                         }
                     }
@@ -643,7 +643,7 @@ namespace EmbededFileSystemHsmClient
             {
                 var format = filePath;
                 var fileName = format.Remove(0, Setting.Setting.Settings.FilteredDirectory.Length);
-                var s = fileName.Split(new[] { @"\" }, StringSplitOptions.RemoveEmptyEntries);
+                var s = fileName.Split(new[] { @"\", "/" }, StringSplitOptions.RemoveEmptyEntries);
                 if (s.Length == 0)
                 {
                     // The context is not disposed here. It must stay open while the caller
@@ -716,7 +716,7 @@ namespace EmbededFileSystemHsmClient
             {
                 var format = filePath;
                 var fileName = format.Remove(0, Setting.Setting.Settings.FilteredDirectory.Length);
-                var s = fileName.Split(new[] { @"\" }, StringSplitOptions.RemoveEmptyEntries);
+                var s = fileName.Split(new[] { @"\", "/" }, StringSplitOptions.RemoveEmptyEntries);
                 if (s.Length >= 1)
                 {
                    
@@ -756,7 +756,7 @@ namespace EmbededFileSystemHsmClient
             {
                 var format = filePath;
                 var fileName = format.Remove(0, Setting.Setting.Settings.FilteredDirectory.Length);
-                var s = fileName.Split(new[] { @"\" }, StringSplitOptions.RemoveEmptyEntries);
+                var s = fileName.Split(new[] { @"\", "/" }, StringSplitOptions.RemoveEmptyEntries);
                 if (s.Length == 0)
                 {
                     var ocex = (BackupSolutionEntities)_objectContextProvider.GetObjectContext();

@@ -54,12 +54,6 @@ namespace EmbededFileSystemHsmClient
             base.OnFormClosed(e);
         }
 
-        /// <summary>The prompts waiting for an answer, in order of arrival.</summary>
-        internal IList<Prompt> Prompts
-        {
-            get { return _prompts; }
-        }
-
         private void OnUiThread(Action action)
         {
             if (InvokeRequired)
@@ -86,7 +80,7 @@ namespace EmbededFileSystemHsmClient
         }
 
         /// <summary>Saves the answer on the selected prompt, which then leaves the list.</summary>
-        internal void Answer(bool answer)
+        private void Answer(bool answer)
         {
             var index = _list.SelectedIndex;
             if (index < 0)

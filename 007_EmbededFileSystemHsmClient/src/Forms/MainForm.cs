@@ -40,12 +40,6 @@ namespace EmbededFileSystemHsmClient
             _timer.Start();
         }
 
-        /// <summary>The list of messages of the window.</summary>
-        internal MessageBoxXtraUserControl Messages
-        {
-            get { return _messages; }
-        }
-
         private void ReadCommand()
         {
             var command = Marshal.PtrToStringUni(_view);

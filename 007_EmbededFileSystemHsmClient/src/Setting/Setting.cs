@@ -87,7 +87,7 @@ namespace EmbededFileSystemHsmClient.Setting
         /// </summary>
         public string GetEntityConnectionStr(bool firstOrsecond)
         {
-            return string.Format("metadata=res://*/BackupSolutionModel.csdl|res://*/BackupSolutionModel.ssdl|res://*/BackupSolutionModel.msl;provider=GALROVEL.ServiceDataProvider;provider connection string=\"Server={0};User={1};Pass={2};ClientAddress={3};CertificationSerial={4}\"",
+            return string.Format("metadata=res://EmbededFileSystemHsmClient/BackupSolutionModel.csdl|res://EmbededFileSystemHsmClient/BackupSolutionModel.ssdl|res://EmbededFileSystemHsmClient/BackupSolutionModel.msl;provider=GALROVEL.ServiceDataProvider;provider connection string=\"Server={0};User={1};Pass={2};ClientAddress={3};CertificationSerial={4}\"",
                 ServerAddress, UserName, getPAss(), GetNotificationAddress(firstOrsecond), CertificationSerial);
         }
 
