@@ -4,9 +4,10 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
+using EmbededFileSystemHsmClient;
 using Xunit;
 
-namespace EmbededFileSystemHsmClient.Tests
+namespace HsmClientTests
 {
     public class ForwardingTests
     {
