@@ -123,13 +123,15 @@ namespace EmbededFileSystemHsmClient
                 if (fileSystemEntryMetaData != null) _fileSystemEntryMetaDataId = fileSystemEntryMetaData.FileSystemMetaDataId;
                 else
                 {
-                    context.FileSystemEntryMetaData.AddObject(new FileSystemEntryMetaData()
+                    fileSystemEntryMetaData = new FileSystemEntryMetaData()
                         {
                             MetaDataName = "OriginalFileNameInAddress",
                             MetaDataType = 1,
                             MetadataGroup = null,
-                        });
+                        };
+                    context.FileSystemEntryMetaData.AddObject(fileSystemEntryMetaData);
                     context.SaveChanges();
+                    _fileSystemEntryMetaDataId = fileSystemEntryMetaData.FileSystemMetaDataId;
                 }
             }
         }

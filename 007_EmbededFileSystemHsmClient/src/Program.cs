@@ -20,6 +20,9 @@ namespace EmbededFileSystemHsmClient
         [STAThread]
         static void Main(string[] args)
         {
+            // The client's service calls are synchronous and made on the UI thread; under Mono a
+            // WinForms synchronization context there never lets them complete. The client uses none.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             try
             {
                 // No arguments opens MainForm, and "MesssageConsumer", spelled as matched, opens

@@ -28,6 +28,8 @@ namespace HsmClientTests
 
         public TestServer()
         {
+            // As Program.Main starts the client.
+            System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
             var database = new SQLiteConnectionStringBuilder(new EntityConnectionStringBuilder(ConnectionString).ProviderConnectionString).DataSource;
             File.Delete(database);
             BackupSolutionDatabase.CreateIfMissing(ConnectionString);

@@ -33,13 +33,6 @@ namespace EmbededFileSystemHsmClient
 
         public IQueryable<T> SourceControl { get; set; }
 
-        /// <summary>The filter as saved XML; it can be set before the form is shown.</summary>
-        public string FilterString
-        {
-            get { return _searchControl.GetFilterString(); }
-            set { _searchControl.LoadFilter(value); }
-        }
-
         public IQueryable<T> GetFilteredQueriable()
         {
             var filter = (Expression<Func<T, bool>>)_searchControl.GetFilter<T>();
