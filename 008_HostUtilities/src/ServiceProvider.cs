@@ -55,7 +55,24 @@ namespace HostUtilities
             ServiceEndpoint endpoint = host.AddServiceEndpoint(single.GetType().GetInterfaces().Where(o => o.GetCustomAttributes(typeof(ServiceContractAttribute), false).Count() != 0).First().UnderlyingSystemType, binding, "/");
             ServiceKnownTypes.Fill(endpoint.Contract);
 
-            host.Open();
+            // Under Mono, opening a host leaves an ambient transaction on the opening thread, in
+            // which that thread's later database calls would enlist: it is opened on a thread of its own.
+            Exception error = null;
+            var opener = new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    host.Open();
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+            });
+            opener.Start();
+            opener.Join();
+            if (error != null)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
             hosts.Add(host);
         }
 

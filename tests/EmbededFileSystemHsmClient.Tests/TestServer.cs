@@ -43,12 +43,7 @@ namespace HsmClientTests
             // The agent manager reads the licence's agent cap and cannot be built here; the data
             // service needs it only for queries on agents' file systems.
             _dataService = new DataService.DataService(new DataServiceQueryManagerProvider(null, synthesizer, authorizationManager));
-            // Opened on a thread of its own: under Mono, opening a host leaves an ambient transaction
-            // on the opening thread, in which the tests' own database reads would then enlist.
-            var open = new System.Threading.Thread(() => _host.Service(ServerAddress, _dataService,
-                new BackupServiceBuilder.BackupServiceUsernamePasswordValidator(), "", int.MaxValue, int.MaxValue));
-            open.Start();
-            open.Join();
+            _host.Service(ServerAddress, _dataService, new BackupServiceBuilder.BackupServiceUsernamePasswordValidator(), "", int.MaxValue, int.MaxValue);
 
             Watched = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "hsm-watched-" + Guid.NewGuid().ToString("N"))).FullName;
             var settings = EmbededFileSystemHsmClient.Setting.Setting.Settings;
