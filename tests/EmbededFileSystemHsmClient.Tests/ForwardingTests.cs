@@ -1,56 +1,56 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
-using System.Runtime.Serialization;
 using System.Windows.Forms;
 using EmbededFileSystemHsmClient;
 using Xunit;
 
 namespace HsmClientTests
 {
-    public class ForwardingTests
+    public class ForwardingTests : IDisposable
     {
+        private readonly TestServer _server = new TestServer();
+
+        public void Dispose()
+        {
+            _server.Dispose();
+        }
+
         /// <summary>
-        /// A second start of the program with the verb Search, run in a folder, hands the verb and
-        /// the folder to the running main window through Local\jj1; the window runs the search on
-        /// that folder (outside the watched folder here, so the search refuses and says so).
+        /// A second start of the program with the verb Search, run in a pool's folder, hands the
+        /// verb and the folder to the running main window through Local\jj1; the window opens the
+        /// search of that folder (cancelled here) and reports it.
         /// </summary>
         [Fact]
-        public void SearchFromASecondProcessReachesTheMainWindow()
+        public void SearchFromASecondProcessOpensTheSearchInTheMainWindow()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "hsm-forward-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            var helper = (HsmHelper)FormatterServices.GetUninitializedObject(typeof(HsmHelper));
+            var folder = Directory.CreateDirectory(Path.Combine(_server.Watched, "Pool1")).FullName;
+            var helper = new HsmHelper("HsmClient", "HsmClient", new ObjectContextProvider(true));
             using (var form = new MainForm(helper))
             {
                 form.Show();
-                var exe = typeof(MainForm).Assembly.Location;
-                using (var second = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" Search")
-                           { WorkingDirectory = folder, UseShellExecute = false }))
+                var grid = Ui.Find<DataGridView>(form);
+                Form search = null;
+                Process second = null;
+                Ui.WithDialogs(() =>
                 {
-                    var grid = Find<DataGridView>(form);
-                    var until = DateTime.Now.AddSeconds(30);
-                    while (grid.RowCount == 0 && DateTime.Now < until)
-                    {
-                        Application.DoEvents();
-                        System.Threading.Thread.Sleep(20);
-                    }
-                    Assert.True(second.WaitForExit(10000));
-                    Assert.Equal(0, second.ExitCode);
-                    Assert.Equal(1, grid.RowCount);
-                    Assert.Equal("Search: Not In Filtered Area", grid.Rows[0].Cells[0].Value);
-                    Assert.Equal("error", grid.Rows[0].ErrorText);
-                }
+                    second = Process.Start(new ProcessStartInfo("mono", "\"" + typeof(MainForm).Assembly.Location + "\" Search")
+                        { WorkingDirectory = folder, UseShellExecute = false });
+                    Ui.Until(() => grid.RowCount > 0);
+                }, dialog =>
+                {
+                    search = dialog;
+                    dialog.DialogResult = DialogResult.Cancel;
+                });
+
+                Assert.True(second.WaitForExit(10000));
+                Assert.Equal(0, second.ExitCode);
+                Assert.IsType<FilterXtraForm<SearchModel>>(search);
+                Assert.Equal(1, grid.RowCount);
+                Assert.Equal("Search: " + folder, grid.Rows[0].Cells[0].Value);
+                Assert.Equal("", grid.Rows[0].ErrorText);
                 form.Close();
             }
-            Directory.Delete(folder);
-        }
-
-        private static T Find<T>(Control root) where T : Control
-        {
-            return root.Controls.OfType<T>().FirstOrDefault() ??
-                   root.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(o => o != null);
         }
     }
 }
