@@ -16,15 +16,6 @@ namespace GALROVEL.ServiceDataProvider
         private string _connectionString = string.Empty;
         private ConnectionState _state = ConnectionState.Closed;
 
-        static ServiceConnection()
-        {
-            // A session keeps a reader's response open while it makes further calls, and each
-            // connection has its own channel: the default of two HTTP connections a host left the
-            // third call of a client waiting for ever.
-            if (System.Net.ServicePointManager.DefaultConnectionLimit < 100)
-                System.Net.ServicePointManager.DefaultConnectionLimit = 100;
-        }
-
         public ServiceConnection()
         {
         }

@@ -2,7 +2,8 @@
  * Stand-in, not the Windows library (see kernel32.h): named file mappings backed by the page file
  * (CreateFileMapping on INVALID_HANDLE_VALUE, OpenFileMapping, MapViewOfFile, UnmapViewOfFile),
  * here POSIX shared memory objects named after the mapping and the user. The mapping is removed
- * when the handle that created it is closed, as a Windows mapping goes with its last handle.
+ * when a handle that CreateFileMapping gave is closed, as a Windows mapping goes with its last handle
+ * (a process killed before that leaves it to the next one that creates and closes it).
  */
 #include "kernel32.h"
 
@@ -70,7 +71,7 @@ static void *open_mapping(const char *name, int create, DWORD size)
     }
     m->base.kind = K32_MAPPING;
     m->base.unit = fd;
-    m->creator = create && !existed;
+    m->creator = create;
     errno = existed && create ? ERROR_ALREADY_EXISTS : 0;
     return m;
 }
