@@ -20,6 +20,9 @@ namespace EmbededFileSystemHsmClient
         [STAThread]
         static void Main(string[] args)
         {
+            // The client's service calls are synchronous and made on the UI thread; under Mono a
+            // WinForms synchronization context there never lets them complete. The client uses none.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             try
             {
                 // No arguments opens MainForm, and "MesssageConsumer", spelled as matched, opens
@@ -47,7 +50,7 @@ namespace EmbededFileSystemHsmClient
                                 System.IO.File.AppendAllText("garvolix",e.ExceptionObject.ToString());
                             }
                         };
-                        caller.Notified.Add((DataServiceNotificatorInterface) gatherer);
+                        caller.Notified.Add((BrinoDor.DataServiceNotificatorInterface) gatherer);
                         Application.EnableVisualStyles();
                         Application.SetCompatibleTextRenderingDefault(false);
                         Application.Run(new MainForm(gatherer));
