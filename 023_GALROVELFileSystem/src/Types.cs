@@ -95,6 +95,10 @@ namespace GALROVEL.FileSystem
     {
         public bool Successful { get; set; }
         public object FileSystemEntry { get; set; }
+        // Source and target as "agent/resource/path..."; Result: where the copy landed (001 reads these).
+        public string From { get; set; }
+        public string To { get; set; }
+        public string Result { get; set; }
     }
 
     public class CopyDetail

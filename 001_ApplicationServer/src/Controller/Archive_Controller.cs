@@ -1,14 +1,9 @@
 using System;
 using System.IO;
-using GALROVEL.Config;
-using GALROVEL.Data;
-using GALROVEL.Verification;
 using System.ServiceModel;
 using System.Windows.Forms;
 using GALROVEL.FileSystem;
-using GALROVEL.CommonFunction;
 using System.Resources;
-using ApplicationServer.Data.ELBENIA_Database;
 using ApplicationServer.Data.Archive;
 
 namespace ApplicationServer.Controller

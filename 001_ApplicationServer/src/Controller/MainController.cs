@@ -14,7 +14,7 @@ using GALROVEL.FileSystem;
 
 namespace ApplicationServer.Controller
 {
-    using ApplicationServer.Setting.Settings;
+    using static ApplicationServer.Setting.Settings;
 
     /// <summary>
     /// Watches the archive inbox for tape backup and restore requests and turns them into copy jobs
@@ -23,7 +23,7 @@ namespace ApplicationServer.Controller
     /// "ApplicationServerName:FileSystemJobId". Notifications from the backup system move rows to
     /// Completed or Exception.
     /// </summary>
-    internal class MainController : IInboxStateAware, DataServiceNotificatorInterface, IDisposable
+    internal class MainController : IInboxStateAware, BrinoDor.DataServiceNotificatorInterface, IDisposable
     {
         private readonly IView _view;
         private bool _disposed = false;
@@ -56,64 +56,97 @@ namespace ApplicationServer.Controller
                     foreach (
                         var tapeInbox in archiveDbEntities1.Tape_Inbox.Where(o => o.Status == (int)InboxStatus.InProgress))
                     {
-                        // This must match the FileSystemJobName built in MakeBackupJob and
-                        // MakeRestoreJob, or no job is ever found for the row.
-                        var logicalName = Setting.ApplicationServerName + ":" + tapeInbox.Id;
-
-                        // The highest FileSystemJobId is taken, so a rerun job's result wins over
-                        // an older one with the same name.
-                        var correspondingSuccessFulJobRequest =
-                            backupSolutionEntities.SuccessFulJobRequest.OrderByDescending(o => o.FileSystemJobId)
-                                .FirstOrDefault(o => o.FileSystemJob.FileSystemJobName == logicalName);
-
-                        var correspondingFailedJobRequest =
-                            backupSolutionEntities.FailedJobRequest.OrderByDescending(o => o.FileSystemJobId)
-                                .FirstOrDefault(o => o.FileSystemJob.FileSystemJobName == logicalName);
-
-                        // The row becomes Exception only when no job with its name exists at all.
-                        // A job that is still running leaves the row InProgress.
-                        if (correspondingSuccessFulJobRequest != null)
-                            try
-                            {
-                                // A parse or lookup failure in the status methods marks only this
-                                // row as Exception. The remaining rows are still reconciled.
-                                if (tapeInbox.Type == (int)BackupRestoreTypeEnum.Backup)
-                                    backupstatus(tapeInbox, correspondingSuccessFulJobRequest.Result, backupSolutionEntities);
-                                else
-                                    restorestatus(tapeInbox, correspondingSuccessFulJobRequest.Result, backupSolutionEntities);
-                            }
-                            catch (Exception)
-                            {
-                                tapeInbox.Status = (int)InboxStatus.Exception;
-                            }
-                        else if (!backupSolutionEntities.FileSystemJob.Any(o => o.FileSystemJobName == logicalName))
-                            tapeInbox.Status = (int)InboxStatus.Exception;
-
-                        // The failed request is checked even after a successful one. The status
-                        // methods set Completed only for successful copy units, so a failed result
-                        // never undoes a completion.
-                        if (correspondingFailedJobRequest != null)
-                            try
-                            {
-                                if (tapeInbox.Type == (int)BackupRestoreTypeEnum.Backup)
-                                    backupstatus(tapeInbox, correspondingFailedJobRequest.FailingReason,
-                                        backupSolutionEntities);
-                                else
-                                    restorestatus(tapeInbox, correspondingFailedJobRequest.FailingReason,
-                                        backupSolutionEntities);
-                            }
-                            catch (Exception)
-                            {
-                                tapeInbox.Status = (int)InboxStatus.Exception;
-                            }
-                        else if (!backupSolutionEntities.FileSystemJob.Any(o => o.FileSystemJobName == logicalName))
-                            tapeInbox.Status = (int)InboxStatus.Exception;
+                        Reconcile(tapeInbox, backupSolutionEntities);
                     }
                     // One save covers all rows changed in the loop.
                     archiveDbEntities1.SaveChanges();
                 }
             }
             _view.ReportInfo("bigcheck finished");
+        }
+
+        /// <summary>
+        /// Matches one InProgress row again with the newest result of its job (see BigCheck).
+        /// </summary>
+        private void Reconcile(Tape_Inbox tapeInbox, BackupSolutionEntities backupSolutionEntities)
+        {
+            // This must match the FileSystemJobName built in MakeBackupJob and
+            // MakeRestoreJob, or no job is ever found for the row.
+            var logicalName = Setting.ApplicationServerName + ":" + tapeInbox.Id;
+
+            // The highest FileSystemJobId is taken, so a rerun job's result wins over
+            // an older one with the same name.
+            var correspondingSuccessFulJobRequest =
+                backupSolutionEntities.SuccessFulJobRequest.OrderByDescending(o => o.FileSystemJobId)
+                    .FirstOrDefault(o => o.FileSystemJob.FileSystemJobName == logicalName);
+
+            var correspondingFailedJobRequest =
+                backupSolutionEntities.FailedJobRequest.OrderByDescending(o => o.FileSystemJobId)
+                    .FirstOrDefault(o => o.FileSystemJob.FileSystemJobName == logicalName);
+
+            // The row becomes Exception only when no job with its name exists at all.
+            // A job that is still running leaves the row InProgress.
+            if (correspondingSuccessFulJobRequest != null)
+                try
+                {
+                    // A parse or lookup failure in the status methods marks only this
+                    // row as Exception. The remaining rows are still reconciled.
+                    if (tapeInbox.Type == (int)BackupRestoreTypeEnum.Backup)
+                        backupstatus(tapeInbox, correspondingSuccessFulJobRequest.Result, backupSolutionEntities);
+                    else
+                        restorestatus(tapeInbox, correspondingSuccessFulJobRequest.Result, backupSolutionEntities);
+                }
+                catch (Exception)
+                {
+                    tapeInbox.Status = (int)InboxStatus.Exception;
+                }
+            else if (!backupSolutionEntities.FileSystemJob.Any(o => o.FileSystemJobName == logicalName))
+                tapeInbox.Status = (int)InboxStatus.Exception;
+
+            // The failed request is checked even after a successful one. The status
+            // methods set Completed only for successful copy units, so a failed result
+            // never undoes a completion.
+            if (correspondingFailedJobRequest != null)
+                try
+                {
+                    if (tapeInbox.Type == (int)BackupRestoreTypeEnum.Backup)
+                        backupstatus(tapeInbox, correspondingFailedJobRequest.FailingReason,
+                            backupSolutionEntities);
+                    else
+                        restorestatus(tapeInbox, correspondingFailedJobRequest.FailingReason,
+                            backupSolutionEntities);
+                }
+                catch (Exception)
+                {
+                    tapeInbox.Status = (int)InboxStatus.Exception;
+                }
+            else if (!backupSolutionEntities.FileSystemJob.Any(o => o.FileSystemJobName == logicalName))
+                tapeInbox.Status = (int)InboxStatus.Exception;
+        }
+
+        /// <summary>
+        /// The view's check of one row: an InProgress row is matched again with its job, as BigCheck
+        /// does for all rows at start.
+        /// </summary>
+        public void Check(long id)
+        {
+            try
+            {
+                using (var archiveDbEntities1 = new ArchiveDBEntities(Setting.ArchiveString))
+                using (var backupSolutionEntities = new BackupSolutionEntities(Setting.BackupConnectionString))
+                {
+                    var inbox = archiveDbEntities1.Tape_Inbox.SingleOrDefault(o => o.Id == id && o.Status == (int)InboxStatus.InProgress);
+                    if (inbox != null)
+                    {
+                        Reconcile(inbox, backupSolutionEntities);
+                        archiveDbEntities1.SaveChanges();
+                    }
+                }
+            }
+            catch (Exception exception)
+            {
+                _view.ReportError(exception);
+            }
         }
 
         /// <summary>

@@ -1,9 +1,9 @@
 namespace ApplicationServer.Controller
 {
     /// <summary>
-    /// Request kinds; the name Type shadows System.Type for unqualified uses in this namespace.
+    /// Request kinds; codes of Tape_Inbox.Type.
     /// </summary>
-    enum Type
+    enum BackupRestoreTypeEnum
     {
         Backup,
         Restore

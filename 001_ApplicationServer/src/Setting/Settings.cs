@@ -102,9 +102,9 @@ namespace ApplicationServer.Setting
         {
             get 
             {
-                // Placeholder {3} is the catalog, so the argument order differs from the
-                // placeholder order.
-                return string.Format("metadata=res://*/Data.Archive.Model1.csdl|res://*/Data.Archive.Model1.ssdl|res://*/Data.Archive.Model1.msl;provider=System.Data.SqlClient;provider connection string=\"data source={0};initial catalog={3};user id={1};password={2};MultipleActiveResultSets=True;App=EntityFramework;Connection Timeout=600;\"",ServerArchive,UserArchive,_passwordArchive,TapeInboxInitialCatalog);
+                // The archive database is a SQLite file: ServerArchive names it (a path, relative to
+                // the working directory or absolute).
+                return string.Format("metadata=res://*/Data.Archive.Model1.csdl|res://*/Data.Archive.Model1.ssdl|res://*/Data.Archive.Model1.msl;provider=System.Data.SQLite.EF6;provider connection string=\"data source={0}\"",ServerArchive);
             }
         }
 
@@ -135,7 +135,7 @@ namespace ApplicationServer.Setting
             // Set before serializing so that a later load decrypts the password elements written
             // by the getters.
             IsEncrypted = true;
-            string location = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\Settings.xml";
+            string location = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Settings.xml");
             XmlSerializer xs = new XmlSerializer(typeof(Settings));
             FileStream fs = File.Create(location);
             xs.Serialize(fs, this);
@@ -150,7 +150,7 @@ namespace ApplicationServer.Setting
 
         private static void LoadSettings()
         {
-            string location = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\Settings.xml";
+            string location = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Settings.xml");
             XmlSerializer xs = new XmlSerializer(typeof(Settings));
             if (File.Exists(location))
             {
