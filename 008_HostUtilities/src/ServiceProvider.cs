@@ -55,7 +55,11 @@ namespace HostUtilities
             ServiceEndpoint endpoint = host.AddServiceEndpoint(single.GetType().GetInterfaces().Where(o => o.GetCustomAttributes(typeof(ServiceContractAttribute), false).Count() != 0).First().UnderlyingSystemType, binding, "/");
             ServiceKnownTypes.Fill(endpoint.Contract);
 
+            // Under Mono, Open leaves a transaction of its own as this thread's ambient transaction, into
+            // which the caller's later database work would enlist and never commit: the caller's is put back.
+            var ambient = System.Transactions.Transaction.Current;
             host.Open();
+            System.Transactions.Transaction.Current = ambient;
             hosts.Add(host);
         }
 

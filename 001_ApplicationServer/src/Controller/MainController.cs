@@ -122,6 +122,9 @@ namespace ApplicationServer.Controller
                 }
             else if (!backupSolutionEntities.FileSystemJob.Any(o => o.FileSystemJobName == logicalName))
                 tapeInbox.Status = (int)InboxStatus.Exception;
+            // A failed job's rows that no successful copy unit completed have failed.
+            if (correspondingFailedJobRequest != null && tapeInbox.Status == (int)InboxStatus.InProgress)
+                tapeInbox.Status = (int)InboxStatus.Exception;
         }
 
         /// <summary>
@@ -1029,6 +1032,9 @@ namespace ApplicationServer.Controller
                                             // that follows still runs.
                                             tapeInbox.Status = (int)InboxStatus.Exception;
                                         }
+                                        // A failed job's rows that no successful copy unit completed have failed.
+                                        if (typeOfValue == "FailedJobRequest" && tapeInbox.Status == (int)InboxStatus.InProgress)
+                                            tapeInbox.Status = (int)InboxStatus.Exception;
                                         archiveDbEntities1.SaveChanges();
                                     }
                                 }

@@ -1,0 +1,143 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
+using ApplicationServer.Controller;
+using BackupSolutionSharedLib;
+using GALROVEL.FileSystem;
+using GALROVEL.FileSystem.Index;
+using Xunit;
+
+namespace ApplicationServer.Tests
+{
+    /// <summary>
+    /// Inbox rows through the running controller: requests become jobs on the server, job results come
+    /// back as notifications.
+    /// </summary>
+    public class InboxTests : IClassFixture<ArchiveServer>
+    {
+        private readonly ArchiveServer _server;
+
+        public InboxTests(ArchiveServer server)
+        {
+            _server = server;
+        }
+
+        /// <summary>The job named after the inbox row, its job's name, the status of its running request, and its copy order.</summary>
+        private BackupService.Data.FileSystemJob Job(long inboxId, out string jobName, out int status, out FileSystemRequestCopy copy)
+        {
+            using (var server = _server.Server())
+            {
+                var name = ArchiveServer.Name + ":" + inboxId;
+                var job = server.FileSystemJob.Single(o => o.FileSystemJobName == name);
+                jobName = server.Job.Single(o => o.JobId == job.JobId).JobName;
+                // The running request is queued last, after the inbox row points at the job.
+                var running = server.RunningJobRequest.Where(o => o.FileSystemJobId == job.FileSystemJobId);
+                for (var i = 0; i < 50 && !running.Any(); i++)
+                    System.Threading.Thread.Sleep(100);
+                status = running.Single().Status;
+                copy = (FileSystemRequestCopy)((FileSystemRequest)new XmlSerializer(typeof(FileSystemRequest)).Deserialize(new StringReader(job.JobRequest))).Item;
+                return job;
+            }
+        }
+
+        [Fact]
+        public void ABackupRequestBecomesACopyJobToTape()
+        {
+            var id = _server.Request(BackupRestoreTypeEnum.Backup, ArchiveServer.ResourceAddress + @"\news\a.mxf", "agents/tapes");
+            var row = _server.WaitWhile(id, InboxStatus.Waiting);
+            var job = Job(id, out var jobName, out var status, out var copy);
+            Assert.Equal((int)InboxStatus.InProgress, row.Status);
+            Assert.Equal(ArchiveServer.Name + ":" + job.FileSystemJobId, row.StatusMessage);
+            Assert.Equal("ArchiveBackup", jobName);
+            Assert.Equal((int)FileSystemJobStatus.Waiting, status);
+            var item = copy.CopyItem.Single();
+            Assert.Equal("ftp://media/news/a.mxf -> tape://news/a.mxf", item.from + " -> " + string.Join(",", item.to));
+            Assert.Equal("Title=title " + row.FileName, string.Join(",", item.MetaData.Select(o => o.MetaDataName + "=" + o.MetaDataValue)));
+        }
+
+        [Fact]
+        public void ARestoreRequestOfAnArchivedFileBecomesACopyJobFromItsTape()
+        {
+            var fileId = System.Guid.NewGuid().ToString();
+            using (var archive = _server.Archive())
+            {
+                archive.Tape_Media.AddObject(new Data.Archive.Tape_Media { MediaID = "m1", MediaName = "TAPE7" });
+                archive.Tape_FilesArchive.AddObject(new Data.Archive.Tape_FilesArchive { FileID = fileId, MediaID = "m1" });
+                archive.SaveChanges();
+            }
+            var id = _server.Request(BackupRestoreTypeEnum.Restore, ArchiveServer.ResourceAddress + @"\news\b.mxf", null, fileId);
+            var row = _server.WaitWhile(id, InboxStatus.Waiting);
+
+            Job(id, out var jobName, out var status, out var copy);
+            Assert.Equal((int)InboxStatus.InProgress, row.Status);
+            Assert.Equal("ArchiveRestore", jobName);
+            Assert.Equal((int)FileSystemJobStatus.Waiting, status);
+            var item = copy.CopyItem.Single();
+            Assert.Equal("tape://TAPE7/" + fileId + " -> ftp://media/news/b.mxf", item.from + " -> " + string.Join(",", item.to));
+        }
+
+        /// <summary>The job result as 010's job manager writes it (its copy units carry the index entries).</summary>
+        private static string Result(params CopyUnit[] units)
+        {
+            var writer = new StringWriter();
+            new XmlSerializer(typeof(CopyDetail), new[] { typeof(directory), typeof(file) }).Serialize(writer, new CopyDetail { CopyUnits = units.ToList() });
+            return writer.ToString();
+        }
+
+        private Data.Archive.Tape_Inbox Notify(long id, bool successful, string result)
+        {
+            var row = _server.WaitWhile(id, InboxStatus.Waiting);
+            var jobId = long.Parse(row.StatusMessage.Split(':')[1]);
+            string type;
+            KeyValuePair<string, object> key;
+            using (var server = _server.Server())
+            {
+                if (successful)
+                {
+                    var done = new BackupService.Data.SuccessFulJobRequest { FileSystemJobId = jobId, Result = result, StartTime = System.DateTime.Now, EndTime = System.DateTime.Now, ScheduledIn = System.DateTime.Now };
+                    server.SuccessFulJobRequest.AddObject(done);
+                    server.SaveChanges();
+                    type = "SuccessFulJobRequest";
+                    key = new KeyValuePair<string, object>("SuccessfulJobRequestId", done.SuccessfulJobRequestId);
+                }
+                else
+                {
+                    var failed = new BackupService.Data.FailedJobRequest { FileSystemJobId = jobId, FailingReason = result, FailTime = System.DateTime.Now, ScheduledIn = System.DateTime.Now };
+                    server.FailedJobRequest.AddObject(failed);
+                    server.SaveChanges();
+                    type = "FailedJobRequest";
+                    key = new KeyValuePair<string, object>("FailedJobRequestId", failed.FailedJobRequestId);
+                }
+            }
+            _server.Controller.onEntityAdded(new[] { key }, type, ArchiveServer.User);
+            using (var archive = _server.Archive())
+                return archive.Tape_Inbox.Single(o => o.Id == id);
+        }
+
+        [Fact]
+        public void AJobsResultMarksItsInboxRowCompletedWithTheTapeAddress()
+        {
+            var id = _server.Request(BackupRestoreTypeEnum.Backup, ArchiveServer.ResourceAddress + @"\news\c.mxf", "agents/tapes");
+            var row = Notify(id, true, Result(new CopyUnit { From = "agent1/media/news/c.mxf", To = "agent1/tape/news/c.mxf", Result = "TAPE7/news/c.mxf", Successful = true, FileSystemEntry = new file { name = "c.mxf" } }));
+
+            Assert.Equal((int)InboxStatus.Completed, row.Status);
+            Assert.Equal("tape://TAPE7/news/c.mxf", row.FileID);
+        }
+
+        [Fact]
+        public void AFailedJobMarksItsInboxRowFailed()
+        {
+            var id = _server.Request(BackupRestoreTypeEnum.Backup, ArchiveServer.ResourceAddress + @"\news\d.mxf", "agents/tapes");
+            var row = Notify(id, false, Result(new CopyUnit { From = "agent1/media/news/d.mxf", To = "agent1/tape/news/d.mxf", Successful = false }));
+
+            Assert.Equal((int)InboxStatus.Exception, row.Status);
+        }
+
+        [Fact]
+        public void TheWindowShowsTheControllersStatus()
+        {
+            Assert.Equal("bigcheck finished", _server.Form.Status);
+        }
+    }
+}
