@@ -20,10 +20,10 @@ namespace HSMControlApplication.Setting
         public string PlainPassword { get; set; } = "";
 
         /// <summary>The address of the server's data service.</summary>
-        public string ServerIp { get; set; } = "http://127.0.0.1:8731/DataService/";
+        public string ServerIp { get; set; } = "http://127.0.0.1:8732/DataService/";
 
         /// <summary>The address this console receives the server's notifications on.</summary>
-        public string ClientAddress { get; set; } = "http://127.0.0.1:8732/HsmCommander/";
+        public string ClientAddress { get; set; } = "http://127.0.0.1:8734/HsmCommander/";
 
         public string CertificationSerial { get; set; } = "";
 
