@@ -1,18 +1,21 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
 using System.Windows.Forms;
-using BackupSolutionSharedLib;
-using QueryManagerCacheAndNotification;
 
 namespace HSMControlApplication
 {
-    /// <summary>
-    /// Placeholder: the dialog's constructor and the members the console uses, on an empty form.
-    /// Its content comes with the dialogs' own issue.
-    /// </summary>
+    /// <summary>Asks for the name a custom view is saved under.</summary>
     public class CustomQuery : Form
     {
-        public string NewName { get; set; }
+        private readonly TextBox newNameTextBox = new TextBox();
+
+        public CustomQuery()
+        {
+            TextInputForm.Build(this, "Custom view", "Name", newNameTextBox);
+        }
+
+        public string NewName
+        {
+            get { return newNameTextBox.Text; }
+            set { newNameTextBox.Text = value; }
+        }
     }
 }

@@ -1,19 +1,48 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
 using System.Windows.Forms;
-using BackupSolutionSharedLib;
-using QueryManagerCacheAndNotification;
 
 namespace HSMControlApplication
 {
     /// <summary>
-    /// Placeholder: the dialog's constructor and the members the console uses, on an empty form.
-    /// Its content comes with the dialogs' own issue.
+    /// The progress of an import. Max, Current and Close are called from the worker thread, so
+    /// each is carried to the form's own thread.
     /// </summary>
     public class ProgressForm1 : Form
     {
-        public int Max { get; set; }
-        public int Current { get; set; }
+        private readonly ProgressBar progressBar = new ProgressBar { Dock = DockStyle.Fill };
+
+        public ProgressForm1()
+        {
+            Text = "Progress";
+            Controls.Add(progressBar);
+            ClientSize = new System.Drawing.Size(360, 30);
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            ControlBox = false;
+        }
+
+        public int Max
+        {
+            get { return progressBar.Maximum; }
+            set { OnOwnThread(() => progressBar.Maximum = value); }
+        }
+
+        public int Current
+        {
+            get { return progressBar.Value; }
+            set { OnOwnThread(() => progressBar.Value = Math.Min(value, progressBar.Maximum)); }
+        }
+
+        public new void Close()
+        {
+            OnOwnThread(base.Close);
+        }
+
+        private void OnOwnThread(Action action)
+        {
+            if (InvokeRequired)
+                Invoke(action);
+            else
+                action();
+        }
     }
 }

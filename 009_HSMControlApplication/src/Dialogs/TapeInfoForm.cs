@@ -1,20 +1,18 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
 using System.Windows.Forms;
-using BackupSolutionSharedLib;
-using QueryManagerCacheAndNotification;
 
 namespace HSMControlApplication
 {
-    /// <summary>
-    /// Placeholder: the dialog's constructor and the members the console uses, on an empty form.
-    /// Its content comes with the dialogs' own issue.
-    /// </summary>
+    /// <summary>Shows a text (properties, metadata, a job's request) read-only.</summary>
     public class TapeInfoForm : Form
     {
+        private readonly TextBox infoTextBox = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, WordWrap = false, Dock = DockStyle.Fill };
+
         public TapeInfoForm(string text)
         {
+            Text = "Info";
+            infoTextBox.Text = text;
+            Controls.Add(infoTextBox);
+            ClientSize = new System.Drawing.Size(480, 360);
         }
     }
 }
