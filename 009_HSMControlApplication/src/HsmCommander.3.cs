@@ -404,7 +404,7 @@ namespace HSMControlApplication
 
                         var objsInTheWay = tabPageControlBackWardNavigationInfo.GetList();
 
-                        if ((Selections)objsInTheWay.First().Obj == Selections.Tapes)
+                        if ((Selections)objsInTheWay.First().Obj == Selections.Agents)
                         {
                             string finnalyPath = "";
                             foreach (var vz in objsInTheWay.Skip(1))

@@ -28,6 +28,7 @@ namespace HSMControlApplication.Tests
         {
             "Agent", "AgentPool", "Agent_AgentPool", "AgentResource", "Tape", "TapePool", "Tape_TapePool", "FileSystemEntry",
             "Job", "FileSystemJob", "RunningJobRequest", "SuccessFulJobRequest", "FailedJobRequest", "Prompt", "User",
+            "AgentResourceMetaData", "FileSystemEntryMetaData",
         };
 
         private readonly ServiceProvider _host = new ServiceProvider();
