@@ -73,7 +73,8 @@ namespace HSMControlApplication
                 listContainer.SupportSearching = false;
                 listContainer.SupportUpGoing = true;
                 listContainer.IsInSearch = false;
-                listContainer.ContextMenuStrip = refreshcontextMenuStrip1;
+                // an agent's resources: raw copies of a tape resource, and refresh
+                listContainer.ContextMenuStrip = copycontextMenuStrip1;
                 // The count is copied once here. The binding that follows ties it to the data's
                 // TotalCount.
                 listContainer.TotalCount = data.TotalCount;

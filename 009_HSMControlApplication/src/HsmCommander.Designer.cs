@@ -258,7 +258,8 @@ namespace HSMControlApplication
             this.threeCopyToolStripMenuItem.Text = "Three copies";
             this.threeCopyToolStripMenuItem.Click += new System.EventHandler(this.copyToolStripMenuItem_Click);
             this.copycontextMenuStrip1.Items.AddRange(new ToolStripItem[] {
-                this.copyToolStripMenuItem, this.twoCopyToolStripMenuItem, this.threeCopyToolStripMenuItem });
+                this.copyToolStripMenuItem, this.twoCopyToolStripMenuItem, this.threeCopyToolStripMenuItem,
+                new ToolStripMenuItem("Refresh", null, this.refreshtoolStripMenuItem5_Click) });
             //
             // HsmCommander
             //

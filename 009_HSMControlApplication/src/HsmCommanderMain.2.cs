@@ -109,7 +109,7 @@ namespace HSMControlApplication
                                 if (string.IsNullOrEmpty(dir) || dir.Contains('\\') || renameOrMove && dir.Contains('/'))
                                     throw new Exception("invalid path");
                                 var navigationList = navigationInfo.GetList();
-                                if ((Selections)navigationList.First().Obj == Selections.TapePools)
+                                if ((Selections)navigationList.First().Obj == Selections.Agents)
                                 {
                                     var p = "";
                                     foreach (var pp in navigationList.Skip(1))

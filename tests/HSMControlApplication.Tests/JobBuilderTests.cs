@@ -17,22 +17,20 @@ namespace HSMControlApplication.Tests
     public class JobBuilderTests
     {
         [Fact]
-        public void FormatMountAndUnmountATapeOfATapeResource()
+        public void RawCopyFormatMountAndUnmountOnATapeResource()
         {
             using (new ServerParts())
             using (var console = new ConsoleSession(ServerParts.User, ServerParts.Password))
             {
-                // resource1 becomes a tape device that takes tapes of format 1, as tape1
-                using (var queryManager = new QueryManager(Provider(console).GetObjectContext()))
-                {
-                    var resource = queryManager.GetIQueryable<AgentResource>().Single(o => o.AgentResourceName == "resource1");
-                    resource.ResourceType = 3;
-                    queryManager.SaveChanges1();
-                    queryManager.Add(new AgentResourceMetaData { AgentResourceId = resource.AgentResourceId, MetadataName = "SupportingFormats", MetadataValue = "1" });
-                    queryManager.SaveChanges1();
-                }
+                MakeTapeResource(console);
                 console.Open("Agents");
                 console.GoDown("agent1");
+                Click(console, "copycontextMenuStrip1", "twoCopyToolStripMenuItem", "resource1");
+                Confirm<FileSystemJobForm>(form => { Set(form, "nameTextBox", "raw1"); form.RunNow = true; });
+                Confirm<RunForm>(form => { });
+                Assert.Equal(2, ((FileSystemRequestRawCopy)Request(console, "raw1").Item).NumberOfCopies);
+                Assert.True(ConsoleSession.WaitFor(() => Runs(console, "raw1") == 1));
+
                 console.GoDown("resource1");
                 Assert.Equal(new[] { "tape1" }, console.Rows());
 
@@ -53,6 +51,60 @@ namespace HSMControlApplication.Tests
                     Assert.Equal(mount, current.MountUnMount);
                     Assert.Equal(0, Runs(console, "mount" + mount));
                 }
+            }
+        }
+
+        [Fact]
+        public void RenameMoveSyncAndCreateDirectoryOnATapesEntries()
+        {
+            using (new ServerParts())
+            using (var console = new ConsoleSession(ServerParts.User, ServerParts.Password))
+            {
+                MakeTapeResource(console);
+                console.Open("Agents");
+                foreach (var row in new[] { "agent1", "resource1", "tape1" })
+                    console.GoDown(row);
+                Assert.Equal(new[] { "entry1" }, console.Rows());
+
+                Click(console, "metadatecontextMenuStrip1", "renameToolStripMenuItem", "entry1");
+                Confirm<FileSystemJobForm>(form => { Set(form, "nameTextBox", "rename1"); form.NewPath = "dir/renamed"; form.RunNow = true; });
+                Confirm<RunForm>(form => { });
+                var rename = (FileSystemRequestRename)Request(console, "rename1").Item;
+                Assert.StartsWith("backup://agent1/resource1/tape1", rename.OldName);
+                Assert.Equal("dir/renamed", rename.NewName);
+                Assert.True(ConsoleSession.WaitFor(() => Runs(console, "rename1") == 1));
+
+                Click(console, "metadatecontextMenuStrip1", "renameToolStripMenuItem1", "entry1");
+                Confirm<FileSystemJobForm>(form => { Set(form, "nameTextBox", "move1"); form.NewPath = "moved"; form.RunNow = false; });
+                Assert.Equal("moved", ((FileSystemRequestRename)Request(console, "move1").Item).NewName);
+
+                Click(console, "metadatecontextMenuStrip1", "syncToolStripMenuItem", "entry1");
+                Confirm<FileSystemJobForm>(form => { Set(form, "nameTextBox", "sync1"); form.RunNow = false; });
+                var sync = (FileSystemRequestEnumerateFileSystemEntries)Request(console, "sync1").Item;
+                Assert.Equal("backup://agent1/resource1/tape1/entry1", sync.path);
+                Assert.Equal(0, Runs(console, "sync1"));
+
+                // a directory made on the tape: its entries, each under the one before
+                console.On(f => { ConsoleSession.Field<ToolStripButton>(f, "addButton1").PerformClick(); return 0; });
+                Confirm<CreateDirectoryForm>(form => form.DirectoryName = "a/b");
+                FileSystemEntry b = null;
+                Assert.True(ConsoleSession.WaitFor(() => (b = StateLessQueryManager.Create(Provider(console)).GetIQueryable<FileSystemEntry>().FirstOrDefault(o => o.FileSystemEntryName == "b")) != null));
+                var a = StateLessQueryManager.Create(Provider(console)).GetIQueryable<FileSystemEntry>().Single(o => o.FileSystemEntryName == "a");
+                Assert.Equal(a.FileSystemEntryId, b.ParentId);
+                Assert.Null(a.ParentId);
+                Assert.Equal(a.TapeId, b.TapeId);
+            }
+        }
+
+        /// <summary>resource1 becomes a tape device that takes tapes of format 1, as tape1.</summary>
+        private static void MakeTapeResource(ConsoleSession console)
+        {
+            using (var queryManager = new QueryManager(Provider(console).GetObjectContext()))
+            {
+                var resource = queryManager.GetIQueryable<AgentResource>().Single(o => o.AgentResourceName == "resource1");
+                resource.ResourceType = 3;
+                queryManager.Add(new AgentResourceMetaData { AgentResourceId = resource.AgentResourceId, MetadataName = "SupportingFormats", MetadataValue = "1" });
+                queryManager.SaveChanges1();
             }
         }
 
