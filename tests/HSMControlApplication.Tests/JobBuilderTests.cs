@@ -14,8 +14,17 @@ namespace HSMControlApplication.Tests
     /// selected, the job form (and the run form) are filled and confirmed as a user does, and the
     /// job with its XML request, and on run now its run request, are read back from the server.
     /// </summary>
-    public class JobBuilderTests
+    public class JobBuilderTests : IDisposable
     {
+        /// <summary>
+        /// The console saves its open tabs in Customs.xml on closing; a console started on the
+        /// deep tabs these tests leave does not come up, so each test's layout goes with it.
+        /// </summary>
+        public void Dispose()
+        {
+            File.Delete(Path.Combine(Path.GetDirectoryName(typeof(HsmCommander).Assembly.Location), "Customs.xml"));
+        }
+
         [Fact]
         public void RawCopyFormatMountAndUnmountOnATapeResource()
         {
