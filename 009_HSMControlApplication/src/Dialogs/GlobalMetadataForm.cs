@@ -9,13 +9,14 @@ namespace HSMControlApplication
 {
     /// <summary>
     /// The metadata defined for all file entries (name, group, type, limits, list, default):
-    /// rows are added, changed and removed in the grid and saved by Save.
+    /// rows are added by Add, changed and removed in the grid, and saved by Save.
     /// </summary>
     public class GlobalMetadataForm : Form
     {
         private readonly QueryManager _queryManager;
         private readonly BindingList<FileSystemEntryMetaData> _metaDatas;
-        private readonly DataGridView metaDataGridView = new DataGridView { Dock = DockStyle.Fill, AutoGenerateColumns = false };
+        private readonly DataGridView metaDataGridView = new DataGridView { Dock = DockStyle.Fill, AutoGenerateColumns = false, AllowUserToAddRows = false };
+        private readonly Button addButton = new Button { Text = "Add" };
         private readonly Button saveButton = new Button { Text = "Save" };
 
         public GlobalMetadataForm(ObjectContextProvider objectContextProvider)
@@ -23,7 +24,6 @@ namespace HSMControlApplication
             Text = "Global metadata";
             _queryManager = new QueryManager(objectContextProvider.GetObjectContext());
             _metaDatas = new BindingList<FileSystemEntryMetaData>(_queryManager.GetIQueryable<FileSystemEntryMetaData>().ToList());
-            _metaDatas.AllowNew = true;
             _metaDatas.AllowRemove = true;
             foreach (var column in new[] { "MetaDataName", "MetadataGroup", "MetaDataType", "Min", "Max", "Regex", "List", "Default" })
                 metaDataGridView.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = column, HeaderText = column });
@@ -35,8 +35,10 @@ namespace HSMControlApplication
                     _queryManager.Delete(metaData);
             };
             saveButton.Click += saveButton_Click;
+            addButton.Click += (s, e) => _metaDatas.Add(new FileSystemEntryMetaData { MetaDataName = "" });
             var buttons = new FlowLayoutPanel { FlowDirection = FlowDirection.RightToLeft, Dock = DockStyle.Bottom, Height = 34 };
             buttons.Controls.Add(saveButton);
+            buttons.Controls.Add(addButton);
             Controls.Add(metaDataGridView);
             Controls.Add(buttons);
             ClientSize = new System.Drawing.Size(640, 320);
