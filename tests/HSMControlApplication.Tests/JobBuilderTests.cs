@@ -105,6 +105,77 @@ namespace HSMControlApplication.Tests
             }
         }
 
+        [Fact]
+        public void CopyByDragAndDropFromATapeToAResource()
+        {
+            using (new ServerParts())
+            using (var console = new ConsoleSession(ServerParts.User, ServerParts.Password))
+            {
+                // the right pane shows resource1's files, the left one tape1's
+                console.On(f =>
+                {
+                    var box = ConsoleSession.Field<ToolStripComboBox>(f, "selectionComboBox2");
+                    box.SelectedIndex = box.Items.Cast<TabPageControlBackWardNavigationInfo>().ToList().FindIndex(o => o.DisplayName == "Agents");
+                    return 0;
+                });
+                foreach (var row in new[] { "agent1", "resource1" })
+                    console.On(f =>
+                    {
+                        var list = ConsoleSession.Descendant<BindableListView>(RightList(f));
+                        var bounds = list.Items.Cast<ListViewItem>().Single(o => o.Text == row).Bounds;
+                        typeof(Control).GetMethod("OnMouseDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                            .Invoke(list, new object[] { new MouseEventArgs(MouseButtons.Left, 2, bounds.X + 2, bounds.Y + 2, 0) });
+                        return 0;
+                    });
+                console.Open("Tapes");
+                console.GoDown("tape1");
+
+                // entry1 is dragged: while Mono's drag loop runs, the dragged data is dropped on
+                // the right list and the drag ends (Xvfb has no pointer to release)
+                console.Form.BeginInvoke(new Action(() =>
+                {
+                    var source = console.CurrentList();
+                    foreach (ListViewItem item in ConsoleSession.Descendant<BindableListView>(source).Items)
+                        item.Selected = item.Text == "entry1";
+                    typeof(HsmCommander).GetMethod("bindableListView_ItemDrag", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(console.Form, new object[] { source, new ItemDragEventArgs(MouseButtons.Left) });
+                }));
+                Assert.True(ConsoleSession.WaitFor(() => DragData() != null), "no drag");
+                console.Form.BeginInvoke(new Action(() =>
+                {
+                    var dnd = Dnd();
+                    var data = DragData();
+                    dnd.GetType().GetField("tracking", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dnd, false);
+                    typeof(HsmCommander).GetMethod("bindableListView_DragDrop", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(console.Form, new object[] { RightList(console.Form), new DragEventArgs(new DataObject(data), 0, 0, 0, DragDropEffects.All, DragDropEffects.Copy) });
+                }));
+                Confirm<FileSystemJobForm>(form => { Set(form, "nameTextBox", "copy1"); form.RunNow = true; });
+                Confirm<RunForm>(form => { });
+                var copy = (FileSystemRequestCopy)Request(console, "copy1").Item;
+                Assert.Equal(new[] { "backup://agent1/resource1/entry1" }, copy.CopyItem.Single().to);
+                Assert.True(ConsoleSession.WaitFor(() => Runs(console, "copy1") == 1));
+            }
+        }
+
+        private static ListContainer RightList(HsmCommander form)
+        {
+            return ConsoleSession.Field<TabControl>(form, "tabControl2").SelectedTab.Controls.OfType<ListContainer>().Single();
+        }
+
+        /// <summary>Mono's X11 drag and drop, and the data of the drag it runs.</summary>
+        private static object Dnd()
+        {
+            var driver = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetField("driver", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            return driver.GetType().GetField("Dnd", BindingFlags.Static | BindingFlags.Instance | BindingFlags.NonPublic).GetValue(driver);
+        }
+
+        private static object DragData()
+        {
+            var dnd = Dnd();
+            var dragData = dnd == null ? null : dnd.GetType().GetField("drag_data", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dnd);
+            return dragData == null ? null : dragData.GetType().GetField("Data").GetValue(dragData);
+        }
+
         /// <summary>resource1 becomes a tape device that takes tapes of format 1, as tape1.</summary>
         private static void MakeTapeResource(ConsoleSession console)
         {
