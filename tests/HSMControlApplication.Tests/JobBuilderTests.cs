@@ -130,31 +130,55 @@ namespace HSMControlApplication.Tests
                 console.Open("Tapes");
                 console.GoDown("tape1");
 
-                // entry1 is dragged: while Mono's drag loop runs, the dragged data is dropped on
-                // the right list and the drag ends (Xvfb has no pointer to release)
-                console.Form.BeginInvoke(new Action(() =>
-                {
-                    var source = console.CurrentList();
-                    foreach (ListViewItem item in ConsoleSession.Descendant<BindableListView>(source).Items)
-                        item.Selected = item.Text == "entry1";
-                    typeof(HsmCommander).GetMethod("bindableListView_ItemDrag", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(console.Form, new object[] { source, new ItemDragEventArgs(MouseButtons.Left) });
-                }));
-                Assert.True(ConsoleSession.WaitFor(() => DragData() != null), "no drag");
-                console.Form.BeginInvoke(new Action(() =>
-                {
-                    var dnd = Dnd();
-                    var data = DragData();
-                    dnd.GetType().GetField("tracking", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dnd, false);
-                    typeof(HsmCommander).GetMethod("bindableListView_DragDrop", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(console.Form, new object[] { RightList(console.Form), new DragEventArgs(new DataObject(data), 0, 0, 0, DragDropEffects.All, DragDropEffects.Copy) });
-                }));
+                DragToTheRight(console, "entry1");
                 Confirm<FileSystemJobForm>(form => { Set(form, "nameTextBox", "copy1"); form.RunNow = true; });
                 Confirm<RunForm>(form => { });
                 var copy = (FileSystemRequestCopy)Request(console, "copy1").Item;
                 Assert.Equal(new[] { "backup://agent1/resource1/entry1" }, copy.CopyItem.Single().to);
                 Assert.True(ConsoleSession.WaitFor(() => Runs(console, "copy1") == 1));
+
+                // with the job form off and the metadata form on, the job is made from the last
+                // one's settings and carries the metadata entered
+                console.On(f =>
+                {
+                    ConsoleSession.Field<ToolStripMenuItem>(f, "showFileSystemJobFormToolStripMenuItem").Checked = false;
+                    ConsoleSession.Field<ToolStripMenuItem>(f, "showMetaDataToolStripMenuItem").Checked = true;
+                    return 0;
+                });
+                DragToTheRight(console, "entry1");
+                Confirm<MetaDataForm>(form => ConsoleSession.Field<DataGridView>(form, "metaDataGridView").Rows.Add("Default", "Owner", "me"));
+                FileSystemJob job = null;
+                Assert.True(ConsoleSession.WaitFor(() => (job = StateLessQueryManager.Create(Provider(console)).GetIQueryable<FileSystemJob>().FirstOrDefault(o => o.JobRequest.Contains("Owner"))) != null));
+                var item = ((FileSystemRequestCopy)FileSystemRequest.deserialize(new StringReader(job.JobRequest)).Item).CopyItem.Single();
+                Assert.Equal("me", item.MetaData.Single(o => o.MetaDataName == "Owner").MetaDataValue);
+                Assert.True(ConsoleSession.WaitFor(() => Runs(console, job.FileSystemJobName) == 1));
             }
+        }
+
+        private static void DragToTheRight(ConsoleSession console, string row)
+        {
+            // the row is dragged: while Mono's drag loop runs, the dragged data is dropped on
+            // the right list and the drag ends (Xvfb has no pointer to release)
+            var last = Dnd() == null ? null : Dnd().GetType().GetField("drag_data", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Dnd());
+            if (last != null)
+                last.GetType().GetField("Data").SetValue(last, null);
+            console.Form.BeginInvoke(new Action(() =>
+            {
+                var source = console.CurrentList();
+                foreach (ListViewItem item in ConsoleSession.Descendant<BindableListView>(source).Items)
+                    item.Selected = item.Text == row;
+                typeof(HsmCommander).GetMethod("bindableListView_ItemDrag", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(console.Form, new object[] { source, new ItemDragEventArgs(MouseButtons.Left) });
+            }));
+            Assert.True(ConsoleSession.WaitFor(() => DragData() != null), "no drag");
+            console.Form.BeginInvoke(new Action(() =>
+            {
+                var dnd = Dnd();
+                var data = DragData();
+                dnd.GetType().GetField("tracking", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dnd, false);
+                typeof(HsmCommander).GetMethod("bindableListView_DragDrop", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(console.Form, new object[] { RightList(console.Form), new DragEventArgs(new DataObject(data), 0, 0, 0, DragDropEffects.All, DragDropEffects.Copy) });
+            }));
         }
 
         private static ListContainer RightList(HsmCommander form)
