@@ -35,7 +35,8 @@ namespace DataService.Tests
 
         public long AdminId { get; }
 
-        public Loop()
+        /// <param name="address">The service's address; a free port on 127.0.0.1 when null.</param>
+        public Loop(string address = null)
         {
             foreach (var file in new[] { "BackupSolution.db", "BackupSolution.db-wal", "BackupSolution.db-shm" })
                 File.Delete(file);
@@ -44,16 +45,22 @@ namespace DataService.Tests
             var xml = (string)typeof(BackupServiceBuilder).GetField("PositionOfOrdering", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             var synthesizer = new DataToBusinessSynthesizer.DataToBusinessSynthesizer(
                 (DataToBusinessSynthesizerInvokingOrders)new XmlSerializer(typeof(DataToBusinessSynthesizerInvokingOrders)).Deserialize(new StringReader(xml)));
-            typeof(BackupServiceBuilder).Assembly.GetType("BackupService.Managers.DataSecurityAware").GetMethod("createInstance").Invoke(null, new object[] { synthesizer });
+            // DataSecurityAware is one a process, bound to the first synthesizer: a new loop (a new server) drops it.
+            var dataSecurityAware = typeof(BackupServiceBuilder).Assembly.GetType("BackupService.Managers.DataSecurityAware");
+            dataSecurityAware.GetField("dsa", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            dataSecurityAware.GetMethod("createInstance").Invoke(null, new object[] { synthesizer });
             // The first users are written before the authorization manager takes part (no user holds a right
             // yet); DataSecurityAware encrypts their passwords on adding, as the server stores them.
             AdminId = Seed(synthesizer);
             var authorizationManager = new AuthorizationManager(synthesizer);
 
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            _address = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/DataService";
-            listener.Stop();
+            if ((_address = address) == null)
+            {
+                var listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                _address = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/DataService";
+                listener.Stop();
+            }
             // AgentManager cannot be built without a licence (it reads the licence's "Agents" value). The
             // provider needs it only in AnotherFileSystemExpressionFilterer, for the one agent-directory
             // listing query shape, which these tests do not send: it gets null.

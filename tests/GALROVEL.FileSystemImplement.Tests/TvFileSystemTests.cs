@@ -140,24 +140,24 @@ namespace GALROVEL.FileSystemImplement.Tests
     {
         readonly TvFileSystem _fileSystem = new TvFileSystem(TvTape.Drive(), @"\\.\Tape0", null, null);
         readonly TvTape _tape;
-        readonly Databases _databases = new Databases("ArchiveDB", "DataMigration", "BackupSolution");
+        readonly Databases _databases = new Databases("ArchiveDB", "DataMigration");
 
         /// <summary>
-        /// The server already knows the tape and its job (TvMigrator only looks up its user to create them).
+        /// The server is its data service in this process; TvMigrator adds the tape and its job as the user of its connection.
         /// </summary>
+        readonly Migrators.Tests.MigrationServer _server = new Migrators.Tests.MigrationServer("http://127.0.0.1:47314/DataService");
+
         public TvMigrationTests(TvTape tape)
         {
             _tape = tape;
             tape.Use();
-            using (var server = new TelveNex.BackupSolutionEntities())
-            {
-                server.Tape.AddObject(new TelveNex.Tape { TapeName = TvTape.TapeId, UserId = 1 });
-                server.Job.AddObject(new TelveNex.Job { JobName = TvTape.TapeId, UserId = 1 });
-                server.SaveChanges();
-            }
         }
 
-        public void Dispose() => _databases.Dispose();
+        public void Dispose()
+        {
+            _server.Dispose();
+            _databases.Dispose();
+        }
 
         [Fact]
         public void FormatRegistersEveryFileOfTheTapeAndMarksTheTapeFinished()
@@ -176,7 +176,11 @@ namespace GALROVEL.FileSystemImplement.Tests
                 Assert.Equal(new object[] { true, 7L, 2 }, new object[] { media.ReachToEnd, media.LastBlock, migration.Tape_FilesArchive.Count(o => o.MigratingPhase == -1) });
             }
             using (var server = new TelveNex.BackupSolutionEntities())
-                Assert.Equal("Fin", server.Tape.Single().Description);
+            {
+                var tape = server.Tape.Single();
+                Assert.Equal(new object[] { TvTape.TapeId, "Fin", "admin" }, new object[] { tape.TapeName, tape.Description, server.User.Single(o => o.UserId == tape.UserId).UserName });
+                Assert.Equal(tape.UserId, server.Job.Single(o => o.JobName == TvTape.TapeId).UserId);
+            }
 
             // The migrated files are what the file system lists and reads.
             var handle = _fileSystem.OpenFile(TvTape.TapeId + "/" + TvTape.News, null, null, 0, ActionOnExist.Overwrite, FileShare.Read, FileAccess.Read, null);

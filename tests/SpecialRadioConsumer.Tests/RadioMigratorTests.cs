@@ -14,13 +14,15 @@ namespace SpecialRadioConsumer.Tests
 {
     /// <summary>
     /// A legacy radio tape written on the kernel32 stand-in: per file a 64 KiB header block, then its data blocks.
-    /// The server knows the tape and its job, and the "FileAddress" metadata.
+    /// The server (its data service in this process) knows the "FileAddress" metadata; the migrator adds the tape
+    /// and its job, as the user of its connection.
     /// </summary>
     public class RadioMigratorTests : IDisposable
     {
         const string TapeName = "RADIO01", TapeId = "3a7c9e1b-2d4f-4a6b-8c0d-1e2f3a4b5c6d";
         readonly string _folder = Path.Combine(Path.GetTempPath(), "radio-standin-" + Guid.NewGuid().ToString("N"));
-        readonly Databases _databases = new Databases("RadioArchive", "DataMigrationRadio", "BackupSolution");
+        readonly Databases _databases = new Databases("RadioArchive", "DataMigrationRadio");
+        readonly Migrators.Tests.MigrationServer _server = new Migrators.Tests.MigrationServer("http://127.0.0.1:47313/DataService");
 
         public RadioMigratorTests()
         {
@@ -35,8 +37,6 @@ namespace SpecialRadioConsumer.Tests
             drive.closeHandle();
             using (var server = new BackupSolutionEntities())
             {
-                server.Tape.AddObject(new Tape { TapeName = TapeName, UserId = 1 });
-                server.Job.AddObject(new Job { JobName = TapeName, UserId = 1 });
                 server.FileSystemEntryMetaData.AddObject(new FileSystemEntryMetaData { MetaDataName = "FileAddress", MetaDataType = 1 });
                 server.SaveChanges();
             }
@@ -62,6 +62,7 @@ namespace SpecialRadioConsumer.Tests
 
         public void Dispose()
         {
+            _server.Dispose();
             _databases.Dispose();
             Directory.Delete(_folder, true);
         }
@@ -99,7 +100,9 @@ namespace SpecialRadioConsumer.Tests
             {
                 Assert.Equal(new[] { "41", "42" }, server.FileSystemJob.Select(o => o.FileSystemJobName).OrderBy(o => o));
                 Assert.Equal(2, server.RunningJobRequest.Count());
-                Assert.Equal("Fin", server.Tape.Single().Description);
+                var tape = server.Tape.Single();
+                Assert.Equal(new object[] { TapeName, "Fin", "admin" }, new object[] { tape.TapeName, tape.Description, server.User.Single(o => o.UserId == tape.UserId).UserName });
+                Assert.Equal(tape.UserId, server.Job.Single(o => o.JobName == TapeName).UserId);
             }
             Assert.Equal("Migrating data of  this tape is finished please try another tape", Assert.Throws<Exception>(() => Migrator().Start(new PartitionMapper(0))).Message);
         }
