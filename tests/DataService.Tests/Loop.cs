@@ -35,8 +35,15 @@ namespace DataService.Tests
 
         public long AdminId { get; }
 
+        public Loop() : this(null)
+        {
+        }
+
+        /// <summary>A loop whose service listens at this address (a test fixture has one public constructor).</summary>
+        public static Loop At(string address) => new Loop(address);
+
         /// <param name="address">The service's address; a free port on 127.0.0.1 when null.</param>
-        public Loop(string address = null)
+        private Loop(string address)
         {
             foreach (var file in new[] { "BackupSolution.db", "BackupSolution.db-wal", "BackupSolution.db-shm" })
                 File.Delete(file);

@@ -24,7 +24,7 @@ namespace Migrators.Tests
 
         public MigrationServer(string address)
         {
-            _loop = new Loop(address);
+            _loop = Loop.At(address);
             using (var context = new BackupSolutionEntities(new EntityConnection(Loop.ServerConnection), new ServiceUserIdentityProvider("admin")))
             {
                 var role = context.Role.Single();
