@@ -1,20 +1,61 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
+using System.Linq;
 using System.Windows.Forms;
-using BackupSolutionSharedLib;
-using QueryManagerCacheAndNotification;
+using System.Xml;
+using GALROVEL.FileSystem;
 
 namespace HSMControlApplication
 {
     /// <summary>
-    /// Placeholder: the dialog's constructor and the members the console uses, on an empty form.
-    /// Its content comes with the dialogs' own issue.
+    /// Lists the per-file results of a copy (a failed request's reason or a report's message): each
+    /// entry with a success or failure mark. A double click on an entry goes to its place in the
+    /// console's tab control and closes the list.
     /// </summary>
     public class AdvancedMessageForm : Form
     {
-        public AdvancedMessageForm(GALROVEL.FileSystem.CopyDetail copyDetail, ImageList imageList, HsmCommander hsmCommander, ObjectContextProvider objectContextProvider, TabControl tabControl)
+        private readonly HsmCommander _hsmCommander;
+        private readonly TabControl _tabControl;
+        private ListView copyUnitsListView;
+
+        public AdvancedMessageForm(CopyDetail copyDetail, ImageList imageList, HsmCommander hsmCommander, ObjectContextProvider objectContextProvider, TabControl tabControl)
         {
+            _hsmCommander = hsmCommander;
+            _tabControl = tabControl;
+            InitializeComponent();
+            copyUnitsListView.SmallImageList = imageList;
+            foreach (var unit in copyDetail.CopyUnits ?? Enumerable.Empty<CopyUnit>())
+            {
+                var item = copyUnitsListView.Items.Add(EntryText(unit.FileSystemEntry), unit.Successful ? "FileSystemEntry" : "failed");
+                item.SubItems.Add(unit.Successful ? "copied" : "failed");
+            }
+        }
+
+        /// <summary>The entry as the XML carried it: a text, or the elements' text.</summary>
+        private static string EntryText(object entry)
+        {
+            var nodes = entry as XmlNode[];
+            return nodes != null ? string.Concat(nodes.Select(o => o.InnerText)) : Convert.ToString(entry);
+        }
+
+        private void InitializeComponent()
+        {
+            copyUnitsListView = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true };
+            copyUnitsListView.Columns.Add("Entry", 360);
+            copyUnitsListView.Columns.Add("Result", 80);
+            copyUnitsListView.ItemActivate += copyUnitsListView_ItemActivate;
+            Controls.Add(copyUnitsListView);
+            Text = "Copy details";
+            ShowInTaskbar = false;
+            ClientSize = new System.Drawing.Size(480, 300);
+        }
+
+        private void copyUnitsListView_ItemActivate(object sender, EventArgs e)
+        {
+            var item = copyUnitsListView.SelectedItems.Cast<ListViewItem>().FirstOrDefault();
+            if (item == null || string.IsNullOrEmpty(item.Text))
+                return;
+            Close();
+            _hsmCommander.GotoPlace(item.Text, _tabControl);
         }
     }
 }

@@ -1,20 +1,40 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
 using System.Windows.Forms;
-using BackupSolutionSharedLib;
-using QueryManagerCacheAndNotification;
 
 namespace HSMControlApplication
 {
-    /// <summary>
-    /// Placeholder: the dialog's constructor and the members the console uses, on an empty form.
-    /// Its content comes with the dialogs' own issue.
-    /// </summary>
+    /// <summary>Edits an agent pool's name. OK writes it into the pool; the caller saves it.</summary>
     public class AgentPoolForm : Form
     {
+        private readonly AgentPool _agentPool;
+        private TextBox agentPoolNameTextBox;
+        private Button okButton;
+        private Button cancelButton;
+        private ErrorProvider errorProvider;
+
         public AgentPoolForm(AgentPool agentPool)
         {
+            _agentPool = agentPool;
+            InitializeComponent();
+            agentPoolNameTextBox.Text = agentPool.AgentPoolName;
+        }
+
+        private void InitializeComponent()
+        {
+            okButton = new Button();
+            cancelButton = new Button();
+            errorProvider = new ErrorProvider();
+            var table = EntityFormLayout.Fields(this, "Agent pool", okButton, cancelButton);
+            agentPoolNameTextBox = EntityFormLayout.Row(table, "Name", new TextBox());
+            okButton.Click += okButton_Click;
+        }
+
+        private void okButton_Click(object sender, EventArgs e)
+        {
+            if (!EntityFormLayout.Required(errorProvider, agentPoolNameTextBox))
+                return;
+            _agentPool.AgentPoolName = agentPoolNameTextBox.Text;
+            DialogResult = DialogResult.OK;
         }
     }
 }

@@ -1,19 +1,50 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
 using System.Windows.Forms;
-using BackupSolutionSharedLib;
-using QueryManagerCacheAndNotification;
 
 namespace HSMControlApplication
 {
     /// <summary>
-    /// Placeholder: the dialog's constructor and the members the console uses, on an empty form.
-    /// Its content comes with the dialogs' own issue.
+    /// Reports a failure: the console's summary of what failed (SimpleText) above the innermost
+    /// exception's message (detail).
     /// </summary>
     public class ErrorForm : Form
     {
-        public string SimpleText { get; set; }
-        public string detail { get; set; }
+        private Label simpleTextLabel;
+        private TextBox detailTextBox;
+        private Button okButton;
+
+        public ErrorForm()
+        {
+            InitializeComponent();
+        }
+
+        public string SimpleText
+        {
+            get { return simpleTextLabel.Text; }
+            set { simpleTextLabel.Text = value; }
+        }
+
+        public string detail
+        {
+            get { return detailTextBox.Text; }
+            set { detailTextBox.Text = value; }
+        }
+
+        private void InitializeComponent()
+        {
+            simpleTextLabel = new Label { Dock = DockStyle.Top, Height = 32, Padding = new Padding(8) };
+            detailTextBox = new TextBox { Dock = DockStyle.Fill, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both };
+            okButton = new Button { Text = "OK", DialogResult = DialogResult.OK };
+            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
+            buttons.Controls.Add(okButton);
+            Controls.Add(detailTextBox);
+            Controls.Add(simpleTextLabel);
+            Controls.Add(buttons);
+            AcceptButton = okButton;
+            CancelButton = okButton;
+            Text = "Error";
+            ShowInTaskbar = false;
+            ClientSize = new System.Drawing.Size(460, 220);
+        }
     }
 }

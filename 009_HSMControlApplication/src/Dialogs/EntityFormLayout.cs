@@ -1,0 +1,59 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace HSMControlApplication
+{
+    /// <summary>
+    /// The layout the entity dialogs share: one labelled field a row and OK / Cancel at the bottom.
+    /// OK is handled by the dialog, which sets DialogResult.OK only when its required fields hold a value.
+    /// </summary>
+    internal static class EntityFormLayout
+    {
+        public static TableLayoutPanel Fields(Form form, string title, Button okButton, Button cancelButton)
+        {
+            var table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, AutoSize = true, Padding = new Padding(8) };
+            table.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
+            table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
+            okButton.Text = "OK";
+            okButton.Name = "okButton";
+            cancelButton.Text = "Cancel";
+            cancelButton.Name = "cancelButton";
+            cancelButton.DialogResult = DialogResult.Cancel;
+            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
+            buttons.Controls.Add(cancelButton);
+            buttons.Controls.Add(okButton);
+            form.Controls.Add(table);
+            form.Controls.Add(buttons);
+            form.AcceptButton = okButton;
+            form.CancelButton = cancelButton;
+            form.Text = title;
+            form.FormBorderStyle = FormBorderStyle.FixedDialog;
+            form.MaximizeBox = false;
+            form.MinimizeBox = false;
+            form.ShowInTaskbar = false;
+            form.ClientSize = new Size(380, 260);
+            return table;
+        }
+
+        public static T Row<T>(TableLayoutPanel table, string label, T control) where T : Control
+        {
+            table.Controls.Add(new Label { Text = label, AutoSize = true, Anchor = AnchorStyles.Left });
+            control.Dock = DockStyle.Fill;
+            table.Controls.Add(control);
+            return control;
+        }
+
+        /// <summary>Marks an empty required box; true when it holds text.</summary>
+        public static bool Required(ErrorProvider errorProvider, TextBox textBox)
+        {
+            var empty = string.IsNullOrWhiteSpace(textBox.Text);
+            errorProvider.SetError(textBox, empty ? "A value is required." : "");
+            return !empty;
+        }
+
+        public static NumericUpDown Number(decimal maximum)
+        {
+            return new NumericUpDown { Minimum = 0, Maximum = maximum };
+        }
+    }
+}
