@@ -38,7 +38,10 @@ namespace HSMControlApplication
                         // Single throws if no prompt with this id exists, and the outer catch
                         // reports it under "CreatePromptForm". The tag must be a Prompt, because
                         // the cast is not checked.
-                        var prompt = useragent.GetIQueryable<Prompt>().Single(prompt1 => prompt1.PromptId == (tag as Prompt).PromptId);
+                        // The key is read before the query: Entity Framework can't translate the
+                        // cast of the object-typed tag inside it.
+                        var promptId = (tag as Prompt).PromptId;
+                        var prompt = useragent.GetIQueryable<Prompt>().Single(prompt1 => prompt1.PromptId == promptId);
 
 
                         var result = new PromptForm(prompt) { StartPosition = System.Windows.Forms.FormStartPosition.CenterParent }.ShowDialog();
