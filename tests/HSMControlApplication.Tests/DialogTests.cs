@@ -46,7 +46,7 @@ namespace HSMControlApplication.Tests
                         Button(form, "okButton").PerformClick();
                     });
                     Closed(form);
-                    Assert.True(RowsShow(console, o => o.Contains("new one")), kind.Item3.Name + " add: " + string.Join(",", console.Rows()) + string.Join("; ", console.Errors));
+                    Assert.True(RowsShow(console, o => o.Contains("new one")), kind.Item3.Name + " add: " + string.Join(",", console.Rows()) + "|DB " + string.Join(",", ((BackupSolutionEntities)new ObjectContextProvider().GetObjectContext()).Agent.Select(o => o.AgentName).ToList()) + string.Join("; ", console.Errors));
 
                     Select(console, "new one");
                     Click(console, "editButton1");
@@ -58,13 +58,13 @@ namespace HSMControlApplication.Tests
                         Button(form, "okButton").PerformClick();
                     });
                     Closed(form);
-                    Assert.True(ConsoleSession.WaitFor(() => console.Rows().Contains("renamed")), kind.Item3.Name + " edit: " + string.Join(",", console.Rows()) + string.Join("; ", console.Errors));
+                    Assert.True(RowsShow(console, o => o.Contains("renamed")), kind.Item3.Name + " edit: " + string.Join(",", console.Rows()) + string.Join("; ", console.Errors));
 
                     Select(console, "renamed");
                     console.Form.BeginInvoke(new Action(() => ConsoleSession.Field<ToolStripButton>(console.Form, "delButton1").PerformClick()));
                     var question = Dialog(typeof(Form), o => o.GetType().Name == "MessageBoxForm");
                     OnDialog(question, () => question.DialogResult = DialogResult.Yes);
-                    Assert.True(ConsoleSession.WaitFor(() => console.Rows().SequenceEqual(rows)), kind.Item3.Name + " delete: " + string.Join(",", console.Rows()) + string.Join("; ", console.Errors));
+                    Assert.True(RowsShow(console, o => o.SequenceEqual(rows)), kind.Item3.Name + " delete: " + string.Join(",", console.Rows()) + string.Join("; ", console.Errors));
                 }
                 Assert.Empty(console.Errors);
             }
@@ -125,16 +125,20 @@ namespace HSMControlApplication.Tests
             });
         }
 
-        /// <summary>The rows after the list's Refresh: lists of agents, pools and tapes take new rows only from a refresh.</summary>
+        /// <summary>
+        /// The rows after the list's Refresh: the console's own saves are not notified back to it (it
+        /// leaves that to the server's notifications, which the test's server parts don't send).
+        /// </summary>
         private static bool RowsShow(ConsoleSession console, Func<string[], bool> condition)
         {
             return ConsoleSession.WaitFor(() =>
             {
                 if (condition(console.Rows()))
                     return true;
+                // the refresh runs on a worker; the list's Up button is off until it ends
                 ContextMenu(console, "Refresh");
-                System.Threading.Thread.Sleep(500);
-                return false;
+                ConsoleSession.WaitFor(() => console.On(f => console.CurrentList().HeaderControl.GetGoUPAvailability()));
+                return condition(console.Rows());
             });
         }
 
