@@ -9,12 +9,28 @@ namespace HSMControlApplication.Tests
     /// The console's entity dialogs, prompt and about box, opened by its own buttons and menus and
     /// driven as a user does: fields set, then OK (or Yes) pressed on the dialog's own thread.
     /// </summary>
-    public class DialogTests
+    public class DialogTests : IDisposable
     {
+        /// <summary>
+        /// The console keeps its views in Customs.xml next to it when it closes, and refuses an
+        /// eleventh tab: each test starts and leaves without one.
+        /// </summary>
+        private static readonly string Customs = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(HsmCommander).Assembly.Location), "Customs.xml");
+
+        public DialogTests()
+        {
+            System.IO.File.Delete(Customs);
+        }
+
+        public void Dispose()
+        {
+            System.IO.File.Delete(Customs);
+        }
+
         [Fact]
         public void AddsEditsAndDeletesEachKindAndRefusesAnEmptyName()
         {
-            // view, row opened below it (or null), the new row's name
+            // view, row opened below it (or null), dialog, its name box
             var kinds = new[]
             {
                 Tuple.Create("Agents", (string)null, typeof(AgentForm), "agentNameTextBox"),
@@ -46,7 +62,7 @@ namespace HSMControlApplication.Tests
                         Button(form, "okButton").PerformClick();
                     });
                     Closed(form);
-                    Assert.True(RowsShow(console, o => o.Contains("new one")), kind.Item3.Name + " add: " + string.Join(",", console.Rows()) + "|DB " + string.Join(",", ((BackupSolutionEntities)new ObjectContextProvider().GetObjectContext()).Agent.Select(o => o.AgentName).ToList()) + string.Join("; ", console.Errors));
+                    Assert.True(RowsShow(console, o => o.Contains("new one")), kind.Item3.Name + " add: " + string.Join(",", console.Rows()) + string.Join("; ", console.Errors));
 
                     Select(console, "new one");
                     Click(console, "editButton1");
