@@ -34,7 +34,7 @@ namespace HSMControlApplication
         {
             okButton = new Button();
             cancelButton = new Button();
-            errorProvider = new ErrorProvider();
+            errorProvider = EntityFormLayout.ErrorProvider(this);
             var table = EntityFormLayout.Fields(this, "Agent", okButton, cancelButton);
             agentNameTextBox = EntityFormLayout.Row(table, "Name", new TextBox());
             hostUserNameTextBox = EntityFormLayout.Row(table, "Service user name", new TextBox());

@@ -23,7 +23,7 @@ namespace HSMControlApplication
         {
             okButton = new Button();
             cancelButton = new Button();
-            errorProvider = new ErrorProvider();
+            errorProvider = EntityFormLayout.ErrorProvider(this);
             var table = EntityFormLayout.Fields(this, "Agent pool", okButton, cancelButton);
             agentPoolNameTextBox = EntityFormLayout.Row(table, "Name", new TextBox());
             okButton.Click += okButton_Click;

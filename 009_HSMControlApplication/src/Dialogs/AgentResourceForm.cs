@@ -43,7 +43,7 @@ namespace HSMControlApplication
         {
             okButton = new Button();
             cancelButton = new Button();
-            errorProvider = new ErrorProvider();
+            errorProvider = EntityFormLayout.ErrorProvider(this);
             var table = EntityFormLayout.Fields(this, "Resource", okButton, cancelButton);
             agentResourceNameTextBox = EntityFormLayout.Row(table, "Name", new TextBox());
             addressTextBox = EntityFormLayout.Row(table, "Address", new TextBox());

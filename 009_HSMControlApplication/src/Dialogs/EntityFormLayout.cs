@@ -43,6 +43,17 @@ namespace HSMControlApplication
             return control;
         }
 
+        /// <summary>
+        /// The dialog's error marks: they don't blink (no timer left on the thread that showed the
+        /// dialog) and go with the dialog.
+        /// </summary>
+        public static ErrorProvider ErrorProvider(Form form)
+        {
+            var errorProvider = new ErrorProvider { BlinkStyle = ErrorBlinkStyle.NeverBlink };
+            form.FormClosed += (sender, e) => errorProvider.Dispose();
+            return errorProvider;
+        }
+
         /// <summary>Marks an empty required box; true when it holds text.</summary>
         public static bool Required(ErrorProvider errorProvider, TextBox textBox)
         {

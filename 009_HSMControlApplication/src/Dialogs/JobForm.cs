@@ -32,7 +32,7 @@ namespace HSMControlApplication
         {
             okButton = new Button();
             cancelButton = new Button();
-            errorProvider = new ErrorProvider();
+            errorProvider = EntityFormLayout.ErrorProvider(this);
             var table = EntityFormLayout.Fields(this, "Job", okButton, cancelButton);
             ClientSize = new System.Drawing.Size(580, 480);
             scheduleUnitControl = new ScheduleUnitControl { Dock = DockStyle.Fill };

@@ -41,7 +41,7 @@ namespace HSMControlApplication
         {
             okButton = new Button();
             cancelButton = new Button();
-            errorProvider = new ErrorProvider();
+            errorProvider = EntityFormLayout.ErrorProvider(this);
             var table = EntityFormLayout.Fields(this, "Tape", okButton, cancelButton);
             ClientSize = new System.Drawing.Size(380, 320);
             tapeNameTextBox = EntityFormLayout.Row(table, "Name", new TextBox());

@@ -25,7 +25,7 @@ namespace HSMControlApplication
         {
             okButton = new Button();
             cancelButton = new Button();
-            errorProvider = new ErrorProvider();
+            errorProvider = EntityFormLayout.ErrorProvider(this);
             var table = EntityFormLayout.Fields(this, "Tape pool", okButton, cancelButton);
             tapePoolNameTextBox = EntityFormLayout.Row(table, "Name", new TextBox());
             descriptionTextBox = EntityFormLayout.Row(table, "Description", new TextBox());
