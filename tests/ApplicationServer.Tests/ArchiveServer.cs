@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using ApplicationServer;
 using ApplicationServer.Controller;
@@ -172,6 +173,10 @@ namespace ApplicationServer.Tests
         public void Dispose()
         {
             Controller.Dispose();
+            // The controller's inbox thread stops at its next check; the data service stays up until it has,
+            // so that no call of that thread waits on a closed host.
+            ((Thread)typeof(MainController).GetField("_inboxConsumerThread", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(Controller))?.Join(TimeSpan.FromSeconds(30));
             Form.Dispose();
             _serviceProvider.Dispose();
         }
