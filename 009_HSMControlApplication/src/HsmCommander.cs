@@ -379,8 +379,9 @@ namespace HSMControlApplication
                     l.TextAlign = ContentAlignment.MiddleCenter;
                     ToolStripControlHost tsh = new ToolStripControlHost(l);
                     tsh.Dock = DockStyle.Fill;
-                    // Each prompt notification adds another status item; each one removes itself
-                    // once its action sees the Prompt list.
+                    // Each prompt notification adds another status item; each one removes and
+                    // disposes itself once its action sees the Prompt list (under Mono, an item
+                    // left to the finalizer disposes its label there and crashes the process).
                     statusStrip1.Items.Add(tsh);
                     // The label calls this action to check whether a pane is now showing the root
                     // Prompt list; if so, the status item is removed and true is returned. Invoke
@@ -410,7 +411,7 @@ namespace HSMControlApplication
                             // deeper into a prompt does not clear the alert.
                             if (list.Count == 1 && list[0].Obj.GetType() == typeof(Selections) && (Selections)list[0].Obj == Selections.Prompt)
                             {
-                                statusStrip1.Invoke(new Action(() => statusStrip1.Items.Remove(tsh)));
+                                statusStrip1.Invoke(new Action(() => { statusStrip1.Items.Remove(tsh); tsh.Dispose(); }));
                                 return true;
                             }
                         }
@@ -419,7 +420,7 @@ namespace HSMControlApplication
                             var list = tbTag2.GetList();
                             if (list.Count == 1 && list[0].Obj.GetType() == typeof(Selections) && (Selections)list[0].Obj == Selections.Prompt)
                             {
-                                statusStrip1.Invoke(new Action(() => statusStrip1.Items.Remove(tsh)));
+                                statusStrip1.Invoke(new Action(() => { statusStrip1.Items.Remove(tsh); tsh.Dispose(); }));
                                 return true;
                             }
                         }

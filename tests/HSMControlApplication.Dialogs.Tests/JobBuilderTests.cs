@@ -238,7 +238,7 @@ namespace HSMControlApplication.Tests
         internal static void Confirm<T>(Action<T> fill) where T : Form
         {
             T form = null;
-            Assert.True(ConsoleSession.WaitFor(() => (form = Application.OpenForms.OfType<T>().FirstOrDefault(o => o.Visible)) != null), typeof(T).Name + " not shown; open: " + string.Join(",", Application.OpenForms.Cast<Form>().Select(o => o.GetType().Name + o.Visible)));
+            Assert.True(ConsoleSession.WaitFor(() => (form = ConsoleSession.OpenForms().OfType<T>().FirstOrDefault(o => o.Visible)) != null), typeof(T).Name + " not shown; open: " + string.Join(",", ConsoleSession.OpenForms().Select(o => o.GetType().Name + o.Visible)));
             form.Invoke(new Action(() =>
             {
                 fill(form);

@@ -47,7 +47,7 @@ namespace HSMControlApplication.Tests
         private static void Find<T>(string text) where T : Control
         {
             SearchForm form = null;
-            Assert.True(ConsoleSession.WaitFor(() => (form = Application.OpenForms.OfType<SearchForm>().FirstOrDefault(o => o.Visible && ConsoleSession.Descendant<T>(o) != null)) != null), typeof(T).Name + " not shown");
+            Assert.True(ConsoleSession.WaitFor(() => (form = ConsoleSession.OpenForms().OfType<SearchForm>().FirstOrDefault(o => o.Visible && ConsoleSession.Descendant<T>(o) != null)) != null), typeof(T).Name + " not shown");
             form.Invoke(new Action(() =>
             {
                 ConsoleSession.Descendant<TextBox>(ConsoleSession.Descendant<T>(form)).Text = text;

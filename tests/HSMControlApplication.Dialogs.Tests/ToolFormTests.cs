@@ -35,14 +35,14 @@ namespace HSMControlApplication.Tests
                 console.Open("FileSystemJobs");
                 JobBuilderTests.Click(console, "runcontextMenuStrip1", "xmlToolStripMenuItem", "fileSystemJob1");
                 TapeInfoForm info = null;
-                Assert.True(ConsoleSession.WaitFor(() => (info = Application.OpenForms.OfType<TapeInfoForm>().FirstOrDefault()) != null));
+                Assert.True(ConsoleSession.WaitFor(() => (info = ConsoleSession.OpenForms().OfType<TapeInfoForm>().FirstOrDefault()) != null));
                 Assert.Contains("<FileSystemRequest />", (string)info.Invoke(new Func<string>(() => ConsoleSession.Field<TextBox>(info, "infoTextBox").Text)));
 
                 // a metadata added to the global list is saved on the server
                 console.On(f =>
                 {
                     typeof(HsmCommander).GetMethod("toolStripMenuItem6_DoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f, new object[] { null, EventArgs.Empty });
-                    var form = Application.OpenForms.OfType<GlobalMetadataForm>().Single();
+                    var form = ConsoleSession.OpenForms().OfType<GlobalMetadataForm>().Single();
                     ConsoleSession.Field<Button>(form, "addButton").PerformClick();
                     var grid = ConsoleSession.Field<DataGridView>(form, "metaDataGridView");
                     grid.Rows[0].Cells[0].Value = "Owner";

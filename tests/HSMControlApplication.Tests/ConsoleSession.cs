@@ -31,13 +31,13 @@ namespace HSMControlApplication.Tests
                 var answer = new System.Windows.Forms.Timer { Interval = 50 };
                 answer.Tick += (s, e) =>
                 {
-                    foreach (var login in Application.OpenForms.OfType<LoginForm>().ToList())
+                    foreach (var login in OpenForms().OfType<LoginForm>())
                     {
                         login.UserName = user;
                         login.Password = password;
                         login.DialogResult = DialogResult.OK;
                     }
-                    foreach (var error in Application.OpenForms.OfType<ErrorForm>().ToList())
+                    foreach (var error in OpenForms().OfType<ErrorForm>())
                     {
                         lock (Errors)
                             Errors.Add(error.SimpleText + ": " + error.detail);
@@ -137,6 +137,21 @@ namespace HSMControlApplication.Tests
                     return found;
             }
             return null;
+        }
+
+        /// <summary>The open forms of all threads, read while the console's dialog threads open and close theirs.</summary>
+        public static Form[] OpenForms()
+        {
+            while (true)
+            {
+                try
+                {
+                    return Application.OpenForms.Cast<Form>().ToArray();
+                }
+                catch (InvalidOperationException)
+                {
+                }
+            }
         }
 
         public static bool WaitFor(Func<bool> condition)
