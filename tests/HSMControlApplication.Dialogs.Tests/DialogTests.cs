@@ -175,14 +175,14 @@ namespace HSMControlApplication.Tests
         private static Form Dialog(Type type, Func<Form, bool> match = null, ConsoleSession console = null)
         {
             Form form = null;
-            Assert.True(ConsoleSession.WaitFor(() => (form = ConsoleSession.OpenForms().OfType<Form>()
+            Assert.True(ConsoleSession.WaitFor(() => (form = ConsoleSession.OpenForms()
                 .FirstOrDefault(o => type.IsInstanceOfType(o) && (match == null || match(o)) && o.IsHandleCreated && o.Visible)) != null), type.Name + " not shown " + (console == null ? "" : string.Join("; ", console.Errors)));
             return form;
         }
 
         private static void Closed(Form form)
         {
-            Assert.True(ConsoleSession.WaitFor(() => !ConsoleSession.OpenForms().OfType<Form>().Contains(form)), form.GetType().Name + " stays open");
+            Assert.True(ConsoleSession.WaitFor(() => !ConsoleSession.OpenForms().Contains(form)), form.GetType().Name + " stays open");
         }
 
         private static void OnDialog(Form form, Action action)
