@@ -14,9 +14,9 @@ using HostUtilities;
 namespace GALROVEL.FileSystemAgent
 {
     /// <summary>
-    /// The agent: creates the file systems named in its settings, serves each on its WCF address
-    /// and logs each in to the server's agent endpoint. The server knows each file system as an
-    /// agent of the same name, with that agent's service password.
+    /// The agent: for each agent in its settings, creates the file systems of its resources, serves
+    /// them as one file system named as the agent on its WCF address and logs it in to the server's
+    /// agent endpoint, with that agent's service password.
     /// </summary>
     public static class Program
     {
@@ -36,11 +36,13 @@ namespace GALROVEL.FileSystemAgent
             {
                 var callBacks = ServiceClientProvider.serviceClientInitiator(setting.Name, setting.Password,
                     serverAddress, new CallBacksClientProvider());
-                var fileSystem = FileSystemFactory.BuildFileSystem(setting.Name, null, callBacks,
-                    setting.FileSystemType, setting.BaseAddress, setting.UserName, setting.UserPassword,
-                    setting.WriteByMinOrMax, setting.LtfsIndexWritesPeriods,
-                    setting.Encoding.HasValue ? Encoding.GetEncoding(setting.Encoding.Value) : null);
-                serviceProvider.Service(setting.ServiceAddress, fileSystem,
+                var agent = new AgentFileSystem(setting.Name, callBacks);
+                foreach (var resource in setting.Resources ?? new FileSystemSetting[0])
+                    agent.AddResource(FileSystemFactory.BuildFileSystem(resource.Name, agent, callBacks,
+                        resource.FileSystemType, resource.BaseAddress, resource.UserName, resource.UserPassword,
+                        resource.WriteByMinOrMax, resource.LtfsIndexWritesPeriods,
+                        resource.Encoding.HasValue ? Encoding.GetEncoding(resource.Encoding.Value) : null));
+                serviceProvider.Service(setting.ServiceAddress, agent,
                     new AgentValidator(setting.Name, setting.Password), null);
                 try
                 {

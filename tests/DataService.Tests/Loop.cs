@@ -33,24 +33,35 @@ namespace DataService.Tests
         private readonly string _address;
         private readonly string _metadata;
 
-        public long AdminId { get; }
+        private static readonly string[] AdminRights = { "TapePool", "User" };
 
-        public Loop() : this(null)
+        public long AdminId { get; }
+        public DataToBusinessSynthesizer.DataToBusinessSynthesizer Synthesizer { get; }
+        public AuthorizationManager AuthorizationManager { get; }
+
+        public Loop() : this(null, true, AdminRights)
         {
         }
 
         /// <summary>A loop whose service listens at this address (a test fixture has one public constructor).</summary>
-        public static Loop At(string address) => new Loop(address);
+        public static Loop At(string address) => new Loop(address, true, AdminRights);
+
+        /// <summary>
+        /// The database, the synthesizer and the authorization manager, admin holding every right on these
+        /// service functions, and no host: the caller joins the server's other parts and hosts the data
+        /// service at this address as the builder does.
+        /// </summary>
+        public static Loop Unhosted(string address, params string[] rights) => new Loop(address, false, rights);
 
         /// <param name="address">The service's address; a free port on 127.0.0.1 when null.</param>
-        private Loop(string address)
+        private Loop(string address, bool host, string[] rights)
         {
             foreach (var file in new[] { "BackupSolution.db", "BackupSolution.db-wal", "BackupSolution.db-shm" })
                 File.Delete(file);
             BackupSolutionDatabase.CreateIfMissing(ServerConnection);
 
             var xml = (string)typeof(BackupServiceBuilder).GetField("PositionOfOrdering", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            var synthesizer = new DataToBusinessSynthesizer.DataToBusinessSynthesizer(
+            var synthesizer = Synthesizer = new DataToBusinessSynthesizer.DataToBusinessSynthesizer(
                 (DataToBusinessSynthesizerInvokingOrders)new XmlSerializer(typeof(DataToBusinessSynthesizerInvokingOrders)).Deserialize(new StringReader(xml)));
             // DataSecurityAware is one a process, bound to the first synthesizer: a new loop (a new server) drops it.
             var dataSecurityAware = typeof(BackupServiceBuilder).Assembly.GetType("BackupService.Managers.DataSecurityAware");
@@ -58,8 +69,8 @@ namespace DataService.Tests
             dataSecurityAware.GetMethod("createInstance").Invoke(null, new object[] { synthesizer });
             // The first users are written before the authorization manager takes part (no user holds a right
             // yet); DataSecurityAware encrypts their passwords on adding, as the server stores them.
-            AdminId = Seed(synthesizer);
-            var authorizationManager = new AuthorizationManager(synthesizer);
+            AdminId = Seed(synthesizer, rights);
+            var authorizationManager = AuthorizationManager = new AuthorizationManager(synthesizer);
 
             if ((_address = address) == null)
             {
@@ -68,11 +79,12 @@ namespace DataService.Tests
                 _address = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/DataService";
                 listener.Stop();
             }
-            // AgentManager cannot be built without a licence (it reads the licence's "Agents" value). The
-            // provider needs it only in AnotherFileSystemExpressionFilterer, for the one agent-directory
-            // listing query shape, which these tests do not send: it gets null.
-            _serviceProvider.Service(_address, new DataService(new DataServiceQueryManagerProvider(null, synthesizer, authorizationManager)),
-                new BackupServiceBuilder.BackupServiceUsernamePasswordValidator(), "", long.MaxValue, long.MaxValue);
+            // AgentManager reads the licence's "Agents" value. The provider needs it only in
+            // AnotherFileSystemExpressionFilterer, for the one agent-directory listing query shape,
+            // which the data-service tests do not send: it gets null.
+            if (host)
+                _serviceProvider.Service(_address, new DataService(new DataServiceQueryManagerProvider(null, synthesizer, authorizationManager)),
+                    new BackupServiceBuilder.BackupServiceUsernamePasswordValidator(), "", long.MaxValue, long.MaxValue);
             // Opening the host leaves an ambient transaction on this thread.
             System.Transactions.Transaction.Current = null;
 
@@ -90,16 +102,16 @@ namespace DataService.Tests
         }
 
         /// <summary>A client's context, connected through the data service as this user.</summary>
-        public BackupSolutionEntities Client(string user, string password = Password)
+        public BackupSolutionEntities Client(string user, string password = Password, string clientAddress = "http://127.0.0.1/Client")
         {
             return new BackupSolutionEntities(new EntityConnection("metadata=" + _metadata + ";provider=GALROVEL.ServiceDataProvider;provider connection string=\"Server="
-                + _address + ";User=" + user + ";Pass=" + password + ";ClientAddress=http://127.0.0.1/Client;CertificationSerial=\""));
+                + _address + ";User=" + user + ";Pass=" + password + ";ClientAddress=" + clientAddress + ";CertificationSerial=\""));
         }
 
         /// <summary>
-        /// Users admin (role with every right on TapePool and User) and guest (no role), and one tape pool of admin.
+        /// Users admin (role with every right on the given service functions) and guest (no role), and one tape pool of admin.
         /// </summary>
-        private static long Seed(DataToBusinessSynthesizer.DataToBusinessSynthesizer synthesizer)
+        private static long Seed(DataToBusinessSynthesizer.DataToBusinessSynthesizer synthesizer, string[] rights)
         {
             using (var context = new BackupSolutionEntities(new EntityConnection(ServerConnection), new ServiceUserIdentityProvider("admin")))
             {
@@ -111,7 +123,7 @@ namespace DataService.Tests
                 context.Role.AddObject(role);
                 context.SaveChanges();
                 context.User_Role.AddObject(new User_Role { UserId = admin.UserId, RoleId = role.RoleId });
-                foreach (var name in new[] { "TapePool", "User" })
+                foreach (var name in rights)
                 {
                     var function = new ServiceFunction { ServiceFunctionName = name };
                     context.ServiceFunction.AddObject(function);

@@ -63,26 +63,27 @@ namespace GALROVEL.FileSystemAgent.Tests {
             using (var serverHost = new ServiceProvider()) {
                 serverHost.Service(serverAddress, server, new AgentPasswordValidator(), null);
                 using (Program.Start(serverAddress, new[] { new FileSystemSetting {
-                    Name = "ftp1", Password = Password, FileSystemType = FileSystemType.DOTNETFX_WALKTHROUGH_FS_FTP,
-                    BaseAddress = _ftp.BaseAddress, UserName = "anonymous", UserPassword = "agent@", ServiceAddress = agentAddress } })) {
+                    Name = "ftp1", Password = Password, ServiceAddress = agentAddress, Resources = new[] { new FileSystemSetting {
+                    Name = "pub", FileSystemType = FileSystemType.DOTNETFX_WALKTHROUGH_FS_FTP,
+                    BaseAddress = _ftp.BaseAddress, UserName = "anonymous", UserPassword = "agent@" } } } })) {
                     Assert.Equal("ftp1", server.Name);
                     var agent = server.Agent;
-                    agent.CreateDirectory("ftp1/w/x", 0, null, null);
-                    FileSystemHelpers.WriteText(agent, "ftp1/w/x/over.txt", ActionOnExist.Cancel, "over wcf");
+                    agent.CreateDirectory("ftp1/pub/w/x", 0, null, null);
+                    FileSystemHelpers.WriteText(agent, "ftp1/pub/w/x/over.txt", ActionOnExist.Cancel, "over wcf");
                     Assert.Equal("over wcf", File.ReadAllText(Path.Combine(_ftp.Pub, "w", "x", "over.txt")));
                     // Read counts the bytes on the agent; the buffer is an in-parameter, so the
                     // bytes themselves do not travel back.
-                    long handle = agent.OpenFile("ftp1/w/x/over.txt", null, null, 0, ActionOnExist.Append, FileShare.Read, FileAccess.Read, null);
+                    long handle = agent.OpenFile("ftp1/pub/w/x/over.txt", null, null, 0, ActionOnExist.Append, FileShare.Read, FileAccess.Read, null);
                     Assert.Equal(8u, agent.Read(handle, new byte[64], 0, 64));
                     agent.Close(handle, false);
-                    var entries = FileSystemHelpers.List(agent, "ftp1", SearchOption.AllDirectories);
+                    var entries = FileSystemHelpers.List(agent, "ftp1/pub", SearchOption.AllDirectories);
                     var file = entries.OfType<file>().Single(f => f.name == "over.txt");
                     Assert.Equal("8", file.length);
                     Assert.Equal("x", file.Parent.name);
                     Assert.Equal("w", file.Parent.Parent.name);
 
                     // A missing file comes back as a fault; a wrong password is refused.
-                    Assert.ThrowsAny<FaultException>(() => agent.OpenFile("ftp1/w/missing.txt", null, null, 0, ActionOnExist.Append, FileShare.Read, FileAccess.Read, null));
+                    Assert.ThrowsAny<FaultException>(() => agent.OpenFile("ftp1/pub/w/missing.txt", null, null, 0, ActionOnExist.Append, FileShare.Read, FileAccess.Read, null));
                     var intruder = ServiceClientProvider.serviceClientInitiator<IFileSystemInterface>("ftp1", "wrong", agentAddress, new FileSystemServiceClientProvider());
                     Assert.ThrowsAny<FaultException>(() => intruder.GetName());
                     Assert.Equal("ftp1", agent.GetName());

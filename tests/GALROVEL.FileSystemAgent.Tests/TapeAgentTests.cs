@@ -55,25 +55,25 @@ namespace GALROVEL.FileSystemAgent.Tests {
             using (var serverHost = new ServiceProvider()) {
                 serverHost.Service(serverAddress, server, server, null);
                 using (Program.Start(serverAddress, new[] { new FileSystemSetting {
-                    Name = "tape1", Password = AgentTests.Password, FileSystemType = FileSystemType.LTFS,
-                    BaseAddress = @"\\.\Tape0;\\.\Changer0", ServiceAddress = agentAddress, WriteByMinOrMax = true } })) {
+                    Name = "tape1", Password = AgentTests.Password, ServiceAddress = agentAddress, Resources = new[] { new FileSystemSetting {
+                    Name = "drive", FileSystemType = FileSystemType.LTFS, BaseAddress = @"\\.\Tape0;\\.\Changer0", WriteByMinOrMax = true } } } })) {
                     var agent = server.Agent;
-                    var info = agent.Format("tape1/one", FileSystemType.LTFS, false, 0);
+                    var info = agent.Format("tape1/drive/one", FileSystemType.LTFS, false, 0);
                     Assert.Contains(info.TapeInfo, o => o.Partition == "b");
-                    Assert.Equal("one tape1", server.MountedAs);
-                    agent.CreateDirectory("tape1/one/d", 0, null, null);
-                    FileSystemHelpers.WriteText(agent, "tape1/one/d/a.txt", ActionOnExist.NotOverWrite, "over wcf");
-                    agent.UnMount("tape1/one");
+                    Assert.Equal("one tape1/drive", server.MountedAs);
+                    agent.CreateDirectory("tape1/drive/one/d", 0, null, null);
+                    FileSystemHelpers.WriteText(agent, "tape1/drive/one/d/a.txt", ActionOnExist.NotOverWrite, "over wcf");
+                    agent.UnMount("tape1/drive/one");
                     server.MountedAs = null;
 
-                    server.Answer = "tape1/one?barcode=TAPE01";
-                    agent.Mount("tape1/one", 0);
-                    Assert.Equal("one tape1", server.MountedAs);
-                    var file = FileSystemHelpers.List(agent, "tape1/one", SearchOption.AllDirectories).OfType<file>().Single();
+                    server.Answer = "tape1/drive/one?barcode=TAPE01";
+                    agent.Mount("tape1/drive/one", 0);
+                    Assert.Equal("one tape1/drive", server.MountedAs);
+                    var file = FileSystemHelpers.List(agent, "tape1/drive/one", SearchOption.AllDirectories).OfType<file>().Single();
                     Assert.Equal("a.txt", file.name);
                     Assert.Equal("d", file.Parent.name);
                     // Read counts the bytes on the agent; a tape reads whole blocks only.
-                    long handle = agent.OpenFile("tape1/one/d/a.txt", null, null, 0, ActionOnExist.Append, FileShare.Read, FileAccess.Read, null);
+                    long handle = agent.OpenFile("tape1/drive/one/d/a.txt", null, null, 0, ActionOnExist.Append, FileShare.Read, FileAccess.Read, null);
                     Assert.Equal(8u, agent.Read(handle, new byte[1 << 16], 0, 1 << 16));
                     agent.Close(handle, false);
                 }

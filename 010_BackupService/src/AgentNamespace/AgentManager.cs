@@ -316,14 +316,11 @@ namespace BackupService.AgentNamespace
         }
     }
 
-    /// <summary>
-    /// Only the binding and address reach the client, and endpointBehavior is not applied.
-    /// </summary>
     class FileSystemServiceClientProvider : IServiceClientProvider<GALROVEL.FileSystem.IFileSystemInterface>
     {
         public GALROVEL.FileSystem.IFileSystemInterface GetClient(Binding binding, EndpointAddress endpointAddress, IEndpointBehavior endpointBehavior)
         {
-            return new FileSystemClientBase(binding, endpointAddress);
+            return new FileSystemClientBase(binding, endpointAddress, endpointBehavior);
         }
     }
 }

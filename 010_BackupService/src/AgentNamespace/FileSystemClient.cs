@@ -17,8 +17,7 @@ namespace BackupService.AgentNamespace
     /// </summary>
     public class FileSystemClientBase : GALROVEL.FileSystem.IFileSystemInterface, IDisposable
     {
-        private readonly System.ServiceModel.Channels.Binding _binding;
-        private readonly EndpointAddress _endpointAddress;
+        private readonly ChannelFactory<IFileSystemInterface> _channelFactory;
         /// <summary>
         /// Replaced, never reset to null, once a call has marked it ended; callers that still hold
         /// the old proxy finish on it, and the last of them aborts it.
@@ -40,8 +39,7 @@ namespace BackupService.AgentNamespace
                     {
                         _channel = new ChannelProxy
                         {
-                            DataService = ChannelFactory<IFileSystemInterface>.CreateChannel(_binding,
-                                _endpointAddress)
+                            DataService = _channelFactory.CreateChannel()
                         };
                     }
 
@@ -52,8 +50,7 @@ namespace BackupService.AgentNamespace
                     {
                         _channel = new ChannelProxy
                         {
-                            DataService = ChannelFactory<IFileSystemInterface>.CreateChannel(_binding,
-                                _endpointAddress)
+                            DataService = _channelFactory.CreateChannel()
                         };
                     }
 
@@ -66,10 +63,12 @@ namespace BackupService.AgentNamespace
             }
         }
 
-        public FileSystemClientBase(System.ServiceModel.Channels.Binding binding, EndpointAddress endpointAddress)
+        public FileSystemClientBase(System.ServiceModel.Channels.Binding binding, EndpointAddress endpointAddress,
+            System.ServiceModel.Description.IEndpointBehavior endpointBehavior)
         {
-            _binding = binding;
-            _endpointAddress = endpointAddress;
+            _channelFactory = new ChannelFactory<IFileSystemInterface>(binding, endpointAddress);
+            // The behaviour puts the agent's credentials on each call.
+            _channelFactory.Endpoint.Behaviors.Add(endpointBehavior);
         }
 
         /// <summary>
@@ -335,8 +334,7 @@ namespace BackupService.AgentNamespace
         }
 
         /// <summary>
-        /// The entry found comes back through the out parameter of End, so fileSystemEntry is
-        /// assigned only when the call succeeds.
+        /// fileSystemEntry is assigned only when the call succeeds.
         /// </summary>
         public EnumerationResultHolder EnumerateFileSystemEntries(bool withParentium, long? handle,
             out object fileSystemEntry, string path, string searchPattern,
@@ -347,21 +345,12 @@ namespace BackupService.AgentNamespace
             var myChannel = Channel;
             try
             {
-                using (var semaphore = new SemaphoreSlim(0))
-                {
-                    var enumerateAsyncResult =
-                        myChannel.DataService.BeginEnumerateFileSystemEntries(
-                            withParentium, handle, path, searchPattern, userState, searchOption,
-                            selectByNotAccessedFrom, selectByModifiedAfterDateTime, selectByCreateAfterDateTime,
-                            selectByArchiveBit, level,
-                            AsyncCallback, semaphore);
-                    semaphore.Wait();
-                    var output = myChannel.DataService.EndEnumerateFileSystemEntries(
-                        out fileSystemEntry,
-                        enumerateAsyncResult);
-                    myChannel.dec(false);
-                    return output;
-                }
+                // Mono's WCF fails Begin/End calls with out parameters: the synchronous operation.
+                var output = myChannel.DataService.EnumerateFileSystemEntries(withParentium, handle,
+                    out fileSystemEntry, path, searchPattern, userState, searchOption, selectByNotAccessedFrom,
+                    selectByModifiedAfterDateTime, selectByCreateAfterDateTime, selectByArchiveBit, level);
+                myChannel.dec(false);
+                return output;
             }
 
             catch (FaultException<ExceptionDetail> ex)
@@ -554,24 +543,16 @@ namespace BackupService.AgentNamespace
         }
 
         /// <summary>
-        /// statusInfo is sent with the request and then overwritten from the reply by End.
+        /// statusInfo is sent with the request and then overwritten from the reply.
         /// </summary>
         public void CheckOperationStatus(long userState, ref StatusInfo statusInfo)
         {
             var myChannel = Channel;
             try
             {
-                using (var semaphore = new SemaphoreSlim(0))
-                {
-                    var checkOperationStatusAsyncResult = myChannel.DataService.BeginCheckOperationStatus(
-                        userState, ref statusInfo, AsyncCallback,
-                        semaphore);
-                    semaphore.Wait();
-                    myChannel.DataService.EndCheckOperationStatus(
-                        ref statusInfo,
-                        checkOperationStatusAsyncResult);
-                    myChannel.dec(false);
-                }
+                // Mono's WCF fails Begin/End calls with ref parameters: the synchronous operation.
+                myChannel.DataService.CheckOperationStatus(userState, ref statusInfo);
+                myChannel.dec(false);
             }
 
             catch (FaultException<ExceptionDetail> ex)

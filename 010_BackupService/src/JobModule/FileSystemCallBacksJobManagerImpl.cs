@@ -52,8 +52,8 @@ namespace BackupService.JobModule
             }
             catch (Exception ex)
             {
-                // ReSharper disable once NotResolvedInText
-                throw new FaultException<ExceptionDetail>(new ExceptionDetail(ex), "");
+                // The reason carries the message too: Mono's clients see only the reason.
+                throw new FaultException<ExceptionDetail>(new ExceptionDetail(ex), ex.Message);
             }
         }
 

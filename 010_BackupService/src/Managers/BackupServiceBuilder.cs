@@ -79,7 +79,7 @@ namespace BackupService.Managers
     <Entity entityName=""ScheduleUnit"">
       <BusinessObjectName name=""AuthorizationManager""/>
     </Entity>
-    <Entity entityName=""ScheduleUnitCalender"">
+    <Entity entityName=""ScheduleUnitCalendar"">
       <BusinessObjectName name=""AuthorizationManager""/>
     </Entity>
     <Entity entityName=""ScheduleUnitType"">
@@ -193,7 +193,7 @@ namespace BackupService.Managers
     <Entity entityName=""ScheduleUnit"">
       <BusinessObjectName name=""AuthorizationManager""/>
     </Entity>
-    <Entity entityName=""ScheduleUnitCalender"">
+    <Entity entityName=""ScheduleUnitCalendar"">
       <BusinessObjectName name=""AuthorizationManager""/>
     </Entity>
     <Entity entityName=""ScheduleUnitType"">
@@ -309,7 +309,7 @@ namespace BackupService.Managers
     <Entity entityName=""ScheduleUnit"">
       <BusinessObjectName name=""AuthorizationManager""/>
     </Entity>
-    <Entity entityName=""ScheduleUnitCalender"">
+    <Entity entityName=""ScheduleUnitCalendar"">
       <BusinessObjectName name=""AuthorizationManager""/>
     </Entity>
     <Entity entityName=""ScheduleUnitType"">
@@ -424,7 +424,7 @@ namespace BackupService.Managers
     <Entity entityName=""ScheduleUnit"">
       <BusinessObjectName name=""AuthorizationManager""/>
     </Entity>
-    <Entity entityName=""ScheduleUnitCalender"">
+    <Entity entityName=""ScheduleUnitCalendar"">
       <BusinessObjectName name=""AuthorizationManager""/>
     </Entity>
     <Entity entityName=""ScheduleUnitType"">
@@ -542,7 +542,7 @@ namespace BackupService.Managers
     <Entity entityName=""ScheduleUnit"">
       <BusinessObjectName name=""BackupServiceNotificator""/>
     </Entity>
-    <Entity entityName=""ScheduleUnitCalender"">
+    <Entity entityName=""ScheduleUnitCalendar"">
       <BusinessObjectName name=""BackupServiceNotificator""/>
     </Entity>
     <Entity entityName=""ScheduleUnitType"">
@@ -659,7 +659,7 @@ namespace BackupService.Managers
     <Entity entityName=""ScheduleUnit"">
       <BusinessObjectName name=""BackupServiceNotificator""/>
     </Entity>
-    <Entity entityName=""ScheduleUnitCalender"">
+    <Entity entityName=""ScheduleUnitCalendar"">
       <BusinessObjectName name=""BackupServiceNotificator""/>
     </Entity>
     <Entity entityName=""ScheduleUnitType"">
@@ -775,7 +775,7 @@ namespace BackupService.Managers
     <Entity entityName=""ScheduleUnit"">
       <BusinessObjectName name=""BackupServiceNotificator""/>
     </Entity>
-    <Entity entityName=""ScheduleUnitCalender"">
+    <Entity entityName=""ScheduleUnitCalendar"">
       <BusinessObjectName name=""BackupServiceNotificator""/>
     </Entity>
     <Entity entityName=""ScheduleUnitType"">
@@ -890,7 +890,7 @@ namespace BackupService.Managers
     <Entity entityName=""ScheduleUnit"">
       <BusinessObjectName name=""BackupServiceNotificator""/>
     </Entity>
-    <Entity entityName=""ScheduleUnitCalender"">
+    <Entity entityName=""ScheduleUnitCalendar"">
       <BusinessObjectName name=""BackupServiceNotificator""/>
     </Entity>
     <Entity entityName=""ScheduleUnitType"">

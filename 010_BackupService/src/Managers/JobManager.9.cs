@@ -159,10 +159,10 @@ namespace BackupService.Managers
             {
                 try
                 {
-                    // RequiresNew gives each run attempt its own ReadCommitted transaction, apart
-                    // from any ambient one. Returning early without Complete rolls back work done
-                    // inside the scope.
-                    using (TransactionScope transactionScope = new TransactionScope(TransactionScopeOption.RequiresNew, new TransactionOptions() { IsolationLevel = IsolationLevel.ReadCommitted }))
+                    // The attempt's contexts save each on their own, apart from any ambient
+                    // transaction: SQLite runs a transaction on one connection, and the writes of
+                    // several connections in one transaction lock each other out.
+                    using (TransactionScope transactionScope = new TransactionScope(TransactionScopeOption.Suppress, new TransactionOptions() { IsolationLevel = IsolationLevel.ReadCommitted }))
                     {
                         _chosen = releaseable;
                         using (BackupSolutionEntities entities = new BackupSolutionEntities(new EntityConnection(Settings.Default.connectionString)))

@@ -19,8 +19,9 @@ namespace GALROVEL.FileSystemAgent.Properties
     }
 
     /// <summary>
-    /// One served file system. Name is both its root and the agent name the server knows;
-    /// Password is that agent's service password. UserName/UserPassword open BaseAddress.
+    /// An agent: Name is the agent name the server knows, Password that agent's service password,
+    /// ServiceAddress where it is served; Resources are its own resources (its tape slots), each named
+    /// as the server's AgentResource, of a FileSystemType at BaseAddress, opened with UserName/UserPassword.
     /// </summary>
     public class FileSystemSetting
     {
@@ -34,5 +35,6 @@ namespace GALROVEL.FileSystemAgent.Properties
         public string ServiceAddress { get; set; }
         public bool WriteByMinOrMax { get; set; }
         public ulong LtfsIndexWritesPeriods { get; set; }
+        public FileSystemSetting[] Resources { get; set; }
     }
 }

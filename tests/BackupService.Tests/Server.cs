@@ -1,0 +1,204 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.ServiceModel.Description;
+using System.Threading;
+using BackupService.AgentNamespace;
+using BackupService.Data;
+using BackupService.Managers;
+using BackupSolutionSharedLib;
+using DataService.Tests;
+using GALROVEL.FileSystem;
+using GALROVEL.FileSystemAgent.Properties;
+using GALROVEL.FileSystemImplement;
+using GALROVEL.FileSystemImplement.Tests;
+using GALROVEL.LicenseUtillity;
+using HostUtilities;
+
+namespace BackupService.Tests
+{
+    /// <summary>
+    /// A licence for the tests behind the server's check: it answers the two caps read behind the check
+    /// ("Agents", "Clients") with the test's numbers and throws for everything else, so it never passes
+    /// the start check. The test puts it in LicenseManager's instance and takes it out again.
+    /// </summary>
+    sealed class TestLicence : ILicenseManager
+    {
+        private static readonly FieldInfo Instance = typeof(LicenseManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
+        private readonly Dictionary<string, string> _caps;
+
+        private TestLicence(int agents, int clients)
+        {
+            _caps = new Dictionary<string, string> { { "Agents", agents.ToString() }, { "Clients", clients.ToString() } };
+        }
+
+        public static void Install(int agents, int clients) => Instance.SetValue(null, new TestLicence(agents, clients));
+
+        public static void Remove() => Instance.SetValue(null, null);
+
+        public void Start(string nameOfApp) => throw new InvalidOperationException("test licence");
+
+        public string GetValue(string entryname) => _caps.TryGetValue(entryname, out var value) ? value : throw new InvalidOperationException("test licence");
+
+        public bool CheckDongle() => throw new InvalidOperationException("test licence");
+
+        public event EventHandler<DongleAndLicenseProblemEventArgs> ProblemObserved { add { } remove { } }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    /// <summary>
+    /// The server behind its licence check, its parts built and joined as BackupServiceBuilder does after
+    /// the check and hosted by the builder's own RunHostsAsNonDuplex on the addresses of its settings
+    /// (App.config); an agent (026) serving a tape slot on the tape stand-in, whose FTP folder (vsftpd) the
+    /// server adds; admin holding the rights on the rows the jobs use. The licence allows one agent. Its
+    /// drive1 has a changer and holds tape TAPE01 (barcode TAPE01); drive2 has none and holds TAPE02, so the
+    /// agent asks for it with a prompt that a client answers.
+    /// </summary>
+    public sealed class Server : IDisposable
+    {
+        public const string AgentPassword = "agent-secret";
+        public const string AgentAddress = "http://127.0.0.1:47333/agent1";
+        /// <summary>Where the tests' clients take the server's notifications.</summary>
+        public const string NotificationAddress = "http://127.0.0.1:47334/admin";
+        public static readonly string AgentManagerAddress = Setting("agentManagerService");
+
+        private static readonly string[] Rights =
+        {
+            "Agent", "AgentResource", "AgentResourceMetaData", "Tape", "FileSystemEntry", "Job", "FileSystemJob",
+            "RunningJobRequest", "SuccessFulJobRequest", "FailedJobRequest", "Prompt", "ScheduleUnit", "ScheduleUnitType",
+            "ScheduleUnitCalendar", "User",
+        };
+
+        private readonly string _tapes = Path.Combine(Path.GetTempPath(), "hsmtapes" + Guid.NewGuid().ToString("N"));
+        private readonly BackupServiceBuilder _builder;
+        private readonly ServiceProvider _agent;
+
+        public Loop Loop { get; }
+        public FtpServerFixture Ftp { get; } = new FtpServerFixture();
+        public AgentManager AgentManager { get; }
+        public List<Exception> Failures { get; } = new List<Exception>();
+
+        public Server()
+        {
+            TestLicence.Install(1, 5);
+            Directory.CreateDirectory(_tapes);
+            File.WriteAllText(Path.Combine(_tapes, "library.txt"), "transport 0\nslot 4096\nslot 4097\ndrive 256 TAPE01L4\ndrive 257 TAPE02L4\n");
+            Environment.SetEnvironmentVariable("TAPE_STANDIN_DIR", _tapes);
+            Format(@"\\.\Tape0", "TAPE01");
+            Format(@"\\.\Tape1", "TAPE02");
+
+            Loop = Loop.Unhosted(Setting("hostAddressOfNotificator"), Rights);
+            var notificator = new BackupServiceNotificator(Loop.Synthesizer, Loop.AuthorizationManager);
+            AgentManager = new AgentManager(Loop.Synthesizer, notificator);
+            var jobManager = new JobManager(AgentManager, new CommandAgentManager(), notificator, Loop.Synthesizer);
+            jobManager.Failed += (sender, e) => Failures.Add(e.Exception);
+            var scheduleManager = Activator.CreateInstance(typeof(JobManager).Assembly.GetType("BackupService.Managers.ScheduleManager"), jobManager, Loop.Synthesizer);
+            new Thread(jobManager.Start).Start();
+            _builder = (BackupServiceBuilder)FormatterServices.GetUninitializedObject(typeof(BackupServiceBuilder));
+            foreach (var part in new Dictionary<string, object>
+            {
+                { "_dataToBusinessSynthesizer", Loop.Synthesizer }, { "_authorizationManager", Loop.AuthorizationManager },
+                { "_backupServiceNotificator", notificator }, { "_agentManager", AgentManager }, { "_jobManager", jobManager },
+                { "_scheduleManager", scheduleManager },
+            })
+                typeof(BackupServiceBuilder).GetField(part.Key, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(_builder, part.Value);
+            _builder.RunHostsAsNonDuplex();
+
+            using (var client = Client())
+            {
+                foreach (var name in new[] { "agent1", "agent2" })
+                    client.Agent.AddObject(new Agent { AgentName = name, AgentServiceHostUserName = "", AgentServiceHostPassword = AgentPassword, UserId = Loop.AdminId, AgentMaximumActiveJobs = 2 });
+                client.SaveChanges();
+                long agentId = client.Agent.Single(o => o.AgentName == "agent1").AgentId;
+                client.AgentResource.AddObject(new AgentResource { AgentResourceName = "ftp1", AgentResourceAddressInProtocol = Ftp.BaseAddress, AgentResourceUsername = "anonymous", AgentResourcePassword = "agent@", ResourceType = 1, AgentId = agentId });
+                var drive = new AgentResource { AgentResourceName = "drive1", AgentResourceAddressInProtocol = @"\\.\Tape0;\\.\Changer0", AgentResourceUsername = "", AgentResourcePassword = "", ResourceType = 3, AgentId = agentId };
+                drive.AgentResourceMetaData.Add(new AgentResourceMetaData { MetadataName = "SupportingFormats", MetadataValue = ((int)FormatEnum.LTFS).ToString() });
+                client.AgentResource.AddObject(drive);
+                drive = new AgentResource { AgentResourceName = "drive2", AgentResourceAddressInProtocol = @"\\.\Tape1", AgentResourceUsername = "", AgentResourcePassword = "", ResourceType = 3, AgentId = agentId };
+                drive.AgentResourceMetaData.Add(new AgentResourceMetaData { MetadataName = "SupportingFormats", MetadataValue = ((int)FormatEnum.LTFS).ToString() });
+                client.AgentResource.AddObject(drive);
+                client.Tape.AddObject(new Tape { TapeName = "TAPE01", TapeBarcode = "TAPE01", TapeFormat = (int)FormatEnum.LTFS, TapeCapacity = 100, TapeRemaining = 100, UserId = Loop.AdminId });
+                client.Tape.AddObject(new Tape { TapeName = "TAPE02", TapeFormat = (int)FormatEnum.LTFS, TapeCapacity = 100, TapeRemaining = 100, UserId = Loop.AdminId });
+                client.SaveChanges();
+            }
+            _agent = GALROVEL.FileSystemAgent.Program.Start(AgentManagerAddress, new[] { new FileSystemSetting
+            {
+                Name = "agent1", Password = AgentPassword, ServiceAddress = AgentAddress, Resources = new[]
+                {
+                    new FileSystemSetting { Name = "drive1", FileSystemType = FileSystemType.LTFS, BaseAddress = @"\\.\Tape0;\\.\Changer0", WriteByMinOrMax = true },
+                    new FileSystemSetting { Name = "drive2", FileSystemType = FileSystemType.LTFS, BaseAddress = @"\\.\Tape1", WriteByMinOrMax = true },
+                }
+            } });
+        }
+
+        private static string Setting(string name)
+        {
+            var settings = typeof(BackupServiceBuilder).Assembly.GetType("BackupService.Properties.Settings");
+            return (string)settings.GetProperty(name).GetValue(settings.GetProperty("Default").GetValue(null));
+        }
+
+        /// <summary>admin's context through the data service, taking notifications at NotificationAddress.</summary>
+        public BackupSolutionEntities Client() => Loop.Client("admin", Loop.Password, NotificationAddress);
+
+        /// <summary>Formats the tape in the stand-in's drive as LTFS, named so.</summary>
+        private static void Format(string drive, string tape)
+        {
+            using (var slot = FileSystemFactory.BuildFileSystem("slot", null, new MountAnswer(), FileSystemType.LTFS, drive, null, null, true, 0, null))
+            {
+                slot.Format("slot/" + tape, FileSystemType.LTFS, false, 0);
+                slot.UnMount("slot/" + tape);
+            }
+        }
+
+        /// <summary>The server's call-backs as an agent of this name calls them.</summary>
+        public static IFileSystemCallBacks CallBacks(string agent)
+        {
+            return ServiceClientProvider.serviceClientInitiator(agent, AgentPassword, AgentManagerAddress, new CallBacksClientProvider());
+        }
+
+        public void Dispose()
+        {
+            _agent.Dispose();
+            _builder.Dispose();
+            Loop.Dispose();
+            Ftp.Dispose();
+            TestLicence.Remove();
+            Directory.Delete(_tapes, true);
+        }
+
+        /// <summary>Answers a slot's prompt for a tape: it is in the drive.</summary>
+        private class MountAnswer : IFileSystemCallBacks
+        {
+            public void Login(string name, string serviceAddress)
+            {
+            }
+
+            public void Mounted(string name, string path)
+            {
+            }
+
+            public PromptAnswer PromptNeeded(long userState, string promptMessage, string path)
+            {
+                return new PromptAnswer { PromptResult = PromptResult.Ok, Info = "" };
+            }
+        }
+
+        private class CallBacksClientProvider : IServiceClientProvider<IFileSystemCallBacks>
+        {
+            public IFileSystemCallBacks GetClient(Binding binding, EndpointAddress endpointAddress, IEndpointBehavior endpointBehavior)
+            {
+                var factory = new ChannelFactory<IFileSystemCallBacks>(binding, endpointAddress);
+                factory.Endpoint.Behaviors.Add(endpointBehavior);
+                return factory.CreateChannel();
+            }
+        }
+    }
+}

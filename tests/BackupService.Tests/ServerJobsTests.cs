@@ -1,0 +1,214 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.ServiceModel;
+using System.Threading;
+using BackupService.Data;
+using BackupSolutionSharedLib;
+using QueryManagerCacheAndNotification;
+using Xunit;
+
+namespace BackupService.Tests
+{
+    /// <summary>The server's jobs behind its licence check, through its own parts as the builder joins them.</summary>
+    public class ServerJobsTests : IClassFixture<Server>
+    {
+        private readonly Server _server;
+
+        public ServerJobsTests(Server server)
+        {
+            _server = server;
+        }
+
+        private static T WaitFor<T>(Func<T> value, int seconds = 60) where T : class
+        {
+            var deadline = DateTime.Now.AddSeconds(seconds);
+            for (T result; DateTime.Now < deadline; Thread.Sleep(500))
+                if ((result = value()) != null)
+                    return result;
+            throw new TimeoutException();
+        }
+
+        /// <summary>A copy job as the console saves one: the job and its FileSystemJob with the copy request.</summary>
+        private static FileSystemJob CopyJob(long owner, string from, string to)
+        {
+            var copy = new FileSystemRequestCopy { ExistanceAction = ExistanceActionEnum.ForceBackup, MetaDataLevel = -1 };
+            copy.CopyItem.Add(new CopyItem { from = from, to = new[] { to } });
+            var request = new StringWriter();
+            FileSystemRequest.serialize(request, new FileSystemRequest { Item = copy });
+            return new FileSystemJob
+            {
+                FileSystemJobName = "copy " + from, JobRequest = request.ToString(), JobCreationDate = DateTime.Now, PriorityInJob = 1,
+                Job = new Job { JobName = "copy " + from, JobPriority = 1, UserId = owner, IsActive = true }
+            };
+        }
+
+        /// <summary>Saves a copy job with a request to run it now; gives the FileSystemJob's key.</summary>
+        private long RunCopyJob(string from, string to)
+        {
+            using (var client = _server.Client())
+            {
+                var job = CopyJob(_server.Loop.AdminId, from, to);
+                client.RunningJobRequest.AddObject(new RunningJobRequest { FileSystemJob = job, ScheduledIn = DateTime.Now, Status = (int)RunningJobRequestStates.Waiting });
+                client.SaveChanges();
+                return job.FileSystemJobId;
+            }
+        }
+
+        /// <summary>The job's SuccessFulJobRequest once it has one; a FailedJobRequest fails the test with its reason.</summary>
+        private SuccessFulJobRequest Succeeded(BackupSolutionEntities client, long fileSystemJobId)
+        {
+            return WaitFor(() =>
+            {
+                var failed = client.FailedJobRequest.Where(o => o.FileSystemJobId == fileSystemJobId).ToArray();
+                Assert.True(failed.Length == 0, failed.Select(o => o.FailingReason).FirstOrDefault());
+                return client.SuccessFulJobRequest.Where(o => o.FileSystemJobId == fileSystemJobId).ToArray().FirstOrDefault();
+            }, 120);
+        }
+
+        private static void WriteOnFtp(Server server, string path, string text)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(server.Ftp.Pub, path)));
+            File.WriteAllText(Path.Combine(server.Ftp.Pub, path), text);
+        }
+
+        [Fact]
+        public void AgentLogsInAndASecondAgentIsRefusedAtTheCap()
+        {
+            using (var client = _server.Client())
+                WaitFor(() => client.Agent.Where(o => o.AgentName == "agent1" && o.IsOnline).ToArray().FirstOrDefault());
+            var refusal = Assert.Throws<FaultException<ExceptionDetail>>(() => Server.CallBacks("agent2").Login("agent2", Server.AgentAddress));
+            Assert.Equal("Maximum number Of Agents reached", refusal.Message);
+            using (var client = _server.Client())
+                Assert.False(client.Agent.Single(o => o.AgentName == "agent2").IsOnline);
+        }
+
+        [Fact]
+        public void TheAgentCapCountsOnlyNewNames()
+        {
+            Server.CallBacks("agent1").Login("agent1", Server.AgentAddress);
+            Assert.Single(_server.AgentManager.Agents);
+        }
+
+        [Fact]
+        public void CopyJobBacksAFileUpToTapeAndCataloguesIt()
+        {
+            WriteOnFtp(_server, "docs/a.txt", "to tape");
+            long id = RunCopyJob("backup://agent1/ftp1/docs/a.txt", "backup://agent1/drive1/TAPE01/docs/a.txt");
+            using (var client = _server.Client())
+            {
+                Succeeded(client, id);
+                var entry = client.FileSystemEntry.Single(o => o.FileSystemEntryName == "a.txt");
+                Assert.Equal(7, entry.Size);
+                Assert.Equal("docs", client.FileSystemEntry.Single(o => o.FileSystemEntryId == entry.ParentId).FileSystemEntryName);
+                Assert.Equal("TAPE01", client.Tape.Single(o => o.TapeId == entry.TapeId).TapeName);
+            }
+        }
+
+        [Fact]
+        public void ACopyOfAMissingFileFailsWithItsReason()
+        {
+            long id = RunCopyJob("backup://agent1/ftp1/docs/missing.txt", "backup://agent1/drive1/TAPE01/docs/missing.txt");
+            using (var client = _server.Client())
+            {
+                var failed = WaitFor(() => client.FailedJobRequest.Where(o => o.FileSystemJobId == id).ToArray().FirstOrDefault(), 120);
+                Assert.Contains("docs/missing.txt", failed.FailingReason);
+                Assert.False(client.FileSystemEntry.Any(o => o.FileSystemEntryName == "missing.txt"));
+            }
+        }
+
+        [Fact]
+        public void ScheduledJobRunsWhenDue()
+        {
+            WriteOnFtp(_server, "scheduled/b.txt", "on schedule");
+            var due = DateTime.Now.AddMinutes(1);
+            due = new DateTime(due.Year, due.Month, due.Day, due.Hour, due.Minute, 0);
+            // A run must start within its window (ScheduledIn to ScheduleOut): two minutes, inside one hour.
+            if (due.Minute > 57)
+                due = due.AddMinutes(60 - due.Minute);
+            long id;
+            using (var client = _server.Client())
+            {
+                var fileSystemJob = CopyJob(_server.Loop.AdminId, "backup://agent1/ftp1/scheduled/b.txt", "backup://agent1/drive1/TAPE01/scheduled/b.txt");
+                fileSystemJob.Job.IsActive = false;
+                var calendar = new ScheduleUnitCalendar { CalendarName = "Gregorian" };
+                ScheduleUnit parent = null;
+                foreach (var unit in new[] { Tuple.Create("Year", due.Year), Tuple.Create("Month", due.Month), Tuple.Create("Day In Month", due.Day), Tuple.Create("Hour", due.Hour), Tuple.Create("Minute", due.Minute) })
+                    client.ScheduleUnit.AddObject(parent = new ScheduleUnit
+                    {
+                        Job = fileSystemJob.Job, ScheduleUnitCalendar = calendar, ScheduleUnit2 = parent,
+                        ScheduleUnitType = new ScheduleUnitType { ScheduleUnitTypeName = unit.Item1 }, ScheduleUnitStart = unit.Item2, ScheduleUnitEnd = unit.Item1 == "Minute" ? unit.Item2 + 2 : unit.Item2
+                    });
+                client.FileSystemJob.AddObject(fileSystemJob);
+                client.SaveChanges();
+                id = fileSystemJob.FileSystemJobId;
+                // The schedule manager takes a job's schedule when the job is switched on.
+                fileSystemJob.Job.IsActive = true;
+                client.SaveChanges();
+            }
+            using (var client = _server.Client())
+            {
+                Assert.Equal(due, Succeeded(client, id).ScheduledIn);
+                Assert.True(client.FileSystemEntry.Any(o => o.FileSystemEntryName == "b.txt"));
+            }
+        }
+
+        /// <summary>What a client's notification listener receives: kind, entity set and key.</summary>
+        private class Received : BrinoDor.DataServiceNotificatorInterface
+        {
+            public readonly ConcurrentQueue<Tuple<string, string, KeyValuePair<string, object>[]>> Calls = new ConcurrentQueue<Tuple<string, string, KeyValuePair<string, object>[]>>();
+
+            public void onEntityAdded(KeyValuePair<string, object>[] key, string typeOfValue, string userUniqueIdentifier) => Calls.Enqueue(Tuple.Create("Added", typeOfValue, key));
+
+            public void onEntityDeleted(KeyValuePair<string, object>[] key, string typeOfValue, string userUniqueIdentifier) => Calls.Enqueue(Tuple.Create("Deleted", typeOfValue, key));
+
+            public void onEntityChanged(KeyValuePair<string, object>[] key, string typeOfValue, string userUniqueIdentifier) => Calls.Enqueue(Tuple.Create("Changed", typeOfValue, key));
+
+            public void onEntityMaterialized(KeyValuePair<string, object>[] key, string typeOfValue, string userUniqueIdentifier) => Calls.Enqueue(Tuple.Create("Materialized", typeOfValue, key));
+
+            public KeyValuePair<string, object>[] WaitFor(string kind, string type)
+            {
+                return ServerJobsTests.WaitFor(() => Calls.FirstOrDefault(o => o.Item1 == kind && o.Item2 == type)?.Item3);
+            }
+        }
+
+        [Fact]
+        public void ClientIsNotifiedOfTheServersChangeToARowItRead()
+        {
+            var received = new Received();
+            using (var notificator = new DataServiceNotificator("admin", DataService.Tests.Loop.Password, Server.NotificationAddress, ""))
+            using (var client = _server.Client())
+            {
+                notificator.Notified.Add(received);
+                long tapeId = client.Tape.Single(o => o.TapeName == "TAPE02").TapeId;
+                // The agent reports the tape mounted in its drive; the server records its place.
+                Server.CallBacks("agent1").Mounted("TAPE02", "agent1/drive2");
+                Assert.Equal(tapeId, Convert.ToInt64(received.WaitFor("Changed", "Tape").Single(o => o.Key == "TapeId").Value));
+            }
+        }
+
+        [Fact]
+        public void AgentsPromptReachesTheClientAndItsAnswerGoesBack()
+        {
+            WriteOnFtp(_server, "asked/c.txt", "after a prompt");
+            var received = new Received();
+            using (var notificator = new DataServiceNotificator("admin", DataService.Tests.Loop.Password, Server.NotificationAddress, ""))
+            using (var client = _server.Client())
+            {
+                notificator.Notified.Add(received);
+                client.Tape.Single(o => o.TapeName == "TAPE02");
+                long id = RunCopyJob("backup://agent1/ftp1/asked/c.txt", "backup://agent1/drive2/TAPE02/asked/c.txt");
+                long promptId = Convert.ToInt64(received.WaitFor("Added", "Prompt").Single(o => o.Key == "PromptId").Value);
+                var prompt = client.Prompt.Single(o => o.PromptId == promptId);
+                Assert.Equal("Please Mount TAPE02 in drive2", prompt.PromptMessage);
+                prompt.PromptAnswer = true;
+                client.SaveChanges();
+                Succeeded(client, id);
+                Assert.True(client.FileSystemEntry.Any(o => o.FileSystemEntryName == "c.txt" && o.Tape.TapeName == "TAPE02"));
+            }
+        }
+    }
+}
