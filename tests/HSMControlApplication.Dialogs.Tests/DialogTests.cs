@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -57,12 +58,23 @@ namespace HSMControlApplication.Tests
                     var form = Dialog(kind.Item3);
                     OnDialog(form, () => Button(form, "okButton").PerformClick());
                     Assert.True(OnDialog(form, () => form.Visible && form.DialogResult == DialogResult.None), kind.Item3.Name + " took an empty name");
-                    OnDialog(form, () =>
+                    // the error mark leaves the name box in its label's row
+                    Assert.Contains("Name", OnDialog(form, () =>
                     {
+                        var table = (TableLayoutPanel)Box(form, kind.Item4).Parent;
+                        return At(table, 0, table.GetPositionFromControl(Box(form, kind.Item4)).Row)?.Text;
+                    }));
+                    var typed = OnDialog(form, () =>
+                    {
+                        // each box as the user finds it, beside its label
+                        foreach (var box in Beside(form))
+                            box.Value.Text = box.Key + " typed";
                         Box(form, kind.Item4).Text = "new one";
                         if (form is AgentResourceForm)
                             Box(form, "addressTextBox").Text = "ftp://127.0.0.1/new";
+                        var texts = string.Join("; ", Beside(form).Select(o => o.Key + "=" + o.Value.Text));
                         Button(form, "okButton").PerformClick();
+                        return texts;
                     });
                     Closed(form);
                     Assert.True(RowsShow(console, o => o.Contains("new one")), kind.Item3.Name + " add: " + string.Join(",", console.Rows()) + string.Join("; ", console.Errors));
@@ -71,6 +83,7 @@ namespace HSMControlApplication.Tests
                     Click(console, "editButton1");
                     form = Dialog(kind.Item3);
                     Assert.Equal("new one", OnDialog(form, () => Box(form, kind.Item4).Text));
+                    Assert.Equal(typed, OnDialog(form, () => string.Join("; ", Beside(form).Select(o => o.Key + "=" + o.Value.Text))));
                     OnDialog(form, () =>
                     {
                         Box(form, kind.Item4).Text = "renamed";
@@ -198,6 +211,20 @@ namespace HSMControlApplication.Tests
         private static Button Button(Form form, string name)
         {
             return (Button)form.Controls.Find(name, true).Single();
+        }
+
+        /// <summary>The text boxes of an entity dialog's table, each by the label beside it.</summary>
+        private static IEnumerable<KeyValuePair<string, TextBox>> Beside(Form form)
+        {
+            var table = form.Controls.OfType<TableLayoutPanel>().Single();
+            return table.Controls.OfType<Label>().Select(o => new KeyValuePair<string, TextBox>(o.Text,
+                At(table, 1, table.GetPositionFromControl(o).Row) as TextBox)).Where(o => o.Value != null).ToArray();
+        }
+
+        /// <summary>The control laid out at the cell (Mono's GetControlFromPosition finds only controls placed at a cell).</summary>
+        private static Control At(TableLayoutPanel table, int column, int row)
+        {
+            return table.Controls.Cast<Control>().FirstOrDefault(o => table.GetPositionFromControl(o) == new TableLayoutPanelCellPosition(column, row));
         }
 
         private static TextBox Box(Form form, string name)
