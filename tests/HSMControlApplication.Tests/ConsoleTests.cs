@@ -78,7 +78,8 @@ namespace HSMControlApplication.Tests
             using (new ServerParts())
             using (var console = new ConsoleSession(ServerParts.User, "wrong"))
             {
-                Assert.False(console.IsOpen);
+                // the console may show before the Close() that follows its error message takes effect
+                Assert.True(ConsoleSession.WaitFor(() => !console.IsOpen), "the console stays open after a refused login");
                 Assert.Contains(console.Errors, o => o.StartsWith("login failed: ") && o.Contains("Authentication failed"));
             }
         }
