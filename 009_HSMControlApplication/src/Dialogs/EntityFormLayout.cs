@@ -37,8 +37,9 @@ namespace HSMControlApplication
 
         public static T Row<T>(TableLayoutPanel table, string label, T control) where T : Control
         {
-            // at their cells (a row holds a label and its field, or one control across both): under Mono an
-            // error mark's icon joins the table, and flowing controls would move on by its cell
+            // The label and the field go to their cells (a row holds a label and its field, or one control
+            // across both): under Mono an error mark's icon joins the table, and flowing controls would move
+            // on by its cell.
             var row = (table.Controls.Count + 1) / 2;
             table.Controls.Add(new Label { Text = label, AutoSize = true, Anchor = AnchorStyles.Left }, 0, row);
             control.Dock = DockStyle.Fill;
