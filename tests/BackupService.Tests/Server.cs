@@ -19,6 +19,7 @@ using GALROVEL.FileSystemImplement;
 using GALROVEL.FileSystemImplement.Tests;
 using GALROVEL.LicenseUtillity;
 using HostUtilities;
+using QueryManagerCacheAndNotification;
 
 namespace BackupService.Tests
 {
@@ -80,11 +81,14 @@ namespace BackupService.Tests
         private readonly string _tapes = Path.Combine(Path.GetTempPath(), "hsmtapes" + Guid.NewGuid().ToString("N"));
         private readonly BackupServiceBuilder _builder;
         private readonly ServiceProvider _agent;
+        private readonly DataServiceNotificator _notificator;
 
         public Loop Loop { get; }
         public FtpServerFixture Ftp { get; } = new FtpServerFixture();
         public AgentManager AgentManager { get; }
         public List<Exception> Failures { get; } = new List<Exception>();
+        /// <summary>What admin's notification listener receives; it listens for the fixture's life, so the server keeps admin's session.</summary>
+        public Notifications Notified { get; } = new Notifications();
 
         public Server()
         {
@@ -111,6 +115,8 @@ namespace BackupService.Tests
             })
                 typeof(BackupServiceBuilder).GetField(part.Key, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(_builder, part.Value);
             _builder.RunHostsAsNonDuplex();
+            _notificator = new DataServiceNotificator("admin", Loop.Password, NotificationAddress, "");
+            _notificator.Notified.Add(Notified);
 
             using (var client = Client())
             {
@@ -167,11 +173,45 @@ namespace BackupService.Tests
         public void Dispose()
         {
             _agent.Dispose();
+            _notificator.Dispose();
             _builder.Dispose();
             Loop.Dispose();
             Ftp.Dispose();
             TestLicence.Remove();
             Directory.Delete(_tapes, true);
+        }
+
+        /// <summary>A client's notifications, as its listener passes them on: kind, entity set and key.</summary>
+        public class Notifications : BrinoDor.DataServiceNotificatorInterface
+        {
+            private readonly List<Tuple<string, string, KeyValuePair<string, object>[]>> _calls = new List<Tuple<string, string, KeyValuePair<string, object>[]>>();
+
+            private void Add(string kind, string type, KeyValuePair<string, object>[] key)
+            {
+                lock (_calls)
+                    _calls.Add(Tuple.Create(kind, type, key));
+            }
+
+            public void onEntityAdded(KeyValuePair<string, object>[] key, string typeOfValue, string userUniqueIdentifier) => Add("Added", typeOfValue, key);
+
+            public void onEntityDeleted(KeyValuePair<string, object>[] key, string typeOfValue, string userUniqueIdentifier) => Add("Deleted", typeOfValue, key);
+
+            public void onEntityChanged(KeyValuePair<string, object>[] key, string typeOfValue, string userUniqueIdentifier) => Add("Changed", typeOfValue, key);
+
+            public void onEntityMaterialized(KeyValuePair<string, object>[] key, string typeOfValue, string userUniqueIdentifier) => Add("Materialized", typeOfValue, key);
+
+            public void Clear()
+            {
+                lock (_calls)
+                    _calls.Clear();
+            }
+
+            /// <summary>The key value of the first notification of this kind on this entity set, null while there is none.</summary>
+            public object Key(string kind, string type, string keyName)
+            {
+                lock (_calls)
+                    return _calls.Where(o => o.Item1 == kind && o.Item2 == type).Select(o => o.Item3.Single(k => k.Key == keyName).Value).FirstOrDefault();
+            }
         }
 
         /// <summary>Answers a slot's prompt for a tape: it is in the drive.</summary>

@@ -1,14 +1,10 @@
 using System;
-using System.Collections.Concurrent;
-using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.ServiceModel;
 using System.Threading;
 using BackupService.Data;
 using BackupSolutionSharedLib;
-using QueryManagerCacheAndNotification;
 using Xunit;
 
 namespace BackupService.Tests
@@ -156,37 +152,16 @@ namespace BackupService.Tests
             }
         }
 
-        /// <summary>What a client's notification listener receives: kind, entity set and key.</summary>
-        private class Received : BrinoDor.DataServiceNotificatorInterface
-        {
-            public readonly ConcurrentQueue<Tuple<string, string, KeyValuePair<string, object>[]>> Calls = new ConcurrentQueue<Tuple<string, string, KeyValuePair<string, object>[]>>();
-
-            public void onEntityAdded(KeyValuePair<string, object>[] key, string typeOfValue, string userUniqueIdentifier) => Calls.Enqueue(Tuple.Create("Added", typeOfValue, key));
-
-            public void onEntityDeleted(KeyValuePair<string, object>[] key, string typeOfValue, string userUniqueIdentifier) => Calls.Enqueue(Tuple.Create("Deleted", typeOfValue, key));
-
-            public void onEntityChanged(KeyValuePair<string, object>[] key, string typeOfValue, string userUniqueIdentifier) => Calls.Enqueue(Tuple.Create("Changed", typeOfValue, key));
-
-            public void onEntityMaterialized(KeyValuePair<string, object>[] key, string typeOfValue, string userUniqueIdentifier) => Calls.Enqueue(Tuple.Create("Materialized", typeOfValue, key));
-
-            public KeyValuePair<string, object>[] WaitFor(string kind, string type)
-            {
-                return ServerJobsTests.WaitFor(() => Calls.FirstOrDefault(o => o.Item1 == kind && o.Item2 == type)?.Item3);
-            }
-        }
-
         [Fact]
         public void ClientIsNotifiedOfTheServersChangeToARowItRead()
         {
-            var received = new Received();
-            using (var notificator = new DataServiceNotificator("admin", DataService.Tests.Loop.Password, Server.NotificationAddress, ""))
             using (var client = _server.Client())
             {
-                notificator.Notified.Add(received);
                 long tapeId = client.Tape.Single(o => o.TapeName == "TAPE02").TapeId;
+                _server.Notified.Clear();
                 // The agent reports the tape mounted in its drive; the server records its place.
                 Server.CallBacks("agent1").Mounted("TAPE02", "agent1/drive2");
-                Assert.Equal(tapeId, Convert.ToInt64(received.WaitFor("Changed", "Tape").Single(o => o.Key == "TapeId").Value));
+                Assert.Equal(tapeId, Convert.ToInt64(WaitFor(() => _server.Notified.Key("Changed", "Tape", "TapeId"))));
             }
         }
 
@@ -194,14 +169,11 @@ namespace BackupService.Tests
         public void AgentsPromptReachesTheClientAndItsAnswerGoesBack()
         {
             WriteOnFtp(_server, "asked/c.txt", "after a prompt");
-            var received = new Received();
-            using (var notificator = new DataServiceNotificator("admin", DataService.Tests.Loop.Password, Server.NotificationAddress, ""))
+            _server.Notified.Clear();
+            long id = RunCopyJob("backup://agent1/ftp1/asked/c.txt", "backup://agent1/drive2/TAPE02/asked/c.txt");
             using (var client = _server.Client())
             {
-                notificator.Notified.Add(received);
-                client.Tape.Single(o => o.TapeName == "TAPE02");
-                long id = RunCopyJob("backup://agent1/ftp1/asked/c.txt", "backup://agent1/drive2/TAPE02/asked/c.txt");
-                long promptId = Convert.ToInt64(received.WaitFor("Added", "Prompt").Single(o => o.Key == "PromptId").Value);
+                long promptId = Convert.ToInt64(WaitFor(() => _server.Notified.Key("Added", "Prompt", "PromptId")));
                 var prompt = client.Prompt.Single(o => o.PromptId == promptId);
                 Assert.Equal("Please Mount TAPE02 in drive2", prompt.PromptMessage);
                 prompt.PromptAnswer = true;
