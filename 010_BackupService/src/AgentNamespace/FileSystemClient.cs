@@ -72,8 +72,8 @@ namespace BackupService.AgentNamespace
         }
 
         /// <summary>
-        /// All remote calls below follow the same pattern: begin the call with a semaphore as
-        /// state, block until the callback releases it, then call End on the same proxy. A
+        /// All remote calls below follow the same pattern: the synchronous operation on the proxy
+        /// (under Mono an End call after its completion callback could wait forever). A
         /// FaultException carries a server-side error, so the channel is still usable and is
         /// released without ending it. Any other exception marks the channel ended, so the next
         /// caller rebuilds it.
@@ -83,22 +83,9 @@ namespace BackupService.AgentNamespace
             var myChannel = Channel;
             try
             {
-                // The semaphore starts at zero, so Wait returns only after the completion callback
-                // has released it once. If the callback never runs, the caller blocks with no
-                // timeout.
-                using (var semaphore = new SemaphoreSlim(0))
-                {
-                    var readAsyncResult = myChannel.DataService.BeginRead(
-                        streamHandle, array, offset, count,
-                        AsyncCallback, semaphore);
-                    // End is called only after completion. End rethrows any failure of the call,
-                    // which is what sends control to the catch blocks.
-                    semaphore.Wait();
-                    var output = myChannel.DataService.EndRead(
-                        readAsyncResult);
-                    myChannel.dec(false);
-                    return output;
-                }
+                var output = myChannel.DataService.Read(streamHandle, array, offset, count);
+                myChannel.dec(false);
+                return output;
             }
 
             catch (FaultException<ExceptionDetail> ex)
@@ -114,33 +101,15 @@ namespace BackupService.AgentNamespace
             }
         }
 
-        /// <summary>
-        /// Runs when the call completes, which may be on a thread of the channel. The semaphore
-        /// arrives as the async state passed to Begin.
-        /// </summary>
-        private void AsyncCallback(IAsyncResult ar)
-        {
-            var semaphoreSlim =
-                (SemaphoreSlim)ar.AsyncState;
-            semaphoreSlim.Release();
-        }
 
         public uint Write(long streamHandle, byte[] array, uint offset, uint count)
         {
             var myChannel = Channel;
             try
             {
-                using (var semaphore = new SemaphoreSlim(0))
-                {
-                    var writeAsyncResult = myChannel.DataService.BeginWrite(
-                        streamHandle, array, offset, count,
-                        AsyncCallback, semaphore);
-                    semaphore.Wait();
-                    var output = myChannel.DataService.EndWrite(
-                        writeAsyncResult);
-                    myChannel.dec(false);
-                    return output;
-                }
+                var output = myChannel.DataService.Write(streamHandle, array, offset, count);
+                myChannel.dec(false);
+                return output;
             }
 
             catch (FaultException<ExceptionDetail> ex)
@@ -161,17 +130,9 @@ namespace BackupService.AgentNamespace
             var myChannel = Channel;
             try
             {
-                using (var semaphore = new SemaphoreSlim(0))
-                {
-                    var openFileAsyncResult = myChannel.DataService.BeginOpenFile(
-                        path, startIndex, endIndex, userState, fileMode, fileShare, fileAccess, metaData, AsyncCallback,
-                        semaphore);
-                    semaphore.Wait();
-                    var output = myChannel.DataService.EndOpenFile(
-                        openFileAsyncResult);
-                    myChannel.dec(false);
-                    return output;
-                }
+                var output = myChannel.DataService.OpenFile(path, startIndex, endIndex, userState, fileMode, fileShare, fileAccess, metaData);
+                myChannel.dec(false);
+                return output;
             }
 
             catch (FaultException<ExceptionDetail> ex)
@@ -191,17 +152,9 @@ namespace BackupService.AgentNamespace
             var myChannel = Channel;
             try
             {
-                using (var semaphore = new SemaphoreSlim(0))
-                {
-                    var existsAsyncResult = myChannel.DataService.BeginExists(
-                        path, directoryOrFile, AsyncCallback,
-                        semaphore);
-                    semaphore.Wait();
-                    var output = myChannel.DataService.EndExists(
-                        existsAsyncResult);
-                    myChannel.dec(false);
-                    return output;
-                }
+                var output = myChannel.DataService.Exists(path, directoryOrFile);
+                myChannel.dec(false);
+                return output;
             }
 
             catch (FaultException<ExceptionDetail> ex)
@@ -221,16 +174,8 @@ namespace BackupService.AgentNamespace
             var myChannel = Channel;
             try
             {
-                using (var semaphore = new SemaphoreSlim(0))
-                {
-                    var closeAsyncResult = myChannel.DataService.BeginClose(
-                        streamHandle, deleteOnClose, AsyncCallback,
-                        semaphore);
-                    semaphore.Wait();
-                    myChannel.DataService.EndClose(
-                        closeAsyncResult);
-                    myChannel.dec(false);
-                }
+                myChannel.DataService.Close(streamHandle, deleteOnClose);
+                myChannel.dec(false);
             }
 
             catch (FaultException<ExceptionDetail> ex)
@@ -250,17 +195,9 @@ namespace BackupService.AgentNamespace
             var myChannel = Channel;
             try
             {
-                using (var semaphore = new SemaphoreSlim(0))
-                {
-                    var createDirAsyncResult = myChannel.DataService.BeginCreateDirectory(
-                        path, userState, config, metaData, AsyncCallback,
-                        semaphore);
-                    semaphore.Wait();
-                    var output = myChannel.DataService.EndCreateDirectory(
-                        createDirAsyncResult);
-                    myChannel.dec(false);
-                    return output;
-                }
+                var output = myChannel.DataService.CreateDirectory(path, userState, config, metaData);
+                myChannel.dec(false);
+                return output;
             }
 
             catch (FaultException<ExceptionDetail> ex)
@@ -280,18 +217,9 @@ namespace BackupService.AgentNamespace
             var myChannel = Channel;
             try
             {
-                using (var semaphore = new SemaphoreSlim(0))
-                {
-                    var getRemainingBytesAsyncResult =
-                        myChannel.DataService.BeginGetRemainingBytes(
-                            path, AsyncCallback,
-                            semaphore);
-                    semaphore.Wait();
-                    var output = myChannel.DataService.EndGetRemainingBytes(
-                        getRemainingBytesAsyncResult);
-                    myChannel.dec(false);
-                    return output;
-                }
+                var output = myChannel.DataService.GetRemainingBytes(path);
+                myChannel.dec(false);
+                return output;
             }
 
             catch (FaultException<ExceptionDetail> ex)
@@ -370,17 +298,9 @@ namespace BackupService.AgentNamespace
             var myChannel = Channel;
             try
             {
-                using (var semaphore = new SemaphoreSlim(0))
-                {
-                    var getSizeAsyncResult = myChannel.DataService.BeginGetSize(
-                        path, AsyncCallback,
-                        semaphore);
-                    semaphore.Wait();
-                    var output = myChannel.DataService.EndGetSize(
-                        getSizeAsyncResult);
-                    myChannel.dec(false);
-                    return output;
-                }
+                var output = myChannel.DataService.GetSize(path);
+                myChannel.dec(false);
+                return output;
             }
 
             catch (FaultException<ExceptionDetail> ex)
@@ -399,17 +319,9 @@ namespace BackupService.AgentNamespace
             var myChannel = Channel;
             try
             {
-                using (var semaphore = new SemaphoreSlim(0))
-                {
-                    var getSizeAsyncResult = myChannel.DataService.BeginGetName(
-                        AsyncCallback,
-                        semaphore);
-                    semaphore.Wait();
-                    var output = myChannel.DataService.EndGetName(
-                        getSizeAsyncResult);
-                    myChannel.dec(false);
-                    return output;
-                }
+                var output = myChannel.DataService.GetName();
+                myChannel.dec(false);
+                return output;
             }
 
             catch (FaultException<ExceptionDetail> ex)
@@ -429,16 +341,8 @@ namespace BackupService.AgentNamespace
             var myChannel = Channel;
             try
             {
-                using (var semaphore = new SemaphoreSlim(0))
-                {
-                    var mountAsyncResult = myChannel.DataService.BeginMount(
-                        path, userState, AsyncCallback,
-                        semaphore);
-                    semaphore.Wait();
-                    myChannel.DataService.EndMount(
-                        mountAsyncResult);
-                    myChannel.dec(false);
-                }
+                myChannel.DataService.Mount(path, userState);
+                myChannel.dec(false);
             }
 
             catch (FaultException<ExceptionDetail> ex)
@@ -458,16 +362,8 @@ namespace BackupService.AgentNamespace
             var myChannel = Channel;
             try
             {
-                using (var semaphore = new SemaphoreSlim(0))
-                {
-                    var unMountAsyncResult = myChannel.DataService.BeginUnMount(
-                        path, AsyncCallback,
-                        semaphore);
-                    semaphore.Wait();
-                    myChannel.DataService.EndUnMount(
-                        unMountAsyncResult);
-                    myChannel.dec(false);
-                }
+                myChannel.DataService.UnMount(path);
+                myChannel.dec(false);
             }
 
             catch (FaultException<ExceptionDetail> ex)
@@ -488,17 +384,9 @@ namespace BackupService.AgentNamespace
             var myChannel = Channel;
             try
             {
-                using (var semaphore = new SemaphoreSlim(0))
-                {
-                    var copyAsyncResult = myChannel.DataService.BeginCopy(
-                        copyRequestUnits, actionOnExist, userState, startOfFile, endOfFile, metadataLevel, AsyncCallback,
-                        semaphore);
-                    semaphore.Wait();
-                    var output = myChannel.DataService.EndCopy(
-                        copyAsyncResult);
-                    myChannel.dec(false);
-                    return output;
-                }
+                var output = myChannel.DataService.Copy(copyRequestUnits, actionOnExist, userState, startOfFile, endOfFile, metadataLevel);
+                myChannel.dec(false);
+                return output;
             }
 
             catch (FaultException<ExceptionDetail> ex)
@@ -518,16 +406,8 @@ namespace BackupService.AgentNamespace
             var myChannel = Channel;
             try
             {
-                using (var semaphore = new SemaphoreSlim(0))
-                {
-                    var deleteAsyncResult = myChannel.DataService.BeginDelete(
-                        path, userState, AsyncCallback,
-                        semaphore);
-                    semaphore.Wait();
-                    myChannel.DataService.EndDelete(
-                        deleteAsyncResult);
-                    myChannel.dec(false);
-                }
+                myChannel.DataService.Delete(path, userState);
+                myChannel.dec(false);
             }
 
             catch (FaultException<ExceptionDetail> ex)
@@ -573,17 +453,9 @@ namespace BackupService.AgentNamespace
             var myChannel = Channel;
             try
             {
-                using (var semaphore = new SemaphoreSlim(0))
-                {
-                    var formatAsyncResult = myChannel.DataService.BeginFormat(
-                        path, fileSystemType, enableCompression, userState, AsyncCallback,
-                        semaphore);
-                    semaphore.Wait();
-                    var output = myChannel.DataService.EndFormat(
-                        formatAsyncResult);
-                    myChannel.dec(false);
-                    return output;
-                }
+                var output = myChannel.DataService.Format(path, fileSystemType, enableCompression, userState);
+                myChannel.dec(false);
+                return output;
             }
 
             catch (FaultException<ExceptionDetail> ex)
@@ -618,16 +490,9 @@ namespace BackupService.AgentNamespace
             var myChannel = Channel;
             try
             {
-                using (var semaphore = new SemaphoreSlim(0))
-                {
-                    var openTicketAsyncResult = myChannel.DataService.BeginOpenTicket(path, AsyncCallback, semaphore);
-
-                    semaphore.Wait();
-                    var output =
-                        myChannel.DataService.EndOpenTicket(openTicketAsyncResult);
-                    myChannel.dec(false);
-                    return output;
-                }
+                var output = myChannel.DataService.OpenTicket(path);
+                myChannel.dec(false);
+                return output;
             }
 
             catch (FaultException<ExceptionDetail> ex)
@@ -647,16 +512,8 @@ namespace BackupService.AgentNamespace
             var myChannel = Channel;
             try
             {
-                using (var semaphore = new SemaphoreSlim(0))
-                {
-                    var closeTicketAsyncResult =
-                        myChannel.DataService.BeginCloseTicket(path, ticket, AsyncCallback, semaphore);
-
-                    semaphore.Wait();
-                    myChannel.DataService.EndCloseTicket(closeTicketAsyncResult);
-                    myChannel.dec(false);
-
-                }
+                myChannel.DataService.CloseTicket(path, ticket);
+                myChannel.dec(false);
             }
 
             catch (FaultException<ExceptionDetail> ex)
@@ -691,17 +548,9 @@ namespace BackupService.AgentNamespace
             var myChannel = Channel;
             try
             {
-                using (var semaphore = new SemaphoreSlim(0))
-                {
-                    var getCountOfActiveOperationAsyncResult = myChannel.DataService.BeginGetCountOfActiveOperation(
-                        path, AsyncCallback,
-                        semaphore);
-                    semaphore.Wait();
-                    var output =
-                        myChannel.DataService.EndGetCountOfActiveOperation(getCountOfActiveOperationAsyncResult);
-                    myChannel.dec(false);
-                    return output;
-                }
+                var output = myChannel.DataService.GetCountOfActiveOperation(path);
+                myChannel.dec(false);
+                return output;
             }
 
             catch (FaultException<ExceptionDetail> ex)
@@ -736,17 +585,9 @@ namespace BackupService.AgentNamespace
             var myChannel = Channel;
             try
             {
-                using (var semaphore = new SemaphoreSlim(0))
-                {
-                    var moveAsyncResult = myChannel.DataService.BeginMove(
-                        oldPath, newPath, overwrite, userState, AsyncCallback,
-                        semaphore);
-                    semaphore.Wait();
-                    var output = myChannel.DataService.EndMove(
-                        moveAsyncResult);
-                    myChannel.dec(false);
-                    return output;
-                }
+                var output = myChannel.DataService.Move(oldPath, newPath, overwrite, userState);
+                myChannel.dec(false);
+                return output;
             }
 
             catch (FaultException<ExceptionDetail> ex)
