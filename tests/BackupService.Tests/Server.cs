@@ -69,7 +69,7 @@ namespace BackupService.Tests
         public const string AgentAddress = "http://127.0.0.1:47333/agent1";
         /// <summary>Where the tests' clients take the server's notifications.</summary>
         public const string NotificationAddress = "http://127.0.0.1:47334/admin";
-        public static readonly string AgentManagerAddress = Setting("agentManagerService");
+        public static readonly string AgentManagerAddress = Loop.Setting("agentManagerService");
 
         private static readonly string[] Rights =
         {
@@ -86,7 +86,6 @@ namespace BackupService.Tests
         public Loop Loop { get; }
         public FtpServerFixture Ftp { get; } = new FtpServerFixture();
         public AgentManager AgentManager { get; }
-        public List<Exception> Failures { get; } = new List<Exception>();
         /// <summary>What admin's notification listener receives; it listens for the fixture's life, so the server keeps admin's session.</summary>
         public Notifications Notified { get; } = new Notifications();
 
@@ -99,11 +98,10 @@ namespace BackupService.Tests
             Format(@"\\.\Tape0", "TAPE01");
             Format(@"\\.\Tape1", "TAPE02");
 
-            Loop = Loop.Unhosted(Setting("hostAddressOfNotificator"), Rights);
+            Loop = Loop.Unhosted(Loop.Setting("hostAddressOfNotificator"), Rights);
             var notificator = new BackupServiceNotificator(Loop.Synthesizer, Loop.AuthorizationManager);
             AgentManager = new AgentManager(Loop.Synthesizer, notificator);
             var jobManager = new JobManager(AgentManager, new CommandAgentManager(), notificator, Loop.Synthesizer);
-            jobManager.Failed += (sender, e) => Failures.Add(e.Exception);
             var scheduleManager = Activator.CreateInstance(typeof(JobManager).Assembly.GetType("BackupService.Managers.ScheduleManager"), jobManager, Loop.Synthesizer);
             new Thread(jobManager.Start).Start();
             _builder = (BackupServiceBuilder)FormatterServices.GetUninitializedObject(typeof(BackupServiceBuilder));
@@ -125,12 +123,12 @@ namespace BackupService.Tests
                 client.SaveChanges();
                 long agentId = client.Agent.Single(o => o.AgentName == "agent1").AgentId;
                 client.AgentResource.AddObject(new AgentResource { AgentResourceName = "ftp1", AgentResourceAddressInProtocol = Ftp.BaseAddress, AgentResourceUsername = "anonymous", AgentResourcePassword = "agent@", ResourceType = 1, AgentId = agentId });
-                var drive = new AgentResource { AgentResourceName = "drive1", AgentResourceAddressInProtocol = @"\\.\Tape0;\\.\Changer0", AgentResourceUsername = "", AgentResourcePassword = "", ResourceType = 3, AgentId = agentId };
-                drive.AgentResourceMetaData.Add(new AgentResourceMetaData { MetadataName = "SupportingFormats", MetadataValue = ((int)FormatEnum.LTFS).ToString() });
-                client.AgentResource.AddObject(drive);
-                drive = new AgentResource { AgentResourceName = "drive2", AgentResourceAddressInProtocol = @"\\.\Tape1", AgentResourceUsername = "", AgentResourcePassword = "", ResourceType = 3, AgentId = agentId };
-                drive.AgentResourceMetaData.Add(new AgentResourceMetaData { MetadataName = "SupportingFormats", MetadataValue = ((int)FormatEnum.LTFS).ToString() });
-                client.AgentResource.AddObject(drive);
+                foreach (var slot in new[] { Tuple.Create("drive1", @"\\.\Tape0;\\.\Changer0"), Tuple.Create("drive2", @"\\.\Tape1") })
+                {
+                    var drive = new AgentResource { AgentResourceName = slot.Item1, AgentResourceAddressInProtocol = slot.Item2, AgentResourceUsername = "", AgentResourcePassword = "", ResourceType = 3, AgentId = agentId };
+                    drive.AgentResourceMetaData.Add(new AgentResourceMetaData { MetadataName = "SupportingFormats", MetadataValue = ((int)FormatEnum.LTFS).ToString() });
+                    client.AgentResource.AddObject(drive);
+                }
                 client.Tape.AddObject(new Tape { TapeName = "TAPE01", TapeBarcode = "TAPE01", TapeFormat = (int)FormatEnum.LTFS, TapeCapacity = 100, TapeRemaining = 100, UserId = Loop.AdminId });
                 client.Tape.AddObject(new Tape { TapeName = "TAPE02", TapeFormat = (int)FormatEnum.LTFS, TapeCapacity = 100, TapeRemaining = 100, UserId = Loop.AdminId });
                 client.SaveChanges();
@@ -143,12 +141,6 @@ namespace BackupService.Tests
                     new FileSystemSetting { Name = "drive2", FileSystemType = FileSystemType.LTFS, BaseAddress = @"\\.\Tape1", WriteByMinOrMax = true },
                 }
             } });
-        }
-
-        private static string Setting(string name)
-        {
-            var settings = typeof(BackupServiceBuilder).Assembly.GetType("BackupService.Properties.Settings");
-            return (string)settings.GetProperty(name).GetValue(settings.GetProperty("Default").GetValue(null));
         }
 
         /// <summary>admin's context through the data service, taking notifications at NotificationAddress.</summary>

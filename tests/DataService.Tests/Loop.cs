@@ -27,7 +27,10 @@ namespace DataService.Tests
         private static readonly Type Settings = typeof(BackupServiceBuilder).Assembly.GetType("BackupService.Properties.Settings");
 
         /// <summary>The server's connection string, read from its settings as the provider and validator read it.</summary>
-        public static readonly string ServerConnection = (string)Settings.GetProperty("connectionString").GetValue(Settings.GetProperty("Default").GetValue(null));
+        public static readonly string ServerConnection = Setting("connectionString");
+
+        /// <summary>A value of the server's settings (its App.config, else the default).</summary>
+        public static string Setting(string name) => (string)Settings.GetProperty(name).GetValue(Settings.GetProperty("Default").GetValue(null));
 
         private readonly ServiceProvider _serviceProvider = new ServiceProvider();
         private readonly string _address;

@@ -72,7 +72,7 @@ namespace HSMControlApplication.Tests
                         Box(form, kind.Item4).Text = "new one";
                         if (form is AgentResourceForm)
                             Box(form, "addressTextBox").Text = "ftp://127.0.0.1/new";
-                        var texts = string.Join("; ", Beside(form).Select(o => o.Key + "=" + o.Value.Text));
+                        var texts = Typed(form);
                         Button(form, "okButton").PerformClick();
                         return texts;
                     });
@@ -83,7 +83,7 @@ namespace HSMControlApplication.Tests
                     Click(console, "editButton1");
                     form = Dialog(kind.Item3);
                     Assert.Equal("new one", OnDialog(form, () => Box(form, kind.Item4).Text));
-                    Assert.Equal(typed, OnDialog(form, () => string.Join("; ", Beside(form).Select(o => o.Key + "=" + o.Value.Text))));
+                    Assert.Equal(typed, OnDialog(form, () => Typed(form)));
                     OnDialog(form, () =>
                     {
                         Box(form, kind.Item4).Text = "renamed";
@@ -219,6 +219,12 @@ namespace HSMControlApplication.Tests
             var table = form.Controls.OfType<TableLayoutPanel>().Single();
             return table.Controls.OfType<Label>().Select(o => new KeyValuePair<string, TextBox>(o.Text,
                 At(table, 1, table.GetPositionFromControl(o).Row) as TextBox)).Where(o => o.Value != null).ToArray();
+        }
+
+        /// <summary>What the boxes beside their labels hold, as "label=text; ...".</summary>
+        private static string Typed(Form form)
+        {
+            return string.Join("; ", Beside(form).Select(o => o.Key + "=" + o.Value.Text));
         }
 
         /// <summary>The control laid out at the cell (Mono's GetControlFromPosition finds only controls placed at a cell).</summary>

@@ -273,7 +273,6 @@ namespace BackupService.AgentNamespace
             var myChannel = Channel;
             try
             {
-                // Mono's WCF fails Begin/End calls with out parameters: the synchronous operation.
                 var output = myChannel.DataService.EnumerateFileSystemEntries(withParentium, handle,
                     out fileSystemEntry, path, searchPattern, userState, searchOption, selectByNotAccessedFrom,
                     selectByModifiedAfterDateTime, selectByCreateAfterDateTime, selectByArchiveBit, level);
@@ -430,7 +429,6 @@ namespace BackupService.AgentNamespace
             var myChannel = Channel;
             try
             {
-                // Mono's WCF fails Begin/End calls with ref parameters: the synchronous operation.
                 myChannel.DataService.CheckOperationStatus(userState, ref statusInfo);
                 myChannel.dec(false);
             }
