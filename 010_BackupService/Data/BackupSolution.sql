@@ -85,6 +85,14 @@ CREATE TABLE "FileSystemEntry" (
   FOREIGN KEY ("TapeId") REFERENCES "Tape" ("TapeId"),
   FOREIGN KEY ("ParentId") REFERENCES "FileSystemEntry" ("FileSystemEntryId")
 );
+-- Linage holds the ids of an entry's ancestors ("/6/"), Linage2 the names of its folders ("/docs/"): kept from the parent row.
+CREATE TRIGGER "FileSystemEntry_Linage" AFTER INSERT ON "FileSystemEntry"
+BEGIN
+  UPDATE "FileSystemEntry" SET
+    "Linage" = COALESCE((SELECT "Linage" || "FileSystemEntryId" || '/' FROM "FileSystemEntry" WHERE "FileSystemEntryId" = NEW."ParentId"), '/'),
+    "Linage2" = COALESCE((SELECT "Linage2" || "FileSystemEntryName" || '/' FROM "FileSystemEntry" WHERE "FileSystemEntryId" = NEW."ParentId"), '/')
+  WHERE "FileSystemEntryId" = NEW."FileSystemEntryId";
+END;
 CREATE TABLE "FileSystemEntry_FileSystemEntryMetaData" (
   "FileSystemEntry_MetaDataId" INTEGER PRIMARY KEY AUTOINCREMENT,
   "FileSystemEntryId" integer NOT NULL,

@@ -203,9 +203,10 @@ namespace GALROVEL.FileSystemImplement
         }
 
         /// <summary>
-        /// Copies each unit's file from its resource to the target's, mounting the tape each side names
-        /// first. A unit that fails is reported unsuccessful with its reason and the next one goes on. A
-        /// file copied to a tape carries its index entry, and the result the last target's tape.
+        /// Copies each unit's file, or folder tree where its From ends in "/", from its resource to the
+        /// target's, mounting the tape each side names first. A unit that fails is reported unsuccessful
+        /// with its reason and the next one goes on. A file or folder copied to a tape carries its index
+        /// entry (a folder's with its contents), and the result the last target's tape.
         /// </summary>
         public CopyResult Copy(List<CopyRequestUnit> copyRequestUnits, ActionOnExist actionOnExist, long userState,
             ulong? startOfFile, ulong? endOfFile, int metadataLevel)
@@ -223,25 +224,12 @@ namespace GALROVEL.FileSystemImplement
                         var to = Resource(unit.To, out string toPath);
                         from.Mount(fromPath, userState);
                         to.Mount(toPath, userState);
-                        long source = from.OpenFile(fromPath, startOfFile, endOfFile, userState, ActionOnExist.Append, FileShare.Read, FileAccess.Read, null);
-                        try
-                        {
-                            long target = to.OpenFile(toPath, null, null, userState, actionOnExist, FileShare.None, FileAccess.Write, unit.MetaData);
-                            var buffer = new byte[1 << 16];
-                            uint count;
-                            while ((count = from.Read(source, buffer, 0, (uint)buffer.Length)) > 0)
-                                to.Write(target, buffer, 0, count);
-                            to.Close(target, false);
-                        }
-                        finally
-                        {
-                            from.Close(source, false);
-                        }
+                        if (unit.From.EndsWith("/"))
+                            copyUnit.FileSystemEntry = CopyFolder(from, fromPath, to, toPath, actionOnExist, userState, unit.MetaData);
+                        else
+                            copyUnit.FileSystemEntry = CopyFile(from, fromPath, to, toPath, actionOnExist, userState, startOfFile, endOfFile, unit.MetaData);
                         if (to is MountableFileSystem)
-                        {
-                            copyUnit.FileSystemEntry = to.GetRequestFileSystemEntryInfo(toPath);
                             result.ToInfo = to.GetTapeInfo(toPath);
-                        }
                         copyUnit.Successful = true;
                         copyUnit.Result = unit.To;
                     }
@@ -258,6 +246,56 @@ namespace GALROVEL.FileSystemImplement
                 _copies.TryRemove(userState, out _);
             }
             return result;
+        }
+
+        /// <summary>Copies one file; gives its index entry on a tape target, else null.</summary>
+        private static object CopyFile(IFileSystemInterface from, string fromPath, IFileSystemInterface to, string toPath,
+            ActionOnExist actionOnExist, long userState, ulong? startOfFile, ulong? endOfFile, MetaData metaData)
+        {
+            long source = from.OpenFile(fromPath, startOfFile, endOfFile, userState, ActionOnExist.Append, FileShare.Read, FileAccess.Read, null);
+            try
+            {
+                long target = to.OpenFile(toPath, null, null, userState, actionOnExist, FileShare.None, FileAccess.Write, metaData);
+                var buffer = new byte[1 << 16];
+                uint count;
+                while ((count = from.Read(source, buffer, 0, (uint)buffer.Length)) > 0)
+                    to.Write(target, buffer, 0, count);
+                to.Close(target, false);
+            }
+            finally
+            {
+                from.Close(source, false);
+            }
+            return to is MountableFileSystem ? to.GetRequestFileSystemEntryInfo(toPath) : null;
+        }
+
+        /// <summary>
+        /// Copies a folder's tree, its folders created on the target; on a tape target gives the folder's
+        /// index entry with its contents, whose own Parent stays empty so that the tree travels over WCF.
+        /// </summary>
+        private static object CopyFolder(IFileSystemInterface from, string fromPath, IFileSystemInterface to, string toPath,
+            ActionOnExist actionOnExist, long userState, MetaData metaData)
+        {
+            to.CreateDirectory(toPath, userState, null, metaData);
+            var entries = new List<object>();
+            object entry;
+            for (var listing = from.EnumerateFileSystemEntries(false, null, out entry, fromPath, "*", userState, SearchOption.TopDirectoryOnly, null, null, null, null, 0);
+                 entry != null;
+                 listing = from.EnumerateFileSystemEntries(false, listing.handle, out entry, fromPath, "*", userState, SearchOption.TopDirectoryOnly, null, null, null, null, 0))
+                entries.Add(entry);
+            var folder = to is MountableFileSystem ? (directory)to.GetRequestFileSystemEntryInfo(toPath) : null;
+            foreach (dynamic content in entries)
+            {
+                string name = content.name;
+                dynamic copied = content is directory
+                    ? CopyFolder(from, fromPath + "/" + name, to, toPath + "/" + name, actionOnExist, userState, metaData)
+                    : CopyFile(from, fromPath + "/" + name, to, toPath + "/" + name, actionOnExist, userState, null, null, metaData);
+                if (folder == null)
+                    continue;
+                copied.Parent = null;
+                folder.contents.Add(copied);
+            }
+            return folder;
         }
 
         public void Delete(string path, long userState)

@@ -69,12 +69,12 @@ namespace GALROVEL.FileSystemImplement
                 throw new DirectoryNotFoundException();
             IEnumerable<string> restOfItems = null;
             // Joining a single empty segment keeps a trailing slash on the base address, so the
-            // root URL is read as a directory.
+            // root URL is read as a directory; so is a path given with a trailing slash.
             if (items.Length == 1)
                 restOfItems = new[] { "" };
             else
                 restOfItems = items.Skip(1);
-            return string.Join("/", new[] { _domain.TrimEnd('/') }.Concat(restOfItems));
+            return string.Join("/", new[] { _domain.TrimEnd('/') }.Concat(restOfItems)) + (items.Length > 1 && path.EndsWith("/") ? "/" : "");
 
         }
 
@@ -408,8 +408,8 @@ namespace GALROVEL.FileSystemImplement
                 
                 object obj;
                 // Listing the directory is used as the existence test. If it succeeds, nothing is
-                // created.
-                EnumerateFileSystemEntries(true, null, out obj, path, "*", 0, SearchOption.TopDirectoryOnly, null, null, null, null, 1);
+                // created. Listed as a directory, a missing one fails (a server may list it empty).
+                EnumerateFileSystemEntries(true, null, out obj, path.TrimEnd('/') + "/", "*", 0, SearchOption.TopDirectoryOnly, null, null, null, null, 1);
                 flag = true;
             }
             catch (Exception)

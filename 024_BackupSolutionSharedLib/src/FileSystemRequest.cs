@@ -103,8 +103,8 @@ namespace BackupSolutionSharedLib
             set { Value = value; }
         }
 
-        // No client sets these. The server maps them by name onto HSMMetaData's enums; left at
-        // zero they go across as "0", which every enum accepts.
+        // No client sets these. The server maps them by name onto HSMMetaData's enums, whose
+        // members are the same.
         [XmlIgnore]
         public FileSystemRequestCopyMetaDataType Type { get; set; }
 
@@ -114,10 +114,12 @@ namespace BackupSolutionSharedLib
 
     public enum FileSystemRequestCopyMetaDataType
     {
+        Text,
     }
 
     public enum FileSystemRequestCopyMetaDataMode
     {
+        Set,
     }
 
     public class FileSystemRequestDelete

@@ -75,7 +75,8 @@ namespace BackupService.Tests
         {
             "Agent", "AgentResource", "AgentResourceMetaData", "Tape", "FileSystemEntry", "Job", "FileSystemJob",
             "RunningJobRequest", "SuccessFulJobRequest", "FailedJobRequest", "Prompt", "ScheduleUnit", "ScheduleUnitType",
-            "ScheduleUnitCalendar", "User",
+            "ScheduleUnitCalendar", "User", "AgentPool", "Agent_AgentPool", "TapePool", "Tape_TapePool", "FileSystemEntryMetaData",
+            "FileSystemEntry_FileSystemEntryMetaData", "FileSystemEntryMetadataValue",
         };
 
         private readonly string _tapes = Path.Combine(Path.GetTempPath(), "hsmtapes" + Guid.NewGuid().ToString("N"));

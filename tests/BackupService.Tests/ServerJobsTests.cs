@@ -45,9 +45,13 @@ namespace BackupService.Tests
         /// <summary>Saves a copy job with a request to run it now; gives the FileSystemJob's key.</summary>
         private long RunCopyJob(string from, string to)
         {
+            return RunJob(CopyJob(_server.Loop.AdminId, from, to));
+        }
+
+        private long RunJob(FileSystemJob job)
+        {
             using (var client = _server.Client())
             {
-                var job = CopyJob(_server.Loop.AdminId, from, to);
                 client.RunningJobRequest.AddObject(new RunningJobRequest { FileSystemJob = job, ScheduledIn = DateTime.Now, Status = (int)RunningJobRequestStates.Waiting });
                 client.SaveChanges();
                 return job.FileSystemJobId;
@@ -102,6 +106,82 @@ namespace BackupService.Tests
                 Assert.Equal("docs", client.FileSystemEntry.Single(o => o.FileSystemEntryId == entry.ParentId).FileSystemEntryName);
                 Assert.Equal("TAPE01", client.Tape.Single(o => o.TapeId == entry.TapeId).TapeName);
             }
+        }
+
+        [Fact]
+        public void ClientsBackupJobCataloguesTheFileWithItsMetaDataAndEnds()
+        {
+            WriteOnFtp(_server, "Pool1/docs/x.txt", "client's");
+            var job = CopyJob(_server.Loop.AdminId, "sharing://ftp1/Pool1/docs/x.txt", "tape://docs/x.txt");
+            var copy = (FileSystemRequestCopy)FileSystemRequest.deserialize(new StringReader(job.JobRequest)).Item;
+            copy.CopyItem[0].IsIncludeMetaData = true;
+            copy.CopyItem[0].MetaData = new[] { new FileSystemRequestCopyMetaData { MetaDataName = "OriginalFileNameInAddress", MetaDataValue = "x.txt" } };
+            var request = new StringWriter();
+            FileSystemRequest.serialize(request, new FileSystemRequest { Item = copy });
+            job.JobRequest = request.ToString();
+            job.DeleteOnComplete = job.Completable = true;
+            using (var client = _server.Client())
+            {
+                var agentPool = new AgentPool { AgentPoolName = "pool1", UserId = _server.Loop.AdminId };
+                client.Agent_AgentPool.AddObject(new Agent_AgentPool { AgentId = client.Agent.Single(o => o.AgentName == "agent1").AgentId, AgentPool = agentPool });
+                var tapePool = new TapePool { TapePoolName = "Pool1", UserId = _server.Loop.AdminId };
+                var tape = client.Tape.Single(o => o.TapeName == "TAPE01");
+                client.Tape_TapePool.AddObject(new Tape_TapePool { TapeId = tape.TapeId, TapePool = tapePool });
+                // Where the server last asked for the tape: of the pool's drives it takes that one first.
+                tape.TapeRequestedPlace = "agent1/drive1";
+                client.SaveChanges();
+                job.JobTargetedAgentPoolId = agentPool.AgentPoolId;
+                job.JobTargetedTapePoolId = tapePool.TapePoolId;
+            }
+            long id = RunJob(job);
+            using (var client = _server.Client())
+            {
+                // A client's job leaves no success record: it is deleted once done.
+                WaitFor(() =>
+                {
+                    var failed = client.FailedJobRequest.Where(o => o.FileSystemJobId == id).ToArray();
+                    Assert.True(failed.Length == 0, failed.Select(o => o.FailingReason).FirstOrDefault());
+                    return client.FileSystemJob.Any(o => o.FileSystemJobId == id) ? null : "gone";
+                }, 120);
+                var entry = client.FileSystemEntry.Single(o => o.FileSystemEntryName == "x.txt" && o.Linage2 == "/docs/");
+                Assert.Equal("TAPE01", client.Tape.Single(o => o.TapeId == entry.TapeId).TapeName);
+                Assert.True(client.FileSystemEntryMetadataValue.Any(o => o.MetaDataStringValue == "x.txt" && o.FileSystemEntry_FileSystemEntryMetaData.FileSystemEntryId == entry.FileSystemEntryId));
+            }
+        }
+
+        [Fact]
+        public void RenameJobRenamesATapeEntryInItsFolder()
+        {
+            WriteOnFtp(_server, "r/report.txt", "renamed");
+            using (var client = _server.Client())
+                Succeeded(client, RunCopyJob("backup://agent1/ftp1/r/report.txt", "backup://agent1/drive1/TAPE01/r/report.txt"));
+            var rename = new StringWriter();
+            FileSystemRequest.serialize(rename, new FileSystemRequest { Item = new FileSystemRequestRename { OldName = "backup://agent1/drive1/TAPE01/r/report.txt", NewName = "r/report3.txt" } });
+            var job = CopyJob(_server.Loop.AdminId, "", "");
+            job.JobRequest = rename.ToString();
+            long id = RunJob(job);
+            using (var client = _server.Client())
+            {
+                Succeeded(client, id);
+                Assert.True(client.FileSystemEntry.Any(o => o.FileSystemEntryName == "report3.txt" && o.Linage2 == "/r/"));
+                Assert.False(client.FileSystemEntry.Any(o => o.FileSystemEntryName == "report.txt" && o.Linage2 == "/r/"));
+            }
+        }
+
+        [Fact]
+        public void FolderCopyJobsCopyTheTreeToTapeCatalogueItAndBringItBack()
+        {
+            WriteOnFtp(_server, "tree/report.txt", "report");
+            WriteOnFtp(_server, "tree/sub/notes.txt", "notes");
+            using (var client = _server.Client())
+            {
+                Succeeded(client, RunCopyJob("backup://agent1/ftp1/tree/", "backup://agent1/drive1/TAPE01/all/"));
+                foreach (var entry in new[] { Tuple.Create("all", "/"), Tuple.Create("sub", "/all/"), Tuple.Create("report.txt", "/all/"), Tuple.Create("notes.txt", "/all/sub/") })
+                    Assert.True(client.FileSystemEntry.Any(o => o.FileSystemEntryName == entry.Item1 && o.Linage2 == entry.Item2 && o.Tape.TapeName == "TAPE01"), entry.Item1);
+                Succeeded(client, RunCopyJob("backup://agent1/drive1/TAPE01/all/", "backup://agent1/ftp1/back/"));
+            }
+            Assert.Equal("report", File.ReadAllText(Path.Combine(_server.Ftp.Pub, "back/report.txt")));
+            Assert.Equal("notes", File.ReadAllText(Path.Combine(_server.Ftp.Pub, "back/sub/notes.txt")));
         }
 
         [Fact]

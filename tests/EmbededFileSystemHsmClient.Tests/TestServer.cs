@@ -109,23 +109,39 @@ namespace HsmClientTests
         }
 
         /// <summary>
-        /// A file version on T01 in folder linage (such as "/a/") with its original name stored
-        /// under OriginalFileNameInAddress and, if given, one more metadata value.
+        /// A file version on T01 in folder linage (such as "/a/", its folder entries added once) with its
+        /// original name stored under OriginalFileNameInAddress and, if given, one more metadata value.
         /// </summary>
         public static void AddEntry(string linage, string name, DateTime create, DateTime change, string metaDataName = null, string metaDataValue = null)
         {
             using (var context = Context())
             {
-                var entry = new FileSystemEntry
-                {
-                    FileSystemEntryName = name, Linage2 = linage, IsDirectoryOrFile = false, BackupTime = DateTime.Now,
-                    AccessTime = change, ChangeTime = change, CreateTime = create, TapeId = Single(context.Tape, "T01")
-                };
+                FileSystemEntry parent = null;
+                foreach (var folder in linage.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+                    parent = Folder(context, folder) ?? Entry(context, parent, folder, true, DateTime.Now, DateTime.Now);
+                var entry = Entry(context, parent, name, false, create, change);
                 AddMetaData(context, entry, "OriginalFileNameInAddress", name);
                 if (metaDataName != null)
                     AddMetaData(context, entry, metaDataName, metaDataValue);
                 context.SaveChanges();
             }
+        }
+
+        private static FileSystemEntry Entry(BackupSolutionEntities context, FileSystemEntry parent, string name, bool folder, DateTime create, DateTime change)
+        {
+            return new FileSystemEntry
+            {
+                FileSystemEntry2 = parent, FileSystemEntryName = name, IsDirectoryOrFile = folder, BackupTime = DateTime.Now,
+                AccessTime = change, ChangeTime = change, CreateTime = create, TapeId = Single(context.Tape, "T01")
+            };
+        }
+
+        private static FileSystemEntry Folder(BackupSolutionEntities context, string name)
+        {
+            foreach (var entry in context.FileSystemEntry)
+                if (entry.IsDirectoryOrFile && entry.FileSystemEntryName == name)
+                    return entry;
+            return null;
         }
 
         private static long Single(System.Data.Entity.Core.Objects.ObjectSet<Tape> tapes, string name)

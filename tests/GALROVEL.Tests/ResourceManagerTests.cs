@@ -69,9 +69,10 @@ namespace GALROVEL.Tests {
         [Fact]
         public void EachRequestGetsAFreeDriveInPriorityOrder() {
             Drive drive1 = new Drive { Name = "drive1" }, drive2 = new Drive { Name = "drive2" };
-            Pool pool = new Pool(drive1, drive2);
+            Pool pool = new Pool(drive1, drive2), waiting = new Pool(new Drive { Name = "drive3", Busy = true });
             List<string> log = new List<string>();
             using (ResourceManager manager = new ResourceManager(new Order<IResourceManagementUnit>[0])) {
+                manager.AddRequest(new Request(4, 2, log, waiting));
                 manager.AddRequest(new Request(1, 1, log, pool));
                 manager.AddRequest(new Request(2, 5, log, pool));
                 manager.AddRequest(new Request(3, 3, log, pool));
@@ -82,6 +83,8 @@ namespace GALROVEL.Tests {
                 WaitFor(log, 3);
                 Assert.Equal(new[] { "2:drive1", "3:drive2", "1:drive1" }, log);
                 Assert.Equal(0, pool.ResourceManagementUnitsOrdinals);
+                // A collection keeps its own requests' weight (priority plus one) while others' requests start.
+                Assert.Equal(3, waiting.ResourceManagementUnitsOrdinals);
             }
         }
         [Fact]

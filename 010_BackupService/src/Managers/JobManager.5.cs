@@ -17,12 +17,15 @@ namespace BackupService.Managers
     public partial class JobManager : DataChangesAwareInterface, IDisposable
     {
         /// <summary>
-        /// Passes straight through to filesystementryMaking; the caller's entity and context are
-        /// handed on unchanged.
+        /// Makes the entry's record through filesystementryMaking, then those of a directory's
+        /// contents (whose Parent is empty) under it.
         /// </summary>
         FileSystemEntry DirectoryLoader1(FileSystemEntry fileSystemEntry, object obj, BackupSolutionEntities backupSolutionEntities)
         {
-            return filesystementryMaking(fileSystemEntry, obj, backupSolutionEntities);
+            FileSystemEntry entry = filesystementryMaking(fileSystemEntry, obj, backupSolutionEntities);
+            foreach (object content in (obj as directory)?.contents ?? new List<object>())
+                DirectoryLoader1(entry, content, backupSolutionEntities);
+            return entry;
         }
 
 
@@ -470,7 +473,9 @@ namespace BackupService.Managers
 
                         using (bse)
                         {
-
+                            // One connection for the context's life: each command on a connection of its
+                            // own would not see this scope's delete before the job's last request is looked for.
+                            bse.Connection.Open();
                             bse.DontSendNotify = true;
                             var item = bse.RunningJobRequest.Single(o => o.RunningJobRequestId == RunningJobRequestId);
                             backupServiceNotificator.registerOneTimeBroker(bse);

@@ -66,11 +66,12 @@ namespace GALROVEL.ResourceManager {
                                         // it was queued in.
                                         if (resourceReleaseable?.Run(collection) == true) {
                                             _dictionary.AsParallel().ForAll(pair => {
-                                                pair.ResourceManagementUnits.Remove(resourceReleaseable);
-                                                // Undoes what AddRequest added: the unit's priority
-                                                // plus one.
-                                                pair.ResourceManagementUnitsOrdinals -= resourceReleaseable.Priority;
-                                                pair.ResourceManagementUnitsOrdinals--;
+                                                // Undoes what AddRequest added to the unit's own
+                                                // collections: the unit's priority plus one.
+                                                if (pair.ResourceManagementUnits.Remove(resourceReleaseable)) {
+                                                    pair.ResourceManagementUnitsOrdinals -= resourceReleaseable.Priority;
+                                                    pair.ResourceManagementUnitsOrdinals--;
+                                                }
                                             });
                                             break;
                                         }

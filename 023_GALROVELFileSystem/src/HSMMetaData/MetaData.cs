@@ -14,12 +14,14 @@ namespace HSMMetaData
         public MetaDataMode Mode { get; set; }
     }
 
-    /// <summary>The callers map these by member name; no file names a member yet.</summary>
+    /// <summary>The server maps these by member name from BackupSolutionSharedLib's enums of the same members.</summary>
     public enum MetaDataMetaDataItemType
     {
+        Text,
     }
 
     public enum MetaDataMode
     {
+        Set,
     }
 }
