@@ -501,11 +501,10 @@ namespace HSMControlApplication
                                },
                            showOnlyFromUi: false
                          );
-                    // A direct cast is used here, unlike the other lists.
                     enhancedObservablePrompts.TypeConvertor = ( o, s ) =>
                     {
                         Prompt prompt;
-                        if( ( prompt = (Prompt)o ) != null )
+                        if( ( prompt = o as Prompt ) != null )
                         {
                             return prompt;
                         }

@@ -37,9 +37,15 @@ namespace QueryManagerCacheAndNotification
             remove { _context.entityDeleted -= value; }
         }
 
+        /// <summary>
+        /// The save, then the after-save events that the context holds back (its callers set
+        /// DontSendNotify and handle these events themselves).
+        /// </summary>
         public int SaveChanges1()
         {
-            return SaveChanges();
+            int saved = SaveChanges();
+            SendNotifyNow();
+            return saved;
         }
 
         public void Refresh(RefreshMode refreshMode, object entity)

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using DataServiceNotificatorInterface.Client;
+using GALROVEL.Utility.Collections;
 using HostUtilities;
+using QueryManagerCacheAndNotification;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -69,6 +71,33 @@ namespace HSMControlApplication.Tests
                     ConsoleSession.ClientAddress, new DataServiceNotificatorClientProvider());
                 callback.onEntityChanged(new[] { new KeyValuePair<string, object>("AgentId", agentId) }, "Agent", "server");
                 Assert.True(ConsoleSession.WaitFor(() => console.Rows().SequenceEqual(new[] { "agent1 renamed" })), string.Join(",", console.Rows()));
+            }
+        }
+
+        [Fact]
+        public void AnAgentTheConsoleAddsShowsInItsOpenAgentsList()
+        {
+            using (new ServerParts())
+            {
+                Setting.Setting.Settings.ServerIp = ServerParts.DataServiceAddress;
+                Setting.Setting.Settings.UserName = ServerParts.User;
+                Setting.Setting.Settings.PlainPassword = ServerParts.Password;
+                var provider = new ObjectContextProvider();
+                // the Agents list and the save as the console makes them (HsmCommander.6, .7 Add)
+                var agents = new EnhancedObservable<Agent>(StateLessQueryManager.Create(provider).GetIQueryable<Agent>(), new[] { typeof(Agent).GetProperty("AgentId") },
+                    new[] { new DisplayInfo(20) { DataMember = "AgentName", OrderByInfos = new DisplayInfo.OrderByInfo { AscOrDesc = true, Position = 0 } } }, showOnlyFromUi: true);
+                var context = provider.GetObjectContext();
+                context.DontSendNotify = true;
+                using (var queryManager = new QueryManager(context))
+                {
+                    queryManager.entityAdded += (o, type, user) => agents.Add(o);
+                    var agent = new Agent { AgentName = "agent9", AgentServiceHostUserName = "", AgentServiceHostPassword = "", AgentMaximumActiveJobs = 1,
+                        User = queryManager.GetIQueryable<User>().Single(o => o.UserName == ServerParts.User) };
+                    queryManager.Add(agent);
+                    queryManager.SaveChanges1();
+                    Assert.Equal(new[] { "agent1", "agent9" }, agents.Select(o => o.AgentName));
+                    Assert.Equal(agent.AgentId, agents.Last().AgentId);
+                }
             }
         }
 

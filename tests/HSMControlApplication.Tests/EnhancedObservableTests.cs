@@ -74,5 +74,17 @@ namespace HSMControlApplication.Tests
             list.Refresh();
             Assert.Contains(list, o => o.Id == 1);
         }
+
+        [Fact]
+        public void ExpandAfterAnAddedRowShowsEachRowOnce()
+        {
+            var store = Store.ToList();
+            var list = new EnhancedObservable<Row>(store.AsQueryable().Where(o => o.Group == 1), new[] { typeof(Row).GetProperty("Id") },
+                new[] { new DisplayInfo(10) { DataMember = "Id" } }, false);
+            store.Add(new Row { Id = 251, Name = "n251", Group = 1 });
+            list.Add(new Row { Id = 251 });            // shown at once, though it sorts past the loaded page
+            list.Expand();
+            Assert.Equal(Enumerable.Range(0, 126).Select(i => 2 * i + 1), list.Select(o => o.Id).OrderBy(o => o));
+        }
     }
 }

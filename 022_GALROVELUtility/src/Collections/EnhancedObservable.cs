@@ -26,8 +26,9 @@ namespace GALROVEL.Utility.Collections
         private LambdaExpression _filter;
         private int _totalCount;
 
-        /// <param name="showOnlyFromUi">True: a notified new row is not inserted; rows come only
-        /// from loads the user asks for (Refresh, Expand), while changes and removals still apply.</param>
+        /// <param name="showOnlyFromUi">True: a new row is inserted only when this UI saved it (the
+        /// item is an entity its context tracks, with an EntityKey); a row notified with its key
+        /// alone waits for a load (Refresh, Expand), while changes and removals still apply.</param>
         public EnhancedObservable(IQueryable<T> source, PropertyInfo[] keyProps, DisplayInfo[] infos, bool showOnlyFromUi)
         {
             _source = source;
@@ -103,7 +104,7 @@ namespace GALROVEL.Utility.Collections
         {
             var query = Query();
             int total = query.Count();
-            var rows = Ordered(query).Skip(skip).Take(take).ToList();
+            var rows = Ordered(query).Skip(skip).Take(take).AsEnumerable().Where(o => IndexOfKey(o) == -1).ToList();
             lock (_items)
                 _items.AddRange(rows);
             TotalCount = total;
@@ -149,7 +150,7 @@ namespace GALROVEL.Utility.Collections
             if (row == null || IndexOfKey(row) != -1)
                 return;
             TotalCount = TotalCount + 1;
-            if (_showOnlyFromUi)
+            if (_showOnlyFromUi && item.GetType().GetProperty("EntityKey")?.GetValue(item, null) == null)
                 return;
             lock (_items)
                 _items.Add(row);
@@ -214,12 +215,17 @@ namespace GALROVEL.Utility.Collections
                 OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, rows));
         }
 
+        /// <summary>
+        /// Reads as many rows as are shown and a page more from the start, and adds those not shown:
+        /// rows added or removed since the last load move the others, so an offset would repeat
+        /// some and skip others.
+        /// </summary>
         public void Expand()
         {
             int count;
             lock (_items)
                 count = _items.Count;
-            var rows = Load(count, PageSize);
+            var rows = Load(0, count + PageSize);
             if (rows.Count > 0)
                 OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, rows));
         }
