@@ -11,9 +11,6 @@ namespace BackupSolutionSharedLib.Tests
     /// <summary>Requests written the way the clients write them and read the way the server's JobManager reads them.</summary>
     public class FileSystemRequestTests
     {
-        // Stands for HSMMetaData's item type enum, onto which the server maps Type by name.
-        private enum TargetType { }
-
         private static FileSystemRequest ThroughJobRequest(FileSystemRequest request)
         {
             // Clients write with a plain XmlSerializer (009) or with serialize (007, 001, 019).
@@ -54,7 +51,9 @@ namespace BackupSolutionSharedLib.Tests
             Assert.Equal(new[] { "tape://T01/dir/f.txt", "ftp://site/g" }, read.CopyItem.Select(c => c.to.First()));
             Assert.Equal(new[] { "Title=News", "OriginalFileNameInAddress=f.txt" },
                 read.CopyItem[0].MetaData.Select(c => c.Name + "=" + c.Value));
-            Assert.All(read.CopyItem[0].MetaData, c => Enum.Parse(typeof(TargetType), c.Type.ToString(), true));
+            // The server maps Type and Mode by name onto HSMMetaData's enums.
+            Assert.All(read.CopyItem[0].MetaData, c => Enum.Parse(typeof(HSMMetaData.MetaDataMetaDataItemType), c.Type.ToString(), true));
+            Assert.All(read.CopyItem[0].MetaData, c => Enum.Parse(typeof(HSMMetaData.MetaDataMode), c.Mode.ToString(), true));
         }
 
         [Fact]
