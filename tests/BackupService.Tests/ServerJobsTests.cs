@@ -29,16 +29,27 @@ namespace BackupService.Tests
         }
 
         /// <summary>A copy job as the console saves one: the job and its FileSystemJob with the copy request.</summary>
-        private static FileSystemJob CopyJob(long owner, string from, string to)
+        private static FileSystemJob CopyJob(long owner, string from, string to, params FileSystemRequestCopyMetaData[] metaData)
         {
             var copy = new FileSystemRequestCopy { ExistanceAction = ExistanceActionEnum.ForceBackup, MetaDataLevel = -1 };
             copy.CopyItem.Add(new CopyItem { from = from, to = new[] { to } });
+            if (metaData.Length > 0)
+            {
+                copy.CopyItem[0].IsIncludeMetaData = true;
+                copy.CopyItem[0].MetaData = metaData;
+            }
+            return Job(owner, "copy " + from, copy);
+        }
+
+        /// <summary>A job and its FileSystemJob carrying this request item.</summary>
+        private static FileSystemJob Job(long owner, string name, object item)
+        {
             var request = new StringWriter();
-            FileSystemRequest.serialize(request, new FileSystemRequest { Item = copy });
+            FileSystemRequest.serialize(request, new FileSystemRequest { Item = item });
             return new FileSystemJob
             {
-                FileSystemJobName = "copy " + from, JobRequest = request.ToString(), JobCreationDate = DateTime.Now, PriorityInJob = 1,
-                Job = new Job { JobName = "copy " + from, JobPriority = 1, UserId = owner, IsActive = true }
+                FileSystemJobName = name, JobRequest = request.ToString(), JobCreationDate = DateTime.Now, PriorityInJob = 1,
+                Job = new Job { JobName = name, JobPriority = 1, UserId = owner, IsActive = true }
             };
         }
 
@@ -112,13 +123,8 @@ namespace BackupService.Tests
         public void ClientsBackupJobCataloguesTheFileWithItsMetaDataAndEnds()
         {
             WriteOnFtp(_server, "Pool1/docs/x.txt", "client's");
-            var job = CopyJob(_server.Loop.AdminId, "sharing://ftp1/Pool1/docs/x.txt", "tape://docs/x.txt");
-            var copy = (FileSystemRequestCopy)FileSystemRequest.deserialize(new StringReader(job.JobRequest)).Item;
-            copy.CopyItem[0].IsIncludeMetaData = true;
-            copy.CopyItem[0].MetaData = new[] { new FileSystemRequestCopyMetaData { MetaDataName = "OriginalFileNameInAddress", MetaDataValue = "x.txt" } };
-            var request = new StringWriter();
-            FileSystemRequest.serialize(request, new FileSystemRequest { Item = copy });
-            job.JobRequest = request.ToString();
+            var job = CopyJob(_server.Loop.AdminId, "sharing://ftp1/Pool1/docs/x.txt", "tape://docs/x.txt",
+                new FileSystemRequestCopyMetaData { MetaDataName = "OriginalFileNameInAddress", MetaDataValue = "x.txt" });
             job.DeleteOnComplete = job.Completable = true;
             using (var client = _server.Client())
             {
@@ -155,11 +161,8 @@ namespace BackupService.Tests
             WriteOnFtp(_server, "r/report.txt", "renamed");
             using (var client = _server.Client())
                 Succeeded(client, RunCopyJob("backup://agent1/ftp1/r/report.txt", "backup://agent1/drive1/TAPE01/r/report.txt"));
-            var rename = new StringWriter();
-            FileSystemRequest.serialize(rename, new FileSystemRequest { Item = new FileSystemRequestRename { OldName = "backup://agent1/drive1/TAPE01/r/report.txt", NewName = "r/report3.txt" } });
-            var job = CopyJob(_server.Loop.AdminId, "", "");
-            job.JobRequest = rename.ToString();
-            long id = RunJob(job);
+            long id = RunJob(Job(_server.Loop.AdminId, "rename r/report.txt",
+                new FileSystemRequestRename { OldName = "backup://agent1/drive1/TAPE01/r/report.txt", NewName = "r/report3.txt" }));
             using (var client = _server.Client())
             {
                 Succeeded(client, id);

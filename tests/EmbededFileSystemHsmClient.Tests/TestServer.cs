@@ -116,10 +116,11 @@ namespace HsmClientTests
         {
             using (var context = Context())
             {
+                long tapeId = Single(context.Tape, "T01");
                 FileSystemEntry parent = null;
                 foreach (var folder in linage.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
-                    parent = Folder(context, folder) ?? Entry(context, parent, folder, true, DateTime.Now, DateTime.Now);
-                var entry = Entry(context, parent, name, false, create, change);
+                    parent = Folder(context, folder) ?? Entry(tapeId, parent, folder, true, DateTime.Now, DateTime.Now);
+                var entry = Entry(tapeId, parent, name, false, create, change);
                 AddMetaData(context, entry, "OriginalFileNameInAddress", name);
                 if (metaDataName != null)
                     AddMetaData(context, entry, metaDataName, metaDataValue);
@@ -127,12 +128,12 @@ namespace HsmClientTests
             }
         }
 
-        private static FileSystemEntry Entry(BackupSolutionEntities context, FileSystemEntry parent, string name, bool folder, DateTime create, DateTime change)
+        private static FileSystemEntry Entry(long tapeId, FileSystemEntry parent, string name, bool folder, DateTime create, DateTime change)
         {
             return new FileSystemEntry
             {
                 FileSystemEntry2 = parent, FileSystemEntryName = name, IsDirectoryOrFile = folder, BackupTime = DateTime.Now,
-                AccessTime = change, ChangeTime = change, CreateTime = create, TapeId = Single(context.Tape, "T01")
+                AccessTime = change, ChangeTime = change, CreateTime = create, TapeId = tapeId
             };
         }
 
