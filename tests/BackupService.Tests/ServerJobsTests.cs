@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.ServiceModel;
@@ -120,12 +121,17 @@ namespace BackupService.Tests
         }
 
         [Fact]
-        public void ClientsBackupJobCataloguesTheFileWithItsMetaDataAndEnds()
+        public void ClientsBackupJobCataloguesTheFileWithItsMetaDataAndItsRestoreWritesOverTheStub()
         {
             WriteOnFtp(_server, "Pool1/docs/x.txt", "client's");
             var job = CopyJob(_server.Loop.AdminId, "sharing://ftp1/Pool1/docs/x.txt", "tape://docs/x.txt",
                 new FileSystemRequestCopyMetaData { MetaDataName = "OriginalFileNameInAddress", MetaDataValue = "x.txt" });
-            job.DeleteOnComplete = job.Completable = true;
+            var restore = Job(_server.Loop.AdminId, "restore:Pool1/docs/x.txt", new FileSystemRequestCopy
+            {
+                ExistanceAction = ExistanceActionEnum.ForceRestoreNotOnHsm, MetaDataLevel = -1,
+                CopyItem = { new CopyItem { from = "tape://TAPE01/docs/x.txt", to = new[] { "sharing://ftp1/Pool1/docs/x.txt" } } },
+            });
+            job.DeleteOnComplete = job.Completable = restore.DeleteOnComplete = restore.Completable = true;
             using (var client = _server.Client())
             {
                 var agentPool = new AgentPool { AgentPoolName = "pool1", UserId = _server.Loop.AdminId };
@@ -136,23 +142,31 @@ namespace BackupService.Tests
                 // Where the server last asked for the tape: of the pool's drives it takes that one first.
                 tape.TapeRequestedPlace = "agent1/drive1";
                 client.SaveChanges();
-                job.JobTargetedAgentPoolId = agentPool.AgentPoolId;
+                job.JobTargetedAgentPoolId = restore.JobTargetedAgentPoolId = agentPool.AgentPoolId;
                 job.JobTargetedTapePoolId = tapePool.TapePoolId;
             }
-            long id = RunJob(job);
             using (var client = _server.Client())
             {
                 // A client's job leaves no success record: it is deleted once done.
-                WaitFor(() =>
+                Func<long, string> gone = id =>
                 {
                     var failed = client.FailedJobRequest.Where(o => o.FileSystemJobId == id).ToArray();
                     Assert.True(failed.Length == 0, failed.Select(o => o.FailingReason).FirstOrDefault());
                     return client.FileSystemJob.Any(o => o.FileSystemJobId == id) ? null : "gone";
-                }, 120);
+                };
+                long backupId = RunJob(job);
+                WaitFor(() => gone(backupId), 120);
                 var entry = client.FileSystemEntry.Single(o => o.FileSystemEntryName == "x.txt" && o.Linage2 == "/docs/");
                 Assert.Equal("TAPE01", client.Tape.Single(o => o.TapeId == entry.TapeId).TapeName);
                 Assert.True(client.FileSystemEntryMetadataValue.Any(o => o.MetaDataStringValue == "x.txt" && o.FileSystemEntry_FileSystemEntryMetaData.FileSystemEntryId == entry.FileSystemEntryId));
+
+                // The client's flush leaves an empty stub in the file's place, which the FTP user may write.
+                WriteOnFtp(_server, "Pool1/docs/x.txt", "");
+                Process.Start("chown", "-R ftp " + Path.Combine(_server.Ftp.Pub, "Pool1")).WaitForExit();
+                long restoreId = RunJob(restore);
+                WaitFor(() => gone(restoreId), 120);
             }
+            Assert.Equal("client's", File.ReadAllText(Path.Combine(_server.Ftp.Pub, "Pool1/docs/x.txt")));
         }
 
         [Fact]

@@ -43,9 +43,14 @@ namespace BackupService.Managers
             return ProcessResultEnum.Success;
         }
 
-        /// <summary>What a copy does with a file that exists: skip it, or else write over it.</summary>
+        /// <summary>
+        /// What a copy does with a file that exists: Skip takes Cancel (a free name); a client's restore
+        /// writes over its stub (Append keeps the path as given); the rest take Overwrite.
+        /// </summary>
         private static ActionOnExist ToActionOnExist(ExistanceActionEnum existanceAction)
         {
+            if (existanceAction == ExistanceActionEnum.ForceRestoreNotOnHsm)
+                return ActionOnExist.Append;
             return existanceAction == ExistanceActionEnum.Skip ? ActionOnExist.Cancel : ActionOnExist.Overwrite;
         }
     }
