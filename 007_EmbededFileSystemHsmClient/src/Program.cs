@@ -26,7 +26,9 @@ namespace EmbededFileSystemHsmClient
             try
             {
                 // No arguments opens MainForm, and "MesssageConsumer", spelled as matched, opens
-                // Form2. Any other first argument is forwarded to the running instance.
+                // Form2: while MainForm runs (its buffer Local\jj1 exists) it is forwarded there, and
+                // the main window opens Form2 on its own HsmHelper, the one the server's notifications
+                // reach. Any other first argument is forwarded to the running instance.
                 if(args.Length == 0)
                 {
                     var gatherer = new HsmHelper(Setting.Setting.Settings.ClientJobName, Setting.Setting.Settings.AgentPoolName,
@@ -56,7 +58,7 @@ namespace EmbededFileSystemHsmClient
                         Application.Run(new MainForm(gatherer));
                     }
                 }
-                else if (args[0] == "MesssageConsumer")
+                else if (args[0] == "MesssageConsumer" && !MainWindowRuns())
                 {
                     var gatherer = new HsmHelper(Setting.Setting.Settings.ClientJobName ,Setting.Setting.Settings.AgentPoolName,
                         new ObjectContextProvider(false) );
@@ -73,9 +75,14 @@ namespace EmbededFileSystemHsmClient
                             System.IO.File.AppendAllText("garvolix",e.ExceptionObject.ToString());
                         }
                     };
-                    Application.EnableVisualStyles();
-                    Application.SetCompatibleTextRenderingDefault(false);
-                    Application.Run(new Form2(gatherer));
+                    using (var caller = new DataServiceNotificator(Setting.Setting.Settings.UserName, Setting.Setting.Settings.getPAss(),
+                        Setting.Setting.Settings.GetNotificationAddress(false), Setting.Setting.Settings.CertificationSerial))
+                    {
+                        caller.Notified.Add(gatherer);
+                        Application.EnableVisualStyles();
+                        Application.SetCompatibleTextRenderingDefault(false);
+                        Application.Run(new Form2(gatherer));
+                    }
                 }
                 else
                 {
@@ -88,6 +95,10 @@ namespace EmbededFileSystemHsmClient
                             // Search gets the current directory as its second argument. Any other
                             // command must supply two arguments, because args[1] is read below.
                             args = new[] {args[0], System.IO.Directory.GetCurrentDirectory()};
+                        }
+                        else if (args[0] == "MesssageConsumer")
+                        {
+                            args = new[] {args[0], ""};
                         }
                         var nBytes = 1024;
                         // Opens an existing mapping and never creates one. If no instance has
@@ -135,6 +146,16 @@ namespace EmbededFileSystemHsmClient
             {
                 MessageBox.Show(e.ToString());
             }
+        }
+
+        /// <summary>The main window runs while the shared buffer it creates, Local\jj1, exists.</summary>
+        private static bool MainWindowRuns()
+        {
+            var hMapFile = OpenFileMapping(FileMapAccess.FileMapAllAccess, false, "Local\\jj1\0");
+            if (hMapFile == IntPtr.Zero)
+                return false;
+            CloseHandle(hMapFile);
+            return true;
         }
         
     }

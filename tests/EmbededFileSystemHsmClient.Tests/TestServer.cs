@@ -44,6 +44,8 @@ namespace HsmClientTests
             // service needs it only for queries on agents' file systems.
             _dataService = new DataService.DataService(new DataServiceQueryManagerProvider(null, synthesizer, authorizationManager));
             _host.Service(ServerAddress, _dataService, new BackupServiceBuilder.BackupServiceUsernamePasswordValidator(), "", int.MaxValue, int.MaxValue);
+            // As the server's notificator keeps it (one session per user).
+            _dataService.ClientConnected += (s, e) => ClientAddress = e.Uri;
 
             Watched = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "hsm-watched-" + Guid.NewGuid().ToString("N"))).FullName;
             var settings = EmbededFileSystemHsmClient.Setting.Setting.Settings;
@@ -71,6 +73,9 @@ namespace HsmClientTests
         {
             get { return "http://127.0.0.1:18731/DataService/"; }
         }
+
+        /// <summary>The address the client's latest call handed the server: where the server sends the user's notifications.</summary>
+        public Uri ClientAddress { get; private set; }
 
         /// <summary>The watched folder; its first-level folder Pool1 is the tape pool's.</summary>
         public string Watched { get; private set; }

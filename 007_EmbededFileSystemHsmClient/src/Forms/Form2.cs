@@ -3,20 +3,20 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
-using QueryManagerCacheAndNotification;
 
 namespace EmbededFileSystemHsmClient
 {
     /// <summary>
-    /// The message consumer: shows the prompts the server adds for this client's jobs (received
-    /// at the consumer's notification address) and saves the user's Yes or No on the selected one.
+    /// The message consumer: shows the prompts the server adds for this client's jobs as the given
+    /// HsmHelper raises them, and saves the user's Yes or No on the selected one. While the main
+    /// window runs, that is its helper: the server sends the user's notifications to the address of
+    /// the user's latest call, the main window's.
     /// </summary>
     public class Form2 : XtraForm
     {
         private readonly HsmHelper _hsmHelper;
         private readonly List<Prompt> _prompts = new List<Prompt>();
         private readonly ListBox _list = new ListBox { Dock = DockStyle.Fill };
-        private DataServiceNotificator _notificator;
 
         public Form2(HsmHelper hsmHelper)
         {
@@ -33,24 +33,19 @@ namespace EmbededFileSystemHsmClient
             buttons.Controls.Add(yes);
             Controls.Add(_list);
             Controls.Add(buttons);
-            _hsmHelper.PromptAdded += (s, e) => OnUiThread(() => Add(e.Prompt));
-            _hsmHelper.PromptDeleted += (s, e) => OnUiThread(() => Remove(e.PromptId));
+            _hsmHelper.PromptAdded += OnPromptAdded;
+            _hsmHelper.PromptDeleted += OnPromptDeleted;
         }
 
-        protected override void OnLoad(EventArgs e)
-        {
-            base.OnLoad(e);
-            var settings = Setting.Setting.Settings;
-            _notificator = new DataServiceNotificator(settings.UserName, settings.getPAss(), settings.GetNotificationAddress(false),
-                settings.CertificationSerial);
-            _notificator.Notified.Add(_hsmHelper);
-        }
+        private void OnPromptAdded(object sender, PromptEventArgs e) => OnUiThread(() => Add(e.Prompt));
+
+        private void OnPromptDeleted(object sender, PromptEventArgs e) => OnUiThread(() => Remove(e.PromptId));
 
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
-            if (_notificator != null)
-                _notificator.Dispose();
-            _notificator = null;
+            // The main window's helper outlives this window.
+            _hsmHelper.PromptAdded -= OnPromptAdded;
+            _hsmHelper.PromptDeleted -= OnPromptDeleted;
             base.OnFormClosed(e);
         }
 

@@ -11,7 +11,8 @@ namespace EmbededFileSystemHsmClient
     /// The client's main window: it creates the shared buffer Local\jj1 that Program forwards
     /// verbs into ("verb" "path" CRLF, UTF-16), takes each command off it, empties it for the next
     /// forwarding process and runs the verb on the HsmHelper: Search opens the search of a folder;
-    /// Backup, Restore and Flush make that job for a file. Results and errors go to the message list.
+    /// Backup, Restore and Flush make that job for a file; MesssageConsumer opens the prompt window
+    /// (Form2) on this window's helper. Results and errors go to the message list.
     /// </summary>
     public class MainForm : XtraForm
     {
@@ -81,6 +82,9 @@ namespace EmbededFileSystemHsmClient
                         break;
                     case "Flush":
                         _hsmHelper.Flush(path);
+                        break;
+                    case "MesssageConsumer":
+                        new Form2(_hsmHelper).Show();
                         break;
                     default:
                         throw new NotSupportedException("Unknown verb: " + verb);
