@@ -162,6 +162,7 @@ namespace HSMControlApplication
                                     }
                                     else if (backwardObject is AgentPool)
                                     {
+                                        jobInfo.JobTargetedAgentPoolId = ((AgentPool) backwardObject).AgentPoolId;
                                     }
                                     else if (backwardObject is Tape)
                                     {
