@@ -41,7 +41,7 @@ namespace HSMControlApplication
 	public partial class HsmCommander : XtraForm, BrinoDor.DataServiceNotificatorInterface
 	{
         /// <summary>
-        /// Builds a rename (renameOrMove false) or move (true) job for the single selected entry,
+        /// Builds a rename (renameOrMove true) or move (false) job for the single selected entry,
         /// saves it and can queue it to run. The work runs on a thread-pool delegate, not the UI
         /// thread.
         /// </summary>
@@ -103,8 +103,8 @@ namespace HSMControlApplication
                             {
 
 
-                                // The target must be non-empty and contain no backslash. A move
-                                // also rejects '/', so a move can only change the name within the
+                                // The target must be non-empty and contain no backslash. A rename
+                                // also rejects '/', so a rename can only change the name within the
                                 // entry's own directory.
                                 if (string.IsNullOrEmpty(dir) || dir.Contains('\\') || renameOrMove && dir.Contains('/'))
                                     throw new Exception("invalid path");
