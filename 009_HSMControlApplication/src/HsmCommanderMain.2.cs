@@ -277,7 +277,7 @@ namespace HSMControlApplication
         }
 
         /// <summary>
-        /// Opens a new tape-pools tab and walks it along a slash-separated path, one level per
+        /// Opens a new agents tab and walks it along a slash-separated path, one level per
         /// segment (agent, resource, tape, then entries). It marshals itself to the UI thread
         /// first. Empty segments are ignored, so "//A/R/" is the same as "A/R".
         /// </summary>
@@ -292,14 +292,14 @@ namespace HSMControlApplication
             try
             {
                 var g = f.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
-                // Needs exactly one saved root view that shows tape pools. If none exists, Clone
+                // Needs exactly one saved root view that shows agents. If none exists, Clone
                 // is called on null and the catch below reports the failure.
                 var newView =
                     (TabPageControlBackWardNavigationInfo)
                         _customs.TabPageControlBackWardNavigationInfos.SingleOrDefault(
                             o =>
                             o.GetList().Count == 1 &&
-                            (Selections)o.GetList().Single().Obj == Selections.TapePools)
+                            (Selections)o.GetList().Single().Obj == Selections.Agents)
                             .Clone();
                 var tabPage = BeforeComboSelection(tabControl, newView, true, true);
                 ListContainer i = null;
@@ -359,6 +359,7 @@ namespace HSMControlApplication
                         {
                             ((IFilterable)i.DataSource).ApplyFilter(exp);
                             iii = ((IEnumerable<FileSystemEntry>)i.DataSource).SingleOrDefault();
+                            i.SelectAll();
                         }
                         else
                         {

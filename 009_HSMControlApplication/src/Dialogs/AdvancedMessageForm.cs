@@ -1,15 +1,14 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using System.Xml;
 using GALROVEL.FileSystem;
 
 namespace HSMControlApplication
 {
     /// <summary>
     /// Lists the per-file results of a copy (a failed request's reason or a report's message): each
-    /// entry with a success or failure mark. A double click on an entry goes to its place in the
-    /// console's tab control and closes the list.
+    /// unit's target (agent/resource/path) with a success or failure mark. A double click on a target
+    /// goes to its place in the console's tab control and closes the list.
     /// </summary>
     public class AdvancedMessageForm : Form
     {
@@ -25,16 +24,9 @@ namespace HSMControlApplication
             copyUnitsListView.SmallImageList = imageList;
             foreach (var unit in copyDetail.CopyUnits ?? Enumerable.Empty<CopyUnit>())
             {
-                var item = copyUnitsListView.Items.Add(EntryText(unit.FileSystemEntry), unit.Successful ? "FileSystemEntry" : "failed");
+                var item = copyUnitsListView.Items.Add(unit.To, unit.Successful ? "FileSystemEntry" : "failed");
                 item.SubItems.Add(unit.Successful ? "copied" : "failed");
             }
-        }
-
-        /// <summary>The entry as the XML carried it: a text, or the elements' text.</summary>
-        private static string EntryText(object entry)
-        {
-            var nodes = entry as XmlNode[];
-            return nodes != null ? string.Concat(nodes.Select(o => o.InnerText)) : Convert.ToString(entry);
         }
 
         private void InitializeComponent()
