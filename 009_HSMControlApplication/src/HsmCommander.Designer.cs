@@ -96,7 +96,7 @@ namespace HSMControlApplication
             this.showMetaDataToolStripMenuItem.CheckedChanged += new System.EventHandler(this.showMetaDataToolStripMenuItem_CheckedChanged);
             this.toolStripMenuItem6.Text = "Global metadata";
             this.toolStripMenuItem6.DoubleClickEnabled = true;
-            this.toolStripMenuItem6.DoubleClick += new System.EventHandler(this.toolStripMenuItem6_DoubleClick);
+            this.toolStripMenuItem6.Click += new System.EventHandler(this.toolStripMenuItem6_DoubleClick);
             this.fileToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
                 this.barVisibilityButton, this.showFileSystemJobFormToolStripMenuItem, this.showMetaDataToolStripMenuItem,
                 this.toolStripSeparator1, this.toolStripMenuItem6 });
