@@ -96,7 +96,7 @@ namespace HSMControlApplication
             this.showMetaDataToolStripMenuItem.CheckedChanged += new System.EventHandler(this.showMetaDataToolStripMenuItem_CheckedChanged);
             this.toolStripMenuItem6.Text = "Global metadata";
             this.toolStripMenuItem6.DoubleClickEnabled = true;
-            this.toolStripMenuItem6.DoubleClick += new System.EventHandler(this.toolStripMenuItem6_DoubleClick);
+            this.toolStripMenuItem6.Click += new System.EventHandler(this.toolStripMenuItem6_DoubleClick);
             this.fileToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
                 this.barVisibilityButton, this.showFileSystemJobFormToolStripMenuItem, this.showMetaDataToolStripMenuItem,
                 this.toolStripSeparator1, this.toolStripMenuItem6 });
@@ -236,9 +236,9 @@ namespace HSMControlApplication
             this.propertiesToolStripMenuItem.Visible = false;
             this.metaDataToolStripMenuItem.Text = "Metadata";
             this.metaDataToolStripMenuItem.Click += new System.EventHandler(this.metaDataToolStripMenuItem_Click);
-            this.renameToolStripMenuItem.Text = "Rename";
+            this.renameToolStripMenuItem.Text = "Move";
             this.renameToolStripMenuItem.Click += new System.EventHandler(this.renameToolStripMenuItem_Click);
-            this.renameToolStripMenuItem1.Text = "Move";
+            this.renameToolStripMenuItem1.Text = "Rename";
             this.renameToolStripMenuItem1.Click += new System.EventHandler(this.renameToolStripMenuItem1_Click);
             this.syncToolStripMenuItem.Text = "Sync";
             this.syncToolStripMenuItem.Click += new System.EventHandler(this.syncToolStripMenuItem_Click);
