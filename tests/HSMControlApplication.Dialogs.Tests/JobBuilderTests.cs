@@ -76,16 +76,16 @@ namespace HSMControlApplication.Tests
                 Assert.Equal(new[] { "entry1" }, console.Rows());
 
                 Click(console, "metadatecontextMenuStrip1", "renameToolStripMenuItem", "entry1");
-                Confirm<FileSystemJobForm>(form => { Set(form, "nameTextBox", "rename1"); form.NewPath = "dir/renamed"; form.RunNow = true; });
+                Confirm<FileSystemJobForm>(form => { Set(form, "nameTextBox", "move1"); form.NewPath = "dir/renamed"; form.RunNow = true; });
                 Confirm<RunForm>(form => { });
-                var rename = (FileSystemRequestRename)Request(console, "rename1").Item;
-                Assert.StartsWith("backup://agent1/resource1/tape1", rename.OldName);
-                Assert.Equal("dir/renamed", rename.NewName);
-                Assert.True(ConsoleSession.WaitFor(() => Runs(console, "rename1") == 1));
+                var move = (FileSystemRequestRename)Request(console, "move1").Item;
+                Assert.StartsWith("backup://agent1/resource1/tape1", move.OldName);
+                Assert.Equal("dir/renamed", move.NewName);
+                Assert.True(ConsoleSession.WaitFor(() => Runs(console, "move1") == 1));
 
                 Click(console, "metadatecontextMenuStrip1", "renameToolStripMenuItem1", "entry1");
-                Confirm<FileSystemJobForm>(form => { Set(form, "nameTextBox", "move1"); form.NewPath = "moved"; form.RunNow = false; });
-                Assert.Equal("moved", ((FileSystemRequestRename)Request(console, "move1").Item).NewName);
+                Confirm<FileSystemJobForm>(form => { Set(form, "nameTextBox", "rename1"); form.NewPath = "moved"; form.RunNow = false; });
+                Assert.Equal("moved", ((FileSystemRequestRename)Request(console, "rename1").Item).NewName);
 
                 Click(console, "metadatecontextMenuStrip1", "syncToolStripMenuItem", "entry1");
                 Confirm<FileSystemJobForm>(form => { Set(form, "nameTextBox", "sync1"); form.RunNow = false; });
