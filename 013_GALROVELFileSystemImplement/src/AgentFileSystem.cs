@@ -231,7 +231,7 @@ namespace GALROVEL.FileSystemImplement
                         if (to is MountableFileSystem)
                             result.ToInfo = to.GetTapeInfo(toPath);
                         copyUnit.Successful = true;
-                        copyUnit.Result = unit.To;
+                        copyUnit.Result = string.Join("/", toPath.Split('/').Skip(1));
                     }
                     catch (Exception ex)
                     {
@@ -248,7 +248,7 @@ namespace GALROVEL.FileSystemImplement
             return result;
         }
 
-        /// <summary>Copies one file; gives its index entry on a tape target, else null.</summary>
+        /// <summary>Copies one file with its times; gives its index entry on a tape target, else null.</summary>
         private static object CopyFile(IFileSystemInterface from, string fromPath, IFileSystemInterface to, string toPath,
             ActionOnExist actionOnExist, long userState, ulong? startOfFile, ulong? endOfFile, MetaData metaData)
         {
@@ -260,6 +260,8 @@ namespace GALROVEL.FileSystemImplement
                 uint count;
                 while ((count = from.Read(source, buffer, 0, (uint)buffer.Length)) > 0)
                     to.Write(target, buffer, 0, count);
+                from.GetFileTimeUtc(source, out DateTime create, out DateTime change, out DateTime access);
+                to.SetFileTimeUtc(target, create, change, access);
                 to.Close(target, false);
             }
             finally

@@ -95,7 +95,9 @@ namespace GALROVEL.FileSystem
     {
         public bool Successful { get; set; }
         public object FileSystemEntry { get; set; }
-        // Source and target as "agent/resource/path..."; Result: where the copy landed (001 reads these).
+        // Source and target as "agent/resource/path..."; Result: where the copy landed inside the target
+        // resource, for a tape slot the tape's name and the path on it ("TAPE01/docs/x.txt", 001's FileID
+        // "tape://" + Result), or why the unit failed.
         public string From { get; set; }
         public string To { get; set; }
         public string Result { get; set; }

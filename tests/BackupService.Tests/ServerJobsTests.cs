@@ -4,8 +4,11 @@ using System.IO;
 using System.Linq;
 using System.ServiceModel;
 using System.Threading;
+using System.Xml.Serialization;
 using BackupService.Data;
 using BackupSolutionSharedLib;
+using GALROVEL.FileSystem;
+using GALROVEL.FileSystem.Index;
 using Xunit;
 
 namespace BackupService.Tests
@@ -112,7 +115,9 @@ namespace BackupService.Tests
             long id = RunCopyJob("backup://agent1/ftp1/docs/a.txt", "backup://agent1/drive1/TAPE01/docs/a.txt");
             using (var client = _server.Client())
             {
-                Succeeded(client, id);
+                // Where the copy landed on the tape, as 001 makes its FileID ("tape://" + Result).
+                var copied = new XmlSerializer(typeof(CopyDetail), new[] { typeof(directory), typeof(file) }).Deserialize(new StringReader(Succeeded(client, id).Result));
+                Assert.Equal("TAPE01/docs/a.txt", ((CopyDetail)copied).CopyUnits.Single().Result);
                 var entry = client.FileSystemEntry.Single(o => o.FileSystemEntryName == "a.txt");
                 Assert.Equal(7, entry.Size);
                 Assert.Equal("docs", client.FileSystemEntry.Single(o => o.FileSystemEntryId == entry.ParentId).FileSystemEntryName);
@@ -124,6 +129,9 @@ namespace BackupService.Tests
         public void ClientsBackupJobCataloguesTheFileWithItsMetaDataAndItsRestoreWritesOverTheStub()
         {
             WriteOnFtp(_server, "Pool1/docs/x.txt", "client's");
+            // The client's Flush empties a file only while the catalogued version has its times.
+            var written = new DateTime(2021, 3, 4, 5, 6, 7);
+            File.SetLastWriteTime(Path.Combine(_server.Ftp.Pub, "Pool1/docs/x.txt"), written);
             var job = CopyJob(_server.Loop.AdminId, "sharing://ftp1/Pool1/docs/x.txt", "tape://docs/x.txt",
                 new FileSystemRequestCopyMetaData { MetaDataName = "OriginalFileNameInAddress", MetaDataValue = "x.txt" });
             var restore = Job(_server.Loop.AdminId, "restore:Pool1/docs/x.txt", new FileSystemRequestCopy
@@ -158,6 +166,8 @@ namespace BackupService.Tests
                 WaitFor(() => gone(backupId), 120);
                 var entry = client.FileSystemEntry.Single(o => o.FileSystemEntryName == "x.txt" && o.Linage2 == "/docs/");
                 Assert.Equal("TAPE01", client.Tape.Single(o => o.TapeId == entry.TapeId).TapeName);
+                Assert.Equal(written, entry.CreateTime);
+                Assert.Equal(written, entry.ChangeTime);
                 Assert.True(client.FileSystemEntryMetadataValue.Any(o => o.MetaDataStringValue == "x.txt" && o.FileSystemEntry_FileSystemEntryMetaData.FileSystemEntryId == entry.FileSystemEntryId));
 
                 // The client's flush leaves an empty stub in the file's place, which the FTP user may write.
