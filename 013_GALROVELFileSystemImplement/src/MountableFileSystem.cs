@@ -631,94 +631,7 @@ namespace GALROVEL.FileSystemImplement
 
                             try
                             {
-                                // The changer is only used when a barcode was given and
-                                // _baseAddress holds at least a drive;changer pair. The first part
-                                // is the drive and the second is the changer.
-                                if (!string.IsNullOrWhiteSpace(targetBarcodeExpression) && this._baseAddress.Split(';').Length > 1)
-                                {
-                                    
-                                    string[] baseAddresses = this._baseAddress.Split(';');
-                                    List<byte[]> listOfBarcodes = null;
-                                    // The drive's device identification page is read so the
-                                    // changer can match its drive, and the current tape is
-                                    // unloaded before the swap. A drive-letter address such as
-                                    // "X:\..." is first opened as \\.\X.
-                                    if (baseAddresses[0].StartsWith(@"\\.\Tape"))
-                                    {
-                                        var holderUnit = FileSystemFactory.GetTapeServer(baseAddresses[0]);
-                                        listOfBarcodes = holderUnit.getDeviceIdentificationVpdPage().designationDescriptors.Select(
-                                                o =>
-                                                    o.designator.data).ToList();
-
-                                        holderUnit.PrepareTape(TapeServer.PrepareTapeOperation.Unload, false);
-
-                                    }
-                                    else if (baseAddresses[0].Contains(":")  && baseAddresses[0].Split(new string[]{ @":\"}, StringSplitOptions.RemoveEmptyEntries).Length == 1)
-                                    {
-                                        string t = Path.GetPathRoot(baseAddresses[0]).Trim('\\');
-                                        TapeServer.TapeServerLTO34 tss = null;
-                                        // If the drive cannot be opened, listOfBarcodes stays null
-                                        // and the file-based changer branch is used instead.
-                                        try
-                                        {
-                                            tss = new TapeServer.TapeServerLTO34($@"\\.\{t}", true, true);
-                                        }
-                                        catch (Exception ex)
-                                        {
-                                            
-                                        }
-
-                                        if (tss != null)
-                                        {
-                                            try
-                                            {
-                                                listOfBarcodes = tss.getDeviceIdentificationVpdPage()
-                                                    .designationDescriptors.Select(o => o.designator.data).ToList();
-                                                tss.Eject();
-                                            }
-                                            finally
-                                            {
-                                                tss.closeHandle();
-                                            }
-                                        }
-                                    }
-
-                                    // A SCSI changer gets the barcode as ASCII bytes together with
-                                    // the drive identifiers. Any other changer address gets the
-                                    // barcode and the drive address.
-                                    if (listOfBarcodes != null && (baseAddresses[1].StartsWith(@"\\.\Changer") ||
-                                            baseAddresses[1].StartsWith(@"\\?\")))
-                                    {
-                                        var changer = FileSystemFactory.GetSCSIChanger(baseAddresses[1]);
-                                        byte[] targetBarcode2 = System.Text.Encoding.ASCII.GetBytes(targetBarcodeExpression);
-                                        try
-                                        {
-                                            changer.mountTapeByBarcode(targetBarcode2, listOfBarcodes);
-                                        }
-                                        catch (TapeServer.ChangerTapeExistanceException exception)
-                                        {
-                                            // A missing barcode is rethrown with the barcode in
-                                            // the message. The outer catch then records it and
-                                            // moves on to the next candidate.
-                                            throw new TapeServer.ChangerTapeExistanceException(
-                                                $"there is no tape with  \"{targetBarcodeExpression}\" barcode in library ");
-                                        }
-                                    }
-                                    else
-                                    {
-                                        var changer =
-                                            FileSystemFactory.GetFileBaseChanger(baseAddresses[1]);
-                                        try
-                                        {
-                                            changer.mountTapeByBarcode(targetBarcodeExpression, baseAddresses[0]);
-                                        }
-                                        catch (TapeServer.ChangerTapeExistanceException ex)
-                                        {
-                                            throw new TapeServer.ChangerTapeExistanceException(
-                                                $"there is no tape with  \"{targetBarcodeExpression}\" barcode in library ");
-                                        }
-                                    }
-                                }
+                                LoadByBarcode(targetBarcodeExpression);
 
                                 IFileSystemInterface.Mount(path, userState);
 
@@ -762,6 +675,99 @@ namespace GALROVEL.FileSystemImplement
 
                     default:
                         throw new ArgumentOutOfRangeException();
+                }
+            }
+        }
+
+        /// <summary>Has the changer load the tape of this barcode into the drive, where the slot has one.</summary>
+        private void LoadByBarcode(string targetBarcodeExpression)
+        {
+            // The changer is only used when a barcode was given and
+            // _baseAddress holds at least a drive;changer pair. The first part
+            // is the drive and the second is the changer.
+            if (!string.IsNullOrWhiteSpace(targetBarcodeExpression) && this._baseAddress.Split(';').Length > 1)
+            {
+                
+                string[] baseAddresses = this._baseAddress.Split(';');
+                List<byte[]> listOfBarcodes = null;
+                // The drive's device identification page is read so the
+                // changer can match its drive, and the current tape is
+                // unloaded before the swap. A drive-letter address such as
+                // "X:\..." is first opened as \\.\X.
+                if (baseAddresses[0].StartsWith(@"\\.\Tape"))
+                {
+                    var holderUnit = FileSystemFactory.GetTapeServer(baseAddresses[0]);
+                    listOfBarcodes = holderUnit.getDeviceIdentificationVpdPage().designationDescriptors.Select(
+                            o =>
+                                o.designator.data).ToList();
+
+                    holderUnit.PrepareTape(TapeServer.PrepareTapeOperation.Unload, false);
+
+                }
+                else if (baseAddresses[0].Contains(":")  && baseAddresses[0].Split(new string[]{ @":\"}, StringSplitOptions.RemoveEmptyEntries).Length == 1)
+                {
+                    string t = Path.GetPathRoot(baseAddresses[0]).Trim('\\');
+                    TapeServer.TapeServerLTO34 tss = null;
+                    // If the drive cannot be opened, listOfBarcodes stays null
+                    // and the file-based changer branch is used instead.
+                    try
+                    {
+                        tss = new TapeServer.TapeServerLTO34($@"\\.\{t}", true, true);
+                    }
+                    catch (Exception ex)
+                    {
+                        
+                    }
+
+                    if (tss != null)
+                    {
+                        try
+                        {
+                            listOfBarcodes = tss.getDeviceIdentificationVpdPage()
+                                .designationDescriptors.Select(o => o.designator.data).ToList();
+                            tss.Eject();
+                        }
+                        finally
+                        {
+                            tss.closeHandle();
+                        }
+                    }
+                }
+
+                // A SCSI changer gets the barcode as ASCII bytes together with
+                // the drive identifiers. Any other changer address gets the
+                // barcode and the drive address.
+                if (listOfBarcodes != null && (baseAddresses[1].StartsWith(@"\\.\Changer") ||
+                        baseAddresses[1].StartsWith(@"\\?\")))
+                {
+                    var changer = FileSystemFactory.GetSCSIChanger(baseAddresses[1]);
+                    byte[] targetBarcode2 = System.Text.Encoding.ASCII.GetBytes(targetBarcodeExpression);
+                    try
+                    {
+                        changer.mountTapeByBarcode(targetBarcode2, listOfBarcodes);
+                    }
+                    catch (TapeServer.ChangerTapeExistanceException exception)
+                    {
+                        // A missing barcode is rethrown with the barcode in
+                        // the message. Mount's catch then records it and
+                        // moves on to the next candidate.
+                        throw new TapeServer.ChangerTapeExistanceException(
+                            $"there is no tape with  \"{targetBarcodeExpression}\" barcode in library ");
+                    }
+                }
+                else
+                {
+                    var changer =
+                        FileSystemFactory.GetFileBaseChanger(baseAddresses[1]);
+                    try
+                    {
+                        changer.mountTapeByBarcode(targetBarcodeExpression, baseAddresses[0]);
+                    }
+                    catch (TapeServer.ChangerTapeExistanceException ex)
+                    {
+                        throw new TapeServer.ChangerTapeExistanceException(
+                            $"there is no tape with  \"{targetBarcodeExpression}\" barcode in library ");
+                    }
                 }
             }
         }
@@ -874,6 +880,8 @@ namespace GALROVEL.FileSystemImplement
                 "Please Mount " + path.Split('/')[0] + " in " + GetName(),
                 parentPath + "/" + path.Split('/')[0] + (_baseAddress.Contains(';') ? "?barcode=" : ""));
             
+            // As in Mount, the barcode drives the changer and stays out of the volume's name.
+            string targetBarcodeExpression = "";
             string[] infos = promptAnswer.Info.Split('?');
             if (infos.Count() == 2)
             {
@@ -882,7 +890,7 @@ namespace GALROVEL.FileSystemImplement
                 {
                     if (cmds[1] != "")
                     {
-                        path = path + "?barcode=" + cmds[1];
+                        targetBarcodeExpression = cmds[1];
                     }
                     else
                         throw new NotSupportedException();
@@ -910,6 +918,7 @@ namespace GALROVEL.FileSystemImplement
                         _residentFileSystembefore = FileSystemFactory.BuildFileSystem(null, this,
                             new MountableFileSystemCallBack(this), fileSystemType, this._baseAddress, this._userName,
                             this._password, this._writeByMinOrMax, this._ltfsIndexWritesPeriods, null);
+                        LoadByBarcode(targetBarcodeExpression);
 
                         destinationInfo = _residentFileSystembefore.Format(path, fileSystemType, enableCompression,
                             userState);

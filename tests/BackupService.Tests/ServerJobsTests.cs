@@ -211,6 +211,20 @@ namespace BackupService.Tests
             Assert.Equal("notes", File.ReadAllText(Path.Combine(_server.Ftp.Pub, "back/sub/notes.txt")));
         }
 
+        /// <summary>TAPE01's catalogue is emptied by the format; the other tests look only at what they copy themselves.</summary>
+        [Fact]
+        public void FormatJobThroughTheChangerKeepsTheTapesNameForTheNextCopy()
+        {
+            WriteOnFtp(_server, "m/movie.txt", "after a format");
+            long id = RunJob(Job(_server.Loop.AdminId, "format TAPE01", new FileSystemRequestFormat { newName = "backup://agent1/drive1/TAPE01", format = FormatEnum.LTFS }));
+            using (var client = _server.Client())
+            {
+                Succeeded(client, id);
+                Succeeded(client, RunCopyJob("backup://agent1/ftp1/m/movie.txt", "backup://agent1/drive1/TAPE01/m/movie.txt"));
+                Assert.True(client.FileSystemEntry.Any(o => o.FileSystemEntryName == "movie.txt" && o.Linage2 == "/m/" && o.Tape.TapeName == "TAPE01"));
+            }
+        }
+
         [Fact]
         public void ACopyOfAMissingFileFailsWithItsReason()
         {
