@@ -22,7 +22,9 @@ namespace ApplicationServer.Tests
     /// a fresh server database with the seed 001 needs (its user, the two jobs, an agent pool with an
     /// agent and its FTP resource, a tape pool), 003's DataService on the query manager provider of
     /// DataService.Tests (what 010's does) hosted by 008 on 127.0.0.1, a fresh archive database from 001's schema script, and Settings.xml next to
-    /// ApplicationServer.exe. The controller runs with the window as its view.
+    /// ApplicationServer.exe. As behind the server's licence check (BackupService.Tests' test licence), 010's
+    /// BackupServiceNotificator hears of each user's call and sends that user's notifications to the address
+    /// the call hands it. The controller runs with the window as its view.
     /// </summary>
     public sealed class ArchiveServer : IDisposable
     {
@@ -38,9 +40,12 @@ namespace ApplicationServer.Tests
         private readonly ServiceProvider _serviceProvider = new ServiceProvider();
         internal readonly ApplicationServerForm Form = new ApplicationServerForm();
         internal readonly MainController Controller;
+        /// <summary>The server's notificator, which 010's job manager tells of the results it saves.</summary>
+        internal readonly BackupServiceNotificator Notificator;
 
         public ArchiveServer()
         {
+            BackupService.Tests.TestLicence.Install(1, 5);
             foreach (var file in new[] { "BackupSolution.db", "BackupSolution.db-wal", "BackupSolution.db-shm" })
                 File.Delete(file);
             BackupSolutionDatabase.CreateIfMissing(ServerConnection);
@@ -49,9 +54,13 @@ namespace ApplicationServer.Tests
             {
                 Adding = Orders(), Deleting = Orders(), Changing = Orders(), Materializing = Orders(), Added = Orders(), Deleted = Orders(), Changed = Orders(), Materialized = Orders()
             });
+            var authorizationManager = new AuthorizationManager(synthesizer);
+            Notificator = new BackupServiceNotificator(synthesizer, authorizationManager);
+            var dataService = new DataService.DataService(new DataServiceQueryManagerProvider(null, synthesizer, authorizationManager));
+            // As the builder's RunHostsAsNonDuplex wires them.
+            dataService.ClientConnected += Notificator.OnClientConnected;
             var address = "http://127.0.0.1:" + FreePort() + "/DataService";
-            _serviceProvider.Service(address, new DataService.DataService(new DataServiceQueryManagerProvider(null, synthesizer, new AuthorizationManager(synthesizer))),
-                new PasswordValidator(), "", long.MaxValue, long.MaxValue);
+            _serviceProvider.Service(address, dataService, new PasswordValidator(), "", long.MaxValue, long.MaxValue);
 
             File.Delete(ArchiveFile);
             using (var connection = new SQLiteConnection("data source=" + ArchiveFile))
@@ -179,6 +188,8 @@ namespace ApplicationServer.Tests
                 .GetValue(Controller))?.Join(TimeSpan.FromSeconds(30));
             Form.Dispose();
             _serviceProvider.Dispose();
+            Notificator.Dispose();
+            BackupService.Tests.TestLicence.Remove();
         }
     }
 }

@@ -85,41 +85,44 @@ namespace ApplicationServer.Tests
             return writer.ToString();
         }
 
-        private Data.Archive.Tape_Inbox Notify(long id, bool successful, string result)
+        /// <summary>A failed job's row, the controller told of the FailedJobRequest directly.</summary>
+        private Data.Archive.Tape_Inbox NotifyFailed(long id, string result)
         {
             var row = _server.WaitWhile(id, InboxStatus.Waiting);
             var jobId = long.Parse(row.StatusMessage.Split(':')[1]);
-            string type;
             KeyValuePair<string, object> key;
             using (var server = _server.Server())
             {
-                if (successful)
-                {
-                    var done = new BackupService.Data.SuccessFulJobRequest { FileSystemJobId = jobId, Result = result, StartTime = System.DateTime.Now, EndTime = System.DateTime.Now, ScheduledIn = System.DateTime.Now };
-                    server.SuccessFulJobRequest.AddObject(done);
-                    server.SaveChanges();
-                    type = "SuccessFulJobRequest";
-                    key = new KeyValuePair<string, object>("SuccessfulJobRequestId", done.SuccessfulJobRequestId);
-                }
-                else
-                {
-                    var failed = new BackupService.Data.FailedJobRequest { FileSystemJobId = jobId, FailingReason = result, FailTime = System.DateTime.Now, ScheduledIn = System.DateTime.Now };
-                    server.FailedJobRequest.AddObject(failed);
-                    server.SaveChanges();
-                    type = "FailedJobRequest";
-                    key = new KeyValuePair<string, object>("FailedJobRequestId", failed.FailedJobRequestId);
-                }
+                var failed = new BackupService.Data.FailedJobRequest { FileSystemJobId = jobId, FailingReason = result, FailTime = System.DateTime.Now, ScheduledIn = System.DateTime.Now };
+                server.FailedJobRequest.AddObject(failed);
+                server.SaveChanges();
+                key = new KeyValuePair<string, object>("FailedJobRequestId", failed.FailedJobRequestId);
             }
-            _server.Controller.onEntityAdded(new[] { key }, type, ArchiveServer.User);
+            _server.Controller.onEntityAdded(new[] { key }, "FailedJobRequest", ArchiveServer.User);
             using (var archive = _server.Archive())
                 return archive.Tape_Inbox.Single(o => o.Id == id);
         }
 
         [Fact]
-        public void AJobsResultMarksItsInboxRowCompletedWithTheTapeAddress()
+        public void TheServersNotificationOfAJobsResultMarksItsInboxRowCompletedWithTheTapeAddress()
         {
             var id = _server.Request(BackupRestoreTypeEnum.Backup, ArchiveServer.ResourceAddress + @"\news\c.mxf", "agents/tapes");
-            var row = Notify(id, true, Result(new CopyUnit { From = "agent1/media/news/c.mxf", To = "agent1/tape/news/c.mxf", Result = "TAPE7/news/c.mxf", Successful = true, FileSystemEntry = new file { name = "c.mxf" } }));
+            _server.WaitWhile(id, InboxStatus.Waiting);
+            var job = Job(id, out _, out _, out _);
+            // As 010's JobManager.postScenario saves a result: the running request becomes a SuccessFulJobRequest,
+            // and the server's notificator hears of it once the save is done.
+            using (var server = _server.Server())
+            {
+                server.DontSendNotify = true;
+                _server.Notificator.registerOneTimeBroker(server);
+                var running = server.RunningJobRequest.Single(o => o.FileSystemJobId == job.FileSystemJobId);
+                server.SuccessFulJobRequest.AddObject(new BackupService.Data.SuccessFulJobRequest { FileSystemJobId = job.FileSystemJobId, StartTime = System.DateTime.Now, EndTime = System.DateTime.Now, ScheduledIn = running.ScheduledIn,
+                    Result = Result(new CopyUnit { From = "agent1/media/news/c.mxf", To = "agent1/tape/news/c.mxf", Result = "TAPE7/news/c.mxf", Successful = true, FileSystemEntry = new file { name = "c.mxf" } }) });
+                server.RunningJobRequest.DeleteObject(running);
+                server.SaveChanges();
+                server.SendNotifyNow();
+            }
+            var row = _server.WaitWhile(id, InboxStatus.InProgress);
 
             Assert.Equal((int)InboxStatus.Completed, row.Status);
             Assert.Equal("tape://TAPE7/news/c.mxf", row.FileID);
@@ -129,7 +132,7 @@ namespace ApplicationServer.Tests
         public void AFailedJobMarksItsInboxRowFailed()
         {
             var id = _server.Request(BackupRestoreTypeEnum.Backup, ArchiveServer.ResourceAddress + @"\news\d.mxf", "agents/tapes");
-            var row = Notify(id, false, Result(new CopyUnit { From = "agent1/media/news/d.mxf", To = "agent1/tape/news/d.mxf", Successful = false }));
+            var row = NotifyFailed(id, Result(new CopyUnit { From = "agent1/media/news/d.mxf", To = "agent1/tape/news/d.mxf", Successful = false }));
 
             Assert.Equal((int)InboxStatus.Exception, row.Status);
         }

@@ -94,7 +94,7 @@ namespace ApplicationServer.Setting
             get 
             {
                 // Uses the plaintext field, not the property, which would return ciphertext.
-                return string.Format("metadata=res://*/Data.Model2.csdl|res://*/Data.Model2.ssdl|res://*/Data.Model2.msl;provider=GALROVEL.ServiceDataProvider;provider connection string=\"Server={0};User={1};Pass={2};ClientAddress={3};CertificationSerial={4}\"", ServerBackup, UserBackup, _passwordBackup, ClientAddress,CertificationSerial);
+                return string.Format("metadata=res://*/Data.Model2.csdl|res://*/Data.Model2.ssdl|res://*/Data.Model2.msl;provider=GALROVEL.ServiceDataProvider;provider connection string=\"Server={0};User={1};Pass={2};ClientAddress={3};CertificationSerial={4}\"", ServerBackup, UserBackup, _passwordBackup, ClientAddress + UserBackup,CertificationSerial);
             }
         }
 
