@@ -262,13 +262,14 @@ namespace GALROVEL.FileSystemImplement
                     to.Write(target, buffer, 0, count);
                 from.GetFileTimeUtc(source, out DateTime create, out DateTime change, out DateTime access);
                 to.SetFileTimeUtc(target, create, change, access);
+                var entry = to is MountableFileSystem ? to.GetRequestFileSystemEntryInfo(toPath, target) : null;
                 to.Close(target, false);
+                return entry;
             }
             finally
             {
                 from.Close(source, false);
             }
-            return to is MountableFileSystem ? to.GetRequestFileSystemEntryInfo(toPath) : null;
         }
 
         /// <summary>

@@ -132,27 +132,31 @@ namespace BackupService.Tests
             // The client's Flush empties a file only while the catalogued version has its times.
             var written = new DateTime(2021, 3, 4, 5, 6, 7);
             File.SetLastWriteTime(Path.Combine(_server.Ftp.Pub, "Pool1/docs/x.txt"), written);
-            var job = CopyJob(_server.Loop.AdminId, "sharing://ftp1/Pool1/docs/x.txt", "tape://docs/x.txt",
-                new FileSystemRequestCopyMetaData { MetaDataName = "OriginalFileNameInAddress", MetaDataValue = "x.txt" });
-            var restore = Job(_server.Loop.AdminId, "restore:Pool1/docs/x.txt", new FileSystemRequestCopy
-            {
-                ExistanceAction = ExistanceActionEnum.ForceRestoreNotOnHsm, MetaDataLevel = -1,
-                CopyItem = { new CopyItem { from = "tape://TAPE01/docs/x.txt", to = new[] { "sharing://ftp1/Pool1/docs/x.txt" } } },
-            });
-            job.DeleteOnComplete = job.Completable = restore.DeleteOnComplete = restore.Completable = true;
+            var agentPool = new AgentPool { AgentPoolName = "pool1", UserId = _server.Loop.AdminId };
+            var tapePool = new TapePool { TapePoolName = "Pool1", UserId = _server.Loop.AdminId };
             using (var client = _server.Client())
             {
-                var agentPool = new AgentPool { AgentPoolName = "pool1", UserId = _server.Loop.AdminId };
                 client.Agent_AgentPool.AddObject(new Agent_AgentPool { AgentId = client.Agent.Single(o => o.AgentName == "agent1").AgentId, AgentPool = agentPool });
-                var tapePool = new TapePool { TapePoolName = "Pool1", UserId = _server.Loop.AdminId };
                 var tape = client.Tape.Single(o => o.TapeName == "TAPE01");
                 client.Tape_TapePool.AddObject(new Tape_TapePool { TapeId = tape.TapeId, TapePool = tapePool });
                 // Where the server last asked for the tape: of the pool's drives it takes that one first.
                 tape.TapeRequestedPlace = "agent1/drive1";
                 client.SaveChanges();
-                job.JobTargetedAgentPoolId = restore.JobTargetedAgentPoolId = agentPool.AgentPoolId;
-                job.JobTargetedTapePoolId = tapePool.TapePoolId;
             }
+            // The client's jobs run on its pools and are deleted once done; each of its backups adds a version.
+            Func<FileSystemJob, FileSystemJob> clientJob = job =>
+            {
+                job.DeleteOnComplete = job.Completable = true;
+                job.JobTargetedAgentPoolId = agentPool.AgentPoolId;
+                return job;
+            };
+            Func<FileSystemJob> backup = () =>
+            {
+                var job = clientJob(CopyJob(_server.Loop.AdminId, "sharing://ftp1/Pool1/docs/x.txt", "tape://docs/x.txt",
+                    new FileSystemRequestCopyMetaData { MetaDataName = "OriginalFileNameInAddress", MetaDataValue = "x.txt" }));
+                job.JobTargetedTapePoolId = tapePool.TapePoolId;
+                return job;
+            };
             using (var client = _server.Client())
             {
                 // A client's job leaves no success record: it is deleted once done.
@@ -162,7 +166,7 @@ namespace BackupService.Tests
                     Assert.True(failed.Length == 0, failed.Select(o => o.FailingReason).FirstOrDefault());
                     return client.FileSystemJob.Any(o => o.FileSystemJobId == id) ? null : "gone";
                 };
-                long backupId = RunJob(job);
+                long backupId = RunJob(backup());
                 WaitFor(() => gone(backupId), 120);
                 var entry = client.FileSystemEntry.Single(o => o.FileSystemEntryName == "x.txt" && o.Linage2 == "/docs/");
                 Assert.Equal("TAPE01", client.Tape.Single(o => o.TapeId == entry.TapeId).TapeName);
@@ -170,13 +174,25 @@ namespace BackupService.Tests
                 Assert.Equal(written, entry.ChangeTime);
                 Assert.True(client.FileSystemEntryMetadataValue.Any(o => o.MetaDataStringValue == "x.txt" && o.FileSystemEntry_FileSystemEntryMetaData.FileSystemEntryId == entry.FileSystemEntryId));
 
+                // A changed file's next backup is catalogued beside the first as a version of its own.
+                var changed = written.AddDays(1);
+                WriteOnFtp(_server, "Pool1/docs/x.txt", "client's second");
+                File.SetLastWriteTime(Path.Combine(_server.Ftp.Pub, "Pool1/docs/x.txt"), changed);
+                long againId = RunJob(backup());
+                WaitFor(() => gone(againId), 120);
+                var version = client.FileSystemEntry.Single(o => o.Linage2 == "/docs/" && o.ChangeTime == changed);
+
                 // The client's flush leaves an empty stub in the file's place, which the FTP user may write.
                 WriteOnFtp(_server, "Pool1/docs/x.txt", "");
                 Process.Start("chown", "-R ftp " + Path.Combine(_server.Ftp.Pub, "Pool1")).WaitForExit();
-                long restoreId = RunJob(restore);
+                long restoreId = RunJob(clientJob(Job(_server.Loop.AdminId, "restore:Pool1/docs/x.txt", new FileSystemRequestCopy
+                {
+                    ExistanceAction = ExistanceActionEnum.ForceRestoreNotOnHsm, MetaDataLevel = -1,
+                    CopyItem = { new CopyItem { from = "tape://TAPE01/docs/" + version.FileSystemEntryName, to = new[] { "sharing://ftp1/Pool1/docs/x.txt" } } },
+                })));
                 WaitFor(() => gone(restoreId), 120);
             }
-            Assert.Equal("client's", File.ReadAllText(Path.Combine(_server.Ftp.Pub, "Pool1/docs/x.txt")));
+            Assert.Equal("client's second", File.ReadAllText(Path.Combine(_server.Ftp.Pub, "Pool1/docs/x.txt")));
         }
 
         [Fact]
