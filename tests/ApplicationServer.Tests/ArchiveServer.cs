@@ -8,6 +8,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using ApplicationServer;
 using ApplicationServer.Controller;
 using BackupService.Data;
@@ -38,13 +39,18 @@ namespace ApplicationServer.Tests
         private static readonly string[] Types = { "User", "Job", "AgentPool", "TapePool", "Agent", "Agent_AgentPool", "AgentResource", "FileSystemJob", "RunningJobRequest", "SuccessFulJobRequest", "FailedJobRequest", "FileSystemEntry", "Tape", "Tape_TapePool" };
 
         private readonly ServiceProvider _serviceProvider = new ServiceProvider();
-        internal readonly ApplicationServerForm Form = new ApplicationServerForm();
+        internal readonly ApplicationServerForm Form;
         internal readonly MainController Controller;
         /// <summary>The server's notificator, which 010's job manager tells of the results it saves.</summary>
         internal readonly BackupServiceNotificator Notificator;
 
         public ArchiveServer()
         {
+            // The window is made on this thread, which runs no message loop (Program.Main runs one and starts the
+            // controller on a thread-pool thread): a WinForms synchronization context installed here would be handed
+            // Mono's HttpWebRequest continuations behind each data-service call this thread waits on, and never run them.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            Form = new ApplicationServerForm();
             BackupService.Tests.TestLicence.Install(1, 5);
             foreach (var file in new[] { "BackupSolution.db", "BackupSolution.db-wal", "BackupSolution.db-shm" })
                 File.Delete(file);
