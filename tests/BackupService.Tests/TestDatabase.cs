@@ -27,7 +27,10 @@ namespace BackupService.Tests
 
         public static void Fresh()
         {
-            File.Delete(new SQLiteConnectionStringBuilder(new EntityConnectionStringBuilder(ConnectionString).ProviderConnectionString).DataSource);
+            // The server's connections keep the file in WAL mode: SQLite would apply a -wal left behind to the new file.
+            var file = new SQLiteConnectionStringBuilder(new EntityConnectionStringBuilder(ConnectionString).ProviderConnectionString).DataSource;
+            foreach (var suffix in new[] { "", "-wal", "-shm" })
+                File.Delete(file + suffix);
             BackupSolutionDatabase.CreateIfMissing(ConnectionString);
         }
 
