@@ -20,6 +20,7 @@ namespace Galrovel.Common.Tests
     {
         public Team() { Members = new List<Person>(); }
         public IList<Person> Members { get; set; }
+        public Person Leader { get; set; }
     }
 
     public class PersonDto
@@ -76,6 +77,19 @@ namespace Galrovel.Common.Tests
 
             team.ResetState();
             Assert.False(team.IsDirty);
+        }
+
+        [Fact]
+        public void AChangeInAHeldEntityMakesItsOwnerDirtyAndResettingTheOwnerResetsIt()
+        {
+            var team = Team.Create();
+            team.Leader = Person.Create();
+            team.ResetState();
+            Assert.False(team.Leader.IsDirty);
+
+            team.Leader.Name = "Sara";
+            Assert.True(team.IsDirty);
+            Assert.Equal("Leader", Assert.Single(team.GetAssociationChanges()).AssociationName);
         }
 
         [Fact]

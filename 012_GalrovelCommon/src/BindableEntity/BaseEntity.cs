@@ -53,7 +53,9 @@ namespace Galrovel.Common.BindableEntity
                     return DirtyState.Modified;
                 else
                 {
-                    var props = this.GetProperties().Select(pi=>new{pi,obj= pi.GetValue(ProxifiedVersion, null) as IDirtySupport})
+                    // The getter is invoked rather than PropertyInfo.GetValue: under Mono, GetValue on a
+                    // transparent proxy skips the proxy and reads the proxy object's own memory.
+                    var props = this.GetProperties().Select(pi=>new{pi,obj= pi.GetGetMethod(true).Invoke(ProxifiedVersion, null) as IDirtySupport})
                         .Where(a=>a.obj!=null && !a.pi.HasAttribute<AggregationAttribute>() && !a.pi.HasAttribute<IgnoreDirtyAttribute>())
                         .Select(a=>a.obj);
 
@@ -123,7 +125,7 @@ namespace Galrovel.Common.BindableEntity
                 _dirtyAssociations.RemoveAllAssociationChanges();
 
                 foreach (var it in GetProperties()
-                    .Select(pi => new { pi, obj = pi.GetValue(ProxifiedVersion, null) as IDirtySupport })
+                    .Select(pi => new { pi, obj = pi.GetGetMethod(true).Invoke(ProxifiedVersion, null) as IDirtySupport })
                     .Where(a => a.obj != null && !a.pi.HasAttribute<IgnoreDirtyAttribute>() && (allHierarchy || !a.pi.HasAttribute<AggregationAttribute>()))
                     .Select(a => a.obj))
                     it.ResetState(allHierarchy);
@@ -138,7 +140,7 @@ namespace Galrovel.Common.BindableEntity
         {
             var result = new DirtyAssociationCollection((IDirtySupport)ProxifiedVersion, _dirtyAssociations);
 
-            var props = this.GetProperties().Select(pi=>new { pi , obj = pi.GetValue(ProxifiedVersion, null) as IDirtySupport })
+            var props = this.GetProperties().Select(pi=>new { pi , obj = pi.GetGetMethod(true).Invoke(ProxifiedVersion, null) as IDirtySupport })
                 .Where(a=>a.obj!=null && !a.pi.HasAttribute<AggregationAttribute>() && !a.pi.HasAttribute<IgnoreDirtyAttribute>())
                 .Select(a=>new {a.obj,Name= a.pi.Name});
             foreach (var it in props)
