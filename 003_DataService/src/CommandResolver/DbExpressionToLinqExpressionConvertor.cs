@@ -1610,6 +1610,14 @@ namespace DataService.CommandResolver
             // Queryable.SelectMany expects.
             var enumerableMethodCallExpression = Expression.Call(typeof (Enumerable), "AsEnumerable"
                                                                  ,analyzedApplyExpression.Type.GetGenericArguments().ToArray(),analyzedApplyExpression);
+            // An outer apply keeps input rows with no inner match by pairing them with a null
+            // inner row.
+            if (((DbExpression)expression).ExpressionKind == DbExpressionKind.OuterApply)
+            {
+                enumerableMethodCallExpression = Expression.Call(typeof (Enumerable), "DefaultIfEmpty",
+                                                                 analyzedApplyExpression.Type.GetGenericArguments().ToArray(),
+                                                                 enumerableMethodCallExpression);
+            }
             // The collection selector is built over the input parameter, so the inner query can be
             // correlated with the outer row. The result selector receives both the outer row and
             // the inner row.
