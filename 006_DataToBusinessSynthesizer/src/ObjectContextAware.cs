@@ -297,15 +297,14 @@ namespace DataToBusinessSynthesizer
                         entityDeleting(objectStateEntry.Entity, objectStateEntry.EntitySet.Name, _userIdentityProvider.GetUserIdentity());
                         // The queued delete entry is looked up again by key from the context
                         // rather than using the entity reference passed to entityDeleting.
-                        dee.Add(new DeleteEntityEntry(GetObjectByKey(CreateEntityKey(objectStateEntry.Entity.GetType().Name,objectStateEntry.Entity)), objectStateEntry.EntitySet.Name, _userIdentityProvider.GetUserIdentity()));
+                        dee.Add(new DeleteEntityEntry(GetObjectByKey(objectStateEntry.EntityKey), objectStateEntry.EntitySet.Name, _userIdentityProvider.GetUserIdentity()));
                     }
                     else
                     {
-                        // Without an identity provider the type name of the entity is passed here,
-                        // while the provider branch passes the entity set name, so typeOfValue can
-                        // differ between the two cases.
-                        entityDeleting(objectStateEntry.Entity, objectStateEntry.Entity.GetType().Name, String.Empty);
-                        dee.Add(new DeleteEntityEntry(GetObjectByKey(CreateEntityKey(objectStateEntry.Entity.GetType().Name,objectStateEntry.Entity)), objectStateEntry.EntitySet.Name, String.Empty));
+                        // Without an identity provider the entity set name is passed here as well,
+                        // as in the provider branch.
+                        entityDeleting(objectStateEntry.Entity, objectStateEntry.EntitySet.Name, String.Empty);
+                        dee.Add(new DeleteEntityEntry(GetObjectByKey(objectStateEntry.EntityKey), objectStateEntry.EntitySet.Name, String.Empty));
                     }
                 }
             }
@@ -411,7 +410,15 @@ namespace DataToBusinessSynthesizer
         {
             for (int i = 0; i < ddr.FieldCount; i++)
             {
-                entity.GetType().GetProperty(ddr.GetName(i)).SetValue(entity, ddr.GetValue(i).GetType() == typeof(DBNull)?null:ddr.GetValue(i), null);
+                var property = entity.GetType().GetProperty(ddr.GetName(i));
+                var value = ddr.GetValue(i);
+                if (value is DbDataRecord)
+                {
+                    var complex = property.PropertyType.GetConstructor(Type.EmptyTypes).Invoke(null);
+                    fillEntityFromDbDataRecord((DbDataRecord)value, complex);
+                    value = complex;
+                }
+                property.SetValue(entity, value.GetType() == typeof(DBNull)?null:value, null);
             }
         }
     }
