@@ -200,7 +200,7 @@ namespace EmbededFileSystemHsmClient
         /// for reads and writes.
         /// </summary>
         FileFlagOverlapped = 0x40000000,
-        FileFlagPosixSemantics = 0x0100000,
+        FileFlagPosixSemantics = 0x01000000,
         /// <summary>
         /// Hints that access is random, so the system cache does less read-ahead. Do not combine it
         /// with FileFlagSequentialScan, which hints the opposite.
