@@ -27,12 +27,19 @@ namespace HSMControlApplication
             // least one flash always happens.
             Thread.Sleep(800 /*0x0320*/);
             // Before the handle exists the tick is skipped, not queued.
-            if (this.IsHandleCreated)
-              this.Invoke((Delegate) new Action(() =>
-              {
-                this.BackColor = Color.Red == this.BackColor ? this._backColor : Color.Red;
-                this.ForeColor = this.ForeColor == Color.Black ? Color.Red : Color.Black;
-              }));
+            try
+            {
+              if (this.IsHandleCreated)
+                this.Invoke((Delegate) new Action(() =>
+                {
+                  this.BackColor = Color.Red == this.BackColor ? this._backColor : Color.Red;
+                  this.ForeColor = this.ForeColor == Color.Black ? Color.Red : Color.Black;
+                }));
+            }
+            catch (InvalidOperationException)
+            {
+              return;
+            }
           }
           while (!(bool) this._action.DynamicInvoke());
         });
