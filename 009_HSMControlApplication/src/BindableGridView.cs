@@ -330,8 +330,10 @@ namespace HSMControlApplication
                     return;
                 }
 
-                // Unlike the null branch, the previous collection is not unsubscribed here;
+                // As in the null branch, the previous collection is unsubscribed here;
                 // CollectionChanged subscription happens only after all rows are built.
+                if (_dataSource is INotifyCollectionChanged)
+                    ((INotifyCollectionChanged)_dataSource).CollectionChanged -= BindableListView_CollectionChanged;
                 _dataSource = value;
 
                 // Columns are rebuilt only for sources that describe themselves; otherwise
