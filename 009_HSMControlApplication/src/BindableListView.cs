@@ -45,9 +45,13 @@ namespace HSMControlApplication
                     Columns.Clear();
                     return;
                 }
-                // A non-null value replaces the field without detaching the handler from the
-                // previous source; columns are rebuilt only when the source provides display
+                // A non-null value detaches the handler from the previous source before
+                // replacing the field; columns are rebuilt only when the source provides display
                 // infos.
+                if (_dataSource is INotifyCollectionChanged)
+                {
+                    ((INotifyCollectionChanged)_dataSource).CollectionChanged -= BindableListView_CollectionChanged;
+                }
                 _dataSource = value;
                 if (_dataSource is IDisplayInfoProvider)
                 {
@@ -423,6 +427,7 @@ namespace HSMControlApplication
             }
             catch (Exception)
             {
+                DataSource = _dataSource;
             }
         }
 
