@@ -168,8 +168,15 @@ namespace HSMControlApplication
             }
 
             // Runs even when Expand failed, so the Up button is always enabled again after an
-            // expand attempt.
-            headerControl.SetUpAvailability(true);
+            // expand attempt. A list closed while it expanded has lost its header; the Invoke then
+            // throws, and on this pool thread EndInvoke would rethrow it unhandled.
+            try
+            {
+                headerControl.SetUpAvailability(true);
+            }
+            catch (InvalidOperationException)
+            {
+            }
         }
 
         /// <summary>
@@ -517,9 +524,14 @@ namespace HSMControlApplication
         {
             String[] draggedDatas = e.Data.GetFormats(true);
 
-            // Single throws unless the drag data has exactly one format, and that format must hold
-            // a DragDropHolder.
-            DragDropHolder dragDropHolder = (DragDropHolder)e.Data.GetData(draggedDatas.Single());
+            // Drag data that holds no DragDropHolder, such as text or files from another
+            // application, is refused.
+            DragDropHolder dragDropHolder = e.Data.GetData(typeof(DragDropHolder)) as DragDropHolder;
+            if (dragDropHolder == null)
+            {
+                e.Effect = DragDropEffects.None;
+                return;
+            }
             // A drop onto the same list the drag started from is refused.
             if (dragDropHolder.Dragged == sender)
             {
