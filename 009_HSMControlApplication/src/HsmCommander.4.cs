@@ -17,7 +17,7 @@ namespace HSMControlApplication
         /// <summary>
         /// Runs on the UI thread. It takes the drop payload and the modifier keys now, because the
         /// drag data and ModifierKeys reflect the drop only at this moment. The real work is then
-        /// handed to a thread-pool delegate.
+        /// queued to run later on the UI thread.
         /// </summary>
         private void bindableListView_DragDrop(object sender, DragEventArgs e)
         {
@@ -31,12 +31,11 @@ namespace HSMControlApplication
 
             Action<QueryManager, TabPage, object, Keys> invoker =
                 BindableListViewDragDrop;
-            // Delegate BeginInvoke runs BindableListViewDragDrop on a thread-pool thread, and
-            // EndInvoke as the callback completes the call. The holder's QueryManager goes to that
-            // worker, which disposes it in its finally block.
-            invoker.BeginInvoke(((DragDropHolder) dataObject).QueryManager, panelContent,
-                ((DragDropHolder) dataObject).Data, keyState,
-                invoker.EndInvoke, null);
+            // Control.BeginInvoke queues BindableListViewDragDrop on the UI thread, so it runs
+            // after this handler returns. The holder's QueryManager goes to that call, which
+            // disposes it in its finally block.
+            BeginInvoke(invoker, ((DragDropHolder) dataObject).QueryManager, panelContent,
+                ((DragDropHolder) dataObject).Data, keyState);
         }
 
         /// <summary>
