@@ -153,6 +153,7 @@ namespace HSMControlApplication
                             }
                             catch(Exception e)
                             {
+                                context.Detach(runningJobRequest);
                                 ExceptionSpecialHandler(e, "error in connecting to server or in schedulein");
                             }
                         }
@@ -547,6 +548,7 @@ namespace HSMControlApplication
                         }
                         catch (Exception e)
                         {
+                            context.AcceptAllChanges();
                             failEx = e;
                             error = true;
                         }
