@@ -369,10 +369,10 @@ namespace HSMControlApplication
             {
                 if (value1 == typeof(Prompt).Name)
                 {
-                    // Single requires exactly one stored tab whose first path step is
-                    // Selections.Prompt; the default layout adds one, and a saved layout without
-                    // it makes this throw into the catch below.
-                    TabPage p = BeforeComboSelection(tabControl2, _customs.TabPageControlBackWardNavigationInfos.Single(o => (Selections)o.Path.First().Obj == Selections.Prompt), false, false);
+                    // Single requires exactly one built-in stored tab, a one-step path to
+                    // Selections.Prompt with no filter; the default layout adds one, and a saved
+                    // layout without it makes this throw into the catch below.
+                    TabPage p = BeforeComboSelection(tabControl2, _customs.TabPageControlBackWardNavigationInfos.Single(o => (Selections)o.Path.First().Obj == Selections.Prompt && o.GetList().Count == 1 && string.IsNullOrEmpty(o.FilterString)), false, false);
                     AttentionLabel l = new AttentionLabel();
                     l.Text = "Prompt";
                     l.Dock = DockStyle.Fill;
