@@ -465,12 +465,12 @@ namespace HSMControlApplication
                         {
                             ExceptionSpecialHandler(eee, "delete failed");
                         }
-                        pf.Close();
+                        pf.Invoke(new Action(pf.Close));
                     }
                     );
-                k.BeginInvoke(k.EndInvoke, null);
-                // Shown modally after the import starts, and closed by the worker when the import
-                // ends.
+                pf.Shown += delegate { k.BeginInvoke(k.EndInvoke, null); };
+                // Shown modally; the import starts once it is shown, and the worker closes it when
+                // the import ends.
                 pf.ShowDialog();
             }
         }
@@ -696,7 +696,7 @@ namespace HSMControlApplication
                                     ddd.Close();
                                 })));
                     });
-                k.BeginInvoke(k.EndInvoke, null);
+                ddd.Shown += delegate { k.BeginInvoke(k.EndInvoke, null); };
                 ddd.ShowDialog();
             }
         }
