@@ -36,6 +36,16 @@ namespace HSMControlApplication
             }
         }
 
+        protected override void OnClick(System.EventArgs e)
+        {
+            Form form = Owner != null ? Owner.FindForm() : null;
+            if (form != null && DialogResult != DialogResult.None)
+            {
+                form.DialogResult = DialogResult;
+            }
+            base.OnClick(e);
+        }
+
         void IButtonControl.PerformClick()
         {
             PerformClick();
