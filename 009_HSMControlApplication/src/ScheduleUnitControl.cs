@@ -189,6 +189,14 @@ namespace HSMControlApplication
           var dragFound = ((IEnumerable<ScheduleUnit>) scheduleUnitBindingSource.DataSource)
             .FirstOrDefault(o => o.GetHashCode().ToString() == e.Data.GetData(DataFormats.StringFormat).ToString());
 
+          for (var p = parent; p != null; p = p.ScheduleUnit2)
+          {
+            if (p == dragFound)
+            {
+              return;
+            }
+          }
+
           dragFound.ScheduleUnit2 = parent;
 
           initTree();
