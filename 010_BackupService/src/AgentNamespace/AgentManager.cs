@@ -121,7 +121,10 @@ namespace BackupService.AgentNamespace
             {
                 unreachableResources = new List<string>();
                 unreachables = unreachableResources.ToArray();
-                current = Agents.Where(a => a.metaAgent.AgentName == agentName).FirstOrDefault();
+                lock (this)
+                {
+                    current = Agents.Where(a => a.metaAgent.AgentName == agentName).FirstOrDefault();
+                }
                 if (current == null)
                 {
                     Agent agentFromEntityFramework = entityHsm.Agent.SingleOrDefault(o => o.AgentName == agentName);
@@ -145,7 +148,10 @@ namespace BackupService.AgentNamespace
                 {
                     // An agent that cannot be listed is dropped, so its next registration builds a
                     // fresh client.
-                    Agents.Remove(current);
+                    lock (this)
+                    {
+                        Agents.Remove(current);
+                    }
                     ReportAgentStatus(current.metaAgent, false);
                     throw new Exception("cannot reach the agent ");
                 }
