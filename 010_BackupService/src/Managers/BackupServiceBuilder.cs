@@ -1115,7 +1115,7 @@ private bool _disposed = false;
                             DataSecurityAware.createInstance(_backupServiceBuilder._dataToBusinessSynthesizer)
                                 .DecryptString(
                                     agent.AgentServiceHostPassword);
-                    if (pass != password)
+                    if (agent == null || pass != password)
                         throw new Exception("authentication failed");
                 }
             }
