@@ -28,14 +28,20 @@ namespace BackupService.Managers
             {
                 try
                 {
-                    if (path.tape != null)
+                    try
                     {
-                        outer.ix.iw.setTapeRequestedPlace(path.agent.AgentName + "/" + path.agentResource.AgentResourceName + "/" + path.tape.TapeName, false);
+                        if (path.tape != null)
+                        {
+                            outer.ix.iw.setTapeRequestedPlace(path.agent.AgentName + "/" + path.agentResource.AgentResourceName + "/" + path.tape.TapeName, false);
+                        }
                     }
-                    // The semaphore is released only after setTapeRequestedPlace, so the next
-                    // queued work item cannot start before this tape's requested place is
-                    // recorded. The long GetSize call runs outside that guarded section.
-                    semaphoreSlim.Release();
+                    finally
+                    {
+                        // The semaphore is released only after setTapeRequestedPlace, so the next
+                        // queued work item cannot start before this tape's requested place is
+                        // recorded. The long GetSize call runs outside that guarded section.
+                        semaphoreSlim.Release();
+                    }
                     ((InnerResourceCollection)(object)outer.ix.packList.ChosenResourceCollection).jmu.agent.GetSize(path.agent.AgentName + "/" + path.agentResource.AgentResourceName + "/" + (path.tape != null ? path.tape.TapeName + "/" : "") + path.str);
                 }
                 catch (Exception ex)
@@ -133,13 +139,14 @@ namespace BackupService.Managers
             internal void Execute()
             {
                 long ticket = 0L;
-                // Built before the try and used without a null check on tape, unlike the guarded
-                // call below. The finally block needs this same path to close the ticket.
-                string tapePath = newName.agent.AgentName + "/" + newName.agentResource.AgentResourceName + "/" + newName.tape.TapeName;
+                // Built inside the try below, so a missing tape or resource fails the scenario.
+                // The finally block needs this same path to close the ticket.
+                string tapePath = null;
                 try
                 {
                     try
                     {
+                        tapePath = newName.agent.AgentName + "/" + newName.agentResource.AgentResourceName + "/" + newName.tape.TapeName;
                         if (newName.tape != null)
                         {
                             outer.ix.iw.setTapeRequestedPlace(tapePath, false);
@@ -235,11 +242,17 @@ namespace BackupService.Managers
             {
                 try
                 {
-                    if (from.tape != null)
+                    try
                     {
-                        outer.ix.iw.setTapeRequestedPlace(from.agent.AgentName + "/" + from.agentResource.AgentResourceName + "/" + from.tape.TapeName, false);
+                        if (from.tape != null)
+                        {
+                            outer.ix.iw.setTapeRequestedPlace(from.agent.AgentName + "/" + from.agentResource.AgentResourceName + "/" + from.tape.TapeName, false);
+                        }
                     }
-                    semaphoreSlim.Release();
+                    finally
+                    {
+                        semaphoreSlim.Release();
+                    }
                     ((InnerResourceCollection)(object)outer.ix.packList.ChosenResourceCollection).jmu.agent.Delete(from.agent.AgentName + "/" + from.agentResource.AgentResourceName + "/" + (from.tape != null ? from.tape.TapeName + "/" : "") + from.str, outer.runningJobRequest.RunningJobRequestId);
                     outer.ix.iw.postScenario(outer.runningJobRequest.RunningJobRequestId, JobTypes.Delete, "Completed", DateTime.Now);
                 }
