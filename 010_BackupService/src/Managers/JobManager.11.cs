@@ -97,6 +97,8 @@ namespace BackupService.Managers
                 #endregion
                 object result = ((InnerResourceCollection)packList.ChosenResourceCollection).jmu.agent.
                     Move(tmpsendpath, newName, false, runningJobRequest.RunningJobRequestId);
+                // Only tape contents are catalogued, so a move off tape has no rows to update.
+                if (pack.tape != null)
                 using (BackupSolutionEntities backupSolutionEntities = new BackupSolutionEntities(new EntityConnection(Properties.Settings.Default.connectionString)))
                 {
                     string[] strspl2 = pack.str.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
@@ -125,12 +127,12 @@ namespace BackupService.Managers
                     // loaded.
                     startService.DirectoryLoader1(null, result, backupSolutionEntities);
                     backupSolutionEntities.SaveChanges();
-                    startService.postScenario(runningJobRequest.RunningJobRequestId, JobTypes.MOVE, "Completed", DateTime.Now);
                 }
+                startService.postScenario(runningJobRequest.RunningJobRequestId, JobTypes.MOVE, "Completed", DateTime.Now);
             }
             catch (Exception e)
             {
-                startService.failScenario(runningJobRequest.RunningJobRequestId, e.ToString(), JobTypes.EjectTape, false);
+                startService.failScenario(runningJobRequest.RunningJobRequestId, e.ToString(), JobTypes.MOVE, false);
             }
             finally
             {
