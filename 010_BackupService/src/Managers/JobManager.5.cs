@@ -205,8 +205,8 @@ namespace BackupService.Managers
             FileSystemRequest fileSystemRequest = new FileSystemRequest();
             fileSystemRequest.Item = new FileSystemRequestGetSize();
             ((FileSystemRequestGetSize)fileSystemRequest.Item).path = path;
-            // The inner job is built here but never added to this context, so SaveChanges does not
-            // insert it and its FileSystemJobId stays at its default value.
+            // The inner job is built here and added to this context, so SaveChanges inserts it and
+            // assigns its FileSystemJobId.
             using (BackupSolutionEntities backupSolutionEntities = new BackupSolutionEntities(new EntityConnection(Properties.Settings.Default.connectionString)))
             {
                 FileSystemJob fileelsysteminnerJob = new FileSystemJob()
@@ -229,10 +229,11 @@ namespace BackupService.Managers
                 }
 
                 // This and the later parent-id assignment copy key values from objects that have
-                // not been saved here.
+                // just been saved here.
+                backupSolutionEntities.FileSystemJob.AddObject(fileelsysteminnerJob);
+                backupSolutionEntities.SaveChanges();
                 item.FileSystemJob.FileSystemJobParentId =
                     fileelsysteminnerJob.FileSystemJobId;
-                backupSolutionEntities.SaveChanges();
 
 
                 RunningJobRequest tmpRunningJobRequestContainer = new RunningJobRequest
@@ -251,8 +252,9 @@ namespace BackupService.Managers
 
                                                                       };
 
-                item.RunningJobRequestParentId = tmpRunningJobRequestContainer.RunningJobRequestId;
+                backupSolutionEntities.RunningJobRequest.AddObject(tmpRunningJobRequestContainer);
                 backupSolutionEntities.SaveChanges();
+                item.RunningJobRequestParentId = tmpRunningJobRequestContainer.RunningJobRequestId;
                 return tmpRunningJobRequestContainer;
             }
         }
@@ -454,8 +456,8 @@ namespace BackupService.Managers
             }
         }
         /// <summary>
-        /// Retries indefinitely until the completion commits. Any exception, including a job that
-        /// no longer exists, loops forever with no delay.
+        /// Retries until the completion commits. A job that no longer exists or has no start time
+        /// ends the attempts; other exceptions retry with no delay.
         /// </summary>
         public void postScenario(long RunningJobRequestId, JobTypes jobType, string result, DateTime endtime)
         {
@@ -511,7 +513,7 @@ namespace BackupService.Managers
 
                                 long tmp = 0;
                                 // StartTime.Value requires that preScenario ran first; a null
-                                // start time throws here, and the loop then retries.
+                                // start time throws here, and the loop then stops.
                                 SuccessFulJobRequest tmp2 = BackupService.Data.SuccessFulJobRequest.CreateSuccessFulJobRequest(tmp, item.FileSystemJobId, item.StartTime.Value, item.EndTime.Value, item.ScheduledIn);
                                 tmp2.ScheduledOut = item.ScheduleOut ?? null;
                                 tmp2.Result = result;
@@ -534,6 +536,10 @@ namespace BackupService.Managers
                     }
 
 
+                }
+                catch (InvalidOperationException)
+                {
+                    break;
                 }
                 catch (Exception)
                 {
