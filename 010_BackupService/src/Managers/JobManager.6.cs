@@ -31,9 +31,9 @@ namespace BackupService.Managers
     public partial class JobManager : DataChangesAwareInterface, IDisposable
     {
         /// <summary>
-        /// Records a failed run and clears what it leaves behind. The loop retries the whole
-        /// transaction after any exception and only exits once a pass commits, so this call does
-        /// not return until the failure is stored.
+        /// Records a failed run and clears what it leaves behind. A request that no longer exists
+        /// ends the attempts; any other exception retries the transaction after a pause. It
+        /// never throws, because it is called from catch blocks on worker threads.
         /// </summary>
         public void failScenario(long runningJobRequestId, string message, JobTypes jobType,bool deleteRunningJobRequest)
         {
@@ -95,8 +95,17 @@ namespace BackupService.Managers
                         }
                     }
                 }
-                catch (Exception ex)
+                catch (InvalidOperationException)
                 {
+                    // Single found no request with this id: it is gone, so there is nothing left
+                    // to record and retrying can never succeed.
+                    return;
+                }
+                catch (Exception)
+                {
+                    // Anything else (a busy database) is retried after a pause, so the failure is
+                    // still stored and callers' catch blocks never see an exception from here.
+                    Thread.Sleep(1000);
                     continue;
                 }
                 break;
@@ -292,6 +301,7 @@ namespace BackupService.Managers
             }
             else pu.ResultValue = PromptResult.Cancel;
 
+            promptWaitHandles.Remove(pu);
             PromptAnswer pa = new PromptAnswer();
             pa.PromptResult = pu.ResultValue;
             pa.Info = path;
