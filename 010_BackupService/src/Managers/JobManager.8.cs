@@ -63,7 +63,7 @@ namespace BackupService.Managers
                                 // that match no pack produce no candidate set.
                                 bool flag = false;
                                 foreach (pack p in pl.GroupBy(pack => { return pack.PackId; }).Select(packs => packs.First()))
-                                    if ((pl.First().tape != null) && (ar.AgentResourceMetaData.Any(k => k.MetadataName == _supportedFormat && int.Parse(k.MetadataValue) == p.tape.TapeFormat)))
+                                    if ((p.tape != null) && (ar.AgentResourceMetaData.Any(k => k.MetadataName == _supportedFormat && int.Parse(k.MetadataValue) == p.tape.TapeFormat)))
                                     {
                                         p.agentResource = ar;
                                         flag = true;
@@ -78,9 +78,9 @@ namespace BackupService.Managers
                         }
                     else if (pl.GroupBy(pack => { return pack.PackId; }).Select(packs => packs.First()).Any(pack => pack.bindToTapePool))
                     {
-                        // With devices already fixed, tapes are tried only when a first-of-group
-                        // pack's device supports that pack's tape format.
-                        foreach (Tape t in ts.Where(o => { return pl.GroupBy(pack => { return pack.PackId; }).Select(packs => packs.First()).Any(pack => pack.agentResource.AgentResourceMetaData.Any(p => { return (p.MetadataName == _supportedFormat && int.Parse(p.MetadataValue) == pack.tape.TapeFormat); })); }))
+                        // With devices already fixed, tapes are tried only when the device of every
+                        // pool-bound first-of-group pack supports the tape's format.
+                        foreach (Tape t in ts.Where(o => { return pl.GroupBy(pack => { return pack.PackId; }).Select(packs => packs.First()).Where(pack => pack.bindToTapePool).All(pack => pack.agentResource.AgentResourceMetaData.Any(p => { return (p.MetadataName == _supportedFormat && int.Parse(p.MetadataValue) == o.TapeFormat); })); }))
                         {
                             foreach (pack p in pl.GroupBy(pack => { return pack.PackId; }).Select(packs => packs.First()))
                                 if (p.bindToTapePool)
@@ -127,7 +127,7 @@ namespace BackupService.Managers
                             {
                                 bool flag = false;
                                 foreach (pack p in pl.GroupBy(pack => { return pack.PackId; }).Select(packs => packs.First()))
-                                    if ((pl.First().tape != null) && (ar.AgentResourceMetaData.Any(k => k.MetadataName == _supportedFormat && int.Parse(k.MetadataValue) == p.tape.TapeFormat)))
+                                    if ((p.tape != null) && (ar.AgentResourceMetaData.Any(k => k.MetadataName == _supportedFormat && int.Parse(k.MetadataValue) == p.tape.TapeFormat)))
                                     {
                                         p.agentResource = ar;
                                         flag = true;
@@ -138,7 +138,7 @@ namespace BackupService.Managers
                         }
                     else if (pl.GroupBy(pack => { return pack.PackId; }).Select(packs => packs.First()).Any(pack => pack.bindToTapePool))
                     {
-                        foreach (Tape t in ts.Where(o => { return pl.GroupBy(pack => { return pack.PackId; }).Select(packs => packs.First()).Any(pack => pack.agentResource.AgentResourceMetaData.Any(p => { return (p.MetadataName == _supportedFormat && int.Parse(p.MetadataValue) == pack.tape.TapeFormat); })); }))
+                        foreach (Tape t in ts.Where(o => { return pl.GroupBy(pack => { return pack.PackId; }).Select(packs => packs.First()).Where(pack => pack.bindToTapePool).All(pack => pack.agentResource.AgentResourceMetaData.Any(p => { return (p.MetadataName == _supportedFormat && int.Parse(p.MetadataValue) == o.TapeFormat); })); }))
                         {
                             foreach (pack p in pl.GroupBy(pack => { return pack.PackId; }).Select(packs => packs.First()))
                                 if (p.bindToTapePool)
