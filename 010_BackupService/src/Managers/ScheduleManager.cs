@@ -31,10 +31,10 @@ namespace BackupService.Managers
                                 return -1;
                             if (x.job.JobPriority < y.job.JobPriority)
                                 return 1;
-                            // Different jobs with equal priority at the same time return -1 both
-                            // ways round, so their relative order is not defined. Returning 0 here
+                            // Different jobs with equal priority at the same time are ordered by
+                            // JobId, so the order is the same both ways round. Returning 0 here
                             // would make the second Add throw a duplicate-key error.
-                            return -1;
+                            return x.job.JobId.CompareTo(y.job.JobId);
                         }
                         else
                             return 0;//x==y
@@ -437,7 +437,7 @@ namespace BackupService.Managers
                                 x.Job = su.Job;
                                 x.ScheduleUnitParentId = su.ScheduleUnitId;
                                 x.ScheduleUnit2 = su;
-                                x.ScheduleUnit1.Add(temp);
+                                x.ScheduleUnit1.Add(ScheduleUnitClone(temp));
                                 x.ScheduleUnitCalendarId = su.ScheduleUnitCalendarId;
                                 x.ScheduleUnitEnd = j;
                                 x.ScheduleUnitStart = j;
@@ -483,7 +483,7 @@ namespace BackupService.Managers
                                     ScheduleUnitParentId = su.ScheduleUnitId,
                                     ScheduleUnit2 = su
                                 };
-                                x.ScheduleUnit1.Add(temp);
+                                x.ScheduleUnit1.Add(ScheduleUnitClone(temp));
                                 x.ScheduleUnitCalendarId = su.ScheduleUnitCalendarId;
                                 x.ScheduleUnitEnd = j;
                                 x.ScheduleUnitStart = j;
@@ -525,7 +525,7 @@ namespace BackupService.Managers
                                 x.Job = su.Job;
                                 x.ScheduleUnitParentId = su.ScheduleUnitId;
                                 x.ScheduleUnit2 = su;
-                                x.ScheduleUnit1.Add(temp);
+                                x.ScheduleUnit1.Add(ScheduleUnitClone(temp));
                                 x.ScheduleUnitCalendarId = su.ScheduleUnitCalendarId;
                                 x.ScheduleUnitEnd = j;
                                 x.ScheduleUnitStart = j;
@@ -567,7 +567,7 @@ namespace BackupService.Managers
                                 x.Job = su.Job;
                                 x.ScheduleUnitParentId = su.ScheduleUnitId;
                                 x.ScheduleUnit2 = su;
-                                x.ScheduleUnit1.Add(temp);
+                                x.ScheduleUnit1.Add(ScheduleUnitClone(temp));
                                 x.ScheduleUnitCalendarId = su.ScheduleUnitCalendarId;
                                 x.ScheduleUnitEnd = j;
                                 x.ScheduleUnitStart = j;
@@ -610,7 +610,7 @@ namespace BackupService.Managers
                                 x.Job = su.Job;
                                 x.ScheduleUnitParentId = su.ScheduleUnitId;
                                 x.ScheduleUnit2 = su;
-                                x.ScheduleUnit1.Add(temp);
+                                x.ScheduleUnit1.Add(ScheduleUnitClone(temp));
                                 x.ScheduleUnitCalendarId = su.ScheduleUnitCalendarId;
                                 x.ScheduleUnitEnd = j;
                                 x.ScheduleUnitStart = j;
@@ -640,7 +640,10 @@ namespace BackupService.Managers
                             {
                                 DateTimeJob x;
                                 x = new DateTimeJob(t.ScheduleIn, t.ScheduleOut, su.Job);
-                                _toAdd.Add(x, x);
+                                lock (_toAdd)
+                                {
+                                    _toAdd.Add(x, x);
+                                }
                             }
                         }
                     }
@@ -654,7 +657,10 @@ namespace BackupService.Managers
                         {
                             DateTimeJob x;
                             x = new DateTimeJob(t.ScheduleIn, t.ScheduleOut, su.Job);
-                            _toAdd.Add(x, x);
+                            lock (_toAdd)
+                            {
+                                _toAdd.Add(x, x);
+                            }
                         }
                     }
                 }
@@ -788,6 +794,7 @@ namespace BackupService.Managers
             {
                 // ToArray copies the matching entries first, so removing them does not disturb the
                 // enumeration.
+                lock (_toAdd)
                 foreach (var item in _toAdd.Where(x => x.Key.job.JobId == ((Job)value).JobId).ToArray())
                 {
                     try
