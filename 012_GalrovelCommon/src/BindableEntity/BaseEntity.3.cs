@@ -128,7 +128,7 @@ namespace Galrovel.Common.BindableEntity
                         {
                             // A referenced assembly is scanned only if it itself references the
                             // assembly defining the base entity, which skips framework libraries.
-                            if (refAss.GetReferencedAssemblies().Contains(translatableBEType.Assembly.GetName()))
+                            if (refAss.GetReferencedAssemblies().Any(a => a.Name == translatableBEType.Assembly.GetName().Name))
                                 ConfigureAssemblyTranslation(refAss, false);
                         }
                     }
