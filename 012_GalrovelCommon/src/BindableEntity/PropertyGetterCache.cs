@@ -65,7 +65,7 @@ namespace Galrovel.Common.BindableEntity
 
       // Returns the declaring type's PropertyInfo, so lookups through a derived type and through
       // its base give the same cache key.
-      return pi.DeclaringType.GetProperty(propName);
+      return pi.DeclaringType.GetProperty(propName, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
     }
   }
 }
