@@ -17,7 +17,7 @@ namespace Galrovel.Common.BindableEntity
   {
     private IEnumerable<FieldInfo> FindFields(Type t)
     {
-      IEnumerable<FieldInfo> founds = t.GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
+      IEnumerable<FieldInfo> founds = t.GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
 
       // Recursion stops at MarshalByRefObject and object, so fields of those two types are never
       // written.
