@@ -123,9 +123,9 @@ namespace   Galrovel.Common.BindableEntity
                 // it was given.
                 object newValue = propInfo.GetValue(_obj, null);
                 
-                // Compared by reference: a new but equal instance still counts as a change and is
-                // reported.
-                if(!(ReferenceEquals(oldValue, newValue)))
+                // Reference types are compared by reference: a new but equal instance still counts
+                // as a change and is reported. Value types are compared by value.
+                if(!(ReferenceEquals(oldValue, newValue)) && !(oldValue is ValueType && Equals(oldValue, newValue)))
                 {
                     var dirtySupport = _obj as IProxyDirtySupportIntegrate;
                     
@@ -264,17 +264,18 @@ namespace   Galrovel.Common.BindableEntity
                                 returnType.GetGenericTypeDefinition().Equals(typeof(IList<>)))
                         {
                             // Non-property methods get a one-off wrapper without dirty reporting;
-                            // property getters get the cached, dirty-aware property wrapper.
-                            if (propName.IsEmpty() && !ignoreCountingInDirty)
-                                result = CreateGenericWrapper(type.GetGenericArguments()[0], result, null, isComposition);
+                            // property getters get the cached property wrapper, which reports to the
+                            // owner unless the property is marked IgnoreDirty.
+                            if (propName.IsEmpty())
+                                result = CreateGenericWrapper(returnType.GetGenericArguments()[0], result, null, isComposition);
                             else
-                                result = CreateListWrapperOnProperty(_obj.GetType(), propName, isComposition);
+                                result = CreateListWrapperOnProperty(_obj.GetType(), propName, isComposition, !ignoreCountingInDirty);
                         }
                         else if (returnType.Equals(typeof(IList)))
-                            if (propName.IsEmpty() && !ignoreCountingInDirty)
+                            if (propName.IsEmpty())
                                 result = new WrapperIList((IList)result,null, null, isComposition, null);
                             else
-                                result = CreateListWrapperOnProperty(_obj.GetType(), propName, isComposition);
+                                result = CreateListWrapperOnProperty(_obj.GetType(), propName, isComposition, !ignoreCountingInDirty);
                     }
                 }
             }
@@ -308,7 +309,7 @@ namespace   Galrovel.Common.BindableEntity
         /// Builds a wrapper that reads the property through its getter on each access, so it
         /// follows later reassignment of the list.
         /// </summary>
-        WrapperIList CreateListWrapperOnProperty(Type type, string propertyName, bool isComposition)
+        WrapperIList CreateListWrapperOnProperty(Type type, string propertyName, bool isComposition, bool reportDirty)
         {
             var pi = PropertyGetterCache.GetProperty(type, propertyName);
             
@@ -323,13 +324,13 @@ namespace   Galrovel.Common.BindableEntity
                 var genericArgType = pi.PropertyType.GetGenericArguments()[0];
                 var dWrapType = typeof (WrapperIListProperty<,>).MakeGenericType(type, genericArgType);
                 dynamicWrapperList = Activator.CreateInstance(dWrapType, getterDel, _obj.ProxifiedVersion);
-                retVal = CreateGenericWrapper(genericArgType, dynamicWrapperList, propertyName, isComposition);
+                retVal = CreateGenericWrapper(genericArgType, dynamicWrapperList, reportDirty ? propertyName : null, isComposition);
             }
             else
             {
                 var dWrapType = typeof(WrapperIListProperty<>).MakeGenericType(type);
                 dynamicWrapperList = Activator.CreateInstance(dWrapType, getterDel , _obj.ProxifiedVersion);
-                retVal = new WrapperIList((IList)dynamicWrapperList, _obj.ProxifiedVersion as IProxyDirtySupportIntegrate, propertyName, isComposition, null);
+                retVal = new WrapperIList((IList)dynamicWrapperList, reportDirty ? _obj.ProxifiedVersion as IProxyDirtySupportIntegrate : null, reportDirty ? propertyName : null, isComposition, null);
             }
             _wrapperCache.Add(pi, retVal);
             return retVal;
