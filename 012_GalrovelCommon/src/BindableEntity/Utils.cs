@@ -15,7 +15,8 @@ namespace Galrovel.Common.BindableEntity
     public static class Utils
     {
         /// <summary>
-        /// Cached from the first open form once its handle exists, and never cleared afterwards.
+        /// Cached from the first open form once its handle exists, and cleared when that form is
+        /// disposed or loses its handle.
         /// </summary>
         private static ISynchronizeInvoke _syncObject;
 
@@ -71,6 +72,8 @@ namespace Galrovel.Common.BindableEntity
         {
             // Only the first open form is used, and only after its handle is created; until then,
             // each call tries again.
+            var cachedForm = _syncObject as Control;
+            if (cachedForm != null && (cachedForm.IsDisposed || !cachedForm.IsHandleCreated)) _syncObject = null;
             if (_syncObject == null && Application.OpenForms.Count > 0)
             {
                 var mainForm = Application.OpenForms[0];
