@@ -429,14 +429,19 @@ namespace Galrovel.Common.BindableEntity
         }
 
         /// <summary>
-        /// The cancelled item is read and reported before the view drops it, since its index no
-        /// longer points at it afterwards.
+        /// The cancelled item is read before the view drops it, since its index no longer points
+        /// at it afterwards, and is reported only if the view did drop a row.
         /// </summary>
         public void CancelNew(int itemIndex)
         {
-            ReportItemDeleted(_iBlv[itemIndex]);
+            var count = _iBlv.Count;
+            var hasItem = itemIndex >= 0 && itemIndex < count;
+            var item = hasItem ? _iBlv[itemIndex] : null;
 
             _iBlv.CancelNew(itemIndex);
+
+            if (hasItem && _iBlv.Count < count)
+                ReportItemDeleted(item);
         }
 
         public void EndNew(int itemIndex)
@@ -923,17 +928,15 @@ T item)
         {
             // With a filter or sort active, view indexes differ from list indexes, so the list is
             // changed at its own index and the view is rebuilt.
+            // The base Insert reports the item itself, so only the filtered path reports it here.
             if (IsFiltered || IsSorted)
             {
                 _iL.Insert(index, item);
                 Refresh();
+                ReportItemAdded(item);
             }
             else
                 (this as System.Collections.IList).Insert(index, item);
-
-            // The base Insert has already reported this item once, so the unfiltered path reports
-            // it twice.
-            ReportItemAdded(item);
         }
 
         void System.Collections.Generic.IList<T>.RemoveAt(int index)
@@ -950,11 +953,10 @@ T item)
             {
                 _iL.RemoveAt(index);
                 Refresh();
+                ReportItemDeleted(tmmp);
             }
             else
                 (this as System.Collections.IList).RemoveAt(index);
-
-            ReportItemDeleted(tmmp);
         }
 
         T System.Collections.Generic.IList<T>.this[int index]
@@ -973,12 +975,11 @@ T item)
                 {
                     _iL[index] = value;
                     Refresh();
+                    ReportItemDeleted(tmmp);
+                    ReportItemAdded(value);
                 }
                 else
                     (this as System.Collections.IList)[index] = value;
-
-                ReportItemDeleted(tmmp);
-                ReportItemAdded(value);
             }
         }
 
@@ -987,12 +988,11 @@ T item)
         #region System.Collections.Generic.ICollection<T>
 
         /// <summary>
-        /// The base Add has already reported this item, so it is reported twice.
+        /// The base Add reports this item itself.
         /// </summary>
         void System.Collections.Generic.ICollection<T>.Add(T item)
         {
             (this as System.Collections.IList).Add(item);
-            ReportItemAdded(item);
         }
 
         /// <summary>
