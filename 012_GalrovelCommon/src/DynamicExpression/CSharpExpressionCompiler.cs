@@ -21,7 +21,7 @@ namespace Galrovel.Common.DynamicExpression
             Dictionary<string, string> compilerOptions = new Dictionary<string, string>();
             // Takes the version digits after the leading "v", e.g. "v4.0.30319" gives "4.0";
             // anything below 3.5 is raised to 3.5.
-            string runtimecompilerVersion = Assembly.GetEntryAssembly().ImageRuntimeVersion.Substring(1, 3);
+            string runtimecompilerVersion = (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).ImageRuntimeVersion.Substring(1, 3);
             if (float.Parse(runtimecompilerVersion) < 3.5f)
                 runtimecompilerVersion = "3.5";
             compilerOptions.Add("CompilerVersion", "v" + runtimecompilerVersion);
