@@ -7,6 +7,7 @@ using System.IO;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Contexts;
 using System.Runtime.Remoting.Proxies;
+using System.Runtime.Serialization;
 
 namespace Galrovel.Common.Remoting
 {
@@ -123,13 +124,22 @@ namespace Galrovel.Common.Remoting
 
         /// <summary>
         /// Walks all instance fields recursively and wraps any unwrapped proxy found. It returns
-        /// true if anything was replaced. Cyclic references are not tracked.
+        /// true if anything was replaced. Each object is visited only once, so cyclic references end.
         /// </summary>
         private static bool CheckAndModifyObjectGraph(object p)
+        {
+            return CheckAndModifyObjectGraph(p, new ObjectIDGenerator());
+        }
+
+        private static bool CheckAndModifyObjectGraph(object p, ObjectIDGenerator seen)
         {
             // Transparent proxies and value types are not walked. A boxed struct would be a copy,
             // so setting its fields would be lost.
             if (p == null || RemotingServices.IsTransparentProxy(p) || p.GetType().IsValueType ) return false;
+
+            bool firstTime;
+            seen.GetId(p, out firstTime);
+            if (!firstTime) return false;
 
             bool res = false;
             var fs =
@@ -143,7 +153,7 @@ namespace Galrovel.Common.Remoting
                     fieldInfo.SetValue(p, Wrap(val));
                     res = true;
                 }
-                else if (CheckAndModifyObjectGraph(val)) res = true;
+                else if (CheckAndModifyObjectGraph(val, seen)) res = true;
             }
             return res;
         }
