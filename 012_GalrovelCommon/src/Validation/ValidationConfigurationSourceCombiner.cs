@@ -16,7 +16,8 @@ namespace Galrovel.Common.Validation
         private SystemConfigurationSource _systemConfigurationSource = new SystemConfigurationSource();
         private ValidationSettings combinedSettings;
 
-        public ValidationConfigurationSourceCombiner() {}
+        public ValidationConfigurationSourceCombiner()
+            : this(Enumerable.Empty<IConfigurationSource>()) {}
 
         public ValidationConfigurationSourceCombiner(params IConfigurationSource[] sources)
             : this((IEnumerable<IConfigurationSource>) sources) {}
