@@ -31,11 +31,11 @@ namespace Galrovel.Common.Validation
             Message = result.Message;
 
             // Stays null, not empty, when the source has no nested results, so callers must check
-            // for null. Select is lazy, so each enumeration builds new wrappers.
+            // for null. The wrappers are built once and kept in a list.
             if (result.NestedValidationResults != null &&
                 result.NestedValidationResults.Any())
                 NestedValidationResults =
-                    result.NestedValidationResults.Select(p => new ValidationResult(p));
+                    result.NestedValidationResults.Select(p => new ValidationResult(p)).ToList();
 
             Tag = result.Tag;
             Target = result.Target;
@@ -47,10 +47,13 @@ namespace Galrovel.Common.Validation
 
         #region Properties
 
+        [System.NonSerialized]
+        private Microsoft.Practices.EnterpriseLibrary.Validation.ValidationResult internalResult;
+
         internal Microsoft.Practices.EnterpriseLibrary.Validation.ValidationResult InternalResult
         {
-            get;
-            private set;
+            get { return internalResult; }
+            private set { internalResult = value; }
         }
         
         public string Key
@@ -83,10 +86,13 @@ namespace Galrovel.Common.Validation
             private set;
         }
         
+        [System.NonSerialized]
+        private Validator validator;
+
         internal Validator Validator
         {
-            get;
-            private set;
+            get { return validator; }
+            private set { validator = value; }
         }       
              
         #endregion
