@@ -38,8 +38,8 @@ namespace GALROVEL.FileSystemImplement
             /// </summary>
             public string PartitionName;
             /// <summary>
-            /// Refreshed from the drive's remaining-capacity attribute, which that attribute's name
-            /// gives in MiB, not bytes; compare it to byte counts with care.
+            /// Refreshed from the drive's remaining-capacity attribute, which the drive gives in
+            /// MiB and MamAttribute.Value scales to bytes.
             /// </summary>
             public ulong RemainingBytesCount;
         }
@@ -1392,7 +1392,7 @@ namespace GALROVEL.FileSystemImplement
             {
                 _request.ReadingBlockSize = _minBlockSize;
 
-                var file = validateDirectoryAndFind(_ltfsIndex.directory, path, true, out _, out _);
+                var file = validateDirectoryAndFind(_ltfsIndex.directory, path, true, out _request.Parent, out _);
 
                 if (file is not null)
                 {
@@ -1607,8 +1607,6 @@ namespace GALROVEL.FileSystemImplement
             XmlSerializer serializer = new XmlSerializer(typeof(ltfsindex));
             serializer.Serialize(memoryStream, _ltfsIndex);
 
-            // RemainingBytesCount comes from an attribute named in MiB, while this size is in
-            // bytes.
             var xmlLength = (ulong)memoryStream.Length + 2 * _tapeMaxBlockSize;
 
             if (_indexIndexManagementUnit.RemainingBytesCount < xmlLength)
@@ -1696,7 +1694,8 @@ namespace GALROVEL.FileSystemImplement
 
                     // Example, with 1 MiB blocks: a 2.5 MiB file so far takes off 2 MiB, since 2.5
                     // minus 0.5 leaves whole blocks only.
-                    return _dataIndexManagementUnit.RemainingBytesCount - (xmlLength + 2 * TapeServerHandle.getTapeMaxBlockSize()) - (_request.FileSize - (_request.FileSize % TapeServerHandle.getTapeMaxBlockSize()));
+                    var reservedBytes = (xmlLength + 2 * TapeServerHandle.getTapeMaxBlockSize()) + (_request.FileSize - (_request.FileSize % TapeServerHandle.getTapeMaxBlockSize()));
+                    return _dataIndexManagementUnit.RemainingBytesCount > reservedBytes ? _dataIndexManagementUnit.RemainingBytesCount - reservedBytes : 0;
                 }
 
 
