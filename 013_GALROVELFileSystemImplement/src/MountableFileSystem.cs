@@ -285,8 +285,10 @@ namespace GALROVEL.FileSystemImplement
                             throw new Exception("Not Valid  Mountable File system exists " + listOfExceptions);
 
                         // The mounted tape has to be the one that was asked for; its name must
-                        // prefix the requested path, otherwise the call fails.
-                        if (!path.StartsWith(_residentFileSystem.GetName()))
+                        // be the requested path's first step (the path may end in the barcode
+                        // added above), otherwise the call fails.
+                        if (!path.StartsWith(_residentFileSystem.GetName() + "/") &&
+                            path.Split('?')[0].Trim() != _residentFileSystem.GetName().Trim())
                         {
                             throw new Exception("incorrect tape inserted this tape is " + _residentFileSystem.GetName() +
                                                 " and its type is " + _residentFileSystem.GetType().Name);
@@ -546,6 +548,7 @@ namespace GALROVEL.FileSystemImplement
                         {
                             _residentFileSystem.SyncIndexes();
                             _residentFileSystem.Finalizer();
+                            _residentFileSystem.Dispose();
                         }
                         catch (Exception ex)
                         {
@@ -661,7 +664,8 @@ namespace GALROVEL.FileSystemImplement
 
                         // The tape name check is skipped for the volume root, because any tape is
                         // accepted there.
-                        if (path != string.Empty && !path.StartsWith(_residentFileSystem.GetName()))
+                        if (path != string.Empty && !path.StartsWith(_residentFileSystem.GetName() + "/") &&
+                            path.Trim() != _residentFileSystem.GetName().Trim())
                         {
                             throw new Exception("incorrect tape inserted this tape is " + _residentFileSystem.GetName() +
                                                 " and its type is " + _residentFileSystem.GetType().Name);
@@ -787,7 +791,8 @@ namespace GALROVEL.FileSystemImplement
                     // Only the tape currently resident can be unmounted. It is synced, unmounted
                     // under its own name and disposed. Unmounting while nothing is resident does
                     // nothing.
-                    if (path.StartsWith(_residentFileSystem.GetName()))
+                    if (path.StartsWith(_residentFileSystem.GetName() + "/") ||
+                        path.Trim() == _residentFileSystem.GetName().Trim())
                     {
                         try
                         {
