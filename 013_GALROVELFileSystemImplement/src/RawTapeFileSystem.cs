@@ -219,9 +219,9 @@ namespace GALROVEL.FileSystemImplement
                     _tapeServer.SetTapePosition(DestType.PartOfAndPartAndLogical, _partitionMapper.GetPartitionNumber(_currentPositionInDataPartition.PartitionName), _currentPositionInDataPartition.Location, true);
                 }
 
-                // Every block read successfully must be exactly 65536 bytes; any other length
-                // aborts the call.
-                if (localReadCountHolder != 65536)
+                // A block read successfully may be shorter than the read size but never longer;
+                // a longer length aborts the call.
+                if (localReadCountHolder > _request.ReadingBlockSize)
                 {
                     throw new Exception();
                 }
