@@ -129,9 +129,9 @@ namespace GALROVEL.FileSystemImplement
             while ((count - restToRead) >= curHandle.ReadingBlockSize &&  curHandle.currentReadSize < curHandle.readtosize )
             {
                 
-                // The restToRead argument is the write offset in array, so blocks are placed one
-                // after another. The offset parameter is not passed to the tape server.
-                while (!tapeServer.Read(array, curHandle.ReadingBlockSize, out currentReadCount, restToRead))
+                // The write offset in array is offset plus restToRead, so blocks are placed one
+                // after another starting at the caller's offset.
+                while (!tapeServer.Read(array, curHandle.ReadingBlockSize, out currentReadCount, offset + restToRead))
                 {
                     // Built right after the failed read, so it picks up the last Win32 error that
                     // the tape server call left behind.
