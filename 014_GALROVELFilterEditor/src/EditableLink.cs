@@ -178,8 +178,14 @@ namespace GALROVEL.FilterEditor
         private void ValueLeave(object sender, EventArgs e)
         {
             // A leave after an earlier stored edit with an empty editor disposes the whole
-            // control; EndEdit still runs afterwards on the disposed instance.
-            if (_edited && RemoveAfterEditingWhenEmpty) if (CanRemoveValue) Dispose(true);
+            // control; the edit is still reported as ended (the owner hides its accept button),
+            // but EndEdit is skipped, since the instance is gone.
+            if (_edited && RemoveAfterEditingWhenEmpty) if (CanRemoveValue)
+            {
+                if (ValueEdited != null) ValueEdited(this, EventArgs.Empty);
+                Dispose(true);
+                return;
+            }
             EndEdit();
         }
 
