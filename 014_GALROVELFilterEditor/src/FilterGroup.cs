@@ -333,15 +333,17 @@ namespace GALROVEL.FilterEditor
                     if (FilterNodes[i].FilterNodes.Count == 0)
                         continue;
 
+                    var lengthBeforeGroup = sb.Length;
                     FilterNodes[i].BuildCondition(sb, mode);
                     // An operator is appended whenever a later sibling exists, even if that
                     // sibling is later skipped as empty or invalid; the trim steps below remove
                     // one trailing operator left by this.
                     if (i + 1 < FilterNodes.Count)
                     {
-                        // Skips the separator when the nested group wrote nothing after this
-                        // group's opening parenthesis, so the output never reads "( AND ...".
-                        if (!sb.ToString().EndsWith("("))
+                        // Skips the separator when the nested group wrote nothing, or nothing
+                        // follows this group's opening parenthesis, so the output never reads
+                        // "( AND ..." or repeats the operator.
+                        if (sb.Length > lengthBeforeGroup && !sb.ToString().EndsWith("("))
                         {
                             sb.AppendFormat(" {0} ", GorupOperator(mode));
                         }
