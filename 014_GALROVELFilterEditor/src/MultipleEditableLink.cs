@@ -43,7 +43,13 @@ namespace GALROVEL.FilterEditor
 		private bool _isReadOnly;
 		public bool IsReadOnly {
 			get { return _isReadOnly; }
-			set { _isReadOnly = value; }
+			set {
+				_isReadOnly = value;
+				foreach (Control control in this._flpValues.Controls) {
+					EditableLink link = control as EditableLink;
+					if (link != null) link.IsReadOnly = value;
+				}
+			}
 		}
 
 		[System.ComponentModel.Browsable(false)]
@@ -100,6 +106,7 @@ namespace GALROVEL.FilterEditor
 		#region Events Handlers
 
 		private void _imgbtnAdd_Click(object sender, EventArgs e) {
+			if (IsReadOnly) return;
 			CreateNewValue(null);
 		}
 
