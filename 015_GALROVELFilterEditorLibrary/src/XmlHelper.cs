@@ -31,7 +31,7 @@ namespace GALROVEL.FilterEditor.Library
 
             // Items that are not groups are cast to GroupCondition; their values are converted to
             // TValue, while subgroups recurse.
-            Func<Group, TValue[]> valueFinder = Y<Group, TValue[]>(f => g => g.Items.Select(o => new { o, grp = o as Group }).
+            Func<Group, TValue[]> valueFinder = Y<Group, TValue[]>(f => g => g.Items == null ? new TValue[0] : g.Items.Select(o => new { o, grp = o as Group }).
                                                                      Select(a => new { a, gc = a.o as GroupCondition }).SelectMany(a => a.a.grp == null ?
                                                                      a.gc.Values.Select(p => TypeHelper.GetObject<TValue>(p.Value)) :
                                                                      f(a.a.grp), (a, b) => b).ToArray()); 
