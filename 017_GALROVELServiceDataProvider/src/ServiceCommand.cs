@@ -24,8 +24,7 @@ namespace GALROVEL.ServiceDataProvider
         private DbTransaction _dbTransaction;
 
         /// <summary>
-        /// Each new command gets its own collection; Clone shares this instance, so clones see each
-        /// other's parameter changes.
+        /// Each new command gets its own collection; Clone gives the copy its own collection too.
         /// </summary>
         private DbParameterCollection _dbParameterCollection = new ServiceParameterCollection();
 
@@ -273,8 +272,8 @@ namespace GALROVEL.ServiceDataProvider
         /// <returns>A new object that is a copy of this instance.</returns>
         public object Clone()
         {
-            // Shallow copy: the connection, transaction, command tree and parameter collection are
-            // shared with the original. The store version is not copied.
+            // Shallow copy: the connection, transaction and command tree are shared with the
+            // original; the parameter collection is copied. The store version is not copied.
             ServiceCommand clonedCommand = new ServiceCommand
             {
                 _commandTree = _commandTree,
@@ -284,9 +283,26 @@ namespace GALROVEL.ServiceDataProvider
                 _commandType = _commandType,
                 _dbConnection = _dbConnection,
                 _dbTransaction = _dbTransaction,
-                _dbParameterCollection = _dbParameterCollection,
+                _dbParameterCollection = new ServiceParameterCollection(),
                 _updatedRowSource = _updatedRowSource
             };
+            // Each parameter is copied too: EF sets the values on the clone's parameters, and
+            // ServiceDbParameter is not ICloneable.
+            foreach (DbParameter parameter in _dbParameterCollection)
+            {
+                clonedCommand._dbParameterCollection.Add(new ServiceDbParameter
+                {
+                    DbType = parameter.DbType,
+                    Direction = parameter.Direction,
+                    IsNullable = parameter.IsNullable,
+                    ParameterName = parameter.ParameterName,
+                    Size = parameter.Size,
+                    SourceColumn = parameter.SourceColumn,
+                    SourceColumnNullMapping = parameter.SourceColumnNullMapping,
+                    SourceVersion = parameter.SourceVersion,
+                    Value = parameter.Value
+                });
+            }
 
             return clonedCommand;
         }
