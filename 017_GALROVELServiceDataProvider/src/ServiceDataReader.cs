@@ -99,11 +99,14 @@ namespace GALROVEL.ServiceDataProvider
         public override long GetBytes(int ordinal, long dataOffset, byte[] buffer, int bufferOffset, int length)
         {
 
-            // The whole column value is already local as a byte array; the copy throws rather than
-            // truncating when dataOffset plus length runs past its end, and the requested length
-            // is returned as-is.
-            Array.Copy((byte[])((object[])Handle.Current)[ordinal], dataOffset, buffer, bufferOffset, length);
-            return length;
+            // The whole column value is already local as a byte array; a null buffer yields its
+            // length, and a copy running past its end is truncated to the bytes available.
+            var data = (byte[])((object[])Handle.Current)[ordinal];
+            if (buffer == null) return data.Length;
+            long available = Math.Min(length, data.Length - dataOffset);
+            if (available <= 0) return 0;
+            Array.Copy(data, dataOffset, buffer, bufferOffset, available);
+            return available;
         }
 
         /// <summary>
@@ -127,10 +130,14 @@ namespace GALROVEL.ServiceDataProvider
         /// <returns></returns>
         public override long GetChars(int ordinal, long dataOffset, char[] buffer, int bufferOffset, int length)
         {
-            // Same as GetBytes: the column must be held as a char array, and the requested length
-            // is returned, not the count actually available.
-            Array.Copy((char[])((object[])Handle.Current)[ordinal], dataOffset, buffer, bufferOffset, length);
-            return length;
+            // Same as GetBytes: the column must be held as a char array, and the count actually
+            // copied is returned.
+            var data = (char[])((object[])Handle.Current)[ordinal];
+            if (buffer == null) return data.Length;
+            long available = Math.Min(length, data.Length - dataOffset);
+            if (available <= 0) return 0;
+            Array.Copy(data, dataOffset, buffer, bufferOffset, available);
+            return available;
         }
 
         /// <summary>
