@@ -119,9 +119,8 @@ namespace GALROVEL.ServiceDataProvider
         /// <returns>Returns: The index of the ServiceParameter object with the specified name.</returns>
         public override int IndexOf(string parameterName)
         {
-            // Inherits the Single rules above: a missing or duplicated name throws instead of
-            // returning -1.
-            return arrayList.IndexOf(arrayList.Single(o => o.ParameterName == parameterName));
+            // A missing name returns -1; when names are duplicated the first match is returned.
+            return arrayList.FindIndex(o => o.ParameterName == parameterName);
         }
 
         /// <summary>
