@@ -15,6 +15,7 @@ namespace GALROVEL.ServiceDataProvider
         private readonly System.Data.IsolationLevel _isolationLevel;
         private readonly ServiceConnection _dbConnection;
         private readonly Guid _transactionId;
+        private bool _committedInPrepare;
 
         /// <summary>
         /// Initializes a new instance of the ServiceTransaction class
@@ -93,9 +94,10 @@ namespace GALROVEL.ServiceDataProvider
         /// <param name="enlistment">enlistment values to be passed</param>
         public void Commit(System.Transactions.Enlistment enlistment)
         {
-            // Enlistment path: the service commits only in this phase, since Prepare votes
-            // prepared without contacting the service.
-            _dataServiceClient.Commit(this._transactionId);
+            // Prepare has already committed on the service; Mono still calls Commit on every
+            // volatile enlistment after Prepare, even one that answered Done.
+            if (!_committedInPrepare)
+                _dataServiceClient.Commit(this._transactionId);
             enlistment.Done();
         }
 
@@ -115,9 +117,18 @@ namespace GALROVEL.ServiceDataProvider
         /// <param name="preparingEnlistment">preparingEnlistment values to be passed</param>
         public void Prepare(System.Transactions.PreparingEnlistment preparingEnlistment)
         {
-            // Always votes prepared, so a later commit failure on the service cannot veto the
-            // ambient transaction.
-            preparingEnlistment.Prepared();
+            // The service commits during the prepare phase, so a commit failure on the service
+            // vetoes the ambient transaction instead of leaving participants inconsistent.
+            try
+            {
+                _dataServiceClient.Commit(this._transactionId);
+                _committedInPrepare = true;
+                preparingEnlistment.Done();
+            }
+            catch (Exception ex)
+            {
+                preparingEnlistment.ForceRollback(ex);
+            }
         }
 
         /// <summary>
