@@ -76,9 +76,11 @@ namespace WindowsFormsApplication1
                 // depth of and/or nesting is allowed.
                 var negated = group.Operator == GroupOperator.NotAnd || group.Operator == GroupOperator.NotOr;
                 var joinOperator = group.Operator == GroupOperator.NotAnd ? GroupOperator.And : group.Operator == GroupOperator.NotOr ? GroupOperator.Or : group.Operator;
-                var body = ((object[])group.Items).AsQueryable().Aggregate(Expression.Empty() as Expression,
+                // An empty group (Items null, as XmlSerializer leaves it) stays the void seed,
+                // which the join then skips, and is not negated.
+                var body = ((object[])group.Items ?? new object[0]).AsQueryable().Aggregate(Expression.Empty() as Expression,
                 (expression, n) => JoinExpression(joinOperator, expression, GetExpression(n)));
-                return negated ? Expression.Not(body) : body;
+                return negated && body.Type != typeof(void) ? Expression.Not(body) : body;
             }
             
             // A node that is neither a group nor a condition contributes the void seed, which the
@@ -171,6 +173,11 @@ namespace WindowsFormsApplication1
             if (left.NodeType == ExpressionType.Default && left.Type == typeof(void))
             {
                 return right;
+            }
+
+            if (right.NodeType == ExpressionType.Default && right.Type == typeof(void))
+            {
+                return left;
             }
 
             switch (groupOperator)
