@@ -178,7 +178,7 @@ namespace TelveNex
                                                                                   BlockSize=tapeFilesArchive.BlockSize.ToString() ,
                                                                                   DateTime =null ,
                                                                                   Delete=null ,
-                                                                                  EndBlock=(int) tapeFilesArchive.BlockSize,
+                                                                                  EndBlock=(int) tapeFilesArchive.EndBlock,
                                                                                   FileSize=tapeFilesArchive.FileSize.ToString() ,
                                                                                   FirstBlock=tapeFilesArchive.FirstBlock.ToString() ,
                                                                                   HeaderID =headerGuid.ToString() ,
