@@ -136,6 +136,7 @@ namespace TapeServer
                         // Takes the first empty import/export or storage slot; First throws if
                         // every slot is full.
                         var temp = (from o in (from o in elementStatusData.pages
+                                               where o != null
                                                where o.elementTypeCode == ElementTypeCode.importExportElement
                                                || o.elementTypeCode == ElementTypeCode.storageElement
                                                select o.elementDescriptors).SelectMany(o => o)
@@ -153,6 +154,7 @@ namespace TapeServer
                             elementStatusData = getElementStatusData();
                             //do the checks again 
                             if ((from o in (from o in elementStatusData.pages
+                                            where o != null
                                             where o.elementTypeCode == ElementTypeCode.importExportElement
                                             || o.elementTypeCode == ElementTypeCode.storageElement
                                             select o.elementDescriptors).SelectMany(o => o)
@@ -184,6 +186,7 @@ namespace TapeServer
                     {
                         elementStatusData = getElementStatusData();
                         BaseElementDescriptor desc = (from o in (from o in elementStatusData.pages
+                                                                 where o != null
                                                                  where o.elementTypeCode == ElementTypeCode.dataTransferElement
                                                                  select o.elementDescriptors).SelectMany(o => o)
                                                       where o.elementAddress[0] == move.destinationAddress[0] && o.elementAddress[1] == move.destinationAddress[1]
