@@ -56,7 +56,7 @@ namespace TapeServer.ScsiCommands
         public ModeParameterList6(byte[] bytes)
         {
             ModeParameterHeader6 = new ModeParameterHeader6(bytes);
-            GeneralModeParameterBlockDescriptor = new GeneralModeParameterBlockDescriptor(bytes.Skip(8).ToArray());
+            GeneralModeParameterBlockDescriptor = new GeneralModeParameterBlockDescriptor(bytes.Skip(4).ToArray());
             if((bytes.Skip(12).Take(1).Single()&0x3f) == 0x11)
             {
                 ModePage = (T)(object)new MediumPartitionModePage(bytes.Skip(12).ToArray());
