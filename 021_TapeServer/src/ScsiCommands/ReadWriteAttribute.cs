@@ -49,7 +49,7 @@ namespace TapeServer.ScsiCommands
             TotalMbytesWrittenInCurrentLastLoad = 0x222,
             TotalMbytesReadInCurrentLastLoad = 0x223,
             LogicalPositionOfFirstEncryptedBlock = 0x224,
-            LogicalPositionOfFirstUnencryptedBlockAfterTheFirstEncryptedBlock = 0x255,
+            LogicalPositionOfFirstUnencryptedBlockAfterTheFirstEncryptedBlock = 0x225,
             MediumUsageHistory = 0x0340,
             PartitionUsageHistory = 0x0341,
 
@@ -149,14 +149,14 @@ namespace TapeServer.ScsiCommands
         {
             UInt32 ReturnTransferBytes = 0;
             byte[] senseInfo = new byte[32];
-            // The write buffer is fixed at 0x80 bytes, so attribute data above 124 bytes after the
-            // 4-byte length would overflow it.
-            byte[] data = new byte[0x80];
 
 
           
 
             byte[] mamAttributeData = mamAttributes.getData();
+            // The write buffer is at least 0x80 bytes and grows to hold the 4-byte length and the
+            // attribute data.
+            byte[] data = new byte[Math.Max(0x80, mamAttributeData.Length + 4)];
 
             IntPtr returnSizePointer = Marshal.AllocHGlobal(4);
             Marshal.StructureToPtr(mamAttributeData.Length, returnSizePointer, false);
@@ -171,7 +171,7 @@ namespace TapeServer.ScsiCommands
             mamAttributeData.CopyTo(data, 4);
             Marshal.FreeHGlobal(returnSizePointer);
             byte [] cdb = getWriteBinary(partitionNumber, mamAttributeData.Length + 4, wtc);
-            int status = handle.deviceIoControl(cdb, SCSIIo.scsi_io_control_direction_out, data, 0x80, senseInfo, ref ReturnTransferBytes);
+            int status = handle.deviceIoControl(cdb, SCSIIo.scsi_io_control_direction_out, data, (uint)data.Length, senseInfo, ref ReturnTransferBytes);
 
 
             // Any nonzero first sense byte is treated as failure here.
