@@ -1056,8 +1056,8 @@ namespace GALROVEL.FileSystemImplement
         }
 
         /// <summary>
-        /// Reads whole tape blocks into array from its start for the current request, ignoring
-        /// streamHandle and offset. A call returns data from one extent only; when an extent is
+        /// Reads whole tape blocks into array from offset for the current request, ignoring
+        /// streamHandle. A call returns data from one extent only; when an extent is
         /// used up, the next call moves to the following extent. Returns 0 at the end of the file.
         /// </summary>
         public uint Read(long streamHandle, byte[] array, uint offset, uint count)
@@ -1075,7 +1075,7 @@ namespace GALROVEL.FileSystemImplement
                 // has bytes left; count must be at least ReadingBlockSize or nothing is read.
                 while (count - totalReadedLen >= _request.ReadingBlockSize && _request.ReadToSize < _request.FileSize)
                 {
-                    if (TapeServerHandle.Read(array, _request.ReadingBlockSize, out readedLen, totalReadedLen) == false)
+                    if (TapeServerHandle.Read(array, _request.ReadingBlockSize, out readedLen, offset + totalReadedLen) == false)
                     {
                         //probably size in file system and real size of tape is not equal
                         var w32Exception = new Win32Exception();
@@ -1163,8 +1163,8 @@ namespace GALROVEL.FileSystemImplement
         }
 
         /// <summary>
-        /// Writes count bytes at the current data position in blocks of at most _minBlockSize,
-        /// ignoring streamHandle and offset. Example: 150 KiB with a 64 KiB block size is three
+        /// Writes count bytes from offset at the current data position in blocks of at most
+        /// _minBlockSize, ignoring streamHandle. Example: 150 KiB with a 64 KiB block size is three
         /// blocks of 64, 64 and 22 KiB.
         /// </summary>
         public uint Write(long streamHandle, byte[] array, uint offset, uint count)
@@ -1175,7 +1175,7 @@ namespace GALROVEL.FileSystemImplement
             while (totalWritedLen != count)
             {
                 uint areaSize2write = count - totalWritedLen;
-                if (TapeServerHandle.Write(array, areaSize2write > _minBlockSize ? _minBlockSize : areaSize2write, out uint writedLen, totalWritedLen))
+                if (TapeServerHandle.Write(array, areaSize2write > _minBlockSize ? _minBlockSize : areaSize2write, out uint writedLen, offset + totalWritedLen))
                 {
                     // Each written block moves the tracked data position forward by one.
                     _currentPositionInDataPartition.Location++;

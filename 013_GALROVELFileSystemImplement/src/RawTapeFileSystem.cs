@@ -164,9 +164,8 @@ namespace GALROVEL.FileSystemImplement
             while (count - readCount >= _request.ReadingBlockSize)
             {
                 uint localReadCountHolder = 0;
-                // Each block lands at array[readCount], so the offset argument plays no part in
-                // where data is placed.
-                while (_tapeServer.Read(array, _request.ReadingBlockSize, out localReadCountHolder, readCount) == false)
+                // Each block lands at array[offset + readCount].
+                while (_tapeServer.Read(array, _request.ReadingBlockSize, out localReadCountHolder, offset + readCount) == false)
                 {
                     var win32Exception = new Win32Exception();
                     if (win32Exception.NativeErrorCode == ErrorMoreData)
@@ -245,7 +244,7 @@ namespace GALROVEL.FileSystemImplement
             {
                 var remainCountToWrite = count - writeCountTotal;
                 uint writeCount;
-                if (_tapeServer.Write(array, remainCountToWrite > _minBlockSize ? _minBlockSize : remainCountToWrite, out writeCount, writeCountTotal))
+                if (_tapeServer.Write(array, remainCountToWrite > _minBlockSize ? _minBlockSize : remainCountToWrite, out writeCount, offset + writeCountTotal))
                 {
                     // One tape block per write, whatever its size.
                     _currentPositionInDataPartition.Location += 1;
