@@ -624,8 +624,8 @@ namespace GALROVEL.FileSystemImplement
         }
 
         /// <summary>
-        /// Reads whole tape blocks into array, starting at index 0, as long as there is room for
-        /// one block and the file is not yet fully read. offset is not used. If count is smaller
+        /// Reads whole tape blocks into array, starting at offset, as long as there is room for
+        /// one block and the file is not yet fully read. If count is smaller
         /// than ReadingBlockSize, it returns 0. A final short block is counted at its real length,
         /// so ReadToSize can go past the file's bytes only by that much.
         /// </summary>
@@ -635,7 +635,7 @@ namespace GALROVEL.FileSystemImplement
             int win32exceptioncounter = 0;
             while ((count - readSum) >= _request.ReadingBlockSize && _request.ReadToSize < _request.FileSize)
             {
-                if (!TapeServerHandle.Read(array, _request.ReadingBlockSize, out uint read, readSum))
+                if (!TapeServerHandle.Read(array, _request.ReadingBlockSize, out uint read, offset + readSum))
                 {
                     Win32Exception inner = new Win32Exception();
                     // Error 234 means the block is bigger than the current read size, so the read
@@ -680,8 +680,8 @@ namespace GALROVEL.FileSystemImplement
         }
 
         /// <summary>
-        /// Writes count bytes as blocks of at most _minBlockSize, starting at index 0 of array.
-        /// offset is not used. Each block advances the tracked block position by one. For example,
+        /// Writes count bytes as blocks of at most _minBlockSize, starting at offset of array.
+        /// Each block advances the tracked block position by one. For example,
         /// 100,000 bytes with 65,536-byte blocks become two blocks, of 65,536 and 34,464 bytes.
         /// </summary>
         public uint Write(long streamHandle, byte[] array, uint offset, uint count)
@@ -691,7 +691,7 @@ namespace GALROVEL.FileSystemImplement
             while (writeSum != count)
             {
                 uint writeToWrite = count - writeSum;
-                if (TapeServerHandle.Write(array, (writeToWrite > _minBlockSize ? _minBlockSize : writeToWrite), ref written, writeSum))
+                if (TapeServerHandle.Write(array, (writeToWrite > _minBlockSize ? _minBlockSize : writeToWrite), ref written, offset + writeSum))
                 {
                     _currentPositionInDataPartition.Location++;
                     writeSum += written;
@@ -868,9 +868,8 @@ namespace GALROVEL.FileSystemImplement
                 // the drive reports a larger block.
                 _request.ReadingBlockSize = _minBlockSize;
 
-                object parent;
                 object startOfChain;
-                object fileSystemEntryInfoInIndex = validateDirectoryAndFind(_ltfsIndex.directory, path, true, out parent, out startOfChain);
+                object fileSystemEntryInfoInIndex = validateDirectoryAndFind(_ltfsIndex.directory, path, true, out _request.Parent, out startOfChain);
 
                 if (fileSystemEntryInfoInIndex != null)
                 {
@@ -1073,8 +1072,8 @@ namespace GALROVEL.FileSystemImplement
         /// index size, two maximum-size blocks, and the bytes of the open file rounded down to
         /// whole maximum blocks. For example, with 1,000,000,000 remaining, a 200,000-byte index, a
         /// 1,048,576-byte maximum block and a 3,000,000-byte file, the result is 1,000,000,000 −
-        /// 200,000 − 2,097,152 − 2,097,152 = 995,605,696. The result is unsigned and wraps around
-        /// if the subtractions exceed the remaining count.
+        /// 200,000 − 2,097,152 − 2,097,152 = 995,605,696. The result is 0 if the subtractions
+        /// exceed the remaining count.
         /// </summary>
         public ulong GetRemainingBytes(string path)
         {
@@ -1085,7 +1084,8 @@ namespace GALROVEL.FileSystemImplement
                     MemoryStream m = new MemoryStream();
                     XmlSerializer serializer = new XmlSerializer(typeof(ltfsindex));
                     serializer.Serialize(m, _ltfsIndex);
-                    return _remainingBytesCount - (ulong)m.Length - (((uint)2) * TapeServerHandle.getTapeMaxBlockSize()) - (((ulong)(_request.FileSize)) - (((ulong)(_request.FileSize)) % TapeServerHandle.getTapeMaxBlockSize()));
+                    var reservedBytes = (ulong)m.Length + (((uint)2) * TapeServerHandle.getTapeMaxBlockSize()) + (((ulong)(_request.FileSize)) - (((ulong)(_request.FileSize)) % TapeServerHandle.getTapeMaxBlockSize()));
+                    return _remainingBytesCount > reservedBytes ? _remainingBytesCount - reservedBytes : 0;
                 }
 
             }
