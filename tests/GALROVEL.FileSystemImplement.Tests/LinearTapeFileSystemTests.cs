@@ -40,6 +40,9 @@ namespace GALROVEL.FileSystemImplement.Tests {
             Assert.Equal("vol", fs.GetName());
             Assert.Equal(Big, ReadBytes(fs, "vol/d/e/big.bin"));
             Assert.Equal(new[] { "d", "d/a.txt:5", "e", "e/big.bin:200000" }, Names(fs, "vol"));
+            long handle = fs.OpenFile("vol/d/a.txt", null, null, 0, ActionOnExist.Append, FileShare.Read, FileAccess.Read, null);
+            Assert.Equal("d", ((file)fs.GetRequestFileSystemEntryInfo("vol/d/a.txt", handle)).Parent.name);
+            fs.Close(handle, false);
 
             fs.Move("vol/d/a.txt", "vol/d/b.txt", false, 0);
             fs.Move("vol/d/b.txt", "vol/d/e/b.txt", false, 0);

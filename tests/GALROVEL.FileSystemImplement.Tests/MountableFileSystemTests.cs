@@ -67,6 +67,8 @@ namespace GALROVEL.FileSystemImplement.Tests {
 
             Answer(PromptResult.Completed, "slot/other?barcode=TAPE01");
             Assert.StartsWith("incorrect tape inserted this tape is one", Assert.Throws<Exception>(() => _slot.Mount("slot/other", 0)).Message);
+            Answer(PromptResult.Completed, "slot/one2?barcode=TAPE01");
+            Assert.StartsWith("incorrect tape inserted this tape is one", Assert.Throws<Exception>(() => _slot.Mount("slot/one2", 0)).Message);
 
             Assert.Throws<DirectoryNotFoundException>(() => _slot.Mount("elsewhere/one", 0));
         }

@@ -8,7 +8,7 @@ namespace GALROVEL.FileSystemImplement.Tests {
     /// <summary>The raw tape file system (blocks at raw/&lt;partition&gt;/&lt;block&gt;) on the tape stand-in.</summary>
     [Collection("tape")]
     public class RawTapeFileSystemTests : TapeStandIn {
-        // Reads take whole 64 KiB blocks only.
+        // Three whole 64 KiB blocks.
         static readonly byte[] Blocks = Enumerable.Range(0, 3 * 65536).Select(i => (byte)(i * 7)).ToArray();
 
         static IFileSystemInterface Mounted() {
@@ -29,6 +29,16 @@ namespace GALROVEL.FileSystemImplement.Tests {
             fs = Mounted();
             Assert.True(fs.Exists("raw/b", true));
             Assert.Equal(Blocks, ReadBytes(fs, "raw/b/0"));
+        }
+
+        [Fact]
+        public void AFileEndingInAShortBlockIsReadBack() {
+            var fs = Build(FileSystemType.Raw);
+            fs.Format("raw", FileSystemType.Raw, false, 0);
+            var bytes = Blocks.Take(100000).ToArray();
+            Write(fs, "raw/a/0", ActionOnExist.Append, bytes);
+            fs.SyncIndexes();
+            Assert.Equal(bytes, ReadBytes(fs, "raw/a/0"));
         }
 
         [Fact]

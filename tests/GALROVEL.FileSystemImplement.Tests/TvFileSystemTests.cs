@@ -167,8 +167,8 @@ namespace GALROVEL.FileSystemImplement.Tests
             using (var archive = new ArchiveDBEntities())
             {
                 Assert.Equal(new[] { "Concert:music:second", "Evening news:news:first" }, archive.Tape_HeaderFile.Select(o => o.Title + ":" + o.KeyWord + ":" + o.Comment).OrderBy(o => o));
-                Assert.Equal(new[] { TvTape.News + " news.mpg 3 100000", TvTape.Music + " music.mpg 6 10" },
-                    archive.Tape_FilesArchive.Where(o => o.MediaID == TvTape.TapeId).AsEnumerable().Select(o => $"{o.FileID} {o.FileName} {o.FirstBlock} {o.FileSize}").OrderBy(o => o));
+                Assert.Equal(new[] { TvTape.News + " news.mpg 3 5 100000", TvTape.Music + " music.mpg 6 7 10" },
+                    archive.Tape_FilesArchive.Where(o => o.MediaID == TvTape.TapeId).AsEnumerable().Select(o => $"{o.FileID} {o.FileName} {o.FirstBlock} {o.EndBlock} {o.FileSize}").OrderBy(o => o));
             }
             using (var migration = new TelveNex.DataMigrationEntities())
             {

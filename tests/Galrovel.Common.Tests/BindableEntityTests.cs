@@ -23,6 +23,18 @@ namespace Galrovel.Common.Tests
         public Person Leader { get; set; }
     }
 
+    [Serializable]
+    public abstract class Animal<T> : BaseEntity<T> where T : Animal<T>
+    {
+        protected int legs;
+        public int Legs { get { return legs; } set { legs = value; } }
+    }
+
+    [Serializable]
+    public class Dog : Animal<Dog>
+    {
+    }
+
     public class PersonDto
     {
         public string Name { get; set; }
@@ -58,6 +70,13 @@ namespace Galrovel.Common.Tests
 
             Assert.Equal(new[] { "Name" }, changed);
             Assert.Equal(DirtyState.Modified, p.DirtyState);
+
+            p.Age = 5;
+            p.ResetState();
+            changed.Clear();
+            p.Age = 5;
+            Assert.Empty(changed);
+            Assert.False(p.IsDirty);
         }
 
         [Fact]
@@ -77,6 +96,22 @@ namespace Galrovel.Common.Tests
 
             team.ResetState();
             Assert.False(team.IsDirty);
+        }
+
+        [Fact]
+        public void ReplacingOrRemovingAnAddedItemIsReportedOnce()
+        {
+            var team = Team.Create();
+            team.ResetState();
+            var first = Person.Create();
+            var second = Person.Create();
+
+            team.Members.Add(first);
+            team.Members[0] = second;
+            Assert.Same(second, Assert.Single(team.GetDirtyAssociations()).Item);
+
+            team.Members.RemoveAt(0);
+            Assert.Empty(team.GetDirtyAssociations());
         }
 
         [Fact]
@@ -122,6 +157,10 @@ namespace Galrovel.Common.Tests
             Assert.NotSame(Person.UnWrapBindable(p), Person.UnWrapBindable(copy));
             Assert.Equal("Reza", copy.Name);
             Assert.Equal(40, copy.Age);
+
+            var dog = Dog.Create();
+            dog.Legs = 4;
+            Assert.Equal(4, dog.Clone().Legs);
         }
 
         [Fact]

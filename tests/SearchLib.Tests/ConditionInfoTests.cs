@@ -68,6 +68,9 @@ namespace SearchLib.Tests {
                         "<Group Operator=\"Or\"><Condition Operand=\"SIZE\" Operator=\"Equal\"><ListItem><Value>3</Value><Text>Three</Text></ListItem></Condition></Group></Group></Conditions>";
             var second = "<Conditions><Group Operator=\"And\"><Condition Operand=\"SIZE\" Operator=\"Equal\"><Simple><Value>2</Value></Simple></Condition></Group></Conditions>";
             Assert.Equal(new[] { 1, 2, 3 }, XmlHelper.GetAllValues<int>(new[] { first, second }));
+
+            var withEmptyGroup = "<Conditions><Group Operator=\"And\"><Condition Operand=\"SIZE\" Operator=\"Equal\"><Simple><Value>4</Value></Simple></Condition><Group Operator=\"Or\"/></Group></Conditions>";
+            Assert.Equal(new[] { 4 }, XmlHelper.GetAllValues<int>(new[] { withEmptyGroup }));
         }
     }
 }

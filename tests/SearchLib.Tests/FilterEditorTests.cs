@@ -70,6 +70,18 @@ namespace SearchLib.Tests {
         }
 
         [Fact]
+        public void AGroupWithoutValues_BetweenTwoConditions_AddsNoOperator() {
+            var filter = new FilterControl { MetaConditions = Ui.Fields() };
+            using (Ui.Show(filter)) {
+                var root = Ui.Find<FilterGroup>(filter).Single();
+                Ui.Type(Ui.Find<EditableLink>(root.AddNewCondition2()).Single(), "a", Keys.Return);
+                root.AddNewGroup2().AddNewCondition2();
+                Ui.Type(Ui.Find<EditableLink>(root.AddNewCondition2()).Single(), "b", Keys.Return);
+                Assert.Equal("([NAME] = 'a' AND [NAME] = 'b')", filter.BuildSqlConditions());
+            }
+        }
+
+        [Fact]
         public void ConditionsWithoutValue_AndEmptyGroups_AreLeftOut() {
             var filter = new FilterControl { MetaConditions = Ui.Fields() };
             using (Ui.Show(filter)) {

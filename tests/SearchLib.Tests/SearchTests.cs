@@ -61,6 +61,11 @@ namespace SearchLib.Tests {
             Assert.Equal("bcd,xyz,zzz", Select(Filter("NotAnd", Condition("Name", "Contains", "a"))));
         }
 
+        [Fact]
+        public void EmptyGroup_AfterACondition_IsSkipped() {
+            Assert.Equal("abc,bab", Select(Filter("And", Condition("Name", "Contains", "a"), "<Group Operator=\"NotOr\"/>")));
+        }
+
         [Theory]
         [InlineData("IsBetween", new[] { "7", "10" }, "abc,xyz,bab")]
         [InlineData("IsNotBetween", new[] { "7", "10" }, "bcd,zzz")]
