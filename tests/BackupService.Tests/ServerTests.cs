@@ -57,6 +57,30 @@ namespace BackupService.Tests
         }
 
         [Fact]
+        public void AgentValidatorRefusesAnUnknownAgentName()
+        {
+            TestDatabase.Fresh();
+            var validator = new BackupServiceBuilder.AgentManagerUsernamePasswordValidator(null);
+            Assert.Equal("authentication failed", Assert.Throws<Exception>(() => validator.Validate("ghost", "")).Message);
+        }
+
+        [Fact]
+        public void QueuedRunsOfTwoJobsAtOneTimeCanBothBeRemoved()
+        {
+            var assembly = typeof(JobManager).Assembly;
+            var scheduleManagerType = assembly.GetType("BackupService.Managers.ScheduleManager");
+            var comparer = Activator.CreateInstance(scheduleManagerType.GetNestedType("Comparer", BindingFlags.NonPublic));
+            var runType = assembly.GetType("BackupService.Scheduling.DateTimeJob");
+            var at = DateTime.Now;
+            var listType = typeof(System.Collections.Generic.SortedList<,>).MakeGenericType(runType, runType);
+            var list = (IDictionary)Activator.CreateInstance(listType, comparer);
+            var runs = new[] { 1L, 2L, 3L }.Select(id => Activator.CreateInstance(runType, at, at, new Job { JobId = id, JobPriority = 1 })).ToArray();
+            foreach (var run in runs) list.Add(run, run);
+            foreach (var run in runs) list.Remove(run);
+            Assert.Equal(0, list.Count);
+        }
+
+        [Fact]
         public void GregorianUnitDueSoonIsQueuedAtItsMinute()
         {
             var due = DateTime.Now.AddMinutes(5);

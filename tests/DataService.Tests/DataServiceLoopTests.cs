@@ -142,6 +142,19 @@ namespace DataService.Tests
             }
         }
 
+        /// <summary>EF sets a query's values on a clone of its cached command.</summary>
+        [Fact]
+        public void EachCloneOfACommandKeepsItsOwnParameterValues()
+        {
+            var prototype = new GALROVEL.ServiceDataProvider.ServiceCommand();
+            prototype.Parameters.Add(new GALROVEL.ServiceDataProvider.ServiceDbParameter { ParameterName = "p" });
+            var first = (GALROVEL.ServiceDataProvider.ServiceCommand)prototype.Clone();
+            var second = (GALROVEL.ServiceDataProvider.ServiceCommand)prototype.Clone();
+            first.Parameters[0].Value = 1L;
+            second.Parameters[0].Value = 2L;
+            Assert.Equal(new object[] { null, 1L, 2L }, new[] { prototype, first, second }.Select(o => o.Parameters[0].Value));
+        }
+
         [Fact]
         public void AnExpressionKindWithoutAHolderIsRefusedByTheClient()
         {
