@@ -112,5 +112,20 @@ namespace HSMControlApplication.Tests
                 Assert.Contains(console.Errors, o => o.StartsWith("login failed: ") && o.Contains("Authentication failed"));
             }
         }
+
+        [Fact]
+        public void AViewOfTheUsersOwnUnderPromptsLeavesThePromptTabToOpen()
+        {
+            var customs = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(HsmCommander).Assembly.Location), "Customs.xml");
+            using (new ServerParts())
+            {
+                using (new ConsoleSession(ServerParts.User, ServerParts.Password)) { }
+                System.IO.File.WriteAllText(customs, System.IO.File.ReadAllText(customs).Replace("<ShowBar>",
+                    "<TabPageControlBackWardNavigationInfos><DisplayName>my prompts</DisplayName><FilterString>x</FilterString><Path><Obj xsi:type=\"xsd:int\">7</Obj><Display>Prompt</Display></Path></TabPageControlBackWardNavigationInfos><ShowBar>"));
+                using (var console = new ConsoleSession(ServerParts.User, ServerParts.Password))
+                    Assert.Empty(console.Errors);
+            }
+            System.IO.File.Delete(customs);
+        }
     }
 }
