@@ -83,7 +83,7 @@ namespace HSMControlApplication.Tests
                 Setting.Setting.Settings.UserName = ServerParts.User;
                 Setting.Setting.Settings.PlainPassword = ServerParts.Password;
                 var provider = new ObjectContextProvider();
-                // the Agents list and the save as the console makes them (HsmCommander.6, .7 Add)
+                // the Agents list and the save as the console makes them (HsmCommander.ComboBoxesSelectedChanged and Add)
                 var agents = new EnhancedObservable<Agent>(StateLessQueryManager.Create(provider).GetIQueryable<Agent>(), new[] { typeof(Agent).GetProperty("AgentId") },
                     new[] { new DisplayInfo(20) { DataMember = "AgentName", OrderByInfos = new DisplayInfo.OrderByInfo { AscOrDesc = true, Position = 0 } } }, showOnlyFromUi: true);
                 var context = provider.GetObjectContext();
