@@ -1,62 +1,112 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
 using System.Runtime.Serialization;
+using System.Reflection;
+using Galrovel.Common.BindableEntity;
+using System.Runtime.Remoting;
 
 namespace Galrovel.Common.BindableEntity
 {
-	/// <summary>
-	/// Serializes proxied records, the marker type and MarshalByRefObject with
-	/// ProxiableEntitySerializationSurrogate; every other type goes to the chained selector, or has
-	/// no surrogate when there is none.
-	/// </summary>
-	public class ProxiableEntitySurrogateSelector : ISurrogateSelector
-	{
-        private ISurrogateSelector next;
+  /// <summary>
+  /// Writes an entity field by field, storing a transparent proxy as the entity behind it, and
+  /// wraps deserialized entities in a proxy again.
+  /// </summary>
+  internal class ProxiableEntitySerializationSurrogate : ISerializationSurrogate
+  {
+    private IEnumerable<FieldInfo> FindFields(Type t)
+    {
+      IEnumerable<FieldInfo> founds = t.GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
 
-		public void ChainSelector(ISurrogateSelector selector)
-		{
-			next = selector;
-		}
+      // Recursion stops at MarshalByRefObject and object, so fields of those two types are never
+      // written.
+      if (t.BaseType != typeof(MarshalByRefObject) && t.BaseType != typeof(object))
+        founds = founds.Concat(FindFields(t.BaseType));
 
-		public ISurrogateSelector GetNextSelector()
-		{
-			return next;
-		}
+      return founds;
+    }
 
-		public ISerializationSurrogate GetSurrogate(Type type, StreamingContext context, out ISurrogateSelector selector)
-		{
-            if (typeof(ProxiableEntity).IsAssignableFrom(type) ||
-                type.Equals(typeof(ProxiableEntitySerializationBinder.MarkerClass)) ||
-                type.Equals(typeof(MarshalByRefObject)))
-            {
-                selector = this;
-                return new ProxiableEntitySerializationSurrogate();
-            }
-            else if (next != null)
-                return next.GetSurrogate(type, context, out selector);
-            else
-            {
-                selector = null;
-                return null;
-            }
-		}
-	}
+    private FieldInfo FindField(string name, Type t)
+    {
+      FieldInfo fi = null;
+
+      for (; fi == null && t != null; t = t.BaseType)
+      {
+        fi = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
+      }
+
+      return fi;
+    }
 
     /// <summary>
-    /// Maps MarshalByRefObject to MarkerClass on deserialization so no MarshalByRefObject is
-    /// rebuilt. Returning null for other types leaves the formatter's default binding in place.
+    /// Key under which the real type name is stored; it must not equal any field name that
+    /// GetObjectData writes.
     /// </summary>
-    public class ProxiableEntitySerializationBinder : SerializationBinder
+    private static readonly string _randomString = "ObjectType___sd23423412341jlas12"; // just assuming this name cannot collied with class names.
+
+    public void GetObjectData(object obj, SerializationInfo info, StreamingContext context)
     {
-        private Type marshType = typeof(MarshalByRefObject);
+      // get all fields of the object.
+      FieldInfo[] fis = FindFields(obj.GetType()).ToArray();
 
-        public override Type BindToType(string assemblyName, string typeName)
-        {
-            if (marshType.Assembly.FullName == assemblyName && marshType.FullName == typeName)
-                //This hack is to prevent the actual Serialization and Deserialization of MarshalByRefObject
-                return typeof(MarkerClass);
-            return null;
-        }
+      if (RemotingServices.IsTransparentProxy(obj) && obj is ProxiableEntity)
+      {
+        obj = (obj as ProxiableEntity).OriginalVersion;
+        // Type name plus assembly name is the form Type.GetType reads back in SetObjectData.
+        info.AddValue(_randomString, obj.GetType().FullName + "," + obj.GetType().Assembly.FullName);
+      }
 
-        internal class MarkerClass { }
+      foreach (FieldInfo original_fi in fis)
+      {
+        // no need to serialize non serialized ones.
+        if (original_fi.GetCustomAttributes(typeof(NonSerializedAttribute), true).Length > 0)
+          continue;
+
+        var value = original_fi.GetValue(obj);
+        var proxies = value as ProxiableEntity;
+
+        // A nested proxied entity is stored as its original version, not as the proxy.
+        if (proxies != null)
+          if (proxies.IsProxified)
+            value = proxies.OriginalVersion;
+
+        info.AddValue(original_fi.Name, value);
+      }
     }
+
+    public object SetObjectData(object obj, SerializationInfo info,
+        StreamingContext context, ISurrogateSelector selector)
+    {
+      var type = obj.GetType();
+
+      // MarkerClass means the type was replaced during binding; the real type is then created from
+      // the stored name.
+      if (type.Equals(typeof(ProxiableEntitySerializationBinder.MarkerClass)))
+      {
+        type = Type.GetType(info.GetString(_randomString));
+        obj = Activator.CreateInstance(type);
+      }
+
+      foreach (SerializationEntry entry in info)
+      {
+        FieldInfo original_fi = FindField(entry.Name, type);
+
+        // if the class has changed
+        if (original_fi == null)
+          continue;
+
+        original_fi.SetValue(obj, entry.Value);
+      }
+
+      var pe = obj as ProxiableEntity;
+
+      // Entities come back wrapped in a proxy unless they already are one.
+      if (pe != null)
+        if (!pe.IsProxified)
+          obj = Proxifier.Proxify(pe);
+
+      return obj;
+    }
+  }
 }
