@@ -45,7 +45,7 @@ namespace HSMControlApplication
         /// saves it and can queue it to run. The work runs on a thread-pool delegate, not the UI
         /// thread.
         /// </summary>
-        private void Test(object sender, bool renameOrMove)
+        private void RenameOrMove(object sender, bool renameOrMove)
         {
             try
             {
@@ -215,7 +215,7 @@ namespace HSMControlApplication
 
         private void renameToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            Test(sender, false);
+            RenameOrMove(sender, false);
         }
 
         /// <summary>
@@ -417,7 +417,7 @@ namespace HSMControlApplication
 
         private void renameToolStripMenuItem1_Click(object sender, EventArgs e)
         {
-            Test(sender, true);
+            RenameOrMove(sender, true);
 
         }
 

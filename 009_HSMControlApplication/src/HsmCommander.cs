@@ -146,7 +146,7 @@ namespace HSMControlApplication
                     viewToolStripMenuItem.DropDownItems.Add(new ToolStripMenuItem("SmallIcon") { Tag = ViewType.SmallIcon });
                     viewToolStripMenuItem.DropDownItems.Add(new ToolStripMenuItem("Tile") { Tag = ViewType.Tile });
                     viewToolStripMenuItem.DropDownItems.Add(new ToolStripMenuItem("Grid") { Tag = ViewType.Grid });
-                    viewToolStripMenuItem.DropDownItemClicked += new ToolStripItemClickedEventHandler(fff);
+                    viewToolStripMenuItem.DropDownItemClicked += new ToolStripItemClickedEventHandler(ViewMenuItemClicked);
                     barVisibilityButton.CheckedChanged += BarVisibilityButtonCheckedChanged;
                     // LoadCustoms must run before the combo boxes are filled, because it either
                     // reads or builds _customs and its tab list.
@@ -162,11 +162,11 @@ namespace HSMControlApplication
                     {
                         // Calling the click handler directly, rather than only setting Checked,
                         // also stores ShowMode and pushes the view to every open list.
-                        fff(this, new ToolStripItemClickedEventArgs(defaultViewLarge));
+                        ViewMenuItemClicked(this, new ToolStripItemClickedEventArgs(defaultViewLarge));
                     }
                     else
                     {
-                        fff(this, new ToolStripItemClickedEventArgs(selectedShowMode));
+                        ViewMenuItemClicked(this, new ToolStripItemClickedEventArgs(selectedShowMode));
                     }
                 }
                 catch (Exception ex)
@@ -305,7 +305,7 @@ namespace HSMControlApplication
         /// Handles the View menu: checks only the clicked item, saves the mode and applies it to
         /// every list in both panes. Items with a null Tag are ignored.
         /// </summary>
-        private void fff(object sender, ToolStripItemClickedEventArgs args)
+        private void ViewMenuItemClicked(object sender, ToolStripItemClickedEventArgs args)
         {
             if (args.ClickedItem.Tag != null)
             {
