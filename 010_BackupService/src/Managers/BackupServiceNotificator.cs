@@ -20,7 +20,7 @@ namespace BackupService.Managers
         /// </summary>
         private class AddedDeletedUpdatedEntity : IEquatable<AddedDeletedUpdatedEntity>
         {
-            private static IEqualityComparer<KeyValuePair<string, object>> equal = new EqualityCom();
+            private static IEqualityComparer<KeyValuePair<string, object>> equal = new KeyValuePairEqualityComparer();
             public object Obj { get; set; }
             public bool IsAdd { get; set; }
             public bool IsDel { get; set; }

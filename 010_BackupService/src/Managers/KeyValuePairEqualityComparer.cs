@@ -6,7 +6,7 @@ namespace BackupService.Managers
     /// Pairs are equal only when both key and value match, so hashing mixes both; a null key or
     /// value throws.
     /// </summary>
-    class EqualityCom : IEqualityComparer<KeyValuePair<string, object>>
+    class KeyValuePairEqualityComparer : IEqualityComparer<KeyValuePair<string, object>>
     {
         public bool Equals(KeyValuePair<string, object> x, KeyValuePair<string, object> y)
         {
