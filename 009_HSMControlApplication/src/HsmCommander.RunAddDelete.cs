@@ -28,11 +28,11 @@ namespace HSMControlApplication
                 // DontSendNotify is set on the context before the QueryManager wraps it. Changes
                 // made here then reach the open lists through the three handlers attached below.
                 context.DontSendNotify = true;
-                using (var useragent = new QueryManager(context))
+                using (var queryManager = new QueryManager(context))
                 {
-                    useragent.entityAdded += onEntityAdded;
-                    useragent.entityChanged += onEntityChanged;
-                    useragent.entityDeleted += onEntityDeleted;
+                    queryManager.entityAdded += onEntityAdded;
+                    queryManager.entityChanged += onEntityChanged;
+                    queryManager.entityDeleted += onEntityDeleted;
                     if (tag != null)
                     {
                         // Single throws if no prompt with this id exists, and the outer catch
@@ -41,7 +41,7 @@ namespace HSMControlApplication
                         // The key is read before the query: Entity Framework can't translate the
                         // cast of the object-typed tag inside it.
                         var promptId = (tag as Prompt).PromptId;
-                        var prompt = useragent.GetIQueryable<Prompt>().Single(prompt1 => prompt1.PromptId == promptId);
+                        var prompt = queryManager.GetIQueryable<Prompt>().Single(prompt1 => prompt1.PromptId == promptId);
 
 
                         var result = new PromptForm(prompt) { StartPosition = System.Windows.Forms.FormStartPosition.CenterParent }.ShowDialog();
@@ -53,7 +53,7 @@ namespace HSMControlApplication
                             try
                             {
                                 
-                                useragent.SaveChanges1(); 
+                                queryManager.SaveChanges1(); 
                             }
                             catch (Exception e)
                             {
@@ -66,7 +66,7 @@ namespace HSMControlApplication
                             try
                             {
 
-                                useragent.SaveChanges1();
+                                queryManager.SaveChanges1();
                             }
                             catch (Exception e)
                             {
@@ -101,11 +101,11 @@ namespace HSMControlApplication
             {
                 var context = _objectContextProvider.GetObjectContext();
                 context.DontSendNotify = true;
-                using (var useragent = new QueryManager(context))
+                using (var queryManager = new QueryManager(context))
                 {
-                    useragent.entityAdded += onEntityAdded;
-                    useragent.entityChanged += onEntityChanged;
-                    useragent.entityDeleted += onEntityDeleted;
+                    queryManager.entityAdded += onEntityAdded;
+                    queryManager.entityChanged += onEntityChanged;
+                    queryManager.entityDeleted += onEntityDeleted;
                     var form = new RunForm();
                     form.StartPosition = FormStartPosition.CenterParent;
                     if (form.ShowDialog() == System.Windows.Forms.DialogResult.OK)
@@ -146,10 +146,10 @@ namespace HSMControlApplication
                             // Elsewhere, Status 2 marks requests that appear as reports.
                             runningJobRequest.Progress = 0;
                             runningJobRequest.Status = 0;
-                            useragent.Add(runningJobRequest);
+                            queryManager.Add(runningJobRequest);
                             try
                             {
-                                useragent.SaveChanges1();
+                                queryManager.SaveChanges1();
                             }
                             catch(Exception e)
                             {
@@ -180,11 +180,11 @@ namespace HSMControlApplication
         {
             var context = _objectContextProvider.GetObjectContext();
             context.DontSendNotify = true;
-            using (var useragent = new QueryManager(context))
+            using (var queryManager = new QueryManager(context))
             {
-                useragent.entityAdded += onEntityAdded;
-                useragent.entityChanged += onEntityChanged;
-                useragent.entityDeleted += onEntityDeleted;
+                queryManager.entityAdded += onEntityAdded;
+                queryManager.entityChanged += onEntityChanged;
+                queryManager.entityDeleted += onEntityDeleted;
                 System.Windows.Forms.DialogResult result;
 
                 // A null target returns before any dialog is shown. Because the QueryManager was
@@ -202,13 +202,13 @@ namespace HSMControlApplication
                     {
                         // Single requires exactly one user matching the configured UserName. If
                         // there is none, or more than one, it throws, and Add has no outer catch.
-                        agent.User = useragent.GetIQueryable<User>().Single(o => o.UserName == Setting.Setting.Settings.UserName);
+                        agent.User = queryManager.GetIQueryable<User>().Single(o => o.UserName == Setting.Setting.Settings.UserName);
                         agent.IsOnline = false;
-                        useragent.Add(agent);
+                        queryManager.Add(agent);
                         try
                         {
                             
-                            useragent.SaveChanges1();
+                            queryManager.SaveChanges1();
                         }
                         catch (Exception e)
                         {
@@ -223,13 +223,13 @@ namespace HSMControlApplication
 
                     if (result == System.Windows.Forms.DialogResult.OK)
                     {
-                        agentPool.User = useragent.GetIQueryable<User>().Single(o => o.UserName == Setting.Setting.Settings.UserName); 
+                        agentPool.User = queryManager.GetIQueryable<User>().Single(o => o.UserName == Setting.Setting.Settings.UserName); 
                         agentPool.OnlyForMe = false;
-                        useragent.Add(agentPool);
+                        queryManager.Add(agentPool);
                         try
                         {
                             
-                            useragent.SaveChanges1();
+                            queryManager.SaveChanges1();
                         }
                         catch (Exception e)
                         {
@@ -244,7 +244,7 @@ namespace HSMControlApplication
 
                     if (result == System.Windows.Forms.DialogResult.OK)
                     {
-                        agent.User = useragent.GetIQueryable<User>().Single(o => o.UserName == Setting.Setting.Settings.UserName);
+                        agent.User = queryManager.GetIQueryable<User>().Single(o => o.UserName == Setting.Setting.Settings.UserName);
                         agent.IsOnline = false;
                         // The new agent and its link to the pool are added together and committed
                         // by a single SaveChanges1. The join row references the agent object
@@ -252,13 +252,13 @@ namespace HSMControlApplication
                         var joinSpec = new Agent_AgentPool();
                         joinSpec.Agent = agent;
                         joinSpec.AgentPoolId = (backwardObject as AgentPool).AgentPoolId;
-                        useragent.Add(agent);
-                        useragent.Add(joinSpec);
+                        queryManager.Add(agent);
+                        queryManager.Add(joinSpec);
 
                         try
                         {
                             
-                            useragent.SaveChanges1();
+                            queryManager.SaveChanges1();
                         }
                         catch (Exception e)
                         {
@@ -271,16 +271,16 @@ namespace HSMControlApplication
                 else if (backwardObject.Equals(Selections.Jobs))
                 {
                     var job = new Job();
-                    result = new JobForm(job, useragent) { StartPosition = System.Windows.Forms.FormStartPosition.CenterParent }.ShowDialog();
+                    result = new JobForm(job, queryManager) { StartPosition = System.Windows.Forms.FormStartPosition.CenterParent }.ShowDialog();
 
                     if (result == System.Windows.Forms.DialogResult.OK)
                     {
-                        job.User = useragent.GetIQueryable<User>().Single(o => o.UserName == Setting.Setting.Settings.UserName);
-                        useragent.Add(job);
+                        job.User = queryManager.GetIQueryable<User>().Single(o => o.UserName == Setting.Setting.Settings.UserName);
+                        queryManager.Add(job);
                         try
                         {
                             
-                            useragent.SaveChanges1();
+                            queryManager.SaveChanges1();
                         }
                         catch (Exception e)
                         {
@@ -291,17 +291,17 @@ namespace HSMControlApplication
                 else if (backwardObject.GetType().Equals(typeof(Agent)))
                 {
                     var agentResource = new AgentResource();
-                    result = new AgentResourceForm(agentResource, useragent) { StartPosition = System.Windows.Forms.FormStartPosition.CenterParent }.ShowDialog();
+                    result = new AgentResourceForm(agentResource, queryManager) { StartPosition = System.Windows.Forms.FormStartPosition.CenterParent }.ShowDialog();
 
                     if (result == System.Windows.Forms.DialogResult.OK)
                     {
                         // The agent that was opened becomes the owner of the new resource.
                         agentResource.AgentId = (long)(backwardObject as Agent).AgentId;
-                        useragent.Add(agentResource);
+                        queryManager.Add(agentResource);
                         try
                         {
                             
-                            useragent.SaveChanges1();
+                            queryManager.SaveChanges1();
                         }
                         catch (Exception e)
                         {
@@ -316,13 +316,13 @@ namespace HSMControlApplication
 
                     if (result == System.Windows.Forms.DialogResult.OK)
                     {
-                        tape.User = useragent.GetIQueryable<User>().Single(o => o.UserName == Setting.Setting.Settings.UserName); 
+                        tape.User = queryManager.GetIQueryable<User>().Single(o => o.UserName == Setting.Setting.Settings.UserName); 
                         tape.OnlyForMe = false;
-                        useragent.Add(tape);
+                        queryManager.Add(tape);
                         try
                         {
                             
-                            useragent.SaveChanges1();
+                            queryManager.SaveChanges1();
                         }
                         catch (Exception e)
                         {
@@ -337,13 +337,13 @@ namespace HSMControlApplication
 
                     if (result == System.Windows.Forms.DialogResult.OK)
                     {
-                        tapePool.User = useragent.GetIQueryable<User>().Single(o => o.UserName == Setting.Setting.Settings.UserName); 
+                        tapePool.User = queryManager.GetIQueryable<User>().Single(o => o.UserName == Setting.Setting.Settings.UserName); 
                         tapePool.OnlyForMe = false;
-                        useragent.Add(tapePool);
+                        queryManager.Add(tapePool);
                         try
                         {
                             
-                            useragent.SaveChanges1();
+                            queryManager.SaveChanges1();
                         }
                         catch (Exception e)
                         {
@@ -359,17 +359,17 @@ namespace HSMControlApplication
 
                     if (result == System.Windows.Forms.DialogResult.OK)
                     {
-                        tape.User = useragent.GetIQueryable<User>().Single(o => o.UserName == Setting.Setting.Settings.UserName); 
+                        tape.User = queryManager.GetIQueryable<User>().Single(o => o.UserName == Setting.Setting.Settings.UserName); 
                         tape.OnlyForMe = false;
                         var joinSpec = new Tape_TapePool();
                         joinSpec.TapePoolId = (backwardObject as TapePool).TapePoolId;
                         joinSpec.Tape = tape;
-                        useragent.Add(tape);
-                        useragent.Add(joinSpec);
+                        queryManager.Add(tape);
+                        queryManager.Add(joinSpec);
                         try
                         {
                             
-                            useragent.SaveChanges1();
+                            queryManager.SaveChanges1();
                         }
                         catch (Exception e)
                         {
@@ -395,13 +395,13 @@ namespace HSMControlApplication
                             foreach (var name in form.DirectoryName.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
                             {
                                 var entry = new FileSystemEntry() { FileSystemEntryName = name, IsDirectoryOrFile = true, ParentId = parent != null ? (long?)parent.FileSystemEntryId : null, TapeId = parent == null ? (backwardObject as Tape).TapeId : parent.TapeId, BackupTime = DateTime.Now, AccessTime = DateTime.Now, ChangeTime = DateTime.Now, CreateTime = DateTime.Now };
-                                useragent.Add(entry);
+                                queryManager.Add(entry);
                                 try
                                 {
                                     // Each level is saved before the next one is built, so the
                                     // next entry can use this one's FileSystemEntryId as its
                                     // ParentId.
-                                    useragent.SaveChanges1();
+                                    queryManager.SaveChanges1();
                                 }
                                 catch (Exception e)
                                 {
@@ -455,11 +455,11 @@ namespace HSMControlApplication
             {
                 var context = _objectContextProvider.GetObjectContext();
                 context.DontSendNotify = true;
-                using (var useragent = new QueryManager(context))
+                using (var queryManager = new QueryManager(context))
                 {
-                    useragent.entityAdded += onEntityAdded;
-                    useragent.entityChanged += onEntityChanged;
-                    useragent.entityDeleted += onEntityDeleted;
+                    queryManager.entityAdded += onEntityAdded;
+                    queryManager.entityChanged += onEntityChanged;
+                    queryManager.entityDeleted += onEntityDeleted;
                     if (backwardObject == null)
                     {
                         return;
@@ -478,8 +478,8 @@ namespace HSMControlApplication
                                 if (item is Report)
                                 {
                                     var runningJobRequest = item as Report;
-                                    foreach (var reports in useragent.GetIQueryable<RunningJobRequest>().Where(o => o.FileSystemJobId == runningJobRequest.FileSystemJobId && o.Status == 2))
-                                        useragent.Delete(reports);
+                                    foreach (var reports in queryManager.GetIQueryable<RunningJobRequest>().Where(o => o.FileSystemJobId == runningJobRequest.FileSystemJobId && o.Status == 2))
+                                        queryManager.Delete(reports);
                                 }
 
                             }
@@ -490,9 +490,9 @@ namespace HSMControlApplication
                                     // In a pool view only the join row between the agent and this
                                     // pool is removed, so the agent itself stays. If no join row
                                     // exists, nothing is deleted.
-                                    var ag_apj = useragent.GetIQueryable<Agent_AgentPool>().SingleOrDefault(o => o.AgentId == (item as Agent).AgentId && o.AgentPoolId == (backwardObject as AgentPool).AgentPoolId);
+                                    var ag_apj = queryManager.GetIQueryable<Agent_AgentPool>().SingleOrDefault(o => o.AgentId == (item as Agent).AgentId && o.AgentPoolId == (backwardObject as AgentPool).AgentPoolId);
                                     if (ag_apj != null)
-                                        useragent.Delete(ag_apj);
+                                        queryManager.Delete(ag_apj);
                                 }
                             }
                             else if (backwardObject is TapePool)
@@ -501,9 +501,9 @@ namespace HSMControlApplication
                                 {
                                     // As with agent pools, only the Tape_TapePool link is removed
                                     // and the tape itself is kept.
-                                    var ta_tpj = useragent.GetIQueryable<Tape_TapePool>().SingleOrDefault(o => o.TapeId == (item as Tape).TapeId && o.TapePoolId == (backwardObject as TapePool).TapePoolId);
+                                    var ta_tpj = queryManager.GetIQueryable<Tape_TapePool>().SingleOrDefault(o => o.TapeId == (item as Tape).TapeId && o.TapePoolId == (backwardObject as TapePool).TapePoolId);
                                     if (ta_tpj != null)
-                                        useragent.Delete(ta_tpj);
+                                        queryManager.Delete(ta_tpj);
                                 }
                             }
                             else if (backwardObject is FileSystemJob)
@@ -519,7 +519,7 @@ namespace HSMControlApplication
                                     // instance being deleted belongs to this context rather than
                                     // to the list the item came from.
                                     var fileObject = context.GetObjectByKey((item as FileSystemEntry).EntityKey);
-                                    useragent.Delete(fileObject as EntityObject);
+                                    queryManager.Delete(fileObject as EntityObject);
                                 }
                                 else
                                 {
@@ -527,12 +527,12 @@ namespace HSMControlApplication
 
                                     var dir = (FileSystemEntry)context.GetObjectByKey((item as FileSystemEntry).EntityKey);
                                     //one large query to get the files
-                                    foreach (var entry in useragent.GetIQueryable<FileSystemEntry>().Where(entry => entry.TapeId == dir.TapeId && entry.Linage2.StartsWith(dir.Linage2 + dir.FileSystemEntryName + "/")))
-                                        useragent.Delete(entry);
+                                    foreach (var entry in queryManager.GetIQueryable<FileSystemEntry>().Where(entry => entry.TapeId == dir.TapeId && entry.Linage2.StartsWith(dir.Linage2 + dir.FileSystemEntryName + "/")))
+                                        queryManager.Delete(entry);
                                     // The directory is deleted after its descendants are queued,
                                     // and all of them are committed by the single SaveChanges1
                                     // that follows.
-                                    useragent.Delete(dir);
+                                    queryManager.Delete(dir);
                                 }
                             }
                             else
@@ -541,10 +541,10 @@ namespace HSMControlApplication
                                 // a null reference, which is caught per item and reported as a
                                 // failed delete.
                                 var deleteObj = context.GetObjectByKey((item as EntityObject).EntityKey);
-                                useragent.Delete(deleteObj as EntityObject);
+                                queryManager.Delete(deleteObj as EntityObject);
 
                             }
-                            useragent.SaveChanges1();
+                            queryManager.SaveChanges1();
                         }
                         catch (Exception e)
                         {
