@@ -15,20 +15,20 @@ namespace DataToBusinessSynthesizer
         /// One list per event, each holding the handlers registered for that event; the lists are
         /// only appended to, never cleared.
         /// </summary>
-        List<MyClass> addingInvokationList,deletingInvokationList, changingInvokationList,materializingInvokationList;
-        List<MyClass> addedInvokationList,deletedInvokationList, changedInvokationList,materializedInvokationList;
+        List<RegisteredHandler> addingInvokationList,deletingInvokationList, changingInvokationList,materializingInvokationList;
+        List<RegisteredHandler> addedInvokationList,deletedInvokationList, changedInvokationList,materializedInvokationList;
 
         DataToBusinessSynthesizerInvokingOrders config;
         public DataToBusinessSynthesizer (DataToBusinessSynthesizerInvokingOrders Config)
         {
-            addingInvokationList = new List<MyClass> ();
-            deletingInvokationList = new List<MyClass> ();
-            changingInvokationList = new List<MyClass> ();
-            materializingInvokationList = new List<MyClass> ();
-            addedInvokationList = new List<MyClass> ();
-            deletedInvokationList = new List<MyClass> ();
-            changedInvokationList = new List<MyClass> ();
-            materializedInvokationList = new List<MyClass> ();
+            addingInvokationList = new List<RegisteredHandler> ();
+            deletingInvokationList = new List<RegisteredHandler> ();
+            changingInvokationList = new List<RegisteredHandler> ();
+            materializingInvokationList = new List<RegisteredHandler> ();
+            addedInvokationList = new List<RegisteredHandler> ();
+            deletedInvokationList = new List<RegisteredHandler> ();
+            changedInvokationList = new List<RegisteredHandler> ();
+            materializedInvokationList = new List<RegisteredHandler> ();
 
             config = Config;
         }
@@ -61,7 +61,7 @@ namespace DataToBusinessSynthesizer
             // Handlers run in the order of the configured business object names, not in
             // registration order; names that are configured but never registered are skipped.
             foreach (var item in interestedObjects) {
-                MyClass method = null;
+                RegisteredHandler method = null;
                 try {
                     // A second registration with the same entity type and business object name
                     // makes this lookup find two matches, which then skips that object entirely
@@ -98,7 +98,7 @@ namespace DataToBusinessSynthesizer
             var entityInstance = config.Deleted.Where (o => o.entityName == entityType).Single ();
             var interestedObjects = entityInstance.BusinessObjectName;
             foreach (var item in interestedObjects) {
-                MyClass method = null;
+                RegisteredHandler method = null;
                 try {
                     method = deletedInvokationList.Where (o => o.invocatedObjectType == item.name && o.entityType == entityType).Single ();
 
@@ -123,7 +123,7 @@ namespace DataToBusinessSynthesizer
             var entityInstance = config.Changed.Where(o => o.entityName == entityType).Single();
             var interestedObjects = entityInstance.BusinessObjectName;
             foreach (var item in interestedObjects) {
-                MyClass method = null;
+                RegisteredHandler method = null;
                 try {
                     method = changedInvokationList.Where(o => o.invocatedObjectType == item.name && o.entityType == entityType).Single();
                 }
@@ -152,7 +152,7 @@ namespace DataToBusinessSynthesizer
             var entityInstance = config.Added.Where (o => o.entityName == entityType).Single ();
             var interestedObjects = entityInstance.BusinessObjectName;
             foreach (var item in interestedObjects) {
-                MyClass method = null;
+                RegisteredHandler method = null;
                 try {
                     method = addedInvokationList.Where (o => o.invocatedObjectType == item.name && o.entityType == entityType).Single ();
 
@@ -177,7 +177,7 @@ namespace DataToBusinessSynthesizer
             var entityInstance = config.Materializing.Where(o => o.entityName == entityType).Single();
             var interestedObjects = entityInstance.BusinessObjectName;
             foreach (var item in interestedObjects) {
-                MyClass method = null;
+                RegisteredHandler method = null;
                 try {
                     method = materializingInvokationList.Where(o => o.invocatedObjectType == item.name && o.entityType == entityType).Single();
 
@@ -202,7 +202,7 @@ namespace DataToBusinessSynthesizer
             var entityInstance = config.Deleting.Where (o => o.entityName == entityType).Single ();
             var interestedObjects = entityInstance.BusinessObjectName;
             foreach (var item in interestedObjects) {
-                MyClass method = null;
+                RegisteredHandler method = null;
                 try {
                     method = deletingInvokationList.Where (o => o.invocatedObjectType == item.name && o.entityType == entityType).Single ();
 
@@ -227,7 +227,7 @@ namespace DataToBusinessSynthesizer
             var entityInstance = config.Changing.Where(o => o.entityName == entityType).Single();
             var interestedObjects = entityInstance.BusinessObjectName;
             foreach (var item in interestedObjects) {
-                MyClass method = null;
+                RegisteredHandler method = null;
                 try {
                     method = changingInvokationList.Where(o => o.invocatedObjectType == item.name && o.entityType == entityType).Single();
                 }
@@ -253,7 +253,7 @@ namespace DataToBusinessSynthesizer
             var entityInstance = config.Adding.Where (o => o.entityName == entityType).Single ();
             var interestedObjects = entityInstance.BusinessObjectName;
             foreach (var item in interestedObjects) {
-                MyClass method = null;
+                RegisteredHandler method = null;
                 try {
                     method = addingInvokationList.Where (o => o.invocatedObjectType == item.name && o.entityType == entityType).Single ();
 
@@ -276,7 +276,7 @@ namespace DataToBusinessSynthesizer
         /// </summary>
         public void registerDelegatorForMaterializingOnEntity (string entityType, DataToBusinessMaterializeDelegate invokeOnMaterializingOfEntity, string invocatedObjectType)
         {
-            MyClass invoker = new MyClass ();
+            RegisteredHandler invoker = new RegisteredHandler ();
             invoker.d = invokeOnMaterializingOfEntity;
             invoker.entityType = entityType;
             invoker.invocatedObjectType = invocatedObjectType;
@@ -288,7 +288,7 @@ namespace DataToBusinessSynthesizer
         /// </summary>
         public void registerDelegatorForAddingOnEntity (string entityType,DataToBusinessAddDelegate invokeOnAddingOfEntity,string invocatedObjectType)
         {
-            var invoker = new MyClass ();
+            var invoker = new RegisteredHandler ();
             invoker.d = invokeOnAddingOfEntity;
             invoker.entityType = entityType;
             invoker.invocatedObjectType = invocatedObjectType;
@@ -296,7 +296,7 @@ namespace DataToBusinessSynthesizer
         }
         public void registerDelegatorForChangingOnEntity (string entityType, DataToBusinessChangeDelegate invokeOnChangingOfEntity, string invocatedObjectType)
         {
-            var invoker = new MyClass ();
+            var invoker = new RegisteredHandler ();
             invoker.d = invokeOnChangingOfEntity;
             invoker.entityType = entityType;
             invoker.invocatedObjectType = invocatedObjectType;
@@ -304,7 +304,7 @@ namespace DataToBusinessSynthesizer
         }
         public void registerDelegatorForDeletingOnEntity (string entityType, DataToBusinessDeleteDelegate invokeOnDeleteingOfEntity, string invocatedObjectType)
         {
-            var invoker = new MyClass ();
+            var invoker = new RegisteredHandler ();
             invoker.d = invokeOnDeleteingOfEntity;
             invoker.entityType = entityType;
             invoker.invocatedObjectType = invocatedObjectType;
@@ -313,7 +313,7 @@ namespace DataToBusinessSynthesizer
 
         public void registerDelegatorForMaterializedOnEntity (string entityType, DataToBusinessMaterializeDelegate invokeOnMaterializedOfEntity, string invocatedObjectType)
         {
-            var invoker = new MyClass ();
+            var invoker = new RegisteredHandler ();
             invoker.d = invokeOnMaterializedOfEntity;
             invoker.entityType = entityType;
             invoker.invocatedObjectType = invocatedObjectType;
@@ -321,7 +321,7 @@ namespace DataToBusinessSynthesizer
         }
         public void registerDelegatorForAddedOnEntity (string entityType, DataToBusinessAddDelegate invokeOnAddedOfEntity, string invocatedObjectType)
         {
-            var invoker = new MyClass ();
+            var invoker = new RegisteredHandler ();
             invoker.d = invokeOnAddedOfEntity;
             invoker.entityType = entityType;
             invoker.invocatedObjectType = invocatedObjectType;
@@ -329,7 +329,7 @@ namespace DataToBusinessSynthesizer
         }
         public void registerDelegatorForChangedOnEntity (string entityType, DataToBusinessChangeDelegate invokeOnChangedOfEntity, string invocatedObjectType)
         {
-            var invoker = new MyClass ();
+            var invoker = new RegisteredHandler ();
             invoker.d = invokeOnChangedOfEntity;
             invoker.entityType = entityType;
             invoker.invocatedObjectType = invocatedObjectType;
@@ -337,7 +337,7 @@ namespace DataToBusinessSynthesizer
         }
         public void registerDelegatorForDeletedOnEntity (string entityType, DataToBusinessDeleteDelegate invokeOnDeletedOfEntity, string invocatedObjectType)
         {
-            var invoker = new MyClass ();
+            var invoker = new RegisteredHandler ();
             invoker.d = invokeOnDeletedOfEntity;
             invoker.entityType = entityType;
             invoker.invocatedObjectType = invocatedObjectType;
@@ -350,7 +350,7 @@ namespace DataToBusinessSynthesizer
         /// delegate is kept as Delegate so one type serves all four delegate kinds, which is why
         /// calls go through DynamicInvoke.
         /// </summary>
-        class MyClass
+        class RegisteredHandler
         {
             public Delegate d { set; get; }
             public string entityType { set; get; }
