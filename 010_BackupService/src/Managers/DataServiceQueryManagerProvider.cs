@@ -29,7 +29,7 @@ namespace BackupService.Managers
             _authorizationManager = authorizationManager;
         }
 
-        private class MyClass : IDataServiceQueryManager
+        private class DataServiceQueryManager : IDataServiceQueryManager
         {
 
             public IQueryable<T> GetIQueryable<T>(string[] includes) where T : class
@@ -80,7 +80,7 @@ namespace BackupService.Managers
             private QueryManager _queryManager;
             private readonly string _pass;
 
-            public MyClass(QueryManager queryManager, string user, string pass)
+            public DataServiceQueryManager(QueryManager queryManager, string user, string pass)
             {
                 Disposed = false;
                 this._queryManager = queryManager;
@@ -171,7 +171,7 @@ namespace BackupService.Managers
             result.RegisterQueryFilterer(new AuthorizationExpressionFilterer(result, _authorizationManager, dataEntities));
             result.RegisterQueryFilterer(new AnotherFileSystemExpressionFilterer(result, _agentManager, _authorizationManager, dataEntities));
             
-            return new MyClass(result, name, pass) { DontSendNotify = true };
+            return new DataServiceQueryManager(result, name, pass) { DontSendNotify = true };
         }
     }
     public class CommandAgentManager
