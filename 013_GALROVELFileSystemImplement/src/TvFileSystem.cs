@@ -452,7 +452,7 @@ namespace GALROVEL.FileSystemImplement
             private readonly DateTime? _selectByCreateAfterDateTime;
             private readonly bool? _selectByArchiveBit;
             private ArchiveDBEntities _archiveDB;
-            private IEnumerator<MyClass> _enumerator;
+            private IEnumerator<ArchiveWithHeaders> _enumerator;
 
             public TvFileSystemEnumerator(TvFileSystem ftpFileSystem, string path, string searchPattern, long userState,
                 SearchOption searchOption, DateTime? selectByNotAccessedFrom, DateTime? selectByModifiedAfterDateTime,
@@ -474,18 +474,18 @@ namespace GALROVEL.FileSystemImplement
                 _enumerator =
                     _archiveDB.Tape_FilesArchive.Where(p => p.MediaID == _ftpFileSystem.name)
                         .GroupJoin(_archiveDB.Tape_HeaderFile, archive => archive.HeaderID, file => file.ID,
-                            (archive, files) => new MyClass()
+                            (archive, files) => new ArchiveWithHeaders()
                             {
                                 archive = archive,
-                                jj = files.DefaultIfEmpty()
+                                headerFiles = files.DefaultIfEmpty()
                             }).GetEnumerator();
 
             }
 
-            private class MyClass
+            private class ArchiveWithHeaders
             {
                 public LegacyFileSystems.Tape_FilesArchive archive { get; set; }
-                public IEnumerable<Tape_HeaderFile> jj { get; set; }
+                public IEnumerable<Tape_HeaderFile> headerFiles { get; set; }
             }
 
             #region IDisposable Members
@@ -508,12 +508,12 @@ namespace GALROVEL.FileSystemImplement
                     // Nulls from DefaultIfEmpty are filtered out, so a file with no header gets an
                     // empty xattr array. Each header gives five attributes, with the file's own
                     // folder and name as FileAddress.
-                    if (_enumerator.Current.jj != null)
+                    if (_enumerator.Current.headerFiles != null)
                         finalFile.extendedattributes =
                             new extendedattributes()
                             {
                                 xattr =
-                                    _enumerator.Current.jj.Where(file => file != null)
+                                    _enumerator.Current.headerFiles.Where(file => file != null)
                                         .Select(o => new extendedattributesXattr[]
                             {
                                 new extendedattributesXattr()
