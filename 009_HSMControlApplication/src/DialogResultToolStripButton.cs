@@ -6,7 +6,7 @@ namespace HSMControlApplication
     /// Toolbar button that a form can use as its accept or cancel button; a click reports
     /// DialogResult to the owning form.
     /// </summary>
-    class MyClass : ToolStripButton, IButtonControl
+    class DialogResultToolStripButton : ToolStripButton, IButtonControl
     {
         private DialogResult _dialogResult;
         private bool _isDefault;
