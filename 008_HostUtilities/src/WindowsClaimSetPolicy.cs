@@ -5,7 +5,7 @@ using System.IdentityModel.Policy;
 
 namespace HostUtilities
 {
-    class MyClass : IAuthorizationPolicy
+    class WindowsClaimSetPolicy : IAuthorizationPolicy
     {
         public bool Evaluate(EvaluationContext evaluationContext, ref object state)
         {
