@@ -105,7 +105,7 @@ namespace EmbededFileSystemHsmClient
         /// backups whose address starts with a stored prefix reuse that metadata without asking.
         /// The map lives only as long as this instance.
         /// </summary>
-        readonly Dictionary<string, List<MyClass>> _filters=new Dictionary<string, List<MyClass>>();
+        readonly Dictionary<string, List<MetaDataEntry>> _filters=new Dictionary<string, List<MetaDataEntry>>();
         public HsmHelper(string jobName, string agentPoolName, ObjectContextProvider objectContextProvider)
         {
             _jobName = jobName;
@@ -156,13 +156,13 @@ namespace EmbededFileSystemHsmClient
 
                     using (var context = (BackupSolutionEntities)_objectContextProvider.GetObjectContext())
                     {
-                        var MetaDatas = new List<MyClass>();
+                        var MetaDatas = new List<MetaDataEntry>();
                         // Builds one entry per "Default" group metadata name, so duplicate names
                         // in the table collapse into one dialog row.
                         foreach (var myClass in context.FileSystemEntryMetaData.Where(o => o.MetadataGroup == "Default"))
                         {
                             if (!MetaDatas.Any(o => o.MetaDataName == myClass.MetaDataName))
-                                MetaDatas.Add(new MyClass()
+                                MetaDatas.Add(new MetaDataEntry()
                                  {
                                      MetaDataName = myClass.MetaDataName,
                                      GroupName = myClass.MetadataGroup
@@ -237,11 +237,11 @@ namespace EmbededFileSystemHsmClient
 
                             // This entry is always sent, so every backed up version can later be
                             // found by its original name.
-                            MetaDatas.Add(new MyClass()
+                            MetaDatas.Add(new MetaDataEntry()
                                 {
                                     MetaDataName = "OriginalFileNameInAddress",
                                     GroupName = null,
-                                    FileSystemEntryMetadataValue =new BindingList<MyClassValue>() {new MyClassValue(){MetaDataStringValue = originalFileName}}
+                                    FileSystemEntryMetadataValue =new BindingList<MetaDataEntryValue>() {new MetaDataEntryValue(){MetaDataStringValue = originalFileName}}
                                 });
                             // Metadata names with no values are dropped. A name with several
                             // values becomes one request item per value.

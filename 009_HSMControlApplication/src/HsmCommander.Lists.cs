@@ -253,11 +253,11 @@ namespace HSMControlApplication
                             {
                                 throw new NotSupportedException();
                             }
-                            return new MetaDataForm.MyClass
+                            return new MetaDataForm.MetaDataEntry
                             {
                                 GroupName = aans,
                                 MetaDataName = bans,
-                                FileSystemEntryMetadataValue = new BindingList<MetaDataForm.MyClassValue>(o.Select(p => new MetaDataForm.MyClassValue { MetaDataStringValue = p.MetaDataValue }).ToList()),
+                                FileSystemEntryMetadataValue = new BindingList<MetaDataForm.MetaDataEntryValue>(o.Select(p => new MetaDataForm.MetaDataEntryValue { MetaDataStringValue = p.MetaDataValue }).ToList()),
                             };
                         }).ToList();
 

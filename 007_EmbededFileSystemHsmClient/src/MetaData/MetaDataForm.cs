@@ -7,14 +7,14 @@ using DevExpress.XtraEditors;
 namespace EmbededFileSystemHsmClient.MetaData.MetaDataForm
 {
     /// <summary>A metadata name of the backup dialog and the values entered for it.</summary>
-    public class MyClass
+    public class MetaDataEntry
     {
         public string MetaDataName { get; set; }
         public string GroupName { get; set; }
-        public BindingList<MyClassValue> FileSystemEntryMetadataValue { get; set; } = new BindingList<MyClassValue>();
+        public BindingList<MetaDataEntryValue> FileSystemEntryMetadataValue { get; set; } = new BindingList<MetaDataEntryValue>();
     }
 
-    public class MyClassValue
+    public class MetaDataEntryValue
     {
         public string MetaDataStringValue { get; set; }
     }
@@ -26,11 +26,11 @@ namespace EmbededFileSystemHsmClient.MetaData.MetaDataForm
     /// </summary>
     public class MetaDataForm : XtraForm
     {
-        private readonly List<MyClass> _metaDatas;
+        private readonly List<MetaDataEntry> _metaDatas;
         private readonly DataGridView _grid = new DataGridView { Dock = DockStyle.Fill, AllowUserToAddRows = false, AllowUserToDeleteRows = false };
         private readonly TextBox _filter = new TextBox { Dock = DockStyle.Fill };
 
-        public MetaDataForm(List<MyClass> metaDatas, ObjectContextProvider objectContextProvider)
+        public MetaDataForm(List<MetaDataEntry> metaDatas, ObjectContextProvider objectContextProvider)
         {
             _metaDatas = metaDatas;
             Width = 500;
@@ -76,9 +76,9 @@ namespace EmbededFileSystemHsmClient.MetaData.MetaDataForm
             for (var i = 0; i < _metaDatas.Count; i++)
             {
                 var text = (string)_grid.Rows[i].Cells[2].Value ?? "";
-                _metaDatas[i].FileSystemEntryMetadataValue = new BindingList<MyClassValue>(
+                _metaDatas[i].FileSystemEntryMetadataValue = new BindingList<MetaDataEntryValue>(
                     text.Split(new[] { "\r\n", "\n" }, System.StringSplitOptions.RemoveEmptyEntries)
-                        .Select(o => new MyClassValue { MetaDataStringValue = o }).ToList());
+                        .Select(o => new MetaDataEntryValue { MetaDataStringValue = o }).ToList());
             }
         }
     }

@@ -14,22 +14,22 @@ namespace HSMControlApplication
     /// </summary>
     public class MetaDataForm : Form
     {
-        public class MyClass
+        public class MetaDataEntry
         {
             public string GroupName { get; set; }
             public string MetaDataName { get; set; }
-            public BindingList<MyClassValue> FileSystemEntryMetadataValue { get; set; }
+            public BindingList<MetaDataEntryValue> FileSystemEntryMetadataValue { get; set; }
         }
 
-        public class MyClassValue
+        public class MetaDataEntryValue
         {
             public string MetaDataStringValue { get; set; }
         }
 
-        private readonly List<MyClass> _items;
+        private readonly List<MetaDataEntry> _items;
         private readonly DataGridView metaDataGridView = new DataGridView { Dock = DockStyle.Fill };
 
-        public MetaDataForm(List<MyClass> items, ObjectContextProvider objectContextProvider)
+        public MetaDataForm(List<MetaDataEntry> items, ObjectContextProvider objectContextProvider)
         {
             _items = items;
             Text = "Metadata";
@@ -72,11 +72,11 @@ namespace HSMControlApplication
             _items.AddRange(metaDataGridView.Rows.Cast<DataGridViewRow>()
                 .Where(o => !o.IsNewRow && !string.IsNullOrEmpty(o.Cells[1].Value as string))
                 .GroupBy(o => new { Group = o.Cells[0].Value as string, Name = (string)o.Cells[1].Value })
-                .Select(o => new MyClass
+                .Select(o => new MetaDataEntry
                 {
                     GroupName = o.Key.Group,
                     MetaDataName = o.Key.Name,
-                    FileSystemEntryMetadataValue = new BindingList<MyClassValue>(o.Select(p => new MyClassValue { MetaDataStringValue = p.Cells[2].Value as string ?? "" }).ToList()),
+                    FileSystemEntryMetadataValue = new BindingList<MetaDataEntryValue>(o.Select(p => new MetaDataEntryValue { MetaDataStringValue = p.Cells[2].Value as string ?? "" }).ToList()),
                 }));
         }
     }
