@@ -19,7 +19,7 @@ namespace EmbededFileSystemHsmClient
     /// A file version on tape: its local address (pool, folders, original name, in lower case)
     /// and times. Equal when all three are equal, so versions collapse in a set.
     /// </summary>
-    public class Fi
+    public class TapeFileVersion
     {
         public string Address { get; set; }
         public DateTime createtime { get; set; }
@@ -27,7 +27,7 @@ namespace EmbededFileSystemHsmClient
 
         public override bool Equals(object obj)
         {
-            var other = obj as Fi;
+            var other = obj as TapeFileVersion;
             return other != null && other.Address == Address && other.createtime == createtime && other.changetime == changetime;
         }
 

@@ -711,7 +711,7 @@ namespace EmbededFileSystemHsmClient
            }
         }
 
-        internal HashSet<Fi> GetFolderFiles( string filePath)
+        internal HashSet<TapeFileVersion> GetFolderFiles( string filePath)
         {
             
             if (filePath.ToLower().StartsWith(Setting.Setting.Settings.FilteredDirectory.ToLower()))
@@ -731,7 +731,7 @@ namespace EmbededFileSystemHsmClient
                         var query =context.FileSystemEntry.Where(o =>  o.Tape.Tape_TapePool.Any(pool => pool.TapePool.TapePoolName==tapepoolname) && !o.IsDirectoryOrFile && o.Linage2==linage2).
                                SelectMany(o => o.Tape.Tape_TapePool.Select(p => p.TapePool.TapePoolName),
                                      (entry, s1) => new { entry, s1 })
-                                .Select(o =>new Fi
+                                .Select(o =>new TapeFileVersion
                                {
                                    Address = (o.s1 + o.entry.Linage2 +o.entry.FileSystemEntry_FileSystemEntryMetaData.FirstOrDefault(m => m.FileSystemEntryMetaDataId == _fileSystemEntryMetaDataId).FileSystemEntryMetadataValue.FirstOrDefault().MetaDataStringValue)
                                    .ToLower(),
@@ -741,7 +741,7 @@ namespace EmbededFileSystemHsmClient
 
                                   );
                         // Versions with the same address and times collapse into one element.
-                        var q =new HashSet<Fi>( query.Distinct());
+                        var q =new HashSet<TapeFileVersion>( query.Distinct());
 
                         return q;
 
