@@ -42,7 +42,7 @@ namespace BackupService.Managers
                         // recorded. The long GetSize call runs outside that guarded section.
                         semaphoreSlim.Release();
                     }
-                    ((InnerResourceCollection)(object)outer.ix.packList.ChosenResourceCollection).jmu.agent.GetSize(path.agent.AgentName + "/" + path.agentResource.AgentResourceName + "/" + (path.tape != null ? path.tape.TapeName + "/" : "") + path.str);
+                    ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.GetSize(path.agent.AgentName + "/" + path.agentResource.AgentResourceName + "/" + (path.tape != null ? path.tape.TapeName + "/" : "") + path.str);
                 }
                 catch (Exception ex)
                 {
@@ -74,7 +74,7 @@ namespace BackupService.Managers
                         {
                             outer.ix.iw.setTapeRequestedPlace(path.agent.AgentName + "/" + path.agentResource.AgentResourceName + "/" + path.tape.TapeName, false);
                         }
-                        ticket = ((InnerResourceCollection)(object)outer.ix.packList.ChosenResourceCollection).jmu.agent.OpenTicket(fullPath);
+                        ticket = ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.OpenTicket(fullPath);
                     }
                     finally
                     {
@@ -86,11 +86,11 @@ namespace BackupService.Managers
 
                     if (fileSystemRequestEnumerateFileSystemEntries.MountUnMount)
                     {
-                        ((InnerResourceCollection)(object)outer.ix.packList.ChosenResourceCollection).jmu.agent.Mount(fullPath, outer.runningJobRequest.RunningJobRequestId);
+                        ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.Mount(fullPath, outer.runningJobRequest.RunningJobRequestId);
                     }
                     else
                     {
-                        ((InnerResourceCollection)(object)outer.ix.packList.ChosenResourceCollection).jmu.agent.UnMount(fullPath);
+                        ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.UnMount(fullPath);
                         using (var entity = new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(BackupService.Properties.Settings.Default.connectionString)))
                         {
                             // The one-time broker is registered on this context before the save,
@@ -119,7 +119,7 @@ namespace BackupService.Managers
                     {
                         try
                         {
-                            ((InnerResourceCollection)(object)outer.ix.packList.ChosenResourceCollection).jmu.agent.CloseTicket(fullPath, ticket);
+                            ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.CloseTicket(fullPath, ticket);
                         }
                         catch (Exception)
                         {
@@ -151,14 +151,14 @@ namespace BackupService.Managers
                         {
                             outer.ix.iw.setTapeRequestedPlace(tapePath, false);
                         }
-                        ticket = ((InnerResourceCollection)(object)outer.ix.packList.ChosenResourceCollection).jmu.agent.OpenTicket(tapePath);
+                        ticket = ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.OpenTicket(tapePath);
                     }
                     finally
                     {
                         semaphoreSlim.Release();
                     }
 
-                    GALROVEL.FileSystem.DestinationInfo destination = ((InnerResourceCollection)(object)outer.ix.packList.ChosenResourceCollection).jmu.agent.Format(tapePath, (GALROVEL.FileSystem.FileSystemType)Enum.Parse(typeof(GALROVEL.FileSystem.FileSystemType), fileSystemRequestFormat.format.ToString()), newName.tape.Compressed, outer.runningJobRequest.RunningJobRequestId);
+                    GALROVEL.FileSystem.DestinationInfo destination = ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.Format(tapePath, (GALROVEL.FileSystem.FileSystemType)Enum.Parse(typeof(GALROVEL.FileSystem.FileSystemType), fileSystemRequestFormat.format.ToString()), newName.tape.Compressed, outer.runningJobRequest.RunningJobRequestId);
 
                     using (var entity = new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(BackupService.Properties.Settings.Default.connectionString)))
                     {
@@ -222,7 +222,7 @@ namespace BackupService.Managers
                     {
                         try
                         {
-                            ((InnerResourceCollection)(object)outer.ix.packList.ChosenResourceCollection).jmu.agent.CloseTicket(tapePath, ticket);
+                            ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.CloseTicket(tapePath, ticket);
                         }
                         catch (Exception)
                         {
@@ -253,7 +253,7 @@ namespace BackupService.Managers
                     {
                         semaphoreSlim.Release();
                     }
-                    ((InnerResourceCollection)(object)outer.ix.packList.ChosenResourceCollection).jmu.agent.Delete(from.agent.AgentName + "/" + from.agentResource.AgentResourceName + "/" + (from.tape != null ? from.tape.TapeName + "/" : "") + from.str, outer.runningJobRequest.RunningJobRequestId);
+                    ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.Delete(from.agent.AgentName + "/" + from.agentResource.AgentResourceName + "/" + (from.tape != null ? from.tape.TapeName + "/" : "") + from.str, outer.runningJobRequest.RunningJobRequestId);
                     outer.ix.iw.postScenario(outer.runningJobRequest.RunningJobRequestId, JobTypes.Delete, "Completed", DateTime.Now);
                 }
                 catch (Exception ex)
@@ -286,7 +286,7 @@ namespace BackupService.Managers
                         {
                             outer.ix.iw.setTapeRequestedPlace(path.agent.AgentName + "/" + path.agentResource.AgentResourceName + "/" + path.tape.TapeName, false);
                         }
-                        ticket = ((InnerResourceCollection)(object)outer.ix.packList.ChosenResourceCollection).jmu.agent.OpenTicket(fullPath);
+                        ticket = ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.OpenTicket(fullPath);
                     }
                     finally
                     {
@@ -300,7 +300,7 @@ namespace BackupService.Managers
                     // The first call passes a null handle to start the enumeration. next is
                     // non-null while more batches remain, and each later call passes result.handle
                     // to continue.
-                    GALROVEL.FileSystem.EnumerationResultHolder result = ((InnerResourceCollection)(object)outer.ix.packList.ChosenResourceCollection).jmu.agent.EnumerateFileSystemEntries(true, null, out next, fullPath, fileSystemRequestEnumerateFileSystemEntries.searchPattern, outer.runningJobRequest.RunningJobRequestId, searchOption, notaccessfrom, modifiedafter, createafter, archivebit, fileSystemRequestEnumerateFileSystemEntries.MetaDataLevel);
+                    GALROVEL.FileSystem.EnumerationResultHolder result = ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.EnumerateFileSystemEntries(true, null, out next, fullPath, fileSystemRequestEnumerateFileSystemEntries.searchPattern, outer.runningJobRequest.RunningJobRequestId, searchOption, notaccessfrom, modifiedafter, createafter, archivebit, fileSystemRequestEnumerateFileSystemEntries.MetaDataLevel);
                     // The destination info is taken from the first result only. Later batches
                     // reassign result, but these values stay as read here.
                     List<GALROVEL.FileSystem.TapeInfo> tapeInfo = result.DestinationInfo.TapeInfo;
@@ -346,7 +346,7 @@ namespace BackupService.Managers
                             {
                                 outer.ix.iw.DirectoryLoader1(parent, next, entity);
                                 entity.SaveChanges();
-                                result = ((InnerResourceCollection)(object)outer.ix.packList.ChosenResourceCollection).jmu.agent.EnumerateFileSystemEntries(true, result.handle, out next, fullPath, fileSystemRequestEnumerateFileSystemEntries.searchPattern, outer.runningJobRequest.RunningJobRequestId, searchOption, notaccessfrom, modifiedafter, createafter, archivebit, fileSystemRequestEnumerateFileSystemEntries.MetaDataLevel);
+                                result = ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.EnumerateFileSystemEntries(true, result.handle, out next, fullPath, fileSystemRequestEnumerateFileSystemEntries.searchPattern, outer.runningJobRequest.RunningJobRequestId, searchOption, notaccessfrom, modifiedafter, createafter, archivebit, fileSystemRequestEnumerateFileSystemEntries.MetaDataLevel);
                             }
 
                             outer.ix.iw.backupServiceNotificator.registerOneTimeBroker(entity);
@@ -382,7 +382,7 @@ namespace BackupService.Managers
                     {
                         try
                         {
-                            ((InnerResourceCollection)(object)outer.ix.packList.ChosenResourceCollection).jmu.agent.CloseTicket(fullPath, ticket);
+                            ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.CloseTicket(fullPath, ticket);
                         }
                         catch (Exception)
                         {
