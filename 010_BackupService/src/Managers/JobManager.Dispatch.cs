@@ -10,23 +10,24 @@ namespace BackupService.Managers
     public partial class JobManager : DataChangesAwareInterface, IDisposable
     {
         /// <summary>
-        /// What a work item of processJobRequest reads of its dispatch: the job manager (ix.iw), the
-        /// dispatched pack list (ix.packList) and the request (runningJobRequest).
+        /// What a work item of processJobRequest reads of its dispatch: the job manager
+        /// (scope.jobManager), the dispatched pack list (scope.packList) and the request
+        /// (runningJobRequest).
         /// </summary>
-        private sealed class bj
+        private sealed class WorkDispatch
         {
-            public Scope ix;
+            public Scope scope;
             public RunningJobRequest runningJobRequest;
 
-            public bj(JobManager jobManager, PackList packList, RunningJobRequest request)
+            public WorkDispatch(JobManager jobManager, PackList packList, RunningJobRequest request)
             {
-                ix = new Scope { iw = jobManager, packList = packList };
+                scope = new Scope { jobManager = jobManager, packList = packList };
                 runningJobRequest = request;
             }
 
             internal sealed class Scope
             {
-                public JobManager iw;
+                public JobManager jobManager;
                 public PackList packList;
             }
         }

@@ -268,7 +268,7 @@ namespace BackupService.Managers
                         }
                         preScenario(runningJobRequest.RunningJobRequestId, packList.JobType);
                         SemaphoreSlim semaphoreSlim = new SemaphoreSlim(0);
-                        return dispatchWork(new FormatWork { newName = newName, semaphoreSlim = semaphoreSlim, fileSystemRequestFormat = fileSystemRequestFormat, outer = new bj(this, packList, runningJobRequest) }.Execute, semaphoreSlim);
+                        return dispatchWork(new FormatWork { newName = newName, semaphoreSlim = semaphoreSlim, fileSystemRequestFormat = fileSystemRequestFormat, outer = new WorkDispatch(this, packList, runningJobRequest) }.Execute, semaphoreSlim);
                     }
                     case JobTypes.Delete:
                     {
@@ -281,7 +281,7 @@ namespace BackupService.Managers
                         }
                         preScenario(runningJobRequest.RunningJobRequestId, packList.JobType);
                         SemaphoreSlim semaphoreSlim = new SemaphoreSlim(0);
-                        return dispatchWork(new DeleteWork { from = from, semaphoreSlim = semaphoreSlim, outer = new bj(this, packList, runningJobRequest) }.Execute, semaphoreSlim);
+                        return dispatchWork(new DeleteWork { from = from, semaphoreSlim = semaphoreSlim, outer = new WorkDispatch(this, packList, runningJobRequest) }.Execute, semaphoreSlim);
                     }
                     case JobTypes.Scan:
                     {
@@ -298,7 +298,7 @@ namespace BackupService.Managers
                         if (path.tape != null) setTapeForRunningJobRequest(runningJobRequest, path.tape.TapeName);
                         preScenario(runningJobRequest.RunningJobRequestId, packList.JobType);
                         SemaphoreSlim semaphoreSlim = new SemaphoreSlim(0);
-                        return dispatchWork(new EnumerateWork { path = path, semaphoreSlim = semaphoreSlim, fileSystemRequestEnumerateFileSystemEntries = fileSystemRequestEnumerateFileSystemEntries, notaccessfrom = notaccessfrom, modifiedafter = modifiedafter, createafter = createafter, archivebit = archivebit, outer = new bj(this, packList, runningJobRequest) }.Execute, semaphoreSlim);
+                        return dispatchWork(new EnumerateWork { path = path, semaphoreSlim = semaphoreSlim, fileSystemRequestEnumerateFileSystemEntries = fileSystemRequestEnumerateFileSystemEntries, notaccessfrom = notaccessfrom, modifiedafter = modifiedafter, createafter = createafter, archivebit = archivebit, outer = new WorkDispatch(this, packList, runningJobRequest) }.Execute, semaphoreSlim);
                     }
                     case JobTypes.Rename:
                     {
@@ -310,7 +310,7 @@ namespace BackupService.Managers
                         else throw new Exception("only for tapes");
                         preScenario(runningJobRequest.RunningJobRequestId, packList.JobType);
                         SemaphoreSlim semaphoreSlim = new SemaphoreSlim(0);
-                        return dispatchWork(new RenameWork { path = path, semaphoreSlim = semaphoreSlim, fileSystemRequestEnumerateFileSystemEntries = fileSystemRequestEnumerateFileSystemEntries, outer = new bj(this, packList, runningJobRequest) }.Execute, semaphoreSlim);
+                        return dispatchWork(new RenameWork { path = path, semaphoreSlim = semaphoreSlim, fileSystemRequestEnumerateFileSystemEntries = fileSystemRequestEnumerateFileSystemEntries, outer = new WorkDispatch(this, packList, runningJobRequest) }.Execute, semaphoreSlim);
                     }
                     case JobTypes.ApplyMetaData:
                         // ApplyMetaData is rejected here with an exception rather than dispatched.
@@ -323,7 +323,7 @@ namespace BackupService.Managers
                         if (path.tape != null) setTapeForRunningJobRequest(runningJobRequest, path.tape.TapeName);
                         preScenario(runningJobRequest.RunningJobRequestId, packList.JobType);
                         SemaphoreSlim semaphoreSlim=new SemaphoreSlim(0);
-                        return dispatchWork(new MountWork { path = path, semaphoreSlim = semaphoreSlim, fileSystemRequestEnumerateFileSystemEntries = fileSystemRequestEnumerateFileSystemEntries, outer = new bj(this, packList, runningJobRequest) }.Execute, semaphoreSlim);
+                        return dispatchWork(new MountWork { path = path, semaphoreSlim = semaphoreSlim, fileSystemRequestEnumerateFileSystemEntries = fileSystemRequestEnumerateFileSystemEntries, outer = new WorkDispatch(this, packList, runningJobRequest) }.Execute, semaphoreSlim);
                     }
                     case JobTypes.GetSize:
                     {
@@ -332,7 +332,7 @@ namespace BackupService.Managers
                         if (path.tape != null) setTapeForRunningJobRequest(runningJobRequest, path.tape.TapeName);
                         preScenario(runningJobRequest.RunningJobRequestId, packList.JobType);
                         SemaphoreSlim semaphoreSlim = new SemaphoreSlim(0);
-                        return dispatchWork(new GetSizeWork { path = path, semaphoreSlim = semaphoreSlim, outer = new bj(this, packList, runningJobRequest) }.Execute, semaphoreSlim);
+                        return dispatchWork(new GetSizeWork { path = path, semaphoreSlim = semaphoreSlim, outer = new WorkDispatch(this, packList, runningJobRequest) }.Execute, semaphoreSlim);
                     }
                     default:
                         // Job types not handled above throw here. This happens before preScenario,

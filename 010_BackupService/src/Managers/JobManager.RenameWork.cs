@@ -52,8 +52,8 @@ namespace BackupService.Managers
         {
             pack pack = path;
             SemaphoreSlim moveSemaphoreSlim = semaphoreSlim;
-            JobManager startService = outer.ix.iw;
-            PackList packList = outer.ix.packList;
+            JobManager startService = outer.scope.jobManager;
+            PackList packList = outer.scope.packList;
             RunningJobRequest runningJobRequest = outer.runningJobRequest;
 
             string[] strspl = pack.str.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);

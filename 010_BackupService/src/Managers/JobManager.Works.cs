@@ -22,7 +22,7 @@ namespace BackupService.Managers
             /// </summary>
             public pack path;
             public SemaphoreSlim semaphoreSlim;
-            public bj outer;
+            public WorkDispatch outer;
 
             internal void Execute()
             {
@@ -32,7 +32,7 @@ namespace BackupService.Managers
                     {
                         if (path.tape != null)
                         {
-                            outer.ix.iw.setTapeRequestedPlace(path.agent.AgentName + "/" + path.agentResource.AgentResourceName + "/" + path.tape.TapeName, false);
+                            outer.scope.jobManager.setTapeRequestedPlace(path.agent.AgentName + "/" + path.agentResource.AgentResourceName + "/" + path.tape.TapeName, false);
                         }
                     }
                     finally
@@ -42,12 +42,12 @@ namespace BackupService.Managers
                         // recorded. The long GetSize call runs outside that guarded section.
                         semaphoreSlim.Release();
                     }
-                    ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.GetSize(path.agent.AgentName + "/" + path.agentResource.AgentResourceName + "/" + (path.tape != null ? path.tape.TapeName + "/" : "") + path.str);
+                    ((InnerResourceCollection)outer.scope.packList.ChosenResourceCollection).jmu.agent.GetSize(path.agent.AgentName + "/" + path.agentResource.AgentResourceName + "/" + (path.tape != null ? path.tape.TapeName + "/" : "") + path.str);
                 }
                 catch (Exception ex)
                 {
                     // This reports JobTypes.Delete even though the work here is a size query.
-                    outer.ix.iw.failScenario(outer.runningJobRequest.RunningJobRequestId, ex.ToString(), JobTypes.Delete, false);
+                    outer.scope.jobManager.failScenario(outer.runningJobRequest.RunningJobRequestId, ex.ToString(), JobTypes.Delete, false);
                 }
             }
         }
@@ -57,7 +57,7 @@ namespace BackupService.Managers
             public pack path;
             public SemaphoreSlim semaphoreSlim;
             public FileSystemRequestCurrentTape fileSystemRequestEnumerateFileSystemEntries;
-            public bj outer;
+            public WorkDispatch outer;
 
             internal void Execute()
             {
@@ -72,9 +72,9 @@ namespace BackupService.Managers
                     {
                         if (path.tape != null)
                         {
-                            outer.ix.iw.setTapeRequestedPlace(path.agent.AgentName + "/" + path.agentResource.AgentResourceName + "/" + path.tape.TapeName, false);
+                            outer.scope.jobManager.setTapeRequestedPlace(path.agent.AgentName + "/" + path.agentResource.AgentResourceName + "/" + path.tape.TapeName, false);
                         }
-                        ticket = ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.OpenTicket(fullPath);
+                        ticket = ((InnerResourceCollection)outer.scope.packList.ChosenResourceCollection).jmu.agent.OpenTicket(fullPath);
                     }
                     finally
                     {
@@ -86,16 +86,16 @@ namespace BackupService.Managers
 
                     if (fileSystemRequestEnumerateFileSystemEntries.MountUnMount)
                     {
-                        ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.Mount(fullPath, outer.runningJobRequest.RunningJobRequestId);
+                        ((InnerResourceCollection)outer.scope.packList.ChosenResourceCollection).jmu.agent.Mount(fullPath, outer.runningJobRequest.RunningJobRequestId);
                     }
                     else
                     {
-                        ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.UnMount(fullPath);
+                        ((InnerResourceCollection)outer.scope.packList.ChosenResourceCollection).jmu.agent.UnMount(fullPath);
                         using (var entity = new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(BackupService.Properties.Settings.Default.connectionString)))
                         {
                             // The one-time broker is registered on this context before the save,
                             // so the save below is the change it observes.
-                            outer.ix.iw.backupServiceNotificator.registerOneTimeBroker(entity);
+                            outer.scope.jobManager.backupServiceNotificator.registerOneTimeBroker(entity);
                             // Unmounting clears the tape's current place in the catalogue. Single
                             // throws if path.tape is null or the id no longer exists, and the
                             // scenario is then failed.
@@ -104,11 +104,11 @@ namespace BackupService.Managers
                         }
                     }
 
-                    outer.ix.iw.postScenario(outer.runningJobRequest.RunningJobRequestId, JobTypes.CurrentTape, "Completed", DateTime.Now);
+                    outer.scope.jobManager.postScenario(outer.runningJobRequest.RunningJobRequestId, JobTypes.CurrentTape, "Completed", DateTime.Now);
                 }
                 catch (Exception ex)
                 {
-                    outer.ix.iw.failScenario(outer.runningJobRequest.RunningJobRequestId, ex.ToString(), JobTypes.CurrentTape, false);
+                    outer.scope.jobManager.failScenario(outer.runningJobRequest.RunningJobRequestId, ex.ToString(), JobTypes.CurrentTape, false);
                 }
                 finally
                 {
@@ -119,7 +119,7 @@ namespace BackupService.Managers
                     {
                         try
                         {
-                            ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.CloseTicket(fullPath, ticket);
+                            ((InnerResourceCollection)outer.scope.packList.ChosenResourceCollection).jmu.agent.CloseTicket(fullPath, ticket);
                         }
                         catch (Exception)
                         {
@@ -134,7 +134,7 @@ namespace BackupService.Managers
             public pack newName;
             public SemaphoreSlim semaphoreSlim;
             public FileSystemRequestFormat fileSystemRequestFormat;
-            public bj outer;
+            public WorkDispatch outer;
 
             internal void Execute()
             {
@@ -149,16 +149,16 @@ namespace BackupService.Managers
                         tapePath = newName.agent.AgentName + "/" + newName.agentResource.AgentResourceName + "/" + newName.tape.TapeName;
                         if (newName.tape != null)
                         {
-                            outer.ix.iw.setTapeRequestedPlace(tapePath, false);
+                            outer.scope.jobManager.setTapeRequestedPlace(tapePath, false);
                         }
-                        ticket = ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.OpenTicket(tapePath);
+                        ticket = ((InnerResourceCollection)outer.scope.packList.ChosenResourceCollection).jmu.agent.OpenTicket(tapePath);
                     }
                     finally
                     {
                         semaphoreSlim.Release();
                     }
 
-                    GALROVEL.FileSystem.DestinationInfo destination = ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.Format(tapePath, (GALROVEL.FileSystem.FileSystemType)Enum.Parse(typeof(GALROVEL.FileSystem.FileSystemType), fileSystemRequestFormat.format.ToString()), newName.tape.Compressed, outer.runningJobRequest.RunningJobRequestId);
+                    GALROVEL.FileSystem.DestinationInfo destination = ((InnerResourceCollection)outer.scope.packList.ChosenResourceCollection).jmu.agent.Format(tapePath, (GALROVEL.FileSystem.FileSystemType)Enum.Parse(typeof(GALROVEL.FileSystem.FileSystemType), fileSystemRequestFormat.format.ToString()), newName.tape.Compressed, outer.runningJobRequest.RunningJobRequestId);
 
                     using (var entity = new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(BackupService.Properties.Settings.Default.connectionString)))
                     {
@@ -190,7 +190,7 @@ namespace BackupService.Managers
 
                         // Registered after the entry deletions have been saved, so only the tape
                         // update saved at the end goes through this broker.
-                        outer.ix.iw.backupServiceNotificator.registerOneTimeBroker(entity);
+                        outer.scope.jobManager.backupServiceNotificator.registerOneTimeBroker(entity);
 
                         if (destination.TapeInfo != null)
                         {
@@ -206,15 +206,15 @@ namespace BackupService.Managers
                         tape.TapeRemaining = (long)destination.Remaining;
                         // setTapeParameters receives the tape with its new capacity, remaining
                         // space and Info set, before this context saves them.
-                        outer.ix.iw.setTapeParameters(tape);
+                        outer.scope.jobManager.setTapeParameters(tape);
                         entity.SaveChanges();
 
-                        outer.ix.iw.postScenario(request.RunningJobRequestId, JobTypes.Format, ((FileSystemRequestFormat)FileSystemRequest.deserialize(new StringReader(request.FileSystemJob.JobRequest)).Item).newName, DateTime.Now);
+                        outer.scope.jobManager.postScenario(request.RunningJobRequestId, JobTypes.Format, ((FileSystemRequestFormat)FileSystemRequest.deserialize(new StringReader(request.FileSystemJob.JobRequest)).Item).newName, DateTime.Now);
                     }
                 }
                 catch (Exception ex)
                 {
-                    outer.ix.iw.failScenario(outer.runningJobRequest.RunningJobRequestId, ex.ToString(), JobTypes.Format, false);
+                    outer.scope.jobManager.failScenario(outer.runningJobRequest.RunningJobRequestId, ex.ToString(), JobTypes.Format, false);
                 }
                 finally
                 {
@@ -222,7 +222,7 @@ namespace BackupService.Managers
                     {
                         try
                         {
-                            ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.CloseTicket(tapePath, ticket);
+                            ((InnerResourceCollection)outer.scope.packList.ChosenResourceCollection).jmu.agent.CloseTicket(tapePath, ticket);
                         }
                         catch (Exception)
                         {
@@ -236,7 +236,7 @@ namespace BackupService.Managers
         {
             public pack from;
             public SemaphoreSlim semaphoreSlim;
-            public bj outer;
+            public WorkDispatch outer;
 
             internal void Execute()
             {
@@ -246,19 +246,19 @@ namespace BackupService.Managers
                     {
                         if (from.tape != null)
                         {
-                            outer.ix.iw.setTapeRequestedPlace(from.agent.AgentName + "/" + from.agentResource.AgentResourceName + "/" + from.tape.TapeName, false);
+                            outer.scope.jobManager.setTapeRequestedPlace(from.agent.AgentName + "/" + from.agentResource.AgentResourceName + "/" + from.tape.TapeName, false);
                         }
                     }
                     finally
                     {
                         semaphoreSlim.Release();
                     }
-                    ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.Delete(from.agent.AgentName + "/" + from.agentResource.AgentResourceName + "/" + (from.tape != null ? from.tape.TapeName + "/" : "") + from.str, outer.runningJobRequest.RunningJobRequestId);
-                    outer.ix.iw.postScenario(outer.runningJobRequest.RunningJobRequestId, JobTypes.Delete, "Completed", DateTime.Now);
+                    ((InnerResourceCollection)outer.scope.packList.ChosenResourceCollection).jmu.agent.Delete(from.agent.AgentName + "/" + from.agentResource.AgentResourceName + "/" + (from.tape != null ? from.tape.TapeName + "/" : "") + from.str, outer.runningJobRequest.RunningJobRequestId);
+                    outer.scope.jobManager.postScenario(outer.runningJobRequest.RunningJobRequestId, JobTypes.Delete, "Completed", DateTime.Now);
                 }
                 catch (Exception ex)
                 {
-                    outer.ix.iw.failScenario(outer.runningJobRequest.RunningJobRequestId, ex.ToString(), JobTypes.Delete, false);
+                    outer.scope.jobManager.failScenario(outer.runningJobRequest.RunningJobRequestId, ex.ToString(), JobTypes.Delete, false);
                 }
             }
         }
@@ -272,7 +272,7 @@ namespace BackupService.Managers
             public DateTime? modifiedafter;
             public DateTime? createafter;
             public bool? archivebit;
-            public bj outer;
+            public WorkDispatch outer;
 
             internal void Execute()
             {
@@ -284,9 +284,9 @@ namespace BackupService.Managers
                     {
                         if (path.tape != null)
                         {
-                            outer.ix.iw.setTapeRequestedPlace(path.agent.AgentName + "/" + path.agentResource.AgentResourceName + "/" + path.tape.TapeName, false);
+                            outer.scope.jobManager.setTapeRequestedPlace(path.agent.AgentName + "/" + path.agentResource.AgentResourceName + "/" + path.tape.TapeName, false);
                         }
-                        ticket = ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.OpenTicket(fullPath);
+                        ticket = ((InnerResourceCollection)outer.scope.packList.ChosenResourceCollection).jmu.agent.OpenTicket(fullPath);
                     }
                     finally
                     {
@@ -300,7 +300,7 @@ namespace BackupService.Managers
                     // The first call passes a null handle to start the enumeration. next is
                     // non-null while more batches remain, and each later call passes result.handle
                     // to continue.
-                    GALROVEL.FileSystem.EnumerationResultHolder result = ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.EnumerateFileSystemEntries(true, null, out next, fullPath, fileSystemRequestEnumerateFileSystemEntries.searchPattern, outer.runningJobRequest.RunningJobRequestId, searchOption, notaccessfrom, modifiedafter, createafter, archivebit, fileSystemRequestEnumerateFileSystemEntries.MetaDataLevel);
+                    GALROVEL.FileSystem.EnumerationResultHolder result = ((InnerResourceCollection)outer.scope.packList.ChosenResourceCollection).jmu.agent.EnumerateFileSystemEntries(true, null, out next, fullPath, fileSystemRequestEnumerateFileSystemEntries.searchPattern, outer.runningJobRequest.RunningJobRequestId, searchOption, notaccessfrom, modifiedafter, createafter, archivebit, fileSystemRequestEnumerateFileSystemEntries.MetaDataLevel);
                     // The destination info is taken from the first result only. Later batches
                     // reassign result, but these values stay as read here.
                     List<GALROVEL.FileSystem.TapeInfo> tapeInfo = result.DestinationInfo.TapeInfo;
@@ -344,12 +344,12 @@ namespace BackupService.Managers
                             // batch is saved before the agent is asked for the next one.
                             while (next != null)
                             {
-                                outer.ix.iw.DirectoryLoader1(parent, next, entity);
+                                outer.scope.jobManager.DirectoryLoader1(parent, next, entity);
                                 entity.SaveChanges();
-                                result = ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.EnumerateFileSystemEntries(true, result.handle, out next, fullPath, fileSystemRequestEnumerateFileSystemEntries.searchPattern, outer.runningJobRequest.RunningJobRequestId, searchOption, notaccessfrom, modifiedafter, createafter, archivebit, fileSystemRequestEnumerateFileSystemEntries.MetaDataLevel);
+                                result = ((InnerResourceCollection)outer.scope.packList.ChosenResourceCollection).jmu.agent.EnumerateFileSystemEntries(true, result.handle, out next, fullPath, fileSystemRequestEnumerateFileSystemEntries.searchPattern, outer.runningJobRequest.RunningJobRequestId, searchOption, notaccessfrom, modifiedafter, createafter, archivebit, fileSystemRequestEnumerateFileSystemEntries.MetaDataLevel);
                             }
 
-                            outer.ix.iw.backupServiceNotificator.registerOneTimeBroker(entity);
+                            outer.scope.jobManager.backupServiceNotificator.registerOneTimeBroker(entity);
 
                             if (tapeInfo != null)
                             {
@@ -364,7 +364,7 @@ namespace BackupService.Managers
                             // AcceptAllChangesAfterSave marks tracked entities unchanged once the
                             // save succeeds.
                             entity.SaveChanges(SaveOptions.AcceptAllChangesAfterSave);
-                            outer.ix.iw.postScenario(outer.runningJobRequest.RunningJobRequestId, JobTypes.EnumerateFileSystemEntries, "Completed", DateTime.Now);
+                            outer.scope.jobManager.postScenario(outer.runningJobRequest.RunningJobRequestId, JobTypes.EnumerateFileSystemEntries, "Completed", DateTime.Now);
                         }
                         else
                         {
@@ -374,7 +374,7 @@ namespace BackupService.Managers
                 }
                 catch (Exception ex)
                 {
-                    outer.ix.iw.failScenario(outer.runningJobRequest.RunningJobRequestId, ex.ToString(), JobTypes.EnumerateFileSystemEntries, false);
+                    outer.scope.jobManager.failScenario(outer.runningJobRequest.RunningJobRequestId, ex.ToString(), JobTypes.EnumerateFileSystemEntries, false);
                 }
                 finally
                 {
@@ -382,7 +382,7 @@ namespace BackupService.Managers
                     {
                         try
                         {
-                            ((InnerResourceCollection)outer.ix.packList.ChosenResourceCollection).jmu.agent.CloseTicket(fullPath, ticket);
+                            ((InnerResourceCollection)outer.scope.packList.ChosenResourceCollection).jmu.agent.CloseTicket(fullPath, ticket);
                         }
                         catch (Exception)
                         {
@@ -397,7 +397,7 @@ namespace BackupService.Managers
             public pack path;
             public FileSystemRequestRename fileSystemRequestEnumerateFileSystemEntries;
             public SemaphoreSlim semaphoreSlim;
-            public bj outer;
+            public WorkDispatch outer;
         }
     }
 }
