@@ -53,11 +53,11 @@ namespace TapeServer
             /// </summary>
             [StructLayout(LayoutKind.Sequential, Size = 0x10)]
             [System.Runtime.CompilerServices.UnsafeValueType]
-            public struct k
+            public struct CdbBuffer
             {
                 public byte FixedElementField;
             }
-            public k Cdb;
+            public CdbBuffer Cdb;
         }
 
         struct _SCSI_PASS_THROUGH_DIRECT_WITH_BUFFER
@@ -70,11 +70,11 @@ namespace TapeServer
             /// </summary>
             [System.Runtime.CompilerServices.UnsafeValueType]
             [StructLayout(LayoutKind.Sequential, Size = 0x20)]
-            public struct l
+            public struct SenseBuffer
             {
                 public byte FixedElementField;
             }
-            public l ucSenseBuf;
+            public SenseBuffer ucSenseBuf;
         }
 
         public SCSIIo(SafeFileHandle handle)
