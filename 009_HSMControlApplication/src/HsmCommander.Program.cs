@@ -49,15 +49,14 @@ namespace HSMControlApplication
                 // Under Mono a WCF call made on a thread that holds the WinForms synchronization
                 // context waits forever for a reply posted to that same thread.
                 WindowsFormsSynchronizationContext.AutoInstall = false;
-                var uiCtx = System.Threading.Thread.CurrentThread;
-                var ctx = System.Threading.Thread.CurrentThread;
+                var uiThread = System.Threading.Thread.CurrentThread;
                 // The replacement DateTimeFormatInfo only sets FullDateTimePattern, so "F"
                 // formatting gives e.g. 2024/03/05 02:07:09 PM, while other patterns take
                 // invariant defaults.
                 var CultureInfoEnUs = new System.Globalization.CultureInfo("en-US") { DateTimeFormat = new System.Globalization.DateTimeFormatInfo { FullDateTimePattern = "yyyy/MM/dd hh:mm:ss tt" } };
-                // uiCtx and ctx are the same thread, so this one assignment sets both the
-                // formatting culture and the UI resource culture to the en-US instance.
-                uiCtx.CurrentUICulture = ctx.CurrentCulture = CultureInfoEnUs;
+                // This one assignment sets both the formatting culture and the UI resource culture
+                // to the en-US instance.
+                uiThread.CurrentUICulture = uiThread.CurrentCulture = CultureInfoEnUs;
                 Application.Run(new HsmCommander());
             }
             catch (Exception) { }
