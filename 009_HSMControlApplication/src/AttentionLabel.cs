@@ -45,7 +45,7 @@ namespace HSMControlApplication
         });
         // Each assignment starts a new loop on a pool thread without stopping earlier ones, so
         // setting Action twice gives two loops toggling the same colours.
-        this._blinkLoop.BeginInvoke(new AsyncCallback(this._blinkLoop.EndInvoke), (object) null);
+        this._blinkLoop.BeginInvoke(new AsyncCallback(this._blinkLoop.EndInvoke), null);
       }
     }
 
