@@ -264,7 +264,7 @@ namespace HSMControlApplication
                 long agentResourceId = (tag as AgentResource).AgentResourceId;
                 // A resource of type 3 lists the tapes in its supported formats. Every other type
                 // lists the single entry stored under its full path.
-                if ((tag as AgentResource).ResourceType == 3)
+                if ((tag as AgentResource).ResourceType == (int)ResourceType.TAPEDEVICE)
                 {
                     #region GRD
                     display = (tag as AgentResource).AgentResourceName;

@@ -69,7 +69,7 @@ namespace HSMControlApplication
                     ((FileSystemEntrySimpleSearchControl)Path.Last().FilterForm.SearchControl).Source = string.Join(";", _queryManager.GetIQueryable<FileSystemEntryMetaData>().Where(o => o.MetaDataType != (int)FileSystemEntryMetaDataType.Timestamp).Select(o => (o.MetadataGroup != null ? o.MetadataGroup + "_" : "Default_") + o.MetaDataName));
                 }
             }
-            else if ((Path.Last().Obj is AgentResource && ((AgentResource) Path.Last().Obj).ResourceType == 3) ||
+            else if ((Path.Last().Obj is AgentResource && ((AgentResource) Path.Last().Obj).ResourceType == (int)ResourceType.TAPEDEVICE) ||
                      (Path.Last().Obj is Selections && (Selections) Path.Last().Obj == Selections.Tapes))
             {
                 if (Path.Last().FilterForm.SearchControl == null ||
@@ -100,7 +100,7 @@ namespace HSMControlApplication
             if ((Path.Last().Obj is FileSystemEntry) ||
                 (Path.Last().Obj is TapePool) ||
                  (Path.Last().Obj is Selections && (Selections)Path.Last().Obj == Selections.Tapes) ||
-                (Path.Last().Obj is Tape) || (Path.Last().Obj is AgentResource && ((AgentResource)Path.Last().Obj).ResourceType == 3))
+                (Path.Last().Obj is Tape) || (Path.Last().Obj is AgentResource && ((AgentResource)Path.Last().Obj).ResourceType == (int)ResourceType.TAPEDEVICE))
             {
                 if (Path.Last().SearchForm.SearchControl == null ||
                     !(Path.Last().SearchForm.SearchControl is FileSystemEntrySimpleSearchControl))

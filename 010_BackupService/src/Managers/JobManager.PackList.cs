@@ -539,7 +539,7 @@ namespace BackupService.Managers
                     // through agent preparation, where any unmounted resource makes them
                     // unavailable. All is true on an empty list, so an unmatched name takes the
                     // tape-drive path.
-                    if (resources.All(resource => resource.ResourceType == 3))
+                    if (resources.All(resource => resource.ResourceType == (int)ResourceType.TAPEDEVICE))
                     {
                         if (_jobManager.checkTapeDriveIfBusy(agent.AgentName, arr, 1, out notMount))
                             return false;

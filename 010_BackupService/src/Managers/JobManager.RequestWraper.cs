@@ -320,7 +320,7 @@ namespace BackupService.Managers
                 });
                 // Candidate resources of type 3 on this agent. Each one a pack already claims is
                 // removed, so only the remainder is passed on.
-                agentResourceCheckList.AddRange(bse.AgentResource.Where(o => o.ResourceType == 3 && o.AgentId == temp.AgentId));
+                agentResourceCheckList.AddRange(bse.AgentResource.Where(o => o.ResourceType == (int)ResourceType.TAPEDEVICE && o.AgentId == temp.AgentId));
                 packList.ForEach((p) =>
                     {
                         // p.agentResource is dereferenced here before the null check on the next
