@@ -212,7 +212,7 @@ namespace HSMControlApplication
                                     // splits into ["C","data","a.txt"], giving InnerHierarchy
                                     // "C/data/" and the file name "a.txt". Colons are removed from
                                     // each part.
-                                    if (jobInfo.FileSystemEntry.Tape.TapeFormat == 2 || jobInfo.FileSystemEntry.Tape.TapeFormat == 3)
+                                    if (jobInfo.FileSystemEntry.Tape.TapeFormat == (int)FormatEnum.TV || jobInfo.FileSystemEntry.Tape.TapeFormat == (int)FormatEnum.Radio)
                                     {
                                         string sddc = "";
                                         // With an empty FileAddress there is no inner hierarchy,

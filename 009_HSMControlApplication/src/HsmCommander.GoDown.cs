@@ -97,7 +97,7 @@ namespace HSMControlApplication
                 EnhancedObservable<FileSystemEntry> data;
                 // Tapes of format 2 or 3 get an extra File Address column. The other columns match
                 // the branch below.
-                if ((tag as Tape).TapeFormat == 2 || (tag as Tape).TapeFormat == 3)
+                if ((tag as Tape).TapeFormat == (int)BackupSolutionSharedLib.FormatEnum.TV || (tag as Tape).TapeFormat == (int)BackupSolutionSharedLib.FormatEnum.Radio)
                     data = new EnhancedObservable<FileSystemEntry>(source,
                         new PropertyInfo[] { typeof(FileSystemEntry).GetProperty("FileSystemEntryId") }, new DisplayInfo[] {
                     new DisplayInfo(20){DisplayColumnText="Name",DataMember="FileSystemEntryName",Type=typeof(string), OrderByInfos=new OrderByInfo{AscOrDesc=true,Position=0}},
@@ -334,12 +334,12 @@ namespace HSMControlApplication
                             if ((tape = selected as Tape) != null)
                             {
                                 // Format 4 skips the visibility change at the end of this block.
-                                if (tape.TapeFormat == 4)
+                                if (tape.TapeFormat == (int)BackupSolutionSharedLib.FormatEnum.Windows)
                                 {
                                     FormatcontextMenuStrip1.Items[0].Text = @"Init";
                                     return;
                                 }
-                                else if (tape.TapeFormat == 2 || tape.TapeFormat == 3)
+                                else if (tape.TapeFormat == (int)BackupSolutionSharedLib.FormatEnum.TV || tape.TapeFormat == (int)BackupSolutionSharedLib.FormatEnum.Radio)
                                 {
                                     FormatcontextMenuStrip1.Items[0].Text = "Start Migration";
                                 }

@@ -409,7 +409,7 @@ namespace HSMControlApplication
                     tapeInfoForm.StartPosition = FormStartPosition.CenterParent;
                     tapeInfoForm.Show();
                 }
-                else if (o is Tape && (o as Tape).TapeFormat == 4)
+                else if (o is Tape && (o as Tape).TapeFormat == (int)BackupSolutionSharedLib.FormatEnum.Windows)
                 {
                     long? totalSize = null;
                     Tape tape = o as Tape;

@@ -506,7 +506,7 @@ namespace TelveNex
                         TapeName = _name,
                         TapeRemaining = 0,
                         TapeRemainingAllocate = 0,
-                        TapeFormat = 2,
+                        TapeFormat = (int)BackupSolutionSharedLib.FormatEnum.TV,
                         UserId = GetUserId(backupSolutionEntities),
                         Compressed = false,
                         Retired = false
