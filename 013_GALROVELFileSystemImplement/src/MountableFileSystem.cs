@@ -160,8 +160,7 @@ namespace GALROVEL.FileSystemImplement
             {
                 if (_residentFileSystem.IsValid())
                 {
-                    if (!path.StartsWith(_residentFileSystem.GetName() + "/") &&
-                        (path.Contains('/') || !(path.Trim() == _residentFileSystem.GetName().Trim())))
+                    if (!IsOnResidentTape(path))
                     {
                         // Indexes are synced before the current tape is released so its index is
                         // written out first. If the sync fails, the file system is dropped and the
@@ -287,8 +286,7 @@ namespace GALROVEL.FileSystemImplement
                         // The mounted tape has to be the one that was asked for; its name must
                         // be the requested path's first step (the path may end in the barcode
                         // added above), otherwise the call fails.
-                        if (!path.StartsWith(_residentFileSystem.GetName() + "/") &&
-                            path.Split('?')[0].Trim() != _residentFileSystem.GetName().Trim())
+                        if (!IsOnResidentTape(path.Split('?')[0]))
                         {
                             throw new Exception("incorrect tape inserted this tape is " + _residentFileSystem.GetName() +
                                                 " and its type is " + _residentFileSystem.GetType().Name);
@@ -541,8 +539,7 @@ namespace GALROVEL.FileSystemImplement
                     // An empty path means the volume root. It keeps any tape already mounted; with
                     // nothing mounted it still prompts, and with an empty first segment the prompt
                     // names no tape.
-                    if (path != string.Empty && !path.StartsWith(_residentFileSystem.GetName() + "/") &&
-                        (path.Contains('/') || !(path.Trim() == _residentFileSystem.GetName().Trim())))
+                    if (path != string.Empty && !IsOnResidentTape(path))
                     {
                         try
                         {
@@ -664,8 +661,7 @@ namespace GALROVEL.FileSystemImplement
 
                         // The tape name check is skipped for the volume root, because any tape is
                         // accepted there.
-                        if (path != string.Empty && !path.StartsWith(_residentFileSystem.GetName() + "/") &&
-                            path.Trim() != _residentFileSystem.GetName().Trim())
+                        if (path != string.Empty && !IsOnResidentTape(path))
                         {
                             throw new Exception("incorrect tape inserted this tape is " + _residentFileSystem.GetName() +
                                                 " and its type is " + _residentFileSystem.GetType().Name);
@@ -684,6 +680,16 @@ namespace GALROVEL.FileSystemImplement
         }
 
         /// <summary>Has the changer load the tape of this barcode into the drive, where the slot has one.</summary>
+        /// <summary>
+        /// Whether path lies on the resident tape: its first step is the tape's name, or it is
+        /// the name itself.
+        /// </summary>
+        private bool IsOnResidentTape(string path)
+        {
+            return path.StartsWith(_residentFileSystem.GetName() + "/") ||
+                   path.Trim() == _residentFileSystem.GetName().Trim();
+        }
+
         private void LoadByBarcode(string targetBarcodeExpression)
         {
             // The changer is only used when a barcode was given and
@@ -791,8 +797,7 @@ namespace GALROVEL.FileSystemImplement
                     // Only the tape currently resident can be unmounted. It is synced, unmounted
                     // under its own name and disposed. Unmounting while nothing is resident does
                     // nothing.
-                    if (path.StartsWith(_residentFileSystem.GetName() + "/") ||
-                        path.Trim() == _residentFileSystem.GetName().Trim())
+                    if (IsOnResidentTape(path))
                     {
                         try
                         {
