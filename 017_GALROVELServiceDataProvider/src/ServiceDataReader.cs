@@ -99,9 +99,16 @@ namespace GALROVEL.ServiceDataProvider
         public override long GetBytes(int ordinal, long dataOffset, byte[] buffer, int bufferOffset, int length)
         {
 
-            // The whole column value is already local as a byte array; a null buffer yields its
-            // length, and a copy running past its end is truncated to the bytes available.
-            var data = (byte[])((object[])Handle.Current)[ordinal];
+            // The whole column value is already local as a byte array.
+            return CopyColumn((byte[])((object[])Handle.Current)[ordinal], dataOffset, buffer, bufferOffset, length);
+        }
+
+        /// <summary>
+        /// Copies from a column value held whole: a null buffer yields its length, and a copy
+        /// running past its end is truncated to the elements available, whose count is returned.
+        /// </summary>
+        private static long CopyColumn<T>(T[] data, long dataOffset, T[] buffer, int bufferOffset, int length)
+        {
             if (buffer == null) return data.Length;
             long available = Math.Min(length, data.Length - dataOffset);
             if (available <= 0) return 0;
@@ -130,14 +137,8 @@ namespace GALROVEL.ServiceDataProvider
         /// <returns></returns>
         public override long GetChars(int ordinal, long dataOffset, char[] buffer, int bufferOffset, int length)
         {
-            // Same as GetBytes: the column must be held as a char array, and the count actually
-            // copied is returned.
-            var data = (char[])((object[])Handle.Current)[ordinal];
-            if (buffer == null) return data.Length;
-            long available = Math.Min(length, data.Length - dataOffset);
-            if (available <= 0) return 0;
-            Array.Copy(data, dataOffset, buffer, bufferOffset, available);
-            return available;
+            // Same as GetBytes: the column must be held as a char array.
+            return CopyColumn((char[])((object[])Handle.Current)[ordinal], dataOffset, buffer, bufferOffset, length);
         }
 
         /// <summary>
