@@ -522,8 +522,6 @@ namespace HSMControlApplication
 
         private void bindableListView_DragEnter(object sender, DragEventArgs e)
         {
-            String[] draggedDatas = e.Data.GetFormats(true);
-
             // Drag data that holds no DragDropHolder, such as text or files from another
             // application, is refused.
             DragDropHolder dragDropHolder = e.Data.GetData(typeof(DragDropHolder)) as DragDropHolder;
