@@ -165,7 +165,7 @@ namespace WindowsFormsApplication1
         }
 
         /// <summary>
-        /// A void left side is the fold seed and is dropped. And/Or are the non short-circuit
+        /// A void side (the fold seed, or an empty group) is dropped. And/Or are the non short-circuit
         /// forms, so both sides are always evaluated.
         /// </summary>
         private static Expression JoinExpression(GroupOperator groupOperator, Expression left, Expression right)
