@@ -153,16 +153,20 @@ namespace GALROVEL.ServiceDataProvider
                         _channel=new ChannelProxy{DataService= CreateChannel()};
                     }
                     // The replaced proxy is not aborted here. Its own dec calls abort it when its
-                    // last holder returns, while new calls go to the new channel.
-                    if (_channel.CheckIfIsEnded())
+                    // last holder returns, while new calls go to the new channel. The check and the
+                    // hold are taken under the proxy's own lock, so a failing call cannot end and
+                    // abort it in between. The returned proxy is the one the caller must pass to
+                    // dec, even if _channel is replaced in the meantime.
+                    lock (_channel)
                     {
-                        _channel = new ChannelProxy { DataService = CreateChannel() };
-                    }                    
-                }                
-                // The hold is taken after the lock is released. The returned proxy is the one the
-                // caller must pass to dec, even if _channel is replaced in the meantime.
-                _channel.inc();
-                return _channel;
+                        if (_channel.CheckIfIsEnded())
+                        {
+                            _channel = new ChannelProxy { DataService = CreateChannel() };
+                        }
+                        _channel.inc();
+                        return _channel;
+                    }
+                }
             }
         }
 

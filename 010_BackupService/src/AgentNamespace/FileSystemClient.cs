@@ -45,21 +45,21 @@ namespace BackupService.AgentNamespace
 
                     // A proxy is marked ended only after a call on it failed with a non-fault
                     // exception. From then on new callers get a fresh channel, while calls already
-                    // running keep the old one.
-                    if (_channel.CheckIfIsEnded())
+                    // running keep the old one. The check and the count are taken under the
+                    // proxy's own lock, so another thread's dec cannot end and abort it in between.
+                    lock (_channel)
                     {
-                        _channel = new ChannelProxy
+                        if (_channel.CheckIfIsEnded())
                         {
-                            DataService = _channelFactory.CreateChannel()
-                        };
+                            _channel = new ChannelProxy
+                            {
+                                DataService = _channelFactory.CreateChannel()
+                            };
+                        }
+                        _channel.inc();
+                        return _channel;
                     }
-
                 }
-                // The count is raised outside the lock. Another thread's dec on this same proxy
-                // can therefore reach zero and abort it between the check above and this
-                // increment.
-                _channel.inc();
-                return _channel;
             }
         }
 

@@ -124,14 +124,18 @@ namespace DataServiceNotificatorInterface.Client
                         _channel = new ChannelProxy() { DataService = CreateChannel() };
                     }
 
-                    if (_channel.CheckIfIsEnded())
+                    // The check and the count are taken under the proxy's own lock, so a failing
+                    // call cannot end and abort it in between.
+                    lock (_channel)
                     {
-                        _channel = new ChannelProxy() { DataService = CreateChannel() };
+                        if (_channel.CheckIfIsEnded())
+                        {
+                            _channel = new ChannelProxy() { DataService = CreateChannel() };
+                        }
+                        _channel.inc();
+                        return _channel;
                     }
-
                 }
-                _channel.inc();
-                return _channel; 
             } 
         }
 
