@@ -403,9 +403,10 @@ namespace BackupService.Managers
                     // Fans the event out to every session's dictionary. AddOrUpdate keeps the
                     // existing value when an equal entity is already pending, so repeated
                     // identical changes collapse into one notification. The int value is never
-                    // read. The list is read here without taking the lock used in
-                    // OnClientConnected.
-                    sessionManagementList.AsParallel().ForAll(i => i._queue.AddOrUpdate(thiss, 1, (entity, i1) => i1));
+                    // read. The list is read under the lock that OnClientConnected and a
+                    // session's Error handler take to change it.
+                    lock (sessionManagementList)
+                        sessionManagementList.AsParallel().ForAll(i => i._queue.AddOrUpdate(thiss, 1, (entity, i1) => i1));
                 }
                 catch(Exception e)
                 {
@@ -432,7 +433,8 @@ namespace BackupService.Managers
                                     member => new KeyValuePair<string, object>(member.Key, member.Value)).ToArray(),
                         Obj = currentValue
                     };
-                    sessionManagementList.AsParallel().ForAll(i => i._queue.AddOrUpdate(thiss, 1, (entity, i1) => i1));
+                    lock (sessionManagementList)
+                        sessionManagementList.AsParallel().ForAll(i => i._queue.AddOrUpdate(thiss, 1, (entity, i1) => i1));
                 }
                 catch (Exception e)
                 {
@@ -459,7 +461,8 @@ namespace BackupService.Managers
                                     member => new KeyValuePair<string, object>(member.Key, member.Value)).ToArray(),
                         Obj = Value
                     };
-                    sessionManagementList.AsParallel().ForAll(i => i._queue.AddOrUpdate(thiss, 1, (entity, i1) => i1));
+                    lock (sessionManagementList)
+                        sessionManagementList.AsParallel().ForAll(i => i._queue.AddOrUpdate(thiss, 1, (entity, i1) => i1));
                 }
                 catch (Exception e)
                 {
