@@ -98,11 +98,11 @@ namespace ApplicationServer.Tests
         }
 
         /// <summary>Adds an inbox row as the outside producer does, and returns its id.</summary>
-        internal long Request(BackupRestoreTypeEnum type, string fileName, string sets, string fileId = null)
+        internal long Request(BackupRestoreTypeEnum type, string fileName, string sets, string fileId = null, string statusMessage = null)
         {
             using (var archive = Archive())
             {
-                var row = new Data.Archive.Tape_Inbox { Type = (int)type, Status = (int)InboxStatus.Waiting, FileName = fileName, Sets = sets, FileID = fileId, Title = "title " + fileName };
+                var row = new Data.Archive.Tape_Inbox { Type = (int)type, Status = (int)InboxStatus.Waiting, FileName = fileName, Sets = sets, FileID = fileId, Title = "title " + fileName, StatusMessage = statusMessage };
                 archive.Tape_Inbox.AddObject(row);
                 archive.SaveChanges();
                 return row.Id;

@@ -77,6 +77,25 @@ namespace ApplicationServer.Tests
             Assert.Equal("tape://TAPE7/" + fileId + " -> ftp://media/news/b.mxf", item.from + " -> " + string.Join(",", item.to));
         }
 
+        [Fact]
+        public void AGroupBecomesOneJobOfItsOwnRowsWhichEachRowFindsAgainOnCheck()
+        {
+            // Group 70 has no starter yet, so its member must wait.
+            var other = _server.Request(BackupRestoreTypeEnum.Backup, ArchiveServer.ResourceAddress + @"\news\g70.mxf", "agents/tapes", null, "GroupId:70");
+            var member = _server.Request(BackupRestoreTypeEnum.Backup, ArchiveServer.ResourceAddress + @"\news\g7a.mxf", "agents/tapes", null, "GroupId:7");
+            var starter = _server.Request(BackupRestoreTypeEnum.Backup, ArchiveServer.ResourceAddress + @"\news\g7b.mxf", "agents/tapes", null, "GroupId:7:End");
+            _server.WaitWhile(starter, InboxStatus.Waiting);
+            Job(starter, out _, out _, out var copy);
+            Assert.Equal(2, copy.CopyItem.Count);
+
+            _server.Controller.Check(member);
+            using (var archive = _server.Archive())
+            {
+                Assert.Equal((int)InboxStatus.InProgress, archive.Tape_Inbox.Single(o => o.Id == member).Status);
+                Assert.Equal((int)InboxStatus.Waiting, archive.Tape_Inbox.Single(o => o.Id == other).Status);
+            }
+        }
+
         /// <summary>The job result as 010's job manager writes it (its copy units carry the index entries).</summary>
         private static string Result(params CopyUnit[] units)
         {

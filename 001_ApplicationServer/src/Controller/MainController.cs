@@ -44,7 +44,7 @@ namespace ApplicationServer.Controller
         /// <summary>
         /// Startup reconciliation. Jobs may have finished, failed or been removed while no
         /// notifications were received, so every InProgress row is matched again to its job by the
-        /// logical name "ApplicationServerName:inboxId".
+        /// logical name "ApplicationServerName:inboxId", a group member by its starter's.
         /// </summary>
         private void BigCheck()
         {
@@ -73,6 +73,16 @@ namespace ApplicationServer.Controller
             // This must match the FileSystemJobName built in MakeBackupJob and
             // MakeRestoreJob, or no job is ever found for the row.
             var logicalName = Setting.ApplicationServerName + ":" + tapeInbox.Id;
+            // A group's rows all point at the starter's job through their StatusMessage
+            // "ApplicationServerName:FileSystemJobId", so a member takes that job's name.
+            long fileSystemJobId;
+            if (tapeInbox.StatusMessage != null && tapeInbox.StatusMessage.StartsWith(Setting.ApplicationServerName + ":") &&
+                long.TryParse(tapeInbox.StatusMessage.Substring(Setting.ApplicationServerName.Length + 1), out fileSystemJobId))
+            {
+                var fileSystemJob = backupSolutionEntities.FileSystemJob.FirstOrDefault(o => o.FileSystemJobId == fileSystemJobId);
+                if (fileSystemJob != null)
+                    logicalName = fileSystemJob.FileSystemJobName;
+            }
 
             // The highest FileSystemJobId is taken, so a rerun job's result wins over
             // an older one with the same name.
@@ -245,10 +255,10 @@ namespace ApplicationServer.Controller
                                 }.Where(data => !string.IsNullOrEmpty(data.MetaDataValue)).ToArray();
                                 if (tapeInbox.StatusMessage != null && tapeInbox.StatusMessage.Contains("GroupId:"))
                                 {
-                                    // Removing ":End" gives the prefix shared by the starter and
+                                    // Removing ":End" gives the id shared by the starter and
                                     // every member. For example, "GroupId:7:End" becomes
-                                    // "GroupId:7", which matches "GroupId:7..." members through
-                                    // StartsWith.
+                                    // "GroupId:7", which matches "GroupId:7" and "GroupId:7:..."
+                                    // but not "GroupId:70".
                                     var groupStarterId = tapeInbox.StatusMessage.Replace(":End", "");
                                     try
                                     {
@@ -261,14 +271,14 @@ namespace ApplicationServer.Controller
                                             if (CheckIfNeedToMake(tapeInbox.Id))
                                                 MakeBackupJob(archiveDbEntities1, tapeInbox.Id, tapeInbox.Priority ?? 0,
                                                     archiveDbEntities1.Tape_Inbox.Where(o => o.Status == (int)InboxStatus.Waiting &&
-                                                                                             o.StatusMessage.StartsWith(groupStarterId)),
+                                                                                             (o.StatusMessage == groupStarterId || o.StatusMessage.StartsWith(groupStarterId + ":"))),
                                                     tapeInbox.Sets, metaData);
                                             else
                                             {
                                                 foreach (
                                                     var inbox in
                                                     archiveDbEntities1.Tape_Inbox.Where(
-                                                        o => o.Status == (int)InboxStatus.Waiting && o.StatusMessage.StartsWith(groupStarterId)))
+                                                        o => o.Status == (int)InboxStatus.Waiting && (o.StatusMessage == groupStarterId || o.StatusMessage.StartsWith(groupStarterId + ":"))))
                                                     inbox.Status = (int)InboxStatus.InProgress;
                                                 archiveDbEntities1.SaveChanges();
                                             }
@@ -278,13 +288,13 @@ namespace ApplicationServer.Controller
                                             if (CheckIfNeedToMake(tapeInbox.Id))
                                                 MakeRestoreJob(archiveDbEntities1, tapeInbox.Id, tapeInbox.Priority ?? 0,
                                                     archiveDbEntities1.Tape_Inbox.Where(o => o.Status == (int)InboxStatus.Waiting &&
-                                                                                             o.StatusMessage.StartsWith(groupStarterId)), tapeInbox.Sets);
+                                                                                             (o.StatusMessage == groupStarterId || o.StatusMessage.StartsWith(groupStarterId + ":"))), tapeInbox.Sets);
                                             else
                                             {
                                                 foreach (
                                                     var inbox in
                                                     archiveDbEntities1.Tape_Inbox.Where(
-                                                        o => o.Status == (int)InboxStatus.Waiting && o.StatusMessage.StartsWith(groupStarterId)))
+                                                        o => o.Status == (int)InboxStatus.Waiting && (o.StatusMessage == groupStarterId || o.StatusMessage.StartsWith(groupStarterId + ":"))))
                                                     inbox.Status = (int)InboxStatus.InProgress;
                                                 archiveDbEntities1.SaveChanges();
                                             }
@@ -298,7 +308,7 @@ namespace ApplicationServer.Controller
                                         foreach (
                                             var inbox in
                                             archiveDbEntities1.Tape_Inbox.Where(
-                                                o => o.Status == (int)InboxStatus.Waiting && o.StatusMessage.StartsWith(groupStarterId)))
+                                                o => o.Status == (int)InboxStatus.Waiting && (o.StatusMessage == groupStarterId || o.StatusMessage.StartsWith(groupStarterId + ":"))))
                                             inbox.Status = (int)InboxStatus.Exception;
                                         archiveDbEntities1.SaveChanges();
 
