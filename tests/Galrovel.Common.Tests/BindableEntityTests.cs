@@ -206,6 +206,18 @@ namespace Galrovel.Common.Tests
             Assert.Equal("abcd", Names(view));
         }
 
+        [Fact]
+        public void AnItemSetInAFilteredUnsortedViewReplacesItInTheListToo()
+        {
+            var rows = new List<Row> { new Row { Name = "a", Group = 1 }, new Row { Name = "b", Group = 2 } };
+            var view = rows.ToView();
+            ((System.ComponentModel.IBindingListView)view).Filter = "Group >= 2";
+
+            ((System.Collections.IList)view)[0] = new Row { Name = "e", Group = 2 };
+            Assert.Equal("e", Names(view));
+            Assert.Equal("ae", string.Concat(rows.Select(o => o.Name)));
+        }
+
         /// <summary>The rows as a bound grid reads them: through the list's indexer.</summary>
         private static string Names(System.Collections.IList view)
         {

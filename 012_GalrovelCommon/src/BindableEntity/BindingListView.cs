@@ -491,7 +491,7 @@ namespace Galrovel.Common.BindableEntity
         object orgValue;
 
         // The replaced item is found by reference in each distinct list, so every stage holds the
-        // same new instance.
+        // same new instance. Unsorted, the filtered list is the view itself and already holds it.
         if (!IsSorted && !IsFiltered)
         {
           orgValue = _originalList[index];
@@ -502,7 +502,7 @@ namespace Galrovel.Common.BindableEntity
           orgValue = _sortedFilteredList[index];
           _sortedFilteredList[index] = value;
 
-          if (IsFiltered)
+          if (IsFiltered && IsSorted)
             _filterdOriginalList[IndexOfByRef(_filterdOriginalList, orgValue)] = value;
 
           var valueIndex = IndexOfByRef(_originalList, orgValue);
