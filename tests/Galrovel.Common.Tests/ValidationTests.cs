@@ -28,8 +28,24 @@ namespace Galrovel.Common.Tests
         public List<Line> Lines { get; set; }
     }
 
+    [Serializable]
+    public class Tagged : BaseEntity<Tagged>
+    {
+        [UniqueValidator]
+        public List<string> Tags { get; set; }
+    }
+
     public class ValidationTests
     {
+        [Fact]
+        public void AUniqueValidatorWithoutPropertiesComparesTheItemsThemselves()
+        {
+            var tagged = Tagged.Create();
+            tagged.Tags = new List<string> { "x", "y", "x" };
+
+            Assert.Equal("Value (x) is not unique.", tagged.Validate().Single().Message);
+        }
+
         [Fact]
         public void AttributeValidatorsReportEachBrokenRule()
         {

@@ -20,7 +20,8 @@ namespace Galrovel.Common.Validation
             if (!typeof(System.Collections.IEnumerable).IsAssignableFrom(targetType))
                 throw new InvalidOperationException("UniqueValidator cannot be applied to this property of type:" + targetType.ToString());
             var genericValidatorType = typeof(UniqueValidator<>).MakeGenericType(targetType);
-            string[] properties = this.Properties.Split(new char[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries);
+            // Without Properties the items themselves are compared.
+            string[] properties = (this.Properties ?? string.Empty).Split(new char[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries);
             return (Validator)Activator.CreateInstance(genericValidatorType, new object[] { base.Tag, this.Negated, properties, this.EmptyValue });
         }
     }
