@@ -351,9 +351,21 @@ namespace DataToBusinessSynthesizer
         public override int SaveChanges(SaveOptions options)
         {
             // The base save runs first so the notifications below fire only after the database
-            // accepted the changes; if it throws, the queued entries stay in mee, aee and dee and
-            // are sent by the next successful save or by SendNotifyNow.
-            int savechanges = base.SaveChanges(options);
+            // accepted the changes; if it throws, the entries that its SavingChanges queued are
+            // dropped again, as a retry queues them anew.
+            int meeCount = mee.Count, aeeCount = aee.Count, deeCount = dee.Count;
+            int savechanges;
+            try
+            {
+                savechanges = base.SaveChanges(options);
+            }
+            catch (Exception)
+            {
+                mee.RemoveRange(meeCount, mee.Count - meeCount);
+                aee.RemoveRange(aeeCount, aee.Count - aeeCount);
+                dee.RemoveRange(deeCount, dee.Count - deeCount);
+                throw;
+            }
             // When DontSendNotify is set, entries keep piling up across saves until SendNotifyNow
             // is called, so one later call can report several saves at once.
             if (!DontSendNotify)

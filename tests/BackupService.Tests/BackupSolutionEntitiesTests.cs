@@ -92,6 +92,32 @@ namespace BackupService.Tests
             }
         }
 
+        [Fact]
+        public void ASaveThatFailsAndIsRetriedReportsEachAddOnce()
+        {
+            TestDatabase.Fresh();
+            var synthesizer = new DataToBusinessSynthesizer.DataToBusinessSynthesizer(TestDatabase.BuilderConfig());
+            var added = 0;
+            synthesizer.registerDelegatorForAddedOnEntity("Agent", (value, type, user) => added++, "JobManager");
+            // The database refuses this one name.
+            using (var connection = new System.Data.SQLite.SQLiteConnection(new System.Data.Entity.Core.EntityClient.EntityConnectionStringBuilder(TestDatabase.ConnectionString).ProviderConnectionString))
+            {
+                connection.Open();
+                new System.Data.SQLite.SQLiteCommand("CREATE TRIGGER refuse BEFORE INSERT ON Agent WHEN NEW.AgentName = 'refused' BEGIN SELECT RAISE(ABORT, 'refused'); END", connection).ExecuteNonQuery();
+            }
+            using (var context = TestDatabase.Context("operator"))
+            {
+                synthesizer.registerNewDataChangesBroker(context);
+                var agent = new Agent { AgentName = "refused", AgentServiceHostUserName = "agent1", AgentServiceHostPassword = "-", User = TestDatabase.User("operator") };
+                context.Agent.AddObject(agent);
+                Assert.ThrowsAny<Exception>(() => context.SaveChanges());
+
+                agent.AgentName = "agent1";
+                context.SaveChanges();
+                Assert.Equal(1, added);
+            }
+        }
+
         /// <summary>
         /// The per-client query manager of the server: its queries pass the authorization filterer
         /// (alice may read her own tapes only), and it adds, saves and deletes through its context.
