@@ -222,10 +222,10 @@ namespace HSMControlApplication
 
                     if (_backwardObject1 is FileSystemEntry)
                     {
-                        // Linage holds the ids of ancestor entries as text, so Contains on the id
-                        // string selects every entry below this folder. A substring match can also
-                        // hit ids that merely contain these digits, for example 12 inside 112.
-                        var id = (_backwardObject1 as FileSystemEntry).FileSystemEntryId.ToString();
+                        // Linage holds the ids of ancestor entries as text ("/6/12/"), so Contains
+                        // on the id between slashes selects every entry below this folder, and 12
+                        // does not match 112.
+                        var id = "/" + (_backwardObject1 as FileSystemEntry).FileSystemEntryId + "/";
                         bindingList =
                             new GALROVEL.Utility.Collections.EnhancedObservable<FileSystemEntry>(
                                 StateLessQueryManager.Create(_hsmCommander._objectContextProvider).GetIQueryable<FileSystemEntry>("Tape", "FileSystemEntry_FileSystemEntryMetaData", "FileSystemEntry_FileSystemEntryMetaData.FileSystemEntryMetaData", "FileSystemEntry_FileSystemEntryMetaData.FileSystemEntryMetadataValue").Where(o => o.Linage.Contains(id)).Where(
