@@ -441,7 +441,10 @@ namespace EmbededFileSystemHsmClient
                 {
                     var tapePoolName = s[0];
                     long tapePoolId = context.TapePool.Single(o => o.TapePoolName == tapePoolName).TapePoolId;
-                    var trimEnd = Setting.Setting.Settings.FilteredDirectory.TrimEnd('\\').Replace('\\', '/');
+                    // The watched folder is kept as written (no '\' turned into '/') and joined
+                    // with the platform's separator, so the address passes the folder prefix test
+                    // of MakeRestoreJob and Flush.
+                    var trimEnd = Setting.Setting.Settings.FilteredDirectory.TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
 
                     var fileSystemEntry =
                         context.FileSystemEntry
@@ -474,7 +477,7 @@ namespace EmbededFileSystemHsmClient
                                 ChangeTime = arg.o.ChangeTime,
                                 CreateTime =arg.o.CreateTime,
                                 StorageAddress =
-                                    trimEnd + "/" + tapePoolName + arg.o.Linage2 +
+                                    trimEnd + tapePoolName + arg.o.Linage2 +
                                     arg.MetaDataStringValue
                             })
                                .OrderByDescending(o => o.ChangeTime);
