@@ -309,8 +309,10 @@ namespace GALROVEL.FileSystemImplement
                 try
                 {
 
+                    // Listed with a trailing slash, the path is entered first, so a missing
+                    // directory fails even on a server that lists a missing name empty.
                     ftpWebRequest =
-                        (FtpWebRequest)WebRequest.Create(new Uri(ReWritePath(path)));
+                        (FtpWebRequest)WebRequest.Create(new Uri(ReWritePath(path.TrimEnd('/') + "/")));
                     ftpWebRequest.Method = WebRequestMethods.Ftp.ListDirectoryDetails;
                     ftpWebRequest.UseBinary = true;
                     ftpWebRequest.ServicePoint.ConnectionLimit = 1000;
@@ -369,7 +371,9 @@ namespace GALROVEL.FileSystemImplement
 
                     if (deleteOnClose)
                     {
-                        Delete(r.Path, 0);
+                        // r.Path is the resolved URL (a Cancel-mode write may have renamed it); it
+                        // is turned back into the path below this file system's root.
+                        Delete(_name + r.Path.Substring(_domain.TrimEnd('/').Length), 0);
                     }
                 }
                 else
@@ -1076,8 +1080,12 @@ namespace GALROVEL.FileSystemImplement
 
                     }
 
+                    // The "total" header of an `ls -l` listing is no entry and is skipped; any other
+                    // line that no parser reads fails the listing.
                     if (!success)
                     {
+                        if (item.StartsWith("total "))
+                            return MoveNext();
                         throw new Exception("any valid finded");
                     }
 
@@ -1300,10 +1308,10 @@ namespace GALROVEL.FileSystemImplement
             private string _dir;
             /// <summary>
             /// Matches one `ls -l` line, for example "-rw-r--r-- 1 u g 120 Mar 5 12:30 a.txt". The
-            /// owner and group must be word characters. A line that does not match still constructs
-            /// the object, with every field empty.
+            /// owner and group are any text without spaces, such as "www-data". A line that does not
+            /// match, such as the "total" header, throws.
             /// </summary>
-            private static Regex _regex = new Regex(@"^(?<dir>[\-ld])(?<permission>[\-rwx]{9})\s+(?<filecode>\d+)\s+(?<owner>\w+)\s+(?<group>\w+)\s+(?<size>\d+)\s+(?<month>\w{3})\s+(?<day>\d{1,2})\s+(?<timeyear>[\d:]{4,5})\s+(?<filename>(.*))$");
+            private static Regex _regex = new Regex(@"^(?<dir>[\-ld])(?<permission>[\-rwx]{9})\s+(?<filecode>\d+)\s+(?<owner>\S+)\s+(?<group>\S+)\s+(?<size>\d+)\s+(?<month>\w{3})\s+(?<day>\d{1,2})\s+(?<timeyear>[\d:]{4,5})\s+(?<filename>(.*))$");
             private string _permission;
             private string _filecode;
             private string _owner;
@@ -1318,6 +1326,8 @@ namespace GALROVEL.FileSystemImplement
             {
 
                 var x = _regex.Match(p);
+                if (!x.Success)
+                    throw new FormatException(p);
                 _dir = x.Groups["dir"].ToString();
                 _permission = x.Groups["permission"].ToString();
                 _filecode = x.Groups["filecode"].ToString();

@@ -54,6 +54,15 @@ namespace GALROVEL.FileSystemImplement.Tests {
         }
 
         [Fact]
+        public void AWriteIntoANewFolderClosedWithDeleteOnCloseLeavesTheFolderAndNoFile() {
+            long handle = _fs.OpenFile("ftp1/t/c.bin", null, null, 0, ActionOnExist.Cancel, FileShare.None, FileAccess.Write, null);
+            _fs.Write(handle, new byte[] { 1 }, 0, 1);
+            _fs.Close(handle, true);
+            Assert.True(_fs.Exists("ftp1/t", true));
+            Assert.False(_fs.Exists("ftp1/t/c.bin", false));
+        }
+
+        [Fact]
         public void PathsOutsideTheRootAndMissingEntriesFail() {
             Assert.Throws<DirectoryNotFoundException>(() => _fs.Exists("other/a.txt", false));
             Assert.Throws<DirectoryNotFoundException>(() => _fs.OpenFile("", null, null, 0, ActionOnExist.Append, FileShare.None, FileAccess.Write, null));
