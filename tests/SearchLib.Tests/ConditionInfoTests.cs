@@ -35,6 +35,17 @@ namespace SearchLib.Tests {
             Assert.Throws<FormatException>(() => Condition(DataType.SimpleNumeric, OperatorType.Equal, "1; DROP TABLE x").GenerateCondition(PreviewMode.Sql));
         }
 
+        [Fact]
+        public void Sql_WritesANumberOfADecimalCommaCultureInInvariantForm() {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try {
+                Assert.Equal("[COL] IN (1.5,2)", Condition(DataType.SimpleNumeric, OperatorType.IsAnyOf, "1,5", "2").GenerateCondition(PreviewMode.Sql));
+            } finally {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
         [Theory]
         [InlineData(OperatorType.Equal, 2)]
         [InlineData(OperatorType.IsBetween, 1)]

@@ -481,9 +481,9 @@ namespace GALROVEL.FilterEditor.Library.ConditionInfo
 
         /// <summary>
         /// For numeric types, a string must parse as a decimal in either the invariant or the
-        /// current culture, or FormatException is thrown. The trimmed text is then written
-        /// unchanged, so " 42 " becomes 42. Non-string values and quoted types go through
-        /// EscapeSqlValue.
+        /// current culture, or FormatException is thrown. The number is then written in invariant
+        /// form, so " 42 " becomes 42, and 1,5 under a decimal-comma culture becomes 1.5.
+        /// Non-string values and quoted types go through EscapeSqlValue.
         /// </summary>
         private object FormatSqlValue(object value)
         {
@@ -496,7 +496,7 @@ namespace GALROVEL.FilterEditor.Library.ConditionInfo
                 {
                     throw new FormatException(string.Format("Value [{0}] is not a number.", text));
                 }
-                return text.Trim();
+                return number.ToString(CultureInfo.InvariantCulture);
             }
             return EscapeSqlValue(value);
         }
