@@ -71,9 +71,14 @@ namespace TapeServer.ScsiCommands
             var outBuffer = new byte[128];
 
             uint byteReturned = 0;
-            // The 128-byte buffer is used whatever allocationLength says. The result and sense are
-            // not checked, so the buffer is parsed even when the command fails.
+            // The 128-byte buffer is used whatever allocationLength says. A zero result or sense
+            // data with an error throws instead of returning an unfilled buffer, as ModeSense10 does.
             var result = safeFileHandle.deviceIoControl(parameters,1, outBuffer, 128, senseBuffer, ref byteReturned);
+            var sense = new SenseInfo(senseBuffer);
+            if (result == 0 || sense.HasError)
+            {
+                throw new System.Exception("SCSI ERROR mode sense " + sense.AdditionalSenseCode.ToString());
+            }
 
             return (T)(object)new ModeParameterList6<ModePage>(outBuffer);
         }
