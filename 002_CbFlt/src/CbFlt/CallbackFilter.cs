@@ -587,10 +587,11 @@ namespace CbFlt
 		public unsafe void CloseFile(SafeFileHandle FileHandle)
 		{
 			IntPtr handle;
-			// The raw handle is passed to the native close. The SafeFileHandle wrapper itself is
-			// not marked closed.
+			// The raw handle is passed to the native close. The SafeFileHandle wrapper is then
+			// marked invalid, so its dispose or finalizer does not close the handle again.
 			handle = FileHandle.DangerousGetHandle();
 			Module1.CbFltCloseFileHandle(handle.ToPointer());
+			FileHandle.SetHandleAsInvalid();
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
