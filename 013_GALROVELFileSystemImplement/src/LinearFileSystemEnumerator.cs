@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using GALROVEL.FileSystem.Index;
 
 namespace GALROVEL.FileSystemImplement
@@ -92,6 +93,20 @@ namespace GALROVEL.FileSystemImplement
 
             var item = _contents[currentItem];
 
+            // Files that fail the search pattern or a date filter are stepped over in a loop, so a
+            // long run of them does not deepen the stack; at the end of the list the pop above
+            // runs. Directories are always returned, so the entries below them keep their Parent.
+            // The index holds no archive bit, so that filter is not applied.
+            while (item is file skipped && !IsSelected(skipped))
+            {
+                if (++currentItem == _contents.Count)
+                {
+                    currentItem--;
+                    return MoveNext();
+                }
+                item = _contents[currentItem];
+            }
+
             if (item is directory directory)
             {
                 // Clones without contents are handed out, so callers never receive the stored
@@ -107,7 +122,8 @@ namespace GALROVEL.FileSystemImplement
                 this.Current = itemClone;
 
                 //ovo znaci ako je trazen nivo dubine 1 ali imamo na steku vec 1, onda ne ulazimo, ali ako je level -1 onda su svi bitni
-                if (this._level - 1 > StackOfContents.Count || this._level == -1)
+                // TopDirectoryOnly never goes below the listed directory.
+                if ((this._level - 1 > StackOfContents.Count || this._level == -1) && _searchOption == SearchOption.AllDirectories)
                 {
                     // Saving the current list and the index of this directory lets the pop resume
                     // right after it: the restored index is incremented on the next call.
@@ -135,6 +151,18 @@ namespace GALROVEL.FileSystemImplement
                 // Only directory and file entries are accepted.
                 throw new System.NotSupportedException();
             }
+        }
+
+        private bool IsSelected(file fileItem)
+        {
+            if (!string.IsNullOrEmpty(_searchPattern) && !Regex.IsMatch(fileItem.name,
+                    "^" + Regex.Escape(_searchPattern).Replace(@"\*", ".*").Replace(@"\?", ".") + "$", RegexOptions.IgnoreCase))
+                return false;
+            if (_selectByModifiedAfterDateTime.HasValue && System.DateTime.Parse(fileItem.modifytime) < _selectByModifiedAfterDateTime.Value)
+                return false;
+            if (_selectByCreateAfterDateTime.HasValue && System.DateTime.Parse(fileItem.creationtime) < _selectByCreateAfterDateTime.Value)
+                return false;
+            return !_selectByNotAccessedFrom.HasValue || System.DateTime.Parse(fileItem.accesstime) < _selectByNotAccessedFrom.Value;
         }
 
         public void Reset()

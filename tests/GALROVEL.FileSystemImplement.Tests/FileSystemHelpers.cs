@@ -23,12 +23,12 @@ namespace GALROVEL.FileSystemImplement.Tests {
             return Encoding.UTF8.GetString(result.ToArray());
         }
 
-        internal static List<object> List(IFileSystemInterface fs, string path, SearchOption option) {
+        internal static List<object> List(IFileSystemInterface fs, string path, SearchOption option, string pattern = "*") {
             var entries = new List<object>();
             long? handle = null;
             do {
                 object entry;
-                handle = fs.EnumerateFileSystemEntries(true, handle, out entry, path, "*", 0, option, null, null, null, null, -1).handle;
+                handle = fs.EnumerateFileSystemEntries(true, handle, out entry, path, pattern, 0, option, null, null, null, null, -1).handle;
                 if (entry != null) entries.Add(entry);
             } while (handle.HasValue);
             return entries;

@@ -79,6 +79,25 @@ namespace GALROVEL.FileSystemImplement.Tests {
         }
 
         [Fact]
+        public void AListingKeepsToItsSearchPatternAndOption() {
+            var fs = Formatted();
+            Write(fs, "vol/c.txt", ActionOnExist.NotOverWrite, "c");
+            Write(fs, "vol/b.bin", ActionOnExist.NotOverWrite, "b");
+            Write(fs, "vol/d/a.txt", ActionOnExist.NotOverWrite, "a");
+
+            Func<SearchOption, string[]> names = option => FileSystemHelpers.List(fs, "vol", option, "*.TXT")
+                .Select(o => o is file f ? f.name : ((directory)o).name).OrderBy(o => o, StringComparer.Ordinal).ToArray();
+            Assert.Equal(new[] { "c.txt", "d" }, names(SearchOption.TopDirectoryOnly));
+            Assert.Equal(new[] { "a.txt", "c.txt", "d" }, names(SearchOption.AllDirectories));
+
+            // Nothing was modified after tomorrow: only the directory is listed.
+            var first = fs.EnumerateFileSystemEntries(true, null, out object entry, "vol", "*", 0, SearchOption.AllDirectories, null, DateTime.Now.AddDays(1), null, null, -1);
+            Assert.Equal("d", ((directory)entry).name);
+            fs.EnumerateFileSystemEntries(true, first.handle, out entry, "vol", "*", 0, SearchOption.AllDirectories, null, DateTime.Now.AddDays(1), null, null, -1);
+            Assert.Null(entry);
+        }
+
+        [Fact]
         public void IndexInDataPartitionNewerThanIndexPartitionIsCopiedBackAtMount() {
             var fs = Formatted();
             var metaData = new MetaData { MetaDataItem = new[] { new MetaDataMetaDataItem { Name = "owner", Value = "x & <y>" } } };
