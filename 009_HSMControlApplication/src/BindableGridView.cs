@@ -318,22 +318,19 @@ namespace HSMControlApplication
             get { return _dataSource; }
             set
             {
-                // Setting null detaches from the old collection and empties both rows and columns.
+                // Any new value, null included, detaches from the old collection first. Setting
+                // null then empties both rows and columns.
+                if (_dataSource is INotifyCollectionChanged)
+                    ((INotifyCollectionChanged)_dataSource).CollectionChanged -= BindableListView_CollectionChanged;
                 if (value == null)
                 {
-                    if (_dataSource != null)
-                        if (_dataSource is INotifyCollectionChanged)
-                            ((INotifyCollectionChanged)_dataSource).CollectionChanged -= BindableListView_CollectionChanged;
                     _dataSource = null;
                     Rows.Clear();
                     Columns.Clear();
                     return;
                 }
 
-                // As in the null branch, the previous collection is unsubscribed here;
                 // CollectionChanged subscription happens only after all rows are built.
-                if (_dataSource is INotifyCollectionChanged)
-                    ((INotifyCollectionChanged)_dataSource).CollectionChanged -= BindableListView_CollectionChanged;
                 _dataSource = value;
 
                 // Columns are rebuilt only for sources that describe themselves; otherwise

@@ -29,29 +29,21 @@ namespace HSMControlApplication
             get { return _dataSource; }
             set
             {
-                // Clearing the source detaches the change handler first, so later collection
-                // events no longer reach this control.
+                // Any new value, null included, detaches the change handler from the previous
+                // source first, so later collection events of that source no longer reach this
+                // control.
+                if (_dataSource is INotifyCollectionChanged)
+                {
+                    ((INotifyCollectionChanged)_dataSource).CollectionChanged -= BindableListView_CollectionChanged;
+                }
                 if (value == null)
                 {
-                    if (_dataSource != null)
-                    {
-                        if (_dataSource is INotifyCollectionChanged)
-                        {
-                            ((INotifyCollectionChanged)_dataSource).CollectionChanged -= BindableListView_CollectionChanged;
-                        }
-                    }
                     _dataSource = null;
                     Items.Clear();
                     Columns.Clear();
                     return;
                 }
-                // A non-null value detaches the handler from the previous source before
-                // replacing the field; columns are rebuilt only when the source provides display
-                // infos.
-                if (_dataSource is INotifyCollectionChanged)
-                {
-                    ((INotifyCollectionChanged)_dataSource).CollectionChanged -= BindableListView_CollectionChanged;
-                }
+                // Columns are rebuilt only when the source provides display infos.
                 _dataSource = value;
                 if (_dataSource is IDisplayInfoProvider)
                 {
