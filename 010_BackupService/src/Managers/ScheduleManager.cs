@@ -381,17 +381,17 @@ namespace BackupService.Managers
             if (su.ScheduleUnitCalendar.CalendarName == "Persian")
             {
                 c = new PersianCalendar();                
-                // The fields are read from the non-Gregorian calendar but stored in a Gregorian
-                // DateTime. Only the individual components of now1 and now22 are used, as bounds
-                // for the synthetic units.
-                now1 = new DateTime(c.GetYear(now), c.GetMonth(now), c.GetDayOfMonth(now), c.GetHour(now), c.GetMinute(now), c.GetSecond(now));
-                now22 = new DateTime(c.GetYear(now2), c.GetMonth(now2), c.GetDayOfMonth(now2), c.GetHour(now2), c.GetMinute(now2), c.GetSecond(now2));
+                // now1 and now22 stay the real times. Their year, month and day are read through c
+                // (a day such as 31 of month 2 has no Gregorian DateTime); hours, minutes and
+                // seconds are the same in every calendar. They are the bounds for the synthetic units.
+                now1 = now;
+                now22 = now2;
             }
             else if (su.ScheduleUnitCalendar.CalendarName == "Hijri")
             {
                 c = new HijriCalendar();
-                now1 = new DateTime(c.GetYear(now), c.GetMonth(now), c.GetDayOfMonth(now), c.GetHour(now), c.GetMinute(now), c.GetSecond(now));
-                now22 = new DateTime(c.GetYear(now2), c.GetMonth(now2), c.GetDayOfMonth(now2), c.GetHour(now2), c.GetMinute(now2), c.GetSecond(now2));
+                now1 = now;
+                now22 = now2;
             }
             else
             {
@@ -428,9 +428,9 @@ namespace BackupService.Managers
                         {
                             su.ScheduleUnit1.Remove(temp);
                             // This loop uses component bounds. If the window wraps, for example
-                            // from minute 55 to minute 5, then start is greater than end and no
-                            // unit is created.
-                            for (int j = now1.Month; j <= now22.Month; j++)
+                            // from minute 55 to minute 5, the units run to the last value of the
+                            // current parent (55 to 59), the one parentFixer narrows it to.
+                            for (int j = c.GetMonth(now1); j <= (c.GetMonth(now22) < c.GetMonth(now1) ? c.GetMonthsInYear(c.GetYear(now1)) : c.GetMonth(now22)); j++)
                             {
                                 ScheduleUnit x = new ScheduleUnit();
                                 x.JobId = su.JobId;
@@ -474,7 +474,7 @@ namespace BackupService.Managers
                         if (temp.ScheduleUnitType.ScheduleUnitTypeName != "Day In Month")
                         {
                             su.ScheduleUnit1.Remove(temp);
-                            for (int j = now1.Day; j <= now22.Day; j++)
+                            for (int j = c.GetDayOfMonth(now1); j <= (c.GetDayOfMonth(now22) < c.GetDayOfMonth(now1) ? c.GetDaysInMonth(c.GetYear(now1), c.GetMonth(now1)) : c.GetDayOfMonth(now22)); j++)
                             {
                                 ScheduleUnit x = new ScheduleUnit()
                                 {
@@ -518,7 +518,7 @@ namespace BackupService.Managers
                         if (temp.ScheduleUnitType.ScheduleUnitTypeName != "Hour")
                         {
                             su.ScheduleUnit1.Remove(temp);
-                            for (int j = now1.Hour; j <= now22.Hour; j++)
+                            for (int j = now1.Hour; j <= (now22.Hour < now1.Hour ? 23 : now22.Hour); j++)
                             {
                                 ScheduleUnit x = new ScheduleUnit();
                                 x.JobId = su.JobId;
@@ -560,7 +560,7 @@ namespace BackupService.Managers
                         if (temp.ScheduleUnitType.ScheduleUnitTypeName != "Minute")
                         {
                             su.ScheduleUnit1.Remove(temp);
-                            for (int j = now1.Minute; j <= now22.Minute; j++)
+                            for (int j = now1.Minute; j <= (now22.Minute < now1.Minute ? 59 : now22.Minute); j++)
                             {
                                 ScheduleUnit x = new ScheduleUnit();
                                 x.JobId = su.JobId;
@@ -702,7 +702,7 @@ namespace BackupService.Managers
         }
 
         /// <summary>
-        /// Sets su and then each ancestor to the single current value of its field. When plus is
+        /// Sets su and then each ancestor to the single current value of its field in calendar c. When plus is
         /// true, the range is widened to the next value. A child whose end is below its start means
         /// the window rolled over, so its parent is widened by one. For example, a minute range of
         /// 59 to 0 makes the hour range h to h+1. Second is not handled here.
@@ -714,39 +714,39 @@ namespace BackupService.Managers
             {
                 if (plus)
                 {
-                    su.ScheduleUnitEnd = c.AddYears(now, 1).Year;
-                    su.ScheduleUnitStart = now.Year;
+                    su.ScheduleUnitEnd = c.GetYear(c.AddYears(now, 1));
+                    su.ScheduleUnitStart = c.GetYear(now);
                 }
                 else
                 {
-                    su.ScheduleUnitEnd = now.Year;
-                    su.ScheduleUnitStart = now.Year;
+                    su.ScheduleUnitEnd = c.GetYear(now);
+                    su.ScheduleUnitStart = c.GetYear(now);
                 }
             }
             else if (su.ScheduleUnitType.ScheduleUnitTypeName == "Month")
             {
                 if (plus)
                 {
-                    su.ScheduleUnitEnd = c.AddMonths(now, 1).Month;
-                    su.ScheduleUnitStart = now.Month;
+                    su.ScheduleUnitEnd = c.GetMonth(c.AddMonths(now, 1));
+                    su.ScheduleUnitStart = c.GetMonth(now);
                 }
                 else
                 {
-                    su.ScheduleUnitEnd = now.Month;
-                    su.ScheduleUnitStart = now.Month;
+                    su.ScheduleUnitEnd = c.GetMonth(now);
+                    su.ScheduleUnitStart = c.GetMonth(now);
                 }
             }
             else if (su.ScheduleUnitType.ScheduleUnitTypeName == "Day In Month")
             {
                 if (plus)
                 {
-                    su.ScheduleUnitEnd = c.AddDays(now, 1).Day;
-                    su.ScheduleUnitStart = now.Day;
+                    su.ScheduleUnitEnd = c.GetDayOfMonth(c.AddDays(now, 1));
+                    su.ScheduleUnitStart = c.GetDayOfMonth(now);
                 }
                 else
                 {
-                    su.ScheduleUnitEnd = now.Day;
-                    su.ScheduleUnitStart = now.Day;
+                    su.ScheduleUnitEnd = c.GetDayOfMonth(now);
+                    su.ScheduleUnitStart = c.GetDayOfMonth(now);
                 }
             }
             else if (su.ScheduleUnitType.ScheduleUnitTypeName == "Hour")
