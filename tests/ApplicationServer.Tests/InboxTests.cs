@@ -157,6 +157,22 @@ namespace ApplicationServer.Tests
         }
 
         [Fact]
+        public void ASuccessfulJobWhoseResultCannotBeReadFailsItsInboxRowOnCheck()
+        {
+            var id = _server.Request(BackupRestoreTypeEnum.Backup, ArchiveServer.ResourceAddress + @"\news\e.mxf", "agents/tapes");
+            var row = _server.WaitWhile(id, InboxStatus.Waiting);
+            using (var server = _server.Server())
+            {
+                server.SuccessFulJobRequest.AddObject(new BackupService.Data.SuccessFulJobRequest { FileSystemJobId = long.Parse(row.StatusMessage.Split(':')[1]),
+                    StartTime = System.DateTime.Now, EndTime = System.DateTime.Now, ScheduledIn = System.DateTime.Now, Result = "not a copy detail" });
+                server.SaveChanges();
+            }
+            _server.Controller.Check(id);
+            using (var archive = _server.Archive())
+                Assert.Equal((int)InboxStatus.Exception, archive.Tape_Inbox.Single(o => o.Id == id).Status);
+        }
+
+        [Fact]
         public void TheWindowShowsTheControllersStatus()
         {
             Assert.Equal("bigcheck finished", _server.Form.Status);

@@ -764,7 +764,10 @@ namespace ApplicationServer.Controller
             }
             catch (Exception)
             {
-
+                // A result that cannot be read fails the row, through the caller's catch. A row
+                // that an earlier result completed keeps its completion.
+                if (tapeInbox.Status != (int)InboxStatus.Completed)
+                    throw;
             }
             if (copyDetail != null)
                 foreach (var copyUnit in copyDetail.CopyUnits)
@@ -812,7 +815,8 @@ namespace ApplicationServer.Controller
             }
             catch (Exception)
             {
-
+                if (tapeInbox.Status != (int)InboxStatus.Completed)
+                    throw;
             }
             if (copyDetail != null)
                 foreach (var copyUnit in copyDetail.CopyUnits)
