@@ -41,6 +41,8 @@ namespace SearchLib.Tests {
             System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
             try {
                 Assert.Equal("[COL] IN (1.5,2)", Condition(DataType.SimpleNumeric, OperatorType.IsAnyOf, "1,5", "2").GenerateCondition(PreviewMode.Sql));
+                // The numeric editor hands in a decimal, not text.
+                Assert.Equal("[COL] IN (2.5)", Condition(DataType.SimpleNumeric, OperatorType.IsAnyOf, 2.5m).GenerateCondition(PreviewMode.Sql));
             } finally {
                 System.Threading.Thread.CurrentThread.CurrentCulture = culture;
             }

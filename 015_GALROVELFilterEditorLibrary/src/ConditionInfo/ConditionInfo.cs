@@ -462,12 +462,15 @@ namespace GALROVEL.FilterEditor.Library.ConditionInfo
         }
 
         /// <summary>
-        /// Only strings change: O'Neil becomes O''Neil. Other objects are returned as they are and
-        /// formatted by AppendFormat.
+        /// Strings have their quotes doubled: O'Neil becomes O''Neil. Numbers and dates are written in
+        /// invariant form, so 1.5 stays 1.5 under a decimal-comma culture. Other objects are returned
+        /// as they are and formatted by AppendFormat.
         /// </summary>
         private static object EscapeSqlValue(object value)
         {
             string text = value as string;
+            if (value is IFormattable)
+                return ((IFormattable)value).ToString(null, CultureInfo.InvariantCulture);
             return text == null ? value : text.Replace("'", "''");
         }
 
