@@ -1438,9 +1438,8 @@ namespace GALROVEL.FileSystemImplement
             {
                 get
                 {
-                    var availableSize = 0;
-                    // Sizes above int.MaxValue fail the parse and are reported as 0.
-                    int.TryParse(_size, out availableSize);
+                    long availableSize = 0;
+                    long.TryParse(_size, out availableSize);
                     return availableSize;
                 }
             }

@@ -85,6 +85,10 @@ namespace GALROVEL.FileSystemImplement.Tests {
             FileSystemHelpers.WriteText(_fs, "ftp1/p/q/b.bin", ActionOnExist.Cancel, "d");
             Assert.Equal("d", FileSystemHelpers.ReadText(_fs, "ftp1/p/q/b(2).bin"));
             Assert.Equal(new[] { "q" }, FileSystemHelpers.List(_fs, "ftp1/p", SearchOption.TopDirectoryOnly).Cast<directory>().Select(o => o.name));
+            // A file above 2 GB (sparse) is listed with its length.
+            using (var big = File.Create(Path.Combine(_ftp.Pub, "p", "q", "big.bin")))
+                big.SetLength(3L << 30);
+            Assert.Equal("3221225472", FileSystemHelpers.List(_fs, "ftp1/p/q", SearchOption.TopDirectoryOnly).OfType<file>().Single(o => o.name == "big.bin").length);
             Assert.Throws<NotSupportedException>(() => FileSystemFactory.BuildFileSystem("x", null, null, FileSystemType.DOTNETFX_WALKTHROUGH_FS_SHARED, "", "", "", false, 0, null));
         }
     }
