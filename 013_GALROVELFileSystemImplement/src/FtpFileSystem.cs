@@ -218,9 +218,11 @@ namespace GALROVEL.FileSystemImplement
                 {
                     ftpWebRequest.Abort();
                 }
-                // Only the dictionary entry is removed on failure. The GCHandle allocated above is
-                // not freed here.
-                _rq.Remove(requestHandle);
+                // The dictionary entry is removed under the lock that guards _rq, and the GCHandle
+                // allocated above is freed.
+                lock (this)
+                    _rq.Remove(requestHandle);
+                GCHandle.FromIntPtr(new IntPtr(requestHandle)).Free();
                 throw;
             }
 
@@ -383,7 +385,8 @@ namespace GALROVEL.FileSystemImplement
                     r.FtpWebRequest.Abort();
                 }
             }
-            _rq.Remove(streamHandle);
+            lock (this)
+                _rq.Remove(streamHandle);
             // The handle is freed last, after all use of the Request, so it is never dereferenced
             // after Free.
             var res = GCHandle.FromIntPtr(new IntPtr(streamHandle));
@@ -949,9 +952,15 @@ namespace GALROVEL.FileSystemImplement
             try
             {
                 object obj;
-                // The listing opened here is not released when it yields an entry. Only whether
-                // the call throws is used.
-                EnumerateFileSystemEntries(true, null, out obj, _name, "j", 0, SearchOption.TopDirectoryOnly, null, null, null, null, 1);
+                // Only whether the call throws is used. A listing that yields an entry is released
+                // at once.
+                var result = EnumerateFileSystemEntries(true, null, out obj, _name, "j", 0, SearchOption.TopDirectoryOnly, null, null, null, null, 1);
+                if (result.handle.HasValue)
+                {
+                    var gHandle = GCHandle.FromIntPtr(new IntPtr(result.handle.Value));
+                    ((FtpFileSystemEnumerator)gHandle.Target).Dispose();
+                    gHandle.Free();
+                }
                 return true;
             }
             catch (Exception)
