@@ -57,6 +57,12 @@ namespace SearchLib.Tests {
         }
 
         [Fact]
+        public void SavedFiltersJoinedByNotAnd_NegateTheirWholeJoin() {
+            var xmls = new[] { Filter("And", Condition("Name", "Contains", "a")), Filter("And", Condition("Size", "IsGreaterThan", "5")), Filter("And", Condition("Name", "BeginsWith", "b")) };
+            Assert.Equal("abc,bcd,xyz,zzz", Select(new ExpressionTreeHelper<Item>(xmls).Applies(GALROVEL.FilterEditor.Library.GroupOperator.NotAnd)));
+        }
+
+        [Fact]
         public void NotGroup_WithOneCondition_IsNegated() {
             Assert.Equal("bcd,xyz,zzz", Select(Filter("NotAnd", Condition("Name", "Contains", "a"))));
         }

@@ -43,10 +43,16 @@ namespace WindowsFormsApplication1
             // returns the same combined body.
             if (_predicateBody == null)
             {
+                // A NotAnd or NotOr join negates the whole fold, as a Not group does in GetExpression.
+                var negated = joinOperator == GroupOperator.NotAnd || joinOperator == GroupOperator.NotOr;
+                if (negated)
+                    joinOperator = joinOperator == GroupOperator.NotAnd ? GroupOperator.And : GroupOperator.Or;
                 // An empty void expression seeds the fold so the first real condition replaces it
                 // instead of being joined to nothing.
                 _predicateBody = _conditions.AsQueryable().Aggregate(Expression.Empty() as Expression,
                     (expression, n) => JoinExpression(joinOperator, expression, GetExpression(n.Group)));
+                if (negated && _predicateBody.Type != typeof(void))
+                    _predicateBody = Expression.Not(_predicateBody);
             }
 
             // Still the void seed means no condition produced anything, so callers get null rather
@@ -185,8 +191,8 @@ namespace WindowsFormsApplication1
                 case GroupOperator.And:
                 case GroupOperator.NotAnd:
                     var andExpression = Expression.And(left, right);
-                    // NotAnd and NotOr negate only the pair joined at this step; in a fold of
-                    // three items the earlier negation is nested inside the next join.
+                    // NotAnd and NotOr negate only the pair joined at this step, so the folds in
+                    // Applies and GetExpression join with And or Or and negate the whole result.
                     if (groupOperator == GroupOperator.NotAnd)
                         return Expression.Not(andExpression);
                     return andExpression;
