@@ -556,12 +556,14 @@ namespace BackupService.Managers
                     else if (sessionManagementList.Where(o => o.user == clientInfoArgs.name).Count() == 1)
                     {
                         var session = sessionManagementList.Where(o => o.user == clientInfoArgs.name).Single();
-                        // The stored ClientAddress is not updated here, so a later connect from
-                        // this new address rebuilds the callback again.
+                        // The old callback is disposed, as the session's Dispose does, and the new
+                        // address is stored, so a later connect from it keeps this callback.
                         if (session.ClientAddress != clientInfoArgs.Uri.ToString())
                         {
+                            (session.Handler as IDisposable)?.Dispose();
                             session.Handler = getCallback(clientInfoArgs.name, clientInfoArgs.password,
                                                           clientInfoArgs.Uri.ToString());
+                            session.ClientAddress = clientInfoArgs.Uri.ToString();
                         }
                     }
                     else
