@@ -31,7 +31,11 @@ namespace GALROVEL.ResourceManager {
         /// </summary>
         private void Consumer() {
             while (!_disposed) {
-                if (_dictionary.Any(pair => pair.ResourceManagementUnits.Any())) {
+                // Checked under the lock that AddRequest holds while it changes the collections.
+                bool anyWaiting;
+                lock (this)
+                    anyWaiting = _dictionary.Any(pair => pair.ResourceManagementUnits.Any());
+                if (anyWaiting) {
                     // Puts a count back so the next empty check after work finishes does not
                     // block, and the loop re-checks once before waiting.
                     _semaphore.Release();
