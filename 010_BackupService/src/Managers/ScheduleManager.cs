@@ -366,8 +366,11 @@ namespace BackupService.Managers
         {
             // This is the ten-minute lookahead boundary.
             DateTime now2 = now.AddMinutes(10);
-            DateTime now1;
-            DateTime now22;
+            // now1 and now22 are the bounds for the synthetic units. Their year, month and day are
+            // read through c (a day such as 31 of month 2 has no Gregorian DateTime); hours,
+            // minutes and seconds are the same in every calendar.
+            DateTime now1 = now;
+            DateTime now22 = now2;
             Calendar c = new GregorianCalendar();
             Dictionary<string, ScheduleUnitType> ScheduleUnitTypes = new Dictionary<string, ScheduleUnitType>();
             using (BackupSolutionEntities e = new BackupSolutionEntities(new System.Data.Entity.Core.EntityClient.EntityConnection(Properties.Settings.Default.connectionString)))
@@ -381,22 +384,10 @@ namespace BackupService.Managers
             if (su.ScheduleUnitCalendar.CalendarName == "Persian")
             {
                 c = new PersianCalendar();                
-                // now1 and now22 stay the real times. Their year, month and day are read through c
-                // (a day such as 31 of month 2 has no Gregorian DateTime); hours, minutes and
-                // seconds are the same in every calendar. They are the bounds for the synthetic units.
-                now1 = now;
-                now22 = now2;
             }
             else if (su.ScheduleUnitCalendar.CalendarName == "Hijri")
             {
                 c = new HijriCalendar();
-                now1 = now;
-                now22 = now2;
-            }
-            else
-            {
-                now1 = now;
-                now22 = now2;
             }
             if (su.ScheduleUnit1.Count!=0)
             {
