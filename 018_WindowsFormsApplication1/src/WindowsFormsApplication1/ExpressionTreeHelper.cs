@@ -43,16 +43,8 @@ namespace WindowsFormsApplication1
             // returns the same combined body.
             if (_predicateBody == null)
             {
-                // A NotAnd or NotOr join negates the whole fold, as a Not group does in GetExpression.
-                var negated = joinOperator == GroupOperator.NotAnd || joinOperator == GroupOperator.NotOr;
-                if (negated)
-                    joinOperator = joinOperator == GroupOperator.NotAnd ? GroupOperator.And : GroupOperator.Or;
-                // An empty void expression seeds the fold so the first real condition replaces it
-                // instead of being joined to nothing.
-                _predicateBody = _conditions.AsQueryable().Aggregate(Expression.Empty() as Expression,
-                    (expression, n) => JoinExpression(joinOperator, expression, GetExpression(n.Group)));
-                if (negated && _predicateBody.Type != typeof(void))
-                    _predicateBody = Expression.Not(_predicateBody);
+                // The saved filters' groups are joined as the items of one group are.
+                _predicateBody = JoinAll(joinOperator, _conditions.Select(n => (object)n.Group));
             }
 
             // Still the void seed means no condition produced anything, so callers get null rather
@@ -77,21 +69,28 @@ namespace WindowsFormsApplication1
             
             if (group != null)
             {
-                // Items of a group are folded with And or Or; a NotAnd or NotOr group negates the
-                // whole fold, as its text reads NOT (a AND b AND c). Nested groups recurse, so any
-                // depth of and/or nesting is allowed.
-                var negated = group.Operator == GroupOperator.NotAnd || group.Operator == GroupOperator.NotOr;
-                var joinOperator = group.Operator == GroupOperator.NotAnd ? GroupOperator.And : group.Operator == GroupOperator.NotOr ? GroupOperator.Or : group.Operator;
-                // An empty group (Items null, as XmlSerializer leaves it) stays the void seed,
-                // which the join then skips, and is not negated.
-                var body = ((object[])group.Items ?? new object[0]).AsQueryable().Aggregate(Expression.Empty() as Expression,
-                (expression, n) => JoinExpression(joinOperator, expression, GetExpression(n)));
-                return negated && body.Type != typeof(void) ? Expression.Not(body) : body;
+                // Nested groups recurse, so any depth of and/or nesting is allowed. An empty group
+                // (Items null, as XmlSerializer leaves it) stays the void seed.
+                return JoinAll(group.Operator, (object[])group.Items ?? new object[0]);
             }
             
             // A node that is neither a group nor a condition contributes the void seed, which the
             // join then skips.
             return Expression.Empty();
+        }
+
+        /// <summary>
+        /// Folds the nodes with And or Or; NotAnd and NotOr negate the whole fold, as the text reads
+        /// NOT (a AND b AND c). An empty void expression seeds the fold so the first real node
+        /// replaces it; with no real node the void seed is returned, and it is not negated.
+        /// </summary>
+        private Expression JoinAll(GroupOperator groupOperator, IEnumerable<object> nodes)
+        {
+            var negated = groupOperator == GroupOperator.NotAnd || groupOperator == GroupOperator.NotOr;
+            var joinOperator = groupOperator == GroupOperator.NotAnd ? GroupOperator.And : groupOperator == GroupOperator.NotOr ? GroupOperator.Or : groupOperator;
+            var body = nodes.AsQueryable().Aggregate(Expression.Empty() as Expression,
+                (expression, n) => JoinExpression(joinOperator, expression, GetExpression(n)));
+            return negated && body.Type != typeof(void) ? Expression.Not(body) : body;
         }
 
         /// <summary>
@@ -191,8 +190,8 @@ namespace WindowsFormsApplication1
                 case GroupOperator.And:
                 case GroupOperator.NotAnd:
                     var andExpression = Expression.And(left, right);
-                    // NotAnd and NotOr negate only the pair joined at this step, so the folds in
-                    // Applies and GetExpression join with And or Or and negate the whole result.
+                    // NotAnd and NotOr negate only the pair joined at this step, so JoinAll joins
+                    // with And or Or and negates the whole result.
                     if (groupOperator == GroupOperator.NotAnd)
                         return Expression.Not(andExpression);
                     return andExpression;
